@@ -1,0 +1,113 @@
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
+using ExporterWrapper;
+using CommonWrapper;
+
+namespace ExporterWrapper
+{
+    /// <summary>
+    /// Wraps a native editor instance created in the constructor; Release, Dispose and the
+    /// finalizer all funnel into freeing that one pointer.
+    /// </summary>
+    public class CEditorWrapper : IPlayControl, IDisposable
+    {
+        public static uint STATE_PLAY = 1;
+        public static uint STATE_PAUSE = 2;
+        public static uint STATE_STOP = 3;
+        
+        public static uint M_DRP_NO_ERROR = 0;
+
+        /// <summary>
+        /// Holds one of STATE_PLAY, STATE_PAUSE or STATE_STOP.
+        /// </summary>
+        private uint m_state ;//play, pause, stop
+        unsafe private IFileEditor* editor;
+        unsafe public CEditorWrapper()
+        {
+            // A null return leaves the wrapper without an editor; the release paths check for null
+            // before calling native code.
+            editor = CreateEditorNative();
+        }
+
+        [DllImport("EXPORTERSONYPC.dll", EntryPoint="CreateEditor", CallingConvention = CallingConvention.Cdecl )]
+        extern unsafe private static IFileEditor * CreateEditorNative();
+
+        unsafe private void ReleaseEditor()
+        {
+            // Setting the pointer to null after release makes repeated calls from Release, Dispose
+            // or the finalizer do nothing.
+            if (editor != null)
+            {
+                ReleaseEditorNative(editor);
+                editor = null;
+            }                      
+        }
+        unsafe private void ReleaseEditorWrapper()
+        {
+        }
+        public void ClearMovieFiles()
+        {
+        }
+
+        [DllImport("EXPORTERSONYPC.dll", EntryPoint = "ReleaseEditor", CallingConvention = CallingConvention.Cdecl)]
+        extern unsafe private static void ReleaseEditorNative(IFileEditor* pFileEditor);
+
+        unsafe public void Release()
+        {
+            if (editor != null)
+            {
+                ReleaseEditorNative(editor);
+                editor = null;
+            }            
+        }
+
+		// Managed string(UNICODE) to unmanaged string(UNICODE)
+		unsafe private ushort* GetUnmanagedString(String s)
+        {
+            ushort* ptr = null;
+			try {
+				// StringToHGlobalAuto allocates unmanaged memory that the caller must free with
+				// Marshal.FreeHGlobal; on a caught exception the result stays null.
+				ptr = (ushort *)Marshal.StringToHGlobalAuto(s).ToPointer();
+            }
+            catch (ArgumentException)
+            {
+            }
+            catch (OutOfMemoryException)
+            {                
+            }
+            return ptr;
+        }
+
+		// Destructor, clean up unmanaged resources here
+		~CEditorWrapper()
+		{
+			Dispose(false);
+		}
+
+        protected virtual void Dispose(bool disposing)
+        {
+			// Only the finalizer path (disposing false) frees the native editor here; a direct
+			// Dispose() frees it only if Release was called beforehand.
+			if(disposing == false)
+			{
+				ReleaseEditor();
+			}
+        }
+
+        public void Dispose()
+        {
+            // Once finalization is suppressed, the finalizer's ReleaseEditor call will not run for
+            // this object.
+            Dispose(true);
+
+            // Take yourself off the Finalization queue 
+            // to prevent finalization code for this object
+            // from executing a second time.
+            GC.SuppressFinalize(this);
+        }
+
+
+    }
+}

@@ -1,0 +1,17 @@
+using ImporterWrapper;
+using System.Runtime.InteropServices;
+
+namespace ImporterWrapper
+{
+    public class SonyCheckWrapper
+    {
+        /// <summary>
+        /// Marshals the result as a one-byte bool rather than the default four-byte Win32 BOOL.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool Check()
+        {
+            return SonyChecker.Check(true);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace AutoMode
+{
+    /// <summary>
+    /// Format versus Add when writing to disc.
+    /// </summary>
+    enum WrittingMode
+    {
+        Format,
+        Add
+    }
+}
