@@ -264,6 +264,10 @@ namespace weltevia
                 {
                     foreach (XmlElement o in child.ChildNodes)
                     {
+                        if (TAG_VIDEO_FORMAT.CompareTo(o.Name) == 0)
+                        {
+                            m_defaultVideoFormat = getVideoFormatFromString(o.InnerText);
+                        }
                         if (TAG_DATE_FORMAT.CompareTo(o.Name) == 0)
                         {
                             // If the default element or one of its children is missing, the field
