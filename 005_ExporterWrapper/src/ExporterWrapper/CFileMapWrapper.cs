@@ -13,6 +13,7 @@ namespace ExporterWrapper
     {
         static void* m_hFileMap = null;
         static HWND__** m_hViewMap = null;
+        const string FILE_MAP_NAME = "ExporterWrapperMainWindowMap";
 
         public CFileMapWrapper()
         {
@@ -24,6 +25,12 @@ namespace ExporterWrapper
         [DllImport("kernel32.dll")]
         [return: MarshalAs(UnmanagedType.Bool)]
         unsafe extern private static bool UnmapViewOfFile(void* hClose);
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
+        unsafe extern private static void* OpenFileMapping(Int32 dwDesiredAccess, [MarshalAs(UnmanagedType.Bool)] bool bInheritHandle, String lpName);
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
+        unsafe extern private static void* CreateFileMapping(IntPtr hFile, void* lpAttributes, Int32 flProtect, Int32 dwMaximumSizeHigh, Int32 dwMaximumSizeLow, String lpName);
 
         [DllImport("kernel32.dll", EntryPoint = "CloseHandle")]
         [return: MarshalAs(UnmanagedType.Bool)]
@@ -47,6 +54,23 @@ namespace ExporterWrapper
             GC.SuppressFinalize(this);
         }
 
+        /// <summary>
+        /// Opens the named mapping and returns true when another process created it; otherwise
+        /// creates it (4 bytes, read/write) and returns false.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        unsafe public static Boolean IsFileMapExist()
+        {
+            // FILE_MAP_WRITE = 2, PAGE_READWRITE = 4, INVALID_HANDLE_VALUE = -1 (backed by the paging file).
+            m_hFileMap = OpenFileMapping(2, false, FILE_MAP_NAME);
+            if (m_hFileMap != null)
+            {
+                return true;
+            }
+            m_hFileMap = CreateFileMapping(new IntPtr(-1), null, 4, 0, 4, FILE_MAP_NAME);
+            return false;
+        }
+
         [return: MarshalAs(UnmanagedType.U1)]
         unsafe public static Boolean SetFileMapContent(Int32 handle)
         {
@@ -55,9 +79,11 @@ namespace ExporterWrapper
                 if (m_hFileMap != null)
                 {
                     // Access value 2 requests write access to the first 4 bytes, enough for one
-                    // Int32 handle. Each call maps a new view and overwrites m_hViewMap, so only
-                    // the newest view is unmapped in Release.
-                    m_hViewMap = (HWND__**)MapViewOfFile(m_hFileMap, 2, 0, 0, 4);
+                    // Int32 handle. The view is mapped once and unmapped in Release.
+                    if (m_hViewMap == null)
+                    {
+                        m_hViewMap = (HWND__**)MapViewOfFile(m_hFileMap, 2, 0, 0, 4);
+                    }
                     *(Int32*)m_hViewMap = handle;
                 }
             }
@@ -71,7 +97,10 @@ namespace ExporterWrapper
             Int32 hWnd = 0;
             if (m_hFileMap != null)
             {
-                m_hViewMap = (HWND__**)MapViewOfFile(m_hFileMap, 2, 0, 0, 4);
+                if (m_hViewMap == null)
+                {
+                    m_hViewMap = (HWND__**)MapViewOfFile(m_hFileMap, 2, 0, 0, 4);
+                }
                 hWnd = *(Int32*)m_hViewMap;
             }
             return hWnd;
