@@ -31,7 +31,8 @@ internal class MarshalString : IDisposable
 
         // Each call allocates a new BSTR from the stored string.
         IntPtr bStr = Marshal.StringToBSTR(m_str);
-        return (ushort*)bStr.ToPointer();
+        m_pBSTRStr = (ushort*)bStr.ToPointer();
+        return m_pBSTRStr;
     }
 
     private unsafe int FreeUnManagedString()
@@ -107,12 +108,32 @@ namespace FolderWatchWrapper
             MarshalString userStr = new MarshalString(userID);
             MarshalString pswdstr = new MarshalString(password);
 
-            return m_pFolderWatchManage->CreateRegisteredFolder(ownerStr.GetBSTRString(), pathStr.GetBSTRString(), userStr.GetBSTRString(), pswdstr.GetBSTRString());
+            int hr = m_pFolderWatchManage->CreateRegisteredFolder(ownerStr.GetBSTRString(), pathStr.GetBSTRString(), userStr.GetBSTRString(), pswdstr.GetBSTRString());
+            ownerStr.Dispose();
+            pathStr.Dispose();
+            userStr.Dispose();
+            pswdstr.Dispose();
+            return hr;
         }
 
         public unsafe int RegisterFolder3()
         {
             return m_pFolderWatchManage->LogonEnvironmentForRegisteredFolder();
+        }
+
+        public unsafe int RegisteredFolderRefresh()
+        {
+            return m_pFolderWatchManage->RegisteredFolderRefresh();
+        }
+
+        public unsafe int GetStatusCount(ref int count, ref int stoppedCount)
+        {
+            return m_pFolderWatchManage->GetStatusCount(ref count, ref stoppedCount);
+        }
+
+        public unsafe int GetStatus(int index, ref String path, ref String description, ref int status, ref int behavior, ref int priority)
+        {
+            return m_pFolderWatchManage->GetStatus(index, ref path, ref description, ref status, ref behavior, ref priority);
         }
 
         protected virtual void Dispose(bool disposing)
