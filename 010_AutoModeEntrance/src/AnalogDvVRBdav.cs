@@ -9,8 +9,6 @@ using System.Collections;
 using Microsoft.Win32;
 using OnimushaUICommon;
 using ImporterWrapper;
-using DiscDetailSettingDLL;
-using ExporterWrapper;
 
 namespace AutoModeEntrance
 {

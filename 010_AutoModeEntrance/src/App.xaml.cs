@@ -32,9 +32,8 @@ namespace AutoModeEntrance
         /// <param name="args">event arguments</param>
         private void EntranceApplication_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs args)
         {
-            // The resource is used directly as a StringLoader, so this depends on that entry being
-            // the loader itself. If it is missing, the next line throws inside the handler.
-            StringLoader stringLoader = Resources["StringLoaderKey"] as StringLoader;
+            // The resource is the data provider declared in App.xaml; its Data is the loader.
+            StringLoader stringLoader = (StringLoader)(Resources["StringLoaderKey"] as System.Windows.Data.ObjectDataProvider).Data;
 
             // args.Handled is never set, so the exception is still treated as unhandled after the
             // message is shown.

@@ -80,6 +80,20 @@ namespace AutoModeEntrance
         private const string HDDCAM = "HDDCam";
         private const string DRIVE = "Drive";
         private const string ILINKCAM = "iLINKCam";
+        private const string ANALOG = "Analog";
+        private const string DLNA = "DLNA";
+
+        //CapturingParameter.xml as VCAutoMode reads it: <PELVOVAN_VPS><AutoMode type="Disc|HDD|iLINK|Analog">
+        private const string XML_ROOT = "PELVOVAN_VPS";
+        private const string XML_AUTOMODE = "AutoMode";
+        private const string XML_NODEPATH = XML_ROOT + "/" + XML_AUTOMODE;
+        private const string XML_TYPE = "type";
+        private const string XML_EXPORTTYPE = "ExportType";
+        private const string DVDVIDEO = "DVDVideo";
+        private const string DVDVR = "DVDVR";
+        private const string BDAV = "BDAV";
+        private const string HDMV = "HDMV";
+        private const string BDJ = "BDJ";
 
         private const string REGISTLASTTYPE = "LastType";
 
@@ -1400,103 +1414,103 @@ namespace AutoModeEntrance
             }
             else if (ExportAnalogRadio.IsChecked == true && ImportHddRadio.IsChecked == true)
             {
-                PassTypeToImportEntrance(ImportType.ANALOG.ToString());
+                PassTypeToImportEntrance(ANALOG);
             }
             else if (ExportDlnaRadio.IsChecked == true && ImportHddRadio.IsChecked == true)
             {
-                PassTypeToImportEntrance(ImportType.DLNA.ToString());
+                PassTypeToImportEntrance(DLNA);
             }
             else if (ExportDvdRadio.IsChecked == true && ImportDvdVideoRadio.IsChecked == true)
             {
                 XmlOperator.XMLPath = xmlFilePathandName;
-                XmlOperator.CreateXML(xmlExplan + ImportType.DRIVE, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.DRIVE.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.DVDVIDEO.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                XmlOperator.CreateXML(xmlExplan + OnimushaModule.Disc, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.Disc.ToString());
+                XmlOperator.AddNode(XML_NODEPATH, XML_EXPORTTYPE, DVDVIDEO);
+                XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                 // The list is not used, and the node text read back is discarded. The XML on disk
                 // is unaffected.
                 List<string> list = new List<string>();
-                XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                XmlOperator.GetNodeText(XML_NODEPATH, XML_EXPORTTYPE);
             }
             else if (ExportDvdRadio.IsChecked == true && ImportDvdVrRadio.IsChecked == true)
             {
                 XmlOperator.XMLPath = xmlFilePathandName;
-                XmlOperator.CreateXML(xmlExplan + ImportType.DRIVE, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.DRIVE.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.DVDVR.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                XmlOperator.CreateXML(xmlExplan + OnimushaModule.Disc, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.Disc.ToString());
+                XmlOperator.AddNode(XML_NODEPATH, XML_EXPORTTYPE, DVDVR);
+                XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                 List<string> list = new List<string>();
-                XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                XmlOperator.GetNodeText(XML_NODEPATH, XML_EXPORTTYPE);
             }
             else if (ExportDvdRadio.IsChecked == true && ImportBdavRadio.IsChecked == true)
             {
                 XmlOperator.XMLPath = xmlFilePathandName;
-                XmlOperator.CreateXML(xmlExplan + ImportType.DRIVE, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.DRIVE.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.BD_AV.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                XmlOperator.CreateXML(xmlExplan + OnimushaModule.Disc, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.Disc.ToString());
+                XmlOperator.AddNode(XML_NODEPATH, XML_EXPORTTYPE, BDAV);
+                XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                 List<string> list = new List<string>();
-                XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                XmlOperator.GetNodeText(XML_NODEPATH, XML_EXPORTTYPE);
             }
             else if (ExportDvdRadio.IsChecked == true && ImportHdmvRadio.IsChecked == true)
             {
                 XmlOperator.XMLPath = xmlFilePathandName;
-                XmlOperator.CreateXML(xmlExplan + ImportType.DRIVE, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.DRIVE.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.BDMV.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                XmlOperator.CreateXML(xmlExplan + OnimushaModule.Disc, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.Disc.ToString());
+                XmlOperator.AddNode(XML_NODEPATH, XML_EXPORTTYPE, HDMV);
+                XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                 List<string> list = new List<string>();
-                XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                XmlOperator.GetNodeText(XML_NODEPATH, XML_EXPORTTYPE);
             }
             else if (ExportDvdRadio.IsChecked == true && ImportBdJavaRadio.IsChecked == true)
             {
                 XmlOperator.XMLPath = xmlFilePathandName;
-                XmlOperator.CreateXML(xmlExplan + ImportType.DRIVE, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.DRIVE.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.BDJ.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                XmlOperator.CreateXML(xmlExplan + OnimushaModule.Disc, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.Disc.ToString());
+                XmlOperator.AddNode(XML_NODEPATH, XML_EXPORTTYPE, BDJ);
+                XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                 List<string> list = new List<string>();
-                XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                XmlOperator.GetNodeText(XML_NODEPATH, XML_EXPORTTYPE);
             }
             if (ExportHddCamRadio.IsChecked == true && ImportDvdVideoRadio.IsChecked == true)
             {
                 XmlOperator.XMLPath = xmlFilePathandName;
-                XmlOperator.CreateXML(xmlExplan + ImportType.HDDCAM, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.HDDCAM.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.DVDVIDEO.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                XmlOperator.CreateXML(xmlExplan + OnimushaModule.HDD, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.HDD.ToString());
+                XmlOperator.AddNode(XML_NODEPATH, XML_EXPORTTYPE, DVDVIDEO);
+                XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                 List<string> list = new List<string>();
-                XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                XmlOperator.GetNodeText(XML_NODEPATH, XML_EXPORTTYPE);
             }
             else if (ExportHddCamRadio.IsChecked == true && ImportDvdVrRadio.IsChecked == true)
             {
                 XmlOperator.XMLPath = xmlFilePathandName;
-                XmlOperator.CreateXML(xmlExplan + ImportType.HDDCAM, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.HDDCAM.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.DVDVR.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                XmlOperator.CreateXML(xmlExplan + OnimushaModule.HDD, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.HDD.ToString());
+                XmlOperator.AddNode(XML_NODEPATH, XML_EXPORTTYPE, DVDVR);
+                XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                 List<string> list = new List<string>();
-                XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                XmlOperator.GetNodeText(XML_NODEPATH, XML_EXPORTTYPE);
             }
             else if (ExportHddCamRadio.IsChecked == true && ImportBdavRadio.IsChecked == true)
             {
                 XmlOperator.XMLPath = xmlFilePathandName;
-                XmlOperator.CreateXML(xmlExplan + ImportType.HDDCAM, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.HDDCAM.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.BD_AV.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                XmlOperator.CreateXML(xmlExplan + OnimushaModule.HDD, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.HDD.ToString());
+                XmlOperator.AddNode(XML_NODEPATH, XML_EXPORTTYPE, BDAV);
+                XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                 List<string> list = new List<string>();
-                XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                XmlOperator.GetNodeText(XML_NODEPATH, XML_EXPORTTYPE);
             }
             else if (ExportHddCamRadio.IsChecked == true && ImportHdmvRadio.IsChecked == true)
             {
                 XmlOperator.XMLPath = xmlFilePathandName;
-                XmlOperator.CreateXML(xmlExplan + ImportType.HDDCAM, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.HDDCAM.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.BDMV.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                XmlOperator.CreateXML(xmlExplan + OnimushaModule.HDD, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.HDD.ToString());
+                XmlOperator.AddNode(XML_NODEPATH, XML_EXPORTTYPE, HDMV);
+                XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                 List<string> list = new List<string>();
-                XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                XmlOperator.GetNodeText(XML_NODEPATH, XML_EXPORTTYPE);
             }
             else if (ExportHddCamRadio.IsChecked == true && ImportBdJavaRadio.IsChecked == true)
             {
                 XmlOperator.XMLPath = xmlFilePathandName;
-                XmlOperator.CreateXML(xmlExplan + ImportType.HDDCAM, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.HDDCAM.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.BDJ.ToString());
-                XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                XmlOperator.CreateXML(xmlExplan + OnimushaModule.HDD, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.HDD.ToString());
+                XmlOperator.AddNode(XML_NODEPATH, XML_EXPORTTYPE, BDJ);
+                XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                 List<string> list = new List<string>();
-                XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                XmlOperator.GetNodeText(XML_NODEPATH, XML_EXPORTTYPE);
             }
 
 
@@ -1509,8 +1523,8 @@ namespace AutoModeEntrance
                 if (ImportDvdVideoRadio.IsChecked == true)
                 {
                     XmlOperator.XMLPath = xmlFilePathandName;
-                    XmlOperator.CreateXML(xmlExplan + ImportType.ILINK, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.ILINK.ToString());
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.DVDVIDEO.ToString());
+                    XmlOperator.CreateXML(xmlExplan + OnimushaModule.iLINK, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.iLINK.ToString());
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingMode.ToString(), DVDVIDEO);
 
                     //add for ATCatureFromHead
                     if (pgLinkVideoBdmvBdj == null)
@@ -1532,19 +1546,19 @@ namespace AutoModeEntrance
                     OPUSNAME = pgLinkVideoBdmvBdj.txtOpusName.Text.ToString().Trim();
                     // 判断菜单类型
                     CategoryID = strGetCategoryIdForDVDVideo;
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.CATUREFROMHEAD.ToString(), CAPTUREFROMHEAD);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OPUSNAME.ToString(), OPUSNAME);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.GETMENUID.ToString(), GETMENUID);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.CATEGORYID.ToString(), CategoryID);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.CaptureFromHeader.ToString(), CAPTUREFROMHEAD);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.OpusInfoTitle.ToString(), OPUSNAME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.MenuThemeID.ToString(), GETMENUID);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.CategoryInfoID.ToString(), CategoryID);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                     List<string> list = new List<string>();
-                    XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                    XmlOperator.GetNodeText(XML_NODEPATH, XmlNodeName.RecordingMode.ToString());
                 }
                 else if (ImportDvdVrRadio.IsChecked == true)
                 {
                     XmlOperator.XMLPath = xmlFilePathandName;
-                    XmlOperator.CreateXML(xmlExplan + ImportType.ILINK, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.ILINK.ToString());
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.DVDVR.ToString());
+                    XmlOperator.CreateXML(xmlExplan + OnimushaModule.iLINK, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.iLINK.ToString());
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingMode.ToString(), DVDVR);
 
                     //add for ATCatureFromHead
                     if (pgLinkDvVRBdav == null)
@@ -1563,20 +1577,20 @@ namespace AutoModeEntrance
 
                     //获取OpusName
                     OPUSNAME = pgLinkDvVRBdav.txtOpusName.Text.ToString().Trim();
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.CATUREFROMHEAD.ToString(), CAPTUREFROMHEAD);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OPUSNAME.ToString(), OPUSNAME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.CaptureFromHeader.ToString(), CAPTUREFROMHEAD);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.OpusInfoTitle.ToString(), OPUSNAME);
                     // Backup formats have no menu, so the menu ID is written empty and no category
                     // ID is written.
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.GETMENUID.ToString(), "");
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.MenuThemeID.ToString(), "");
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                     List<string> list = new List<string>();
-                    XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                    XmlOperator.GetNodeText(XML_NODEPATH, XmlNodeName.RecordingMode.ToString());
                 }
                 else if (ImportBdavRadio.IsChecked == true)
                 {
                     XmlOperator.XMLPath = xmlFilePathandName;
-                    XmlOperator.CreateXML(xmlExplan + ImportType.ILINK, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.ILINK.ToString());
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.BD_AV.ToString());
+                    XmlOperator.CreateXML(xmlExplan + OnimushaModule.iLINK, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.iLINK.ToString());
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingMode.ToString(), BDAV);
 
                     //add for ATCatureFromHead
                     if (pgLinkDvVRBdav == null)
@@ -1595,18 +1609,18 @@ namespace AutoModeEntrance
 
                     //获取OpusName
                     OPUSNAME = pgLinkDvVRBdav.txtOpusName.Text.ToString().Trim();
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.CATUREFROMHEAD.ToString(), CAPTUREFROMHEAD);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OPUSNAME.ToString(), OPUSNAME);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.GETMENUID.ToString(), "");
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.CaptureFromHeader.ToString(), CAPTUREFROMHEAD);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.OpusInfoTitle.ToString(), OPUSNAME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.MenuThemeID.ToString(), "");
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                     List<string> list = new List<string>();
-                    XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                    XmlOperator.GetNodeText(XML_NODEPATH, XmlNodeName.RecordingMode.ToString());
                 }
                 else if (ImportHdmvRadio.IsChecked == true)
                 {
                     XmlOperator.XMLPath = xmlFilePathandName;
-                    XmlOperator.CreateXML(xmlExplan + ImportType.ILINK, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.ILINK.ToString());
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.BDMV.ToString());
+                    XmlOperator.CreateXML(xmlExplan + OnimushaModule.iLINK, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.iLINK.ToString());
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingMode.ToString(), HDMV);
 
                     //add for ATCatureFromHead
                     if (pgLinkVideoBdmvBdj == null)
@@ -1627,19 +1641,19 @@ namespace AutoModeEntrance
                     CategoryID = strGetCategoryIdForHDMV; 
                     //获取OpusName
                     OPUSNAME = pgLinkVideoBdmvBdj.txtOpusName.Text.ToString().Trim();
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.CATUREFROMHEAD.ToString(), CAPTUREFROMHEAD);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OPUSNAME.ToString(), OPUSNAME);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.GETMENUID.ToString(), GETMENUID);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.CATEGORYID.ToString(), CategoryID);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.CaptureFromHeader.ToString(), CAPTUREFROMHEAD);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.OpusInfoTitle.ToString(), OPUSNAME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.MenuThemeID.ToString(), GETMENUID);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.CategoryInfoID.ToString(), CategoryID);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                     List<string> list = new List<string>();
-                    XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                    XmlOperator.GetNodeText(XML_NODEPATH, XmlNodeName.RecordingMode.ToString());
                 }
                 else if (ImportBdJavaRadio.IsChecked == true)
                 {
                     XmlOperator.XMLPath = xmlFilePathandName;
-                    XmlOperator.CreateXML(xmlExplan + ImportType.ILINK, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.ILINK.ToString());
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.BDJ.ToString());
+                    XmlOperator.CreateXML(xmlExplan + OnimushaModule.iLINK, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.iLINK.ToString());
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingMode.ToString(), BDJ);
 
                     //add for ATCatureFromHead
                     if (pgLinkVideoBdmvBdj == null)
@@ -1660,13 +1674,13 @@ namespace AutoModeEntrance
                     CategoryID = strGetCategoryIdForBDJ;
                     //获取OpusName
                     OPUSNAME = pgLinkVideoBdmvBdj.txtOpusName.Text.ToString().Trim();
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.CATUREFROMHEAD.ToString(), CAPTUREFROMHEAD);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OPUSNAME.ToString(), OPUSNAME);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.GETMENUID.ToString(), GETMENUID);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.CATEGORYID.ToString(), CategoryID);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.CaptureFromHeader.ToString(), CAPTUREFROMHEAD);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.OpusInfoTitle.ToString(), OPUSNAME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.MenuThemeID.ToString(), GETMENUID);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.CategoryInfoID.ToString(), CategoryID);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                     List<string> list = new List<string>();
-                    XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                    XmlOperator.GetNodeText(XML_NODEPATH, XmlNodeName.RecordingMode.ToString());
                 }
             }
 
@@ -1677,8 +1691,8 @@ namespace AutoModeEntrance
                 if (ImportDvdVideoRadio.IsChecked == true)
                 {
                     XmlOperator.XMLPath = xmlFilePathandName;
-                    XmlOperator.CreateXML(xmlExplan + ImportType.ANALOG, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.ANALOG.ToString());
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.DVDVIDEO.ToString());
+                    XmlOperator.CreateXML(xmlExplan + OnimushaModule.Analog, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.Analog.ToString());
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingMode.ToString(), DVDVIDEO);
 
                     //add for ATCatureFromHead
                     if (pgAnalogVideoBdmvBdj == null)
@@ -1692,20 +1706,20 @@ namespace AutoModeEntrance
                     INPUTTYPE = pgAnalogVideoBdmvBdj.cbInputType.SelectedIndex.ToString();
                     //判断菜单类型
                     CategoryID = strGetCategoryIdForDVDVideo;
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.ANALOGCAPTURINGTIME.ToString(), SETCAPTURINGTIME);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.INPUTTYPE.ToString(), INPUTTYPE);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OPUSNAME.ToString(), OPUSNAME);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.GETMENUID.ToString(), GETMENUID);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.CATEGORYID.ToString(), CategoryID);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingDuration.ToString(), SETCAPTURINGTIME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.InputIndex.ToString(), INPUTTYPE);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.OpusInfoTitle.ToString(), OPUSNAME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.MenuThemeID.ToString(), GETMENUID);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.CategoryInfoID.ToString(), CategoryID);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                     List<string> list = new List<string>();
-                    XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                    XmlOperator.GetNodeText(XML_NODEPATH, XmlNodeName.RecordingMode.ToString());
                 }
                 else if (ImportDvdVrRadio.IsChecked == true)
                 {
                     XmlOperator.XMLPath = xmlFilePathandName;
-                    XmlOperator.CreateXML(xmlExplan + ImportType.ANALOG, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.ANALOG.ToString());
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.DVDVR.ToString());
+                    XmlOperator.CreateXML(xmlExplan + OnimushaModule.Analog, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.Analog.ToString());
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingMode.ToString(), DVDVR);
 
                     //add for ATCatureFromHead
                     if (pgAnalogDvVRBdav == null)
@@ -1717,20 +1731,20 @@ namespace AutoModeEntrance
 
                     //填写OpusName
                     OPUSNAME = pgAnalogDvVRBdav.txtOpusName.Text.ToString().Trim();
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.ANALOGCAPTURINGTIME.ToString(), SETCAPTURINGTIME);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.INPUTTYPE.ToString(), INPUTTYPE);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OPUSNAME.ToString(), OPUSNAME);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.GETMENUID.ToString(), "");
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingDuration.ToString(), SETCAPTURINGTIME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.InputIndex.ToString(), INPUTTYPE);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.OpusInfoTitle.ToString(), OPUSNAME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.MenuThemeID.ToString(), "");
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                     List<string> list = new List<string>();
-                    XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                    XmlOperator.GetNodeText(XML_NODEPATH, XmlNodeName.RecordingMode.ToString());
                 }
 
                 else if (ImportBdavRadio.IsChecked == true)
                 {
                     XmlOperator.XMLPath = xmlFilePathandName;
-                    XmlOperator.CreateXML(xmlExplan + ImportType.ANALOG, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.ANALOG.ToString());
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.BD_AV.ToString());
+                    XmlOperator.CreateXML(xmlExplan + OnimushaModule.Analog, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.Analog.ToString());
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingMode.ToString(), BDAV);
 
                     //add for ATCatureFromHead
                     if (pgAnalogDvVRBdav == null)
@@ -1742,20 +1756,20 @@ namespace AutoModeEntrance
 
                     //填写OpusName
                     OPUSNAME = pgAnalogDvVRBdav.txtOpusName.Text.ToString().Trim();
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.ANALOGCAPTURINGTIME.ToString(), SETCAPTURINGTIME);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.INPUTTYPE.ToString(), INPUTTYPE);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OPUSNAME.ToString(), OPUSNAME);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.GETMENUID.ToString(), "");
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingDuration.ToString(), SETCAPTURINGTIME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.InputIndex.ToString(), INPUTTYPE);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.OpusInfoTitle.ToString(), OPUSNAME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.MenuThemeID.ToString(), "");
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                     List<string> list = new List<string>();
-                    XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                    XmlOperator.GetNodeText(XML_NODEPATH, XmlNodeName.RecordingMode.ToString());
                 }
 
                 else if (ImportHdmvRadio.IsChecked == true)
                 {
                     XmlOperator.XMLPath = xmlFilePathandName;
-                    XmlOperator.CreateXML(xmlExplan + ImportType.ANALOG, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.ANALOG.ToString());
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.BDMV.ToString());
+                    XmlOperator.CreateXML(xmlExplan + OnimushaModule.Analog, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.Analog.ToString());
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingMode.ToString(), HDMV);
 
                     //add for ATCatureFromHead
                     if (pgAnalogVideoBdmvBdj == null)
@@ -1768,21 +1782,21 @@ namespace AutoModeEntrance
                     //填写OpusName
                     OPUSNAME = pgAnalogVideoBdmvBdj.txtOpusName.Text.ToString().Trim();
                     INPUTTYPE = pgAnalogVideoBdmvBdj.cbInputType.SelectedIndex.ToString();
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.ANALOGCAPTURINGTIME.ToString(), SETCAPTURINGTIME);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.INPUTTYPE.ToString(), INPUTTYPE);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OPUSNAME.ToString(), OPUSNAME);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.GETMENUID.ToString(), GETMENUID);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.CATEGORYID.ToString(), CategoryID);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingDuration.ToString(), SETCAPTURINGTIME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.InputIndex.ToString(), INPUTTYPE);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.OpusInfoTitle.ToString(), OPUSNAME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.MenuThemeID.ToString(), GETMENUID);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.CategoryInfoID.ToString(), CategoryID);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                     List<string> list = new List<string>();
-                    XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                    XmlOperator.GetNodeText(XML_NODEPATH, XmlNodeName.RecordingMode.ToString());
                 }
 
                 else if (ImportBdJavaRadio.IsChecked == true)
                 {
                     XmlOperator.XMLPath = xmlFilePathandName;
-                    XmlOperator.CreateXML(xmlExplan + ImportType.ANALOG, XmlNodeName.INPUT.ToString(), XmlNodeName.PARAMS.ToString(), XmlNodeName.CNT.ToString(), ImportType.ANALOG.ToString());
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString(), ExportType.BDJ.ToString());
+                    XmlOperator.CreateXML(xmlExplan + OnimushaModule.Analog, XML_ROOT, XML_AUTOMODE, XML_TYPE, OnimushaModule.Analog.ToString());
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingMode.ToString(), BDJ);
 
                     //add for ATCatureFromHead
                     if (pgAnalogVideoBdmvBdj == null)
@@ -1795,14 +1809,14 @@ namespace AutoModeEntrance
                     //填写OpusName
                     OPUSNAME = pgAnalogVideoBdmvBdj.txtOpusName.Text.ToString().Trim();
                     INPUTTYPE = pgAnalogVideoBdmvBdj.cbInputType.SelectedIndex.ToString();
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.ANALOGCAPTURINGTIME.ToString(), SETCAPTURINGTIME);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.INPUTTYPE.ToString(), INPUTTYPE);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OPUSNAME.ToString(), OPUSNAME);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.GETMENUID.ToString(), GETMENUID);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.CATEGORYID.ToString(), CategoryID);
-                    XmlOperator.AddNode(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.RecordingDuration.ToString(), SETCAPTURINGTIME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.InputIndex.ToString(), INPUTTYPE);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.OpusInfoTitle.ToString(), OPUSNAME);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.MenuThemeID.ToString(), GETMENUID);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.CategoryInfoID.ToString(), CategoryID);
+                    XmlOperator.AddNode(XML_NODEPATH, XmlNodeName.TEMUJIN_DETAILSETTING_EXITCODE.ToString(), Temu_DetailSettingExitCode);
                     List<string> list = new List<string>();
-                    XmlOperator.GetNodeText(XmlNodeName.INPUT.ToString() + "/" + XmlNodeName.PARAMS.ToString(), XmlNodeName.OUTID.ToString());
+                    XmlOperator.GetNodeText(XML_NODEPATH, XmlNodeName.RecordingMode.ToString());
                 }
             }
         }
@@ -3682,6 +3696,7 @@ namespace AutoModeEntrance
         {
             try
             {
+                Temu_DetailSettingExitCode = e.ProcessExitCode.ToString();
                 switch (e.ProcessExitCode)
                 {
                     case 0:

@@ -115,7 +115,7 @@ namespace AutoModeEntrance
                     CSonyCheckWrapper csc = new CSonyCheckWrapper();
                     if (!csc.Check())
                     {
-                        MessageBox.Show(MessageBoxManager.OMK_NOT_VAIO, MessageBoxManager.OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show(MessageBoxManager.OMK_NOT_PELVOVAN, MessageBoxManager.OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
                         Application.Current.Shutdown();
                         return false;
                     }
