@@ -57,16 +57,16 @@ namespace Exporter
                 switch (langType)
                 {
                     case UICommon.LanguageType.op:                 type = ExporterWrapper.DiscLangType.op_DiscLangType                   ;break;
-                    case UICommon.LanguageType.EN_UK:              type = ExporterWrapper.DiscLangType.EN_UK_DiscLangType                ;break;
-                    case UICommon.LanguageType.ES_Castle:          type = ExporterWrapper.DiscLangType.ES_Castle_DiscLangType            ;break;
+                    case UICommon.LanguageType.ENGLISH:              type = ExporterWrapper.DiscLangType.EN_UK_DiscLangType                ;break;
+                    case UICommon.LanguageType.SPANISH:          type = ExporterWrapper.DiscLangType.ES_Castle_DiscLangType            ;break;
                     case UICommon.LanguageType.NL_Netherlands:     type = ExporterWrapper.DiscLangType.NL_Netherlands_DiscLangType       ;break;
-                    case UICommon.LanguageType.EN_US:              type = ExporterWrapper.DiscLangType.EN_US_DiscLangType                ;break;
+                    case UICommon.LanguageType.AMERICA:              type = ExporterWrapper.DiscLangType.EN_US_DiscLangType                ;break;
                     case UICommon.LanguageType.FR_CN:              type = ExporterWrapper.DiscLangType.FR_CN_DiscLangType                ;break;
-                    case UICommon.LanguageType.DE_West:            type = ExporterWrapper.DiscLangType.DE_West_DiscLangType              ;break;
-                    case UICommon.LanguageType.IT_IN:              type = ExporterWrapper.DiscLangType.IT_IN_DiscLangType                ;break;
+                    case UICommon.LanguageType.GERMAN:            type = ExporterWrapper.DiscLangType.DE_West_DiscLangType              ;break;
+                    case UICommon.LanguageType.ITALIAN:              type = ExporterWrapper.DiscLangType.IT_IN_DiscLangType                ;break;
                     case UICommon.LanguageType.ES_Zone:            type = ExporterWrapper.DiscLangType.ES_Zone_DiscLangType              ;break;
                     case UICommon.LanguageType.SE_Sweden:          type = ExporterWrapper.DiscLangType.SE_Sweden_DiscLangType            ;break;
-                    case UICommon.LanguageType.FR_Union:           type = ExporterWrapper.DiscLangType.FR_Union_DiscLangType             ;break;
+                    case UICommon.LanguageType.FRENCH:           type = ExporterWrapper.DiscLangType.FR_Union_DiscLangType             ;break;
                 }
             }
             catch
