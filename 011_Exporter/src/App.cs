@@ -20,7 +20,6 @@ using Exporter.Properties;
 using ExporterWrapper;
 using OnimushaUICommon;
 
-using UICommon;
 using CommonWrapper;
 
 namespace Exporter

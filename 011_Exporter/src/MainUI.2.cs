@@ -12,16 +12,12 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Resources;
 using Microsoft.VisualBasic.FileIO;
 using OnimushaUICommon;
-using OnimushaUIOption;
 using System.Windows.Interop;
-using UICommon;
 using Exporter.MainUIUitility;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using Exporter.Properties;
 using Exporter.MainUICollection;
-using VistaFileOpenDialog;
-using Exporter.ThumbnailListItem;
 
 namespace Exporter
 {
@@ -157,16 +153,16 @@ namespace Exporter
             // Synchronized accessors lock the instance for each add or remove, so subscriptions
             // from worker threads do not lose handlers. Raising the event takes no such lock.
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { d += value; }
+            add { m_exporterEventHandler += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { d -= value; }
+            remove { m_exporterEventHandler -= value; }
         }
         protected virtual void onSelectChange(ExporterEventArgs e)
         {
             // The delegate is copied into a local before the null check. An unsubscribe on another
             // thread between the check and the call then cannot leave a null delegate to invoke.
             // The same pattern is used by the other raise methods below.
-            ExporterEventHandler handler = d;
+            ExporterEventHandler handler = m_exporterEventHandler;
             if (handler != null)
             {
                 handler(this, e);
@@ -194,14 +190,14 @@ namespace Exporter
         public event AspectRatioChangeEventHandler AspectRatioChangeEvent
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { g += value; }
+            add { m_aspectRatioChangeHandler += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { g -= value; }
+            remove { m_aspectRatioChangeHandler -= value; }
         }
 
         protected virtual void OnAspectRatioChange(AspectRatioChangeEventArgs e)
         {
-            AspectRatioChangeEventHandler handler = g;
+            AspectRatioChangeEventHandler handler = m_aspectRatioChangeHandler;
             if (handler != null)
             {
                 handler(this, e);
@@ -251,14 +247,14 @@ namespace Exporter
         public event ExproterMaterialHandler exporterMaterial
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { h += value; }
+            add { m_exporterMaterialHandler += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { h -= value; }
+            remove { m_exporterMaterialHandler -= value; }
         }
 
         protected virtual void onMaterialChange(ExporterMatrialEventArgs e)
         {
-            ExproterMaterialHandler handler = h;
+            ExproterMaterialHandler handler = m_exporterMaterialHandler;
             if (handler != null)
             {
                 handler(this, e);
@@ -281,14 +277,14 @@ namespace Exporter
         public event ExportButtonEnableHandlder ExportButtonEnable
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { i += value; }
+            add { m_exportButtonEnableHandler += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { i -= value; }
+            remove { m_exportButtonEnableHandler -= value; }
         }
 
         protected virtual void SetExportButtonEnable(ExportButtonEnableEventArgs e)
         {
-            ExportButtonEnableHandlder handler = i;
+            ExportButtonEnableHandlder handler = m_exportButtonEnableHandler;
             if (handler != null)
             {
                 handler(this, e);
@@ -312,13 +308,13 @@ namespace Exporter
         public event DriverChangeHandler driverChange
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { j += value; }
+            add { m_driverChangeHandler += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { j -= value; }
+            remove { m_driverChangeHandler -= value; }
         }
         protected virtual void OnDriverChange(EventArgs e)
         {
-            DriverChangeHandler handler = j;
+            DriverChangeHandler handler = m_driverChangeHandler;
             if (handler != null)
             {
                 handler(this, e);
@@ -351,8 +347,8 @@ namespace Exporter
                 
         /// <summary>
         /// The constructor is private so that only GetMainUI creates the window.
-        /// InitializeComponent must run before the VideoCollection handler is attached, because the
-        /// named element does not exist until the markup is loaded.
+        /// InitializeLayout must run before the VideoCollection handler is attached, because the
+        /// named elements do not exist until the window is built.
         /// </summary>
         private MainUI()
         {
@@ -360,7 +356,7 @@ namespace Exporter
 
             //register string resource
             stringLoader = (StringLoader)(Application.Current.Resources["StringLoaderKey"] as ObjectDataProvider).Data;
-            InitializeComponent();
+            InitializeLayout();
             VideoCollection.Maximumed += new MainUICollection.MaximumedEventHandler(VideoCollection_Maximumed);
             InitRegister();
             // Each disc export UI is given this window in its constructor, so the window's fields
@@ -549,7 +545,7 @@ namespace Exporter
                 SetOutputType(ref outputType);
             }
 
-            bool isHardEncode = OnimushaUICommon.OnimushaOptions.IsTsubakiBoardInstalled();
+            bool isHardEncode = IExporterUtilityToolWrapper.HasTsubakiBoardInstalled();
             if (isHardEncode)
             {
                 hardEncode.Visibility = Visibility.Visible;
@@ -642,12 +638,12 @@ namespace Exporter
                 DiscMenuItemLoad(fileType);
                 switch (fileType)
                 {
-                    // Only the DVD-VR and "4" selections are written back to the registry here.
+                    // Only the DVD-VR and BDAV selections are written back to the registry here.
                     // The other types are loaded into the menu without being persisted.
                     case DISCTYPE_DVCVR:
                         RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DiscType,DISCTYPE, "1");
                         break;
-                    case "4":
+                    case DISCTYPE_BDAV:
                         RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DiscType, DISCTYPE, "4");
                         break;
                 }
@@ -1062,11 +1058,11 @@ namespace Exporter
         /// </summary>
         private void ClearEventHandler()
         {
-            d = null;
-            g = null;
-            h = null;
-            i = null;
-            j = null;
+            m_exporterEventHandler = null;
+            m_aspectRatioChangeHandler = null;
+            m_exporterMaterialHandler = null;
+            m_exportButtonEnableHandler = null;
+            m_driverChangeHandler = null;
         }
         #endregion
     }

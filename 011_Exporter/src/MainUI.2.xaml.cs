@@ -10,14 +10,12 @@ using System.IO;
 using ExporterWrapper;
 using OnimushaUICommon;
 using DiscDetailSettingDLL;
-using VistaFileOpenDialog;
 using FolderSelector;
 using Microsoft.VisualBasic.Devices;
 using System.Windows.Threading;
 using Exporter.MainUIUitility;
 using System.Threading;
 using EditorDll;
-using Exporter.SPUtility;
 using MessageBox = OnimushaUICommon.MessageBox;
 
 namespace Exporter

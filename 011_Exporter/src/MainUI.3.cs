@@ -5,13 +5,10 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using VisualProject.Editor;
-using VisualProject.Model;
 using ExporterWrapper;
 using System.Collections;
 using System.Threading;
 
-using UICommon;
 using System.Windows.Threading;
 using Exporter.MainUIUitility;
 #endregion

@@ -7,22 +7,15 @@ using Microsoft.VisualBasic;
 
 using ExporterWrapper;
 using DiscDetailSettingDLL;
-using MyTuneBrand;
-using ManagerLib;
-using ServiceInfoManager;
-using VMStorydll;
-using VMStoryData;
 
 
 
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
-using Common_CD_info;
 using System.Runtime.Serialization.Formatters.Binary;
 
 
 using EditorDll;
-using DiscDetailSettingDLL.Setting;
 
 using System.Text;
 using CommonWrapper;
@@ -32,7 +25,6 @@ using OutPutItem = Exporter.MainUIUitility.OutPutItem;
 using SpecialFeatures = Exporter.MainUIUitility.SpecialFeatures;
 
 // VistaFileOpenDialog
-using VistaFileOpenDialog;
 
 
 
@@ -41,7 +33,7 @@ namespace Exporter
 	/// <summary>
 	/// UI‚Ìê‰—pƒNƒ‰ƒX
 	/// </summary>
-	public partial class MainUI : System.Windows.Window, IMemoryStickMgrCallbackRef, IDeviceChangeNotifyRef, System.Windows.Forms.IWin32Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+	public partial class MainUI : System.Windows.Window, IMemoryStickMgrCallbackRef, IDeviceChangeNotifyRef, System.Windows.Forms.IWin32Window
 	{
 
 		#region "DPE—p"

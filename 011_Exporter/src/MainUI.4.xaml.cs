@@ -18,24 +18,12 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using System.Security;
 using OnimushaUICommon;
-using StringLoader;
 using EditorDll;
 using DiscDetailSettingDLL;
-using WindowsFormsHelper;
-using DiscBurning;
-using DriveInformationDetector;
 using ExporterWrapper;
-using Exporter.ParameterXml;
-using UIMediaManagerFactory;
-using TimeLineEX;
-using UpConvert;
-using UICommon;
 using Exporter.MainUIUitility;
 using Exporter.MainUICollection;
-using DiscCapacityUtility;
-using FlashStoryDll;
 using Exporter.FileExportCollections;
-using VMStorydll;
 using System.Xml;
 
 namespace Exporter

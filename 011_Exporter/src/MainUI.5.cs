@@ -13,8 +13,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using System.Xml;
 using ExporterWrapper;
-using VistaFileOpenDialog;
-using XSettingControls;
 using CommonWrapper;
 
 #endregion

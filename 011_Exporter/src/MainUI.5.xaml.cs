@@ -10,12 +10,8 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 using System.Xml;
 using DiscDetailSettingDLL;
-using EditorCtrl;
 using ExporterWrapper;
 using OnimushaUICommon;
-using VMStory;
-using Vp = VistaFileOpenDialog.VistaFileOpenDialog;
-using Ss = FolderSelector.FolderSelector;
 
 namespace Exporter {
     /// <summary>

@@ -10,8 +10,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Threading;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
-using VersaoWrapperMethods;
-using FileExport;
 using ExporterWrapper;
 using System.Collections;
 using Exporter.FileExportCollections;

@@ -108,17 +108,17 @@ namespace Exporter
         {
             // This is a one-shot step. A pending sort is copied into the combo box once, then
             // reset to Nochange so later refreshes don't override the user's choice. Name selects
-            // entry 1, and any other pending sort selects entry 0.
+            // entry 0, and any other pending sort selects entry 1, as in On_Sort.
             if (m_iSort != PhotoSort.Nochange)
             {
-                if (m_iSort == PhotoSort.Name)
+                if (m_iSort == PhotoSort.Byname)
                 {
-                    this.cboArrange.SelectedIndex = 1;
+                    this.cboArrange.SelectedIndex = 0;
                     this.m_iSort = PhotoSort.Nochange;
                 }
                 else
                 {
-                    this.cboArrange.SelectedIndex = 0;
+                    this.cboArrange.SelectedIndex = 1;
                     this.m_iSort = PhotoSort.Nochange;
                 }
             }

@@ -257,7 +257,7 @@ namespace Exporter
                         {
                             for (int i = 0; i < VideoCollection.ErrorCollection.Count; i++)
                             {
-                                multiableErrorlist.Add((FileExportItem)VideoCollection.ErrorCollection[i]);
+                                multiableErrorlist.Add((FileExporterInfo)VideoCollection.ErrorCollection[i]);
                             }
 
                         }
@@ -652,7 +652,7 @@ namespace Exporter
                     {
                         for (int i = 0; i < VideoCollection.ErrorCollection.Count; i++)
                         {
-                            fileExporterCollection.Add((FileExportItem)VideoCollection.ErrorCollection[i]);
+                            fileExporterCollection.Add((FileExporterInfo)VideoCollection.ErrorCollection[i]);
                         }
                     }
 

@@ -1,6 +1,9 @@
 using System;
 using System.Windows.Controls;
 using System.Windows.Shapes;
+using System.Windows.Media;
+using System.Windows.Data;
+using System.Windows.Controls.Primitives;
 using System.IO;
 using System.Threading;
 using System.Windows.Input;
@@ -9,14 +12,10 @@ using Microsoft.Win32;
 using System.Windows.Media.Animation;
 using System.Resources;
 using Exporter.MainUICollection;
-using Exporter.ConfigManager;
 using ExporterWrapper;
 using Exporter.FileExportCollections;
 using Exporter.MainUIUitility;
-using Exporter.ExporterLogFile;
 using System.Windows.Shell;
-using Exporter.FileExportCollections.DlgtEventArgsBuilder;
-using LanguManage = EDSDK.LocalManager.LanguageManager;
 namespace Exporter
 {
     /// <summary>
@@ -53,6 +52,108 @@ namespace Exporter
         /// </summary>
         public static ReaderWriterLock rwlock = new System.Threading.ReaderWriterLock();
 
+        #endregion
+
+        #region 界面元素
+        // The elements InitializeLayout builds, internal as named XAML elements are; Right_Grid is also
+        // read by the disc pages.
+        internal BeginStoryboard _OnLoaded;
+        internal Grid DocumentRoot;
+        internal Menu m_Menu;
+        internal MenuItem menuNewProjectFile;
+        internal MenuItem menuOpenProjectFile;
+        internal MenuItem menuSave;
+        internal MenuItem menuSaveas;
+        internal MenuItem menuFileAdd;
+        internal MenuItem menuOutPut;
+        internal MenuItem menuPreview;
+        internal MenuItem menuProperty;
+        internal MenuItem menuNTSC;
+        internal MenuItem menuPAL;
+        internal MenuItem menuDiscSetting;
+        internal MenuItem hardEncode;
+        internal MenuItem menuEdit;
+        internal MenuItem menuArrowUP;
+        internal MenuItem menuArrowDown;
+        internal MenuItem menuDelete;
+        internal MenuItem menuSelectAll;
+        internal MenuItem menuDisc;
+        internal MenuItem DVDVIDEO;
+        internal MenuItem DVDVR;
+        internal MenuItem BDJAVA;
+        internal MenuItem BDMV;
+        internal MenuItem BD;
+        internal Separator CtoD;
+        internal MenuItem CLICKTODVD;
+        internal MenuItem menuFile;
+        internal MenuItem MPEG1;
+        internal MenuItem MPEG2;
+        internal MenuItem MPEG4;
+        internal MenuItem DVAVI;
+        internal MenuItem MICROMV;
+        internal MenuItem HDV;
+        internal MenuItem AVCHD;
+        internal Separator DVSEP;
+        internal MenuItem DVGATE;
+        internal MenuItem menuDevice;
+        internal MenuItem PSP;
+        internal MenuItem MEMORYSTICK;
+        internal MenuItem MYLO;
+        internal MenuItem mnuShowHelpFile;
+        internal MenuItem mnuShowAbout;
+        internal Grid Right_Grid;
+        internal Rectangle Part_Line1;
+        internal Grid Dialogues_will_fit_here;
+        internal System.Windows.Controls.Frame displayFrame;
+        internal Rectangle Highlight1;
+        internal Grid Type;
+        internal Rectangle Highlight;
+        internal Separator Separator;
+        internal Grid Grid;
+        internal TextBlock Type1;
+        internal ComboBox CboOutPutType;
+        internal StackPanel StackPanel;
+        internal System.Windows.Controls.Primitives.ToggleButton btnDisc;
+        internal System.Windows.Controls.Primitives.ToggleButton btnFile;
+        internal System.Windows.Controls.Primitives.ToggleButton btnDevice_Media;
+        internal Grid Left_Grid;
+        internal Grid Movies;
+        internal Rectangle Part_Line;
+        internal Grid Movie_Menu;
+        internal Rectangle Menu_Grade_2;
+        internal Rectangle Menu_Line;
+        internal Rectangle Menu_Grade;
+        internal TextBlock Movie;
+        internal StackPanel Buttons_Stack;
+        internal Label Animation;
+        internal Button btnVideoDelete;
+        internal System.Windows.Controls.Image icon_delete_png;
+        internal Button btnVideoPlay;
+        internal System.Windows.Controls.Image icon_ctrl_play_png;
+        internal Button btnVideoEdit;
+        internal TextBlock txtblkVideoAdd;
+        internal DragDropScrollViewer MovieScrollViewer;
+        internal ListView VideoListView;
+        internal GridSplitter GridSplitter;
+        internal Grid Images;
+        internal Rectangle PhotoDisable;
+        internal Grid Images_Menu;
+        internal Rectangle Menu_Grade1_2;
+        internal Rectangle Menu_Line1;
+        internal Rectangle Menu_Grade1;
+        internal TextBlock Image;
+        internal StackPanel Buttons_Stack2;
+        internal Button btnThumnailDelete;
+        internal System.Windows.Controls.Image icon_delete_png1;
+        internal ComboBox cboArrange;
+        internal ComboBoxItem cboItemMAX;
+        internal Rectangle PartLine2;
+        internal TextBlock txtblkImageAdd;
+        internal ScrollViewer ImageScrollViewer;
+        internal ListView PhotoListView;
+        internal Rectangle Frame;
+        internal TextBlock TextBlock;
+        internal Button btnAdd;
         #endregion
 
         #region 事件
@@ -128,6 +229,40 @@ namespace Exporter
         }
 
         /// <summary>
+        /// The selected output page, as kept in m_OutPutSelectedIndex: the values are the
+        /// *EXPORTISSELECTED constants.
+        /// </summary>
+        public enum OutputType
+        {
+            File_MPEG1 = MPEG1EXPORTISSELECTED,
+            File_MPEG2 = MPEG2EXPORTISSELECTED,
+            File_MPEG4 = MPEG4EXPORTISSELECTED,
+            File_DVAVI = DVAVIEXPORTISSELECTED,
+            File_MicroMV = MICROMVEXPORTISSELECTED,
+            File_HDV = HDVEXPORTISSELECTED,
+            File_AVCHD = AVCHDEXPORTISSELECTED,
+            File_DVGATE = DVGATEEXPORTISSELECTED,
+            File_MPEG2Default = MPEG2DEFAULTEXPORTISSELECTED,
+            Ms_PSP = PSPEXPORTISSELECTED,
+            Ms_MSD = MSDEXPORTISSELECTED,
+            Disc_ClickToDVD = ClickTODVDUIEXPORTISSELECTED,
+            Disc_BDMV = BDMVEXPORTISSELECTED,
+            Disc_BDAV = BDAVEXPORTISSELECTED,
+            Disc_VR = VREXPORTISSELECTED,
+            Disc_Video = VIDEOEXPORTISSELECTED,
+            Disc_BDJ = BDJEXPORTISSELECTED,
+            Ms_MYLO = MYLOEXPORTISSELECTED,
+        }
+
+        /// <summary>
+        /// Results of the disc-engine calls that the export pages compare with.
+        /// </summary>
+        public enum Ret_Code
+        {
+            RET_DRIVE_INACCESSIBLE = (int)AuthoringServerResult.ResultErrorDriveNotFound,
+        }
+
+        /// <summary>
         /// Both values are fixed at construction. The array is stored and returned as given, not
         /// copied, so a caller can still change its elements; null is accepted without a check.
         /// </summary>
@@ -168,7 +303,6 @@ namespace Exporter
 
         //通知系统盘符变化自定义事件委托声明
         public new delegate void DriverChangeHandler(object sender, EventArgs e);
-        public delegate void delegateGetDriverList(object sender, EventArgs e);
         
         //光盘操作时的委托声明
         private delegate void DelDiskInsert(sbyte driver);
@@ -178,7 +312,6 @@ namespace Exporter
         private delegate void DelEject();
         private delegate void DelSetMetadata();
         private delegate void UpdateInitialDiscExporterWrapperAgain();
-        private delegate void UpdateSetDiscRushMark();
 
         //委托如下，因所有的消息体窗体都是在异步线程中信号被唤醒所以需要异步显示
 
@@ -258,70 +391,74 @@ namespace Exporter
             m_Menu = new Menu();
 
             MenuItem fileMenu = new MenuItem();
+            fileMenu.Header = "_File";
             m_Menu.Items.Add(fileMenu);
-            menuNewProjectFile = NewMenuItem(fileMenu, OnNewProjectFile);
-            menuOpenProjectFile = NewMenuItem(fileMenu, OnFileOpen);
-            menuSave = NewMenuItem(fileMenu, OnFileSave);
-            menuSaveas = NewMenuItem(fileMenu, OnFileSaveAs);
-            menuFileAdd = NewMenuItem(fileMenu, OnFileAdd);
-            menuOutPut = NewMenuItem(fileMenu, OnOutputStart);
-            menuPreview = NewMenuItem(fileMenu, OnPreview);
-            menuProperty = NewMenuItem(fileMenu, OnPropertyView);
-            menuNTSC = NewMenuItem(fileMenu, OnMessageNTSC);
-            menuPAL = NewMenuItem(fileMenu, OnMessagePAL);
+            menuNewProjectFile = NewMenuItem(fileMenu, OnNewProjectFile, "_New Project");
+            menuOpenProjectFile = NewMenuItem(fileMenu, OnFileOpen, "_Open Project...");
+            menuSave = NewMenuItem(fileMenu, OnFileSave, "_Save Project");
+            menuSaveas = NewMenuItem(fileMenu, OnFileSaveAs, "Save Project _As...");
+            menuFileAdd = NewMenuItem(fileMenu, OnFileAdd, "_Add Files...");
+            menuOutPut = NewMenuItem(fileMenu, OnOutputStart, "Start _Export");
+            menuPreview = NewMenuItem(fileMenu, OnPreview, "Pre_view");
+            menuProperty = NewMenuItem(fileMenu, OnPropertyView, "P_roperties");
+            menuNTSC = NewMenuItem(fileMenu, OnMessageNTSC, "_NTSC");
+            menuPAL = NewMenuItem(fileMenu, OnMessagePAL, "_PAL");
             // These two items are not kept in fields, so no other code can reach them by name.
-            NewMenuItem(fileMenu, OnMidShow);
-            menuDiscSetting = NewMenuItem(fileMenu, OnDiscSettingShow);
-            hardEncode = NewMenuItem(fileMenu, OnHardEncode);
-            NewMenuItem(fileMenu, OnExit);
+            NewMenuItem(fileMenu, OnMidShow, "_Intermediate Files...");
+            menuDiscSetting = NewMenuItem(fileMenu, OnDiscSettingShow, "_Disc Detail Settings...");
+            hardEncode = NewMenuItem(fileMenu, OnHardEncode, "_Hardware Encoding");
+            NewMenuItem(fileMenu, OnExit, "E_xit");
 
             MenuItem editMenu = new MenuItem();
+            editMenu.Header = "_Edit";
             m_Menu.Items.Add(editMenu);
-            menuEdit = NewMenuItem(editMenu, OnEditorShow);
-            menuArrowUP = NewMenuItem(editMenu, On_ArrowUP);
-            menuArrowDown = NewMenuItem(editMenu, On_ArrowDown);
-            menuDelete = NewMenuItem(editMenu, OnDelete);
-            menuSelectAll = NewMenuItem(editMenu, OnSelectAll);
+            menuEdit = NewMenuItem(editMenu, OnEditorShow, "_Cut Edit...");
+            menuArrowUP = NewMenuItem(editMenu, On_ArrowUP, "Move _Up");
+            menuArrowDown = NewMenuItem(editMenu, On_ArrowDown, "Move _Down");
+            menuDelete = NewMenuItem(editMenu, OnDelete, "De_lete");
+            menuSelectAll = NewMenuItem(editMenu, OnSelectAll, "Select _All");
 
             MenuItem outputMenu = new MenuItem();
+            outputMenu.Header = "_Output";
             m_Menu.Items.Add(outputMenu);
             // Null handlers make these items plain submenu parents. Clicking one only opens its
             // children.
-            menuDisc = NewMenuItem(outputMenu, null);
+            menuDisc = NewMenuItem(outputMenu, null, "_Disc", "menuDisc");
             // Every format item shares OnOutputFormat, so that handler must tell them apart by
             // sender.
-            DVDVIDEO = NewMenuItem(menuDisc, OnOutputFormat);
-            DVDVR = NewMenuItem(menuDisc, OnOutputFormat);
-            BDJAVA = NewMenuItem(menuDisc, OnOutputFormat);
-            BDMV = NewMenuItem(menuDisc, OnOutputFormat);
-            BD = NewMenuItem(menuDisc, OnOutputFormat);
+            DVDVIDEO = NewMenuItem(menuDisc, OnOutputFormat, "_{0} DVD-Video", "DVDVIDEO");
+            DVDVR = NewMenuItem(menuDisc, OnOutputFormat, "_{0} DVD-VR", "DVDVR");
+            BDJAVA = NewMenuItem(menuDisc, OnOutputFormat, "_{0} Blu-ray Disc (BD-J)", "BDJAVA");
+            BDMV = NewMenuItem(menuDisc, OnOutputFormat, "_{0} Blu-ray Disc (BDMV)", "BDMV");
+            BD = NewMenuItem(menuDisc, OnOutputFormat, "_{0} Blu-ray Disc (BDAV)", "BD");
             // A Separator is not a MenuItem, so it is added directly rather than through
             // NewMenuItem.
             CtoD = new Separator();
             menuDisc.Items.Add(CtoD);
-            CLICKTODVD = NewMenuItem(menuDisc, OnOutputFormat);
+            CLICKTODVD = NewMenuItem(menuDisc, OnOutputFormat, "_{0} Click to DVD", "CLICKTODVD");
 
-            menuFile = NewMenuItem(outputMenu, null);
-            MPEG1 = NewMenuItem(menuFile, OnOutputFormat);
-            MPEG2 = NewMenuItem(menuFile, OnOutputFormat);
-            MPEG4 = NewMenuItem(menuFile, OnOutputFormat);
-            DVAVI = NewMenuItem(menuFile, OnOutputFormat);
-            MICROMV = NewMenuItem(menuFile, OnOutputFormat);
-            HDV = NewMenuItem(menuFile, OnOutputFormat);
-            AVCHD = NewMenuItem(menuFile, OnOutputFormat);
+            menuFile = NewMenuItem(outputMenu, null, "_File", "menuFile");
+            MPEG1 = NewMenuItem(menuFile, OnOutputFormat, "MPEG-_1", "MPEG1");
+            MPEG2 = NewMenuItem(menuFile, OnOutputFormat, "MPEG-_2", "MPEG2");
+            MPEG4 = NewMenuItem(menuFile, OnOutputFormat, "MPEG-_4", "MPEG4");
+            DVAVI = NewMenuItem(menuFile, OnOutputFormat, "_DV-AVI", "DVAVI");
+            MICROMV = NewMenuItem(menuFile, OnOutputFormat, "_MICROMV", "MICROMV");
+            HDV = NewMenuItem(menuFile, OnOutputFormat, "_HDV", "HDV");
+            AVCHD = NewMenuItem(menuFile, OnOutputFormat, "_AVCHD", "AVCHD");
             DVSEP = new Separator();
             menuFile.Items.Add(DVSEP);
-            DVGATE = NewMenuItem(menuFile, OnOutputFormat);
+            DVGATE = NewMenuItem(menuFile, OnOutputFormat, "DV_gate Plus project", "DVGATE");
 
-            menuDevice = NewMenuItem(outputMenu, null);
-            PSP = NewMenuItem(menuDevice, OnOutputFormat);
-            MEMORYSTICK = NewMenuItem(menuDevice, OnOutputFormat);
-            MYLO = NewMenuItem(menuDevice, OnOutputFormat);
+            menuDevice = NewMenuItem(outputMenu, null, "De_vice", "menuDevice");
+            PSP = NewMenuItem(menuDevice, OnOutputFormat, "_{0} PSP", "PSP");
+            MEMORYSTICK = NewMenuItem(menuDevice, OnOutputFormat, "_{0} Memory Stick", "MEMORYSTICK");
+            MYLO = NewMenuItem(menuDevice, OnOutputFormat, "_{0} mylo", "MYLO");
 
             MenuItem helpMenu = new MenuItem();
+            helpMenu.Header = "_Help";
             m_Menu.Items.Add(helpMenu);
-            mnuShowHelpFile = NewMenuItem(helpMenu, mnuShowHelpFile_Click);
-            mnuShowAbout = NewMenuItem(helpMenu, mnuShowAbout_Click);
+            mnuShowHelpFile = NewMenuItem(helpMenu, mnuShowHelpFile_Click, "_Help");
+            mnuShowAbout = NewMenuItem(helpMenu, mnuShowAbout_Click, "_About");
             #endregion
 
             #region 右侧区域
@@ -446,6 +583,9 @@ namespace Exporter
             cboArrange = new ComboBox();
             cboArrange.SelectionChanged += On_Sort;
             cboItemMAX = new ComboBoxItem();
+            // Index 0 sorts by file name, index 1 by date (On_Sort, SetPhotoMenu).
+            cboArrange.Items.Add(new ComboBoxItem() { Content = "File name" });
+            cboItemMAX.Content = "Date";
             cboArrange.Items.Add(cboItemMAX);
             Buttons_Stack2.Children.Add(btnThumnailDelete);
             Buttons_Stack2.Children.Add(cboArrange);
@@ -488,6 +628,110 @@ namespace Exporter
             Left_Grid.Children.Add(Images);
             #endregion
 
+            #region 配置
+            this.Title = stringLoader.GetString("EXP_MW-EXP00_RES_1");
+            this.MinWidth = 1024;
+            this.MinHeight = 568;
+            this.InputBindings.Add(new KeyBinding(ProjectFileNewCommand, Key.N, ModifierKeys.Control));
+            this.InputBindings.Add(new KeyBinding(ProjectFileOpenCommand, Key.O, ModifierKeys.Control));
+            this.InputBindings.Add(new KeyBinding(ProjectFileSaveCommand, Key.S, ModifierKeys.Control));
+            this.InputBindings.Add(new KeyBinding(VideoDelCommand, Key.Delete, ModifierKeys.None));
+            this.InputBindings.Add(new KeyBinding(VideoSelecAllCommand, Key.A, ModifierKeys.Control));
+            this.InputBindings.Add(new KeyBinding(HelpCommand, Key.F1, ModifierKeys.None));
+            menuNTSC.IsCheckable = true;
+            menuPAL.IsCheckable = true;
+            hardEncode.IsCheckable = true;
+            hardEncode.Visibility = Visibility.Collapsed;
+
+            Rows(DocumentRoot, GridLength.Auto, new GridLength(1, GridUnitType.Star));
+            DocumentRoot.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
+            DocumentRoot.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(440) });
+            Place(Left_Grid, 1, 0);
+            Place(Right_Grid, 1, 1);
+
+            Rows(Right_Grid, GridLength.Auto, new GridLength(1, GridUnitType.Star));
+            Place(Dialogues_will_fit_here, 1, 0);
+            Place(Part_Line1, 1, 0);
+            Part_Line1.Width = 1;
+            Part_Line1.HorizontalAlignment = HorizontalAlignment.Left;
+            Part_Line1.Fill = SystemColors.ControlDarkBrush;
+            Highlight1.Visibility = Visibility.Collapsed;
+            Highlight.Visibility = Visibility.Collapsed;
+            Rows(Type, GridLength.Auto, GridLength.Auto, GridLength.Auto);
+            Place(Separator, 1, 0);
+            Place(Grid, 2, 0);
+            StackPanel.Orientation = Orientation.Horizontal;
+            btnDisc.Content = "Disc";
+            btnFile.Content = "File";
+            btnDevice_Media.Content = "Device";
+            btnDisc.Width = btnFile.Width = btnDevice_Media.Width = 142;
+            btnDisc.Height = btnFile.Height = btnDevice_Media.Height = 40;
+            Grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = GridLength.Auto });
+            Grid.ColumnDefinitions.Add(new ColumnDefinition());
+            Type1.Text = "Format:";
+            Type1.VerticalAlignment = VerticalAlignment.Center;
+            Type1.Margin = new Thickness(6);
+            Place(CboOutPutType, 0, 1);
+            CboOutPutType.Margin = new Thickness(6);
+            CboOutPutType.ItemTemplateSelector = new MainUIUitility.OutPutItemDataTemplateSelectors();
+            CboOutPutType.ItemContainerStyleSelector = new MainUIUitility.OutPutItemContainerStyleSelector();
+
+            Rows(Left_Grid, new GridLength(1, GridUnitType.Star), GridLength.Auto, new GridLength(1, GridUnitType.Star));
+            Place(GridSplitter, 1, 0);
+            Place(Images, 2, 0);
+            GridSplitter.Height = 5;
+            GridSplitter.HorizontalAlignment = HorizontalAlignment.Stretch;
+            GridSplitter.ResizeDirection = GridResizeDirection.Rows;
+            foreach (Grid area in new Grid[] { Movies, Images })
+            {
+                Rows(area, GridLength.Auto, new GridLength(1, GridUnitType.Star));
+            }
+            Place(MovieScrollViewer, 1, 0);
+            Place(ImageScrollViewer, 1, 0);
+            Place(PhotoDisable, 1, 0);
+            Place(Frame, 1, 0);
+            Place(TextBlock, 1, 0);
+            Place(btnAdd, 1, 0);
+            Place(Part_Line, 1, 0);
+            Part_Line.Height = 1;
+            Part_Line.VerticalAlignment = VerticalAlignment.Top;
+            Part_Line.Fill = SystemColors.ControlDarkBrush;
+            PartLine2.Visibility = Visibility.Collapsed;
+            PhotoDisable.Fill = Brushes.Transparent;
+            Frame.Visibility = Visibility.Collapsed;
+            TextBlock.Visibility = Visibility.Collapsed;
+            btnAdd.Content = "Add Files...";
+            btnAdd.HorizontalAlignment = HorizontalAlignment.Right;
+            btnAdd.VerticalAlignment = VerticalAlignment.Bottom;
+            btnAdd.Margin = new Thickness(8);
+            foreach (Rectangle bar in new Rectangle[] { Menu_Grade_2, Menu_Grade, Menu_Grade1_2, Menu_Grade1 })
+            {
+                bar.Fill = SystemColors.ControlBrush;
+            }
+            Menu_Line.Height = Menu_Line1.Height = 1;
+            Menu_Line.VerticalAlignment = Menu_Line1.VerticalAlignment = VerticalAlignment.Bottom;
+            Menu_Line.Fill = Menu_Line1.Fill = SystemColors.ControlDarkBrush;
+            Movie.Margin = Image.Margin = new Thickness(6);
+            Movie.VerticalAlignment = Image.VerticalAlignment = VerticalAlignment.Center;
+            txtblkVideoAdd.Text = "Drag videos here, or use Add Files.";
+            txtblkImageAdd.Text = "Drag photos here, or use Add Files.";
+            txtblkVideoAdd.Margin = txtblkImageAdd.Margin = new Thickness(6, 40, 6, 6);
+            Buttons_Stack.Orientation = Buttons_Stack2.Orientation = Orientation.Horizontal;
+            Buttons_Stack.HorizontalAlignment = Buttons_Stack2.HorizontalAlignment = HorizontalAlignment.Right;
+            Animation.Content = "Loading...";
+            Animation.Visibility = Visibility.Hidden;
+            btnVideoDelete.ToolTip = btnThumnailDelete.ToolTip = "Delete";
+            btnVideoPlay.ToolTip = "Preview";
+            btnVideoEdit.Content = "Cut Edit";
+            foreach (Button button in new Button[] { btnVideoDelete, btnVideoPlay, btnThumnailDelete })
+            {
+                button.MinWidth = 24;
+            }
+            Grid.SetRow(m_Menu, 0);
+            Grid.SetColumnSpan(m_Menu, 2);
+            InitializeItemTemplates();
+            #endregion
+
             // Content is assigned last, after the whole tree and its handlers are in place.
             DocumentRoot.Children.Add(m_Menu);
             DocumentRoot.Children.Add(Right_Grid);
@@ -496,13 +740,178 @@ namespace Exporter
         }
 
         /// <summary>
+        /// The list item templates (with the handlers for scene marks, expand and the context
+        /// menus) and the keyed templates and styles that the output combo's selectors look up.
+        /// </summary>
+        private void InitializeItemTemplates()
+        {
+            // Scene (JALNOTIADivision) row: mark check box and thumbnail; the context menu's
+            // checkable item marks the scene too.
+            FrameworkElementFactory scene = new FrameworkElementFactory(typeof(StackPanel));
+            scene.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            ContextMenu sceneMenu = new ContextMenu();
+            MenuItem sceneMark = NewMenuItem(sceneMenu, On_ThumbnailMenuClick, "_Use This Scene");
+            sceneMark.IsCheckable = true;
+            sceneMark.SetBinding(MenuItem.IsCheckedProperty, new Binding("IsMarked") { Mode = BindingMode.TwoWay });
+            scene.SetValue(FrameworkElement.ContextMenuProperty, sceneMenu);
+            FrameworkElementFactory mark = new FrameworkElementFactory(typeof(CheckBox));
+            mark.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsMarked") { Mode = BindingMode.TwoWay });
+            mark.SetValue(FrameworkElement.VerticalAlignmentProperty, VerticalAlignment.Center);
+            mark.AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler(On_ThumbnailClick));
+            scene.AppendChild(mark);
+            scene.AppendChild(Thumbnail("Source"));
+            Style subitem = new Style(typeof(ContentPresenter));
+            subitem.Setters.Add(new Setter(FrameworkElement.MarginProperty, new Thickness(24, 1, 0, 1)));
+            this.Resources["subitem"] = subitem;
+
+            // Video (JALNOTIAVideoInfo) row: expander, thumbnail and name, then its scenes while
+            // expanded. Context menu positions as On_VideoContextMenuOpening reads them.
+            FrameworkElementFactory video = new FrameworkElementFactory(typeof(StackPanel));
+            ContextMenu videoMenu = new ContextMenu();
+            NewMenuItem(videoMenu, OnPreview, "Pre_view");
+            NewMenuItem(videoMenu, OnEditorShow, "_Cut Edit...");
+            videoMenu.Items.Add(new Separator());
+            NewMenuItem(videoMenu, OnPropertyView, "P_roperties");
+            videoMenu.Items.Add(new Separator());
+            NewMenuItem(videoMenu, On_VideoDel, "De_lete");
+            video.SetValue(FrameworkElement.ContextMenuProperty, videoMenu);
+            video.AddHandler(FrameworkElement.ContextMenuOpeningEvent, new ContextMenuEventHandler(On_VideoContextMenuOpening));
+            video.AddHandler(FrameworkElement.ContextMenuClosingEvent, new ContextMenuEventHandler(On_VideoContextMenuClosing));
+            video.AddHandler(UIElement.MouseRightButtonDownEvent, new MouseButtonEventHandler(On_VideoMouseRightButtonDown));
+            video.AddHandler(UIElement.MouseLeftButtonUpEvent, new MouseButtonEventHandler(On_VideoMouseLeftButtonUp));
+            FrameworkElementFactory line = new FrameworkElementFactory(typeof(StackPanel));
+            line.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            FrameworkElementFactory expander = new FrameworkElementFactory(typeof(ToggleButton));
+            expander.SetValue(ContentControl.ContentProperty, "+");
+            expander.SetValue(FrameworkElement.WidthProperty, 18.0);
+            expander.SetValue(FrameworkElement.VerticalAlignmentProperty, VerticalAlignment.Center);
+            expander.SetBinding(ToggleButton.IsCheckedProperty, new Binding("IsExpand") { Mode = BindingMode.OneWay });
+            expander.AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler(OnExpanderClick));
+            line.AppendChild(expander);
+            line.AppendChild(Thumbnail("Source"));
+            line.AppendChild(Text("Name"));
+            video.AppendChild(line);
+            FrameworkElementFactory scenes = new FrameworkElementFactory(typeof(ItemsControl));
+            scenes.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("DivisionCellection"));
+            scenes.SetBinding(UIElement.VisibilityProperty, new Binding("IsExpand") { Converter = new BooleanToVisibilityConverter() });
+            scenes.SetValue(ItemsControl.ItemTemplateProperty, new DataTemplate() { VisualTree = scene });
+            scenes.SetValue(ItemsControl.ItemContainerStyleSelectorProperty, new ItemStyleSelector());
+            video.AppendChild(scenes);
+            VideoListView.ItemTemplate = new DataTemplate() { VisualTree = video };
+            VideoListView.ItemContainerStyle = SelectedBinding();
+            VideoListView.ItemContainerStyle.Setters.Add(new EventSetter(ListBoxItem.SelectedEvent, new RoutedEventHandler(OnVideoTeeViewPanelSelected)));
+
+            // Photo (JALNOTIAImage) tile: the Grid serves On_ThumnailContextMenuOpening, the
+            // StackPanel holds the menu (0 delete, 2 properties) for On_ImageContextMenuOpening.
+            FrameworkElementFactory photo = new FrameworkElementFactory(typeof(Grid));
+            photo.AddHandler(FrameworkElement.ContextMenuOpeningEvent, new ContextMenuEventHandler(On_ThumnailContextMenuOpening));
+            FrameworkElementFactory tile = new FrameworkElementFactory(typeof(StackPanel));
+            ContextMenu photoMenu = new ContextMenu();
+            NewMenuItem(photoMenu, On_ThumnailDel, "De_lete");
+            photoMenu.Items.Add(new Separator());
+            NewMenuItem(photoMenu, OnPropertyView, "P_roperties");
+            tile.SetValue(FrameworkElement.ContextMenuProperty, photoMenu);
+            tile.AddHandler(FrameworkElement.ContextMenuOpeningEvent, new ContextMenuEventHandler(On_ImageContextMenuOpening));
+            tile.AddHandler(UIElement.MouseRightButtonDownEvent, new MouseButtonEventHandler(On_ImageMouseRightButtonDown));
+            tile.AddHandler(UIElement.MouseLeftButtonUpEvent, new MouseButtonEventHandler(On_ImageMouseLeftButtonUp));
+            tile.AppendChild(Thumbnail("ThumbImage"));
+            tile.AppendChild(Text("Name"));
+            photo.AppendChild(tile);
+            PhotoListView.ItemTemplate = new DataTemplate() { VisualTree = photo };
+            PhotoListView.ItemContainerStyle = SelectedBinding();
+            FrameworkElementFactory wrap = new FrameworkElementFactory(typeof(WrapPanel));
+            PhotoListView.ItemsPanel = new ItemsPanelTemplate(wrap);
+            ScrollViewer.SetHorizontalScrollBarVisibility(PhotoListView, ScrollBarVisibility.Disabled);
+
+            // Output combo rows (OutPutItemDataTemplateSelectors / OutPutItemContainerStyleSelector).
+            this.Resources["MenuHeaderDisc"] = this.Resources["MenuHeaderFile"] = OutPutTemplate(null);
+            this.Resources["MenuItemDisc"] = this.Resources["MenuItemFile"] = this.Resources["MenuItemDevice"] = OutPutTemplate(null);
+            this.Resources["MenuHelpDisc"] = OutPutTemplate(ShowDiscHelp_Click);
+            this.Resources["MenuHelpFile"] = OutPutTemplate(ShowFileHelp_Click);
+            this.Resources["MenuHelpDevice"] = OutPutTemplate(ShowDeviceHelp_Click);
+            Style header = new Style(typeof(ComboBoxItem));
+            header.Setters.Add(new Setter(Control.FontWeightProperty, FontWeights.Bold));
+            header.Setters.Add(new Setter(Control.BackgroundProperty, SystemColors.ControlBrush));
+            this.Resources["MenuHeaderDiscStyle"] = this.Resources["MenuHeaderFileStyle"] = header;
+            Style item = new Style(typeof(ComboBoxItem));
+            item.Setters.Add(new Setter(Control.PaddingProperty, new Thickness(16, 2, 2, 2)));
+            this.Resources["MenuItemDiscStyle"] = this.Resources["MenuItemFileStyle"] = this.Resources["MenuItemDeviceStyle"] = item;
+            Style help = new Style(typeof(ComboBoxItem));
+            help.Setters.Add(new Setter(Control.ForegroundProperty, SystemColors.GrayTextBrush));
+            this.Resources["MenuHelpStyle"] = help;
+        }
+
+        private static FrameworkElementFactory Thumbnail(string path)
+        {
+            FrameworkElementFactory image = new FrameworkElementFactory(typeof(System.Windows.Controls.Image));
+            image.SetBinding(System.Windows.Controls.Image.SourceProperty, new Binding(path));
+            image.SetValue(FrameworkElement.WidthProperty, 48.0);
+            image.SetValue(FrameworkElement.HeightProperty, 36.0);
+            image.SetValue(FrameworkElement.MarginProperty, new Thickness(2));
+            return image;
+        }
+
+        private static FrameworkElementFactory Text(string path)
+        {
+            FrameworkElementFactory text = new FrameworkElementFactory(typeof(TextBlock));
+            text.SetBinding(TextBlock.TextProperty, new Binding(path));
+            text.SetValue(FrameworkElement.VerticalAlignmentProperty, VerticalAlignment.Center);
+            text.SetValue(FrameworkElement.MarginProperty, new Thickness(4, 0, 4, 0));
+            return text;
+        }
+
+        private static Style SelectedBinding()
+        {
+            Style style = new Style(typeof(ListViewItem));
+            style.Setters.Add(new Setter(ListBoxItem.IsSelectedProperty, new Binding("IsSelected") { Mode = BindingMode.TwoWay }));
+            return style;
+        }
+
+        /// <summary>
+        /// An output row shows ItemContent; a help row adds a button that opens the help topic.
+        /// </summary>
+        private static DataTemplate OutPutTemplate(RoutedEventHandler help)
+        {
+            FrameworkElementFactory row = new FrameworkElementFactory(typeof(StackPanel));
+            row.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            if (help != null)
+            {
+                FrameworkElementFactory button = new FrameworkElementFactory(typeof(Button));
+                button.SetValue(ContentControl.ContentProperty, "?");
+                button.SetValue(FrameworkElement.MarginProperty, new Thickness(0, 0, 4, 0));
+                button.AddHandler(ButtonBase.ClickEvent, help);
+                row.AppendChild(button);
+            }
+            row.AppendChild(Text("ItemContent"));
+            return new DataTemplate() { VisualTree = row };
+        }
+
+        private static void Rows(Grid grid, params GridLength[] heights)
+        {
+            foreach (GridLength height in heights)
+            {
+                grid.RowDefinitions.Add(new RowDefinition() { Height = height });
+            }
+        }
+
+        private static void Place(UIElement element, int row, int column)
+        {
+            Grid.SetRow(element, row);
+            Grid.SetColumn(element, column);
+        }
+
+        /// <summary>
         /// Items are appended to the parent, so the order of calls is the order shown. A null click
         /// handler is allowed and adds no handler. The item is returned so callers can keep it in a
         /// field.
         /// </summary>
-        private static MenuItem NewMenuItem(ItemsControl parent, RoutedEventHandler click)
+        private static MenuItem NewMenuItem(ItemsControl parent, RoutedEventHandler click, string header, string name = "")
         {
             MenuItem item = new MenuItem();
+            // OnOutputFormat and OnDropDownClosed tell the format items and their submenus apart
+            // by Name.
+            item.Header = header;
+            item.Name = name;
             if (click != null)
             {
                 item.Click += click;

@@ -15,8 +15,6 @@ using System.Xml;
 using Exporter.FileExportCollections;
 using Exporter.MainUIUitility;
 using OnimushaUICommon;
-using StringLoaderUICommon;
-using OnimushaUICommon.HighDPI;
 using CommonWrapper;
 using DiscDetailSettingDLL;
 using System.Windows.Threading;

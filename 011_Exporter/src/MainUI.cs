@@ -9,7 +9,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Resources;
 using DiscDetailSettingDLL;
 using ExporterWrapper;
-using Exporter.Common;
 using Exporter.MainUICollection;
 using Microsoft.VisualBasic;
 using Microsoft.Win32;
@@ -681,7 +680,6 @@ namespace Exporter
         private ulong m_estimatedSpace;
         private bool m_bAdjust;
         private AuthoringServerResult m_DestroyAuthoringServerResult;
-        private int m_driveId;
         private bool m_bCanAppendBdJava;
         private fileConvertType m_workType;
         private discExportType m_discExportType;

@@ -3,7 +3,6 @@ using System.Resources;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Exporter.Utility;
 using ExporterWrapper;
 using System.IO;
 using System.Text;
@@ -457,9 +456,9 @@ namespace Exporter
                                 m_MsExportUIMSD.Active();
                             }
                             displayFrame.Navigate(m_MsExportUIMSD);
+                            m_OutPutSelectedIndex = MSDEXPORTISSELECTED;
                             // The memory stick page must be shown before the simulated arrival
-                            // runs. Unlike the other cases, m_OutPutSelectedIndex is not set here,
-                            // so it keeps the previous format's value.
+                            // runs.
                             SimulateArrivingExporter(CboOutPutType.SelectedIndex);
                             break;
                         case "MYLO":

@@ -22,11 +22,11 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, FILETYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, FILETYPE) == null)
                 {
                     // The stored numbers are indexes or codes interpreted by the code that reads
                     // these keys. A change here must match what that code expects.
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, FILETYPE, 2);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, FILETYPE, 2);
                 }
             }
             catch (Exception ex)
@@ -38,9 +38,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, ASSEMBLEFILE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, ASSEMBLEFILE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, ASSEMBLEFILE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, ASSEMBLEFILE, 0);
                 }
             }
             catch (Exception ex)
@@ -56,7 +56,7 @@ namespace Exporter
         /// </summary>
         private void InitRegister_ShowMenu()
         {
-            if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.PSP, "ShowMenu") == "1")
+            if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.PSP, "ShowMenu") == "1")
             {
                 m_isShowPSP = true;
             }
@@ -65,7 +65,7 @@ namespace Exporter
                 m_isShowPSP = false;
             }
 
-            if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MYLO, "ShowMenu") == "1")
+            if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MYLO, "ShowMenu") == "1")
             {
                 m_isShowMYLO = true;
             }
@@ -109,10 +109,10 @@ namespace Exporter
                 // 2020-01-31, is cleared to empty. Any other non-empty name is kept. Null and
                 // empty values are skipped before the regex runs.
                 string pattern = @"^\d{4}-\d{2}-\d{2}$";
-                string read = Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, ASSEMBLEDFILENAME);
+                string read = RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, ASSEMBLEDFILENAME);
                 if (!string.IsNullOrEmpty(read) && System.Text.RegularExpressions.Regex.IsMatch(read, pattern))
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, ASSEMBLEDFILENAME, string.Empty);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, ASSEMBLEDFILENAME, string.Empty);
                 }
             }
             catch (Exception ex)
@@ -124,9 +124,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, FILENAMEENABLED) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, FILENAMEENABLED) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, FILENAMEENABLED, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, FILENAMEENABLED, 0);
                 }
             }
             catch (Exception ex)
@@ -141,12 +141,12 @@ namespace Exporter
                 // The pattern accepts only a whole-string date of the form dddd-dd-dd and does not
                 // check that the month or day is in range.
                 string pattern = @"^\d{4}-\d{2}-\d{2}$";
-                string read = Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, FILENAMEPREFIX);
+                string read = RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, FILENAMEPREFIX);
                 if (string.IsNullOrEmpty(read) && System.Text.RegularExpressions.Regex.IsMatch(read, pattern))
                 {
                     // When written, the prefix is today's date in yyyy-MM-dd form, which is the
                     // same shape the pattern matches.
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, FILENAMEPREFIX,
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, FILENAMEPREFIX,
                         System.DateTime.Today.ToString("yyyy-MM-dd"));
                 }
             }
@@ -159,9 +159,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, FILENAMESTARTNUMBER) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, FILENAMESTARTNUMBER) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, FILENAMESTARTNUMBER, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, FILENAMESTARTNUMBER, 1);
                 }
             }
             catch (Exception ex)
@@ -173,9 +173,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, AVIASPECTRATIO) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, AVIASPECTRATIO) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, AVIASPECTRATIO, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, AVIASPECTRATIO, 1);
                 }
             }
             catch (Exception ex)
@@ -187,9 +187,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, AVIAUDIOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, AVIAUDIOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, AVIAUDIOTYPE, 2);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, AVIAUDIOTYPE, 2);
                 }
             }
             catch (Exception ex)
@@ -201,9 +201,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MPEG1BITRATE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MPEG1BITRATE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MPEG1BITRATE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MPEG1BITRATE, 0);
                 }
             }
             catch (Exception ex)
@@ -215,9 +215,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MPEG1ASPECTRATIO) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MPEG1ASPECTRATIO) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MPEG1ASPECTRATIO, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MPEG1ASPECTRATIO, 0);
                 }
             }
             catch (Exception ex)
@@ -229,9 +229,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MPEG1AUDIOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MPEG1AUDIOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MPEG1AUDIOTYPE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MPEG1AUDIOTYPE, 0);
                 }
             }
             catch (Exception ex)
@@ -243,9 +243,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2BITRATE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2BITRATE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2BITRATE, 5);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2BITRATE, 5);
                 }
             }
             catch (Exception ex)
@@ -257,9 +257,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2ASPECTRATIO) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2ASPECTRATIO) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2ASPECTRATIO, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2ASPECTRATIO, 1);
                 }
             }
             catch (Exception ex)
@@ -271,9 +271,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2AUDIOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2AUDIOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2AUDIOTYPE, 3);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2AUDIOTYPE, 3);
                 }
             }
             catch (Exception ex)
@@ -285,9 +285,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2FIELDORDER) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2FIELDORDER) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2FIELDORDER, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MPEG2FIELDORDER, 0);
                 }
             }
             catch (Exception ex)
@@ -300,9 +300,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MICROMVAUDIOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MICROMVAUDIOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MICROMVAUDIOTYPE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MICROMVAUDIOTYPE, 0);
                 }
             }
             catch (Exception ex)
@@ -314,9 +314,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MICROMVASPECTRATIO) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MICROMVASPECTRATIO) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MICROMVASPECTRATIO, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MICROMVASPECTRATIO, 1);
                 }
             }
             catch (Exception ex)
@@ -328,9 +328,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, HDVAUDIOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, HDVAUDIOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, HDVAUDIOTYPE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, HDVAUDIOTYPE, 0);
                 }
             }
             catch (Exception ex)
@@ -342,9 +342,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, HDVASPECTRATIO) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, HDVASPECTRATIO) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, HDVASPECTRATIO, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, HDVASPECTRATIO, 1);
                 }
             }
             catch (Exception ex)
@@ -356,9 +356,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, AVCHDBITRATE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, AVCHDBITRATE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, AVCHDBITRATE, 5);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, AVCHDBITRATE, 5);
                 }
             }
             catch (Exception ex)
@@ -370,9 +370,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, AVCHDAUDIOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, AVCHDAUDIOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, AVCHDAUDIOTYPE, 2);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, AVCHDAUDIOTYPE, 2);
                 }
             }
             catch (Exception ex)
@@ -384,9 +384,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, AVCHDASPECTRATIO) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, AVCHDASPECTRATIO) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, AVCHDASPECTRATIO, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, AVCHDASPECTRATIO, 1);
                 }
             }
             catch (Exception ex)
@@ -398,9 +398,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MP4BITRATE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MP4BITRATE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MP4BITRATE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MP4BITRATE, 0);
                 }
             }
             catch (Exception ex)
@@ -412,9 +412,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MP4ASPECTRATIO) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MP4ASPECTRATIO) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MP4ASPECTRATIO, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MP4ASPECTRATIO, 1);
                 }
             }
             catch (Exception ex)
@@ -426,9 +426,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MP4AUDIOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, MP4AUDIOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MP4AUDIOTYPE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, MP4AUDIOTYPE, 0);
                 }
             }
             catch (Exception ex)
@@ -441,9 +441,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, DVPPROJECTFILETYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, DVPPROJECTFILETYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, DVPPROJECTFILETYPE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, DVPPROJECTFILETYPE, 0);
                 }
             }
             catch (Exception ex)
@@ -461,14 +461,14 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, DVPPROJECTFILEOUTPUTFOLDER) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, DVPPROJECTFILEOUTPUTFOLDER) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, DVPPROJECTFILEOUTPUTFOLDER,
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, DVPPROJECTFILEOUTPUTFOLDER,
                         System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal));
                 }
-                else if (!System.IO.Directory.Exists(Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, DVPPROJECTFILEOUTPUTFOLDER)))
+                else if (!System.IO.Directory.Exists(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, DVPPROJECTFILEOUTPUTFOLDER)))
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, DVPPROJECTFILEOUTPUTFOLDER,
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, DVPPROJECTFILEOUTPUTFOLDER,
                         System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal));
                 }
             }
@@ -484,9 +484,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, LAUNCHDVPAFTEREXPORT) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, LAUNCHDVPAFTEREXPORT) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, LAUNCHDVPAFTEREXPORT, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, LAUNCHDVPAFTEREXPORT, 0);
                 }
             }
             catch (Exception ex)
@@ -499,11 +499,11 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, DRIVE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, DRIVE) == null)
                 {
                     // An empty drive string means no drive is chosen yet, rather than the key
                     // being missing, so the null check above does not fire on the next start.
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, DRIVE, "");
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, DRIVE, "");
                 }
             }
             catch (Exception ex)
@@ -515,9 +515,9 @@ namespace Exporter
         {
             try
             { 
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, TITLE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, TITLE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, TITLE, "");
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, TITLE, "");
                 }
             }
             catch (Exception ex)
@@ -530,11 +530,11 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DiscType, DISCTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DiscType, DISCTYPE) == null)
                 {
                     // DiscType is stored as the string "0" in its own DiscType module, unlike the
                     // numeric values written to File.
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DiscType, DISCTYPE, "0");
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DiscType, DISCTYPE, "0");
                 }
             }
             catch (Exception ex)
@@ -547,10 +547,10 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DeviceType, DEVICETYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DeviceType, DEVICETYPE) == null)
                 {
                     // DeviceType is also stored as a string, in the DeviceType module.
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DeviceType, DEVICETYPE,"0");
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DeviceType, DEVICETYPE,"0");
                 }
             }
             catch (Exception ex)
@@ -563,9 +563,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, ADJUSTMENT) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, ADJUSTMENT) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, ADJUSTMENT,0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, ADJUSTMENT,0);
                 }
             }
             catch (Exception ex)
@@ -579,9 +579,9 @@ namespace Exporter
             try
             {
                 // The CtD project file type and folder are kept under the DVD module, not File.
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, CTDPROJECTFILETYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, CTDPROJECTFILETYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, CTDPROJECTFILETYPE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, CTDPROJECTFILETYPE, 0);
                 }
             }
             catch (Exception ex)
@@ -598,14 +598,14 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, CTDPROJECTFILEFOLDER) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, CTDPROJECTFILEFOLDER) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, CTDPROJECTFILEFOLDER,
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, CTDPROJECTFILEFOLDER,
                         System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal));
                 }
-                else if (!System.IO.Directory.Exists(Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, CTDPROJECTFILEFOLDER)))
+                else if (!System.IO.Directory.Exists(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, CTDPROJECTFILEFOLDER)))
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, CTDPROJECTFILEFOLDER,
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, CTDPROJECTFILEFOLDER,
                         System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal));
                 }
             }
@@ -621,11 +621,11 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, LAUNCHCTDAFTEREXPORT) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, LAUNCHCTDAFTEREXPORT) == null)
                 {
                     // Launching CtD after export defaults to on (1), while launching DVP after
                     // export defaults to off (0).
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, LAUNCHCTDAFTEREXPORT, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, LAUNCHCTDAFTEREXPORT, 1);
                 }
             }
             catch(Exception ex)
@@ -638,9 +638,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.BD, DRIVE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.BD, DRIVE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.BD, DRIVE, "");
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.BD, DRIVE, "");
                 }
             }
             catch (Exception ex)
@@ -652,9 +652,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.BD, TITLE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.BD, TITLE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.BD, TITLE, "");
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.BD, TITLE, "");
                 }
             }
             catch (Exception ex)
@@ -666,9 +666,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, DRIVE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, DRIVE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, DRIVE, "");
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, DRIVE, "");
                 }
             }
             catch (Exception ex)
@@ -680,9 +680,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, VIDEOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, VIDEOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, VIDEOTYPE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, VIDEOTYPE, 0);
                 }
 
             }
@@ -695,9 +695,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, VIDEOASPECT) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, VIDEOASPECT) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, VIDEOASPECT, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, VIDEOASPECT, 1);
                 }
             }
             catch (Exception ex)
@@ -709,9 +709,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, PHOTOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, PHOTOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, PHOTOTYPE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, PHOTOTYPE, 0);
                 }
 
             }
@@ -724,9 +724,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Walkman, DRIVE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Walkman, DRIVE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Walkman, DRIVE, "");
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Walkman, DRIVE, "");
                 }
             }
             catch (Exception ex)
@@ -738,9 +738,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Walkman, VIDEOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Walkman, VIDEOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Walkman, VIDEOTYPE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Walkman, VIDEOTYPE, 0);
                 }
 
             }
@@ -753,9 +753,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Walkman, VIDEOASPECT) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Walkman, VIDEOASPECT) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Walkman, VIDEOASPECT, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Walkman, VIDEOASPECT, 1);
                 }
             }
             catch (Exception ex)
@@ -767,9 +767,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Walkman, PHOTOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Walkman, PHOTOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Walkman, PHOTOTYPE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Walkman, PHOTOTYPE, 0);
                 }
 
             }
@@ -783,9 +783,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.PSP, DRIVE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.PSP, DRIVE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.PSP, DRIVE, "");
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.PSP, DRIVE, "");
                 }
             }
             catch (Exception ex)
@@ -797,9 +797,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.PSP, VIDEOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.PSP, VIDEOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.PSP, VIDEOTYPE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.PSP, VIDEOTYPE, 0);
                 }
 
             }
@@ -812,9 +812,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.PSP, VIDEOASPECT) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.PSP, VIDEOASPECT) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.PSP, VIDEOASPECT, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.PSP, VIDEOASPECT, 1);
                 }
             }
             catch (Exception ex)
@@ -826,9 +826,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.PSP, PHOTOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.PSP, PHOTOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.PSP, PHOTOTYPE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.PSP, PHOTOTYPE, 0);
                 }
 
             }
@@ -842,9 +842,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MYLO, DRIVE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MYLO, DRIVE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MYLO, DRIVE, "");
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MYLO, DRIVE, "");
                 }
             }
             catch (Exception ex)
@@ -856,9 +856,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MYLO, VIDEOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MYLO, VIDEOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MYLO, VIDEOTYPE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MYLO, VIDEOTYPE, 0);
                 }
 
             }
@@ -871,9 +871,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MYLO, VIDEOASPECT) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MYLO, VIDEOASPECT) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MYLO, VIDEOASPECT, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MYLO, VIDEOASPECT, 1);
                 }
             }
             catch (Exception ex)
@@ -885,9 +885,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MYLO, PHOTOTYPE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MYLO, PHOTOTYPE) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MYLO, PHOTOTYPE, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MYLO, PHOTOTYPE, 0);
                 }
 
             }
@@ -901,21 +901,21 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWXPOSITION) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWXPOSITION) == null)
                 {
                     // On the first run the window is centered, and the Left value it holds at this
                     // point is stored as the default. That value is read before the window is
                     // shown, so it need not match the centered position.
                     this.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
 
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWXPOSITION,
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWXPOSITION,
                         System.Convert.ToInt32(this.Left));
                 }
                 else
                 {
                     // double.Parse throws on a non-numeric value. The catch below then logs it and
                     // leaves Left as it was.
-                    this.Left = double.Parse(Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWXPOSITION));
+                    this.Left = double.Parse(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWXPOSITION));
                     // A restored X position is kept only when it lies strictly between 0 and the
                     // primary screen's working-area width; otherwise the window snaps to 0. For
                     // example, with a working area 1920 wide, a saved 2500 becomes 0, and so does
@@ -934,16 +934,16 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWYPOSITION) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWYPOSITION) == null)
                 {
                     this.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
 
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWYPOSITION,
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWYPOSITION,
                         System.Convert.ToInt32(this.Top));
                 }
                 else
                 {
-                    this.Top = double.Parse(Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWYPOSITION));
+                    this.Top = double.Parse(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWYPOSITION));
                     // Same clamp as the X position, against the working-area height: a saved Top
                     // of 0, below 0, or at least the height becomes 0.
                     this.Top = (this.Top > 0 && this.Top <
@@ -960,11 +960,11 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWXSIZE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWXSIZE) == null)
                 {
                     // The first-run default is MinWidth, truncated to an int for storage, while
                     // the window itself gets the exact MinWidth.
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWXSIZE,
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWXSIZE,
                         System.Convert.ToInt32(this.MinWidth));
                     this.Width = this.MinWidth;
                 }
@@ -974,14 +974,14 @@ namespace Exporter
                     // In that case Width is left as it is and nothing is parsed or written. The
                     // comparison uses the current culture's NaN text, so it must match the culture
                     // used when the value was saved.
-                    if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWXSIZE) == double.NaN.ToString())
+                    if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWXSIZE) == double.NaN.ToString())
                     {
                         //Width が NaN の場合はその値を保持、Register には保存しない（保存しない方が安全だと思うので）
                         return;
                     }
                     // A stored width below MinWidth is still applied here; WPF layout then
                     // enforces the minimum.
-                    this.Width = double.Parse(Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWXSIZE));
+                    this.Width = double.Parse(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWXSIZE));
                 }
             }
             catch (Exception ex)
@@ -993,11 +993,11 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWYSIZE) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWYSIZE) == null)
                 {
                     // The first-run default is MinHeight, so a new install opens at the smallest
                     // allowed size.
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWYSIZE,
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWYSIZE,
                         System.Convert.ToInt32(this.MinHeight));
                     this.Height = this.MinHeight;
                 }
@@ -1005,12 +1005,12 @@ namespace Exporter
                 {
                     // Same NaN handling as the width: an unset height is left as it is and not
                     // overwritten.
-                    if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWYSIZE) == double.NaN.ToString())
+                    if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWYSIZE) == double.NaN.ToString())
                     {
                         //Height が NaN の場合はその値を保持、Register には保存しない（保存しない方が安全だと思うので）
                         return;
                     }
-                    this.Height = double.Parse(Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWYSIZE));
+                    this.Height = double.Parse(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWYSIZE));
                 }
             }
             catch (Exception ex)
@@ -1027,9 +1027,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWMAXIMIZED) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWMAXIMIZED) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWMAXIMIZED, 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, WINDOWMAXIMIZED, 0);
                     this.WindowState = System.Windows.WindowState.Normal;
                 }
             }
@@ -1050,46 +1050,46 @@ namespace Exporter
                 // neither gives an existing directory, a fresh path from GetMiddleFilesFirstPath
                 // is written to both. Every path through this method leaves both keys holding the
                 // same folder, unless an exception stops it partway.
-                if (Onimusha.Registry.RegisterEditor.ReadCommon(CONVERTEDFILEFOLDER) == null)//ユーザー共通ではkeyがみつからない
+                if (RegisterEditor.ReadCommon(CONVERTEDFILEFOLDER) == null)//ユーザー共通ではkeyがみつからない
                 {
-                    if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEFOLDER) == null)//個人ではkeyがみつからない
+                    if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEFOLDER) == null)//個人ではkeyがみつからない
                     {
                         // OutputFolderPath stays an empty string if GetMiddleFilesFirstPath leaves
                         // it unchanged, and that empty string is then written to both keys.
                         OnimushaUICommon.DiskInfoManager.GetMiddleFilesFirstPath(ref OutputFolderPath);
-                        Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEFOLDER, OutputFolderPath);
-                        Onimusha.Registry.RegisterEditor.WriteCommon(CONVERTEDFILEFOLDER, OutputFolderPath);
+                        RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEFOLDER, OutputFolderPath);
+                        RegisterEditor.WriteCommon(CONVERTEDFILEFOLDER, OutputFolderPath);
 
                     }
-                    else if (!System.IO.Directory.Exists(Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEFOLDER)))
+                    else if (!System.IO.Directory.Exists(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEFOLDER)))
                     {
                         OnimushaUICommon.DiskInfoManager.GetMiddleFilesFirstPath(ref OutputFolderPath);
-                        Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEFOLDER, OutputFolderPath);
-                        Onimusha.Registry.RegisterEditor.WriteCommon(CONVERTEDFILEFOLDER, OutputFolderPath);
+                        RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEFOLDER, OutputFolderPath);
+                        RegisterEditor.WriteCommon(CONVERTEDFILEFOLDER, OutputFolderPath);
 
                     }
                     else
                     {
                         // The per-user folder exists but the all-users key was absent, so the
                         // per-user choice is shared with all users rather than replaced.
-                        Onimusha.Registry.RegisterEditor.WriteCommon(CONVERTEDFILEFOLDER,
-                            Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEFOLDER));
+                        RegisterEditor.WriteCommon(CONVERTEDFILEFOLDER,
+                            RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEFOLDER));
                     }
 
                 }
-                else if (!System.IO.Directory.Exists(Onimusha.Registry.RegisterEditor.ReadCommon(CONVERTEDFILEFOLDER)))
+                else if (!System.IO.Directory.Exists(RegisterEditor.ReadCommon(CONVERTEDFILEFOLDER)))
                 {
                     OnimushaUICommon.DiskInfoManager.GetMiddleFilesFirstPath(ref OutputFolderPath);
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEFOLDER, OutputFolderPath);
-                    Onimusha.Registry.RegisterEditor.WriteCommon(CONVERTEDFILEFOLDER, OutputFolderPath);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEFOLDER, OutputFolderPath);
+                    RegisterEditor.WriteCommon(CONVERTEDFILEFOLDER, OutputFolderPath);
 
                 }
                 else
                 {
                     // The all-users value is valid here, so it takes precedence and the per-user
                     // copy is brought in line with it.
-                    OutputFolderPath = Onimusha.Registry.RegisterEditor.ReadCommon(CONVERTEDFILEFOLDER);
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEFOLDER, OutputFolderPath);
+                    OutputFolderPath = RegisterEditor.ReadCommon(CONVERTEDFILEFOLDER);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEFOLDER, OutputFolderPath);
                 }
 
             }
@@ -1138,8 +1138,8 @@ namespace Exporter
                 // The constants are appended with no separator, so MANAGEFILENAME must carry its
                 // own leading path separator, as the subfolder constants must, to form a valid
                 // path.
-                Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEMANAGEMENTFILEPATH, path + MANAGEFILENAME);
-                Onimusha.Registry.RegisterEditor.WriteCommon(CONVERTEDFILEMANAGEMENTFILEPATH, path + MANAGEFILENAME);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, CONVERTEDFILEMANAGEMENTFILEPATH, path + MANAGEFILENAME);
+                RegisterEditor.WriteCommon(CONVERTEDFILEMANAGEMENTFILEPATH, path + MANAGEFILENAME);
             }
             catch (Exception ex)
             {
@@ -1155,21 +1155,21 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, OUTPUTFOLDER) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, OUTPUTFOLDER) == null)
                 {
                     FetchSpecialFolder fetchSpecialFolder = new FetchSpecialFolder();
                     // FetchSpecialFolderInfo must run before VIDEOFOLDERPATH is read, because the
                     // property is read right after this call.
                     fetchSpecialFolder.FetchSpecialFolderInfo();
                     string OutputFolderPath = fetchSpecialFolder.VIDEOFOLDERPATH;
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, OUTPUTFOLDER, OutputFolderPath);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, OUTPUTFOLDER, OutputFolderPath);
                 }
-                else if (!System.IO.Directory.Exists(Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, OUTPUTFOLDER)))
+                else if (!System.IO.Directory.Exists(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, OUTPUTFOLDER)))
                 {
                     FetchSpecialFolder fetchSpecialFolder = new FetchSpecialFolder();
                     fetchSpecialFolder.FetchSpecialFolderInfo();
                     string OutputFolderPath = fetchSpecialFolder.VIDEOFOLDERPATH;
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, OUTPUTFOLDER, OutputFolderPath);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, OUTPUTFOLDER, OutputFolderPath);
                 }
             }
             catch (Exception ex)
@@ -1185,9 +1185,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.PSP, COMBINESEGMENTS) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.PSP, COMBINESEGMENTS) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.PSP, COMBINESEGMENTS, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.PSP, COMBINESEGMENTS, 1);
                 }
             }
             catch (Exception ex)
@@ -1200,9 +1200,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MYLO, COMBINESEGMENTS) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MYLO, COMBINESEGMENTS) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MYLO, COMBINESEGMENTS, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MYLO, COMBINESEGMENTS, 1);
                 }
             }
             catch (Exception ex)
@@ -1215,9 +1215,9 @@ namespace Exporter
         {
             try
             {
-                if (Onimusha.Registry.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, COMBINESEGMENTS) == null)
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, COMBINESEGMENTS) == null)
                 {
-                    Onimusha.Registry.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, COMBINESEGMENTS, 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, COMBINESEGMENTS, 1);
                 }
             }
             catch (Exception ex)

@@ -12,7 +12,6 @@ using System.Windows.Threading;
 using System.Windows.Media.Animation;
 using ExporterWrapper;
 using System.Windows.Forms;
-using CommonApplication;
 using OnimushaUICommon;
 
 namespace Exporter

@@ -1,4 +1,3 @@
-using Exporter.MainUI;
 using Exporter.MainUIUitility;
 using System.Windows;
 using System.Windows.Controls;

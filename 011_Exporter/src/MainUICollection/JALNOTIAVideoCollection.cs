@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using Exporter.MainUIUitility;
 using Exporter.FileExportCollections;
 using System.ComponentModel;
-using UICommon;
 
 namespace Exporter.MainUICollection
 {

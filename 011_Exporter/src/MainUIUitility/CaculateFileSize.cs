@@ -138,7 +138,7 @@ namespace Exporter.MainUIUitility
                     switch (audioFormat)
                     {
                         //STERO
-                        case MPEG1AudioFormat.STERO:
+                        case MPEG1AudioFormat.STANDER:
                             // Example: 60000 ms at STANDER/STERO gives (144000 + 28000) * 60000 /
                             // 1000 = 10,320,000. Any other quality or audio combination returns 0.
                             resultFileSize = (((double)MPEG1_VIDEO + (double)MPEG1_AUDIO) * millsec) / MESC;
@@ -166,34 +166,34 @@ namespace Exporter.MainUIUitility
                 case MPEG2Videoquality.EIGHTMBPS:
                     if (audioFormat == MPEG2AudioFormat.FIVEDOTONE)
                         resultFilesize = (((double)MPEG2_VIDEO_EIGHTMBPS + (double)MPEG2_AUDIO_FIVEDOTONE) * millsec) / MESC;
-                    else if (audioFormat == MPEG2AudioFormat.STERO)
+                    else if (audioFormat == MPEG2AudioFormat.STANDER)
                         resultFilesize = (((double)MPEG2_VIDEO_EIGHTMBPS + (double)MPEG2_AUDIO_STANDER) * millsec) / MESC;
                     break;
                 case MPEG2Videoquality.FOUREMBPS:
                     if (audioFormat == MPEG2AudioFormat.FIVEDOTONE)
                         resultFilesize = (((double)MPEG2_VIDEO_FOUREMBPS + (double)MPEG2_AUDIO_FIVEDOTONE) * millsec) / MESC;
-                    else if (audioFormat == MPEG2AudioFormat.STERO)
+                    else if (audioFormat == MPEG2AudioFormat.STANDER)
                         resultFilesize = (((double)MPEG2_VIDEO_FOUREMBPS + (double)MPEG2_AUDIO_STANDER) * millsec) / MESC;
                     break;
 
                 case MPEG2Videoquality.NINEMBPS:
                     if (audioFormat == MPEG2AudioFormat.FIVEDOTONE)
                         resultFilesize = (((double)MPEG2_VIDEO_NINEMBPS + (double)MPEG2_AUDIO_FIVEDOTONE) * millsec) / MESC;
-                    else if (audioFormat == MPEG2AudioFormat.STERO)
+                    else if (audioFormat == MPEG2AudioFormat.STANDER)
                         resultFilesize = (((double)MPEG2_VIDEO_NINEMBPS + (double)MPEG2_AUDIO_STANDER) * millsec) / MESC;
                     break;
 
                 case MPEG2Videoquality.SIXMBPS:
                     if (audioFormat == MPEG2AudioFormat.FIVEDOTONE)
                         resultFilesize = (((double)MPEG2_VIDEO_SIXMBPS + (double)MPEG2_AUDIO_FIVEDOTONE) * millsec) / MESC;
-                    else if (audioFormat == MPEG2AudioFormat.STERO)
+                    else if (audioFormat == MPEG2AudioFormat.STANDER)
                         resultFilesize = (((double)MPEG2_VIDEO_SIXMBPS + (double)MPEG2_AUDIO_STANDER) * millsec) / MESC;
                     break;
 
                 case MPEG2Videoquality.THREEEMBPS:
                     if (audioFormat == MPEG2AudioFormat.FIVEDOTONE)
                         resultFilesize = (((double)MPEG2_VIDEO_THREEEMBPS + (double)MPEG2_AUDIO_FIVEDOTONE) * millsec) / MESC;
-                    else if (audioFormat == MPEG2AudioFormat.STERO)
+                    else if (audioFormat == MPEG2AudioFormat.STANDER)
                         resultFilesize = (((double)MPEG2_VIDEO_THREEEMBPS + (double)MPEG2_AUDIO_STANDER) * millsec) / MESC;
                     break;
             }
@@ -425,7 +425,7 @@ namespace Exporter.MainUIUitility
             {
                 tempTsSize = ((double)(resultSize) * ((double)max + (double)MPEG2_AUDIO_FIVEDOTONE)) / (double)MESC;
             }
-            else if (audioFormat == MPEG2AudioFormat.STERO)
+            else if (audioFormat == MPEG2AudioFormat.STANDER)
             {
                 tempTsSize = ((double)(resultSize) * ((double)max + (double)MPEG2_AUDIO_STANDER)) / (double)MESC;
             }
@@ -520,7 +520,7 @@ namespace Exporter.MainUIUitility
                     {
                         millSize = (double)(resultSize) * ((double)MPEG2_VIDEO_THREEEMBPS + (double)MPEG2_AUDIO_FIVEDOTONE) / MESC;
                     }
-                    else if (audioFormat == MPEG2AudioFormat.STERO)
+                    else if (audioFormat == MPEG2AudioFormat.STANDER)
                     {
                         millSize = (double)(resultSize) * ((double)MPEG2_VIDEO_THREEEMBPS + (double)MPEG2_AUDIO_STANDER) / MESC;
                     }
@@ -547,7 +547,7 @@ namespace Exporter.MainUIUitility
                     {
                         millSize = (double)(resultSize) * ((double)MPEG2_VIDEO_THREEEMBPS + (double)MPEG2_AUDIO_FIVEDOTONE) / MESC;
                     }
-                    else if (audioFormat == MPEG2AudioFormat.STERO)
+                    else if (audioFormat == MPEG2AudioFormat.STANDER)
                     {
                         millSize = (double)(resultSize) * ((double)MPEG2_VIDEO_THREEEMBPS + (double)MPEG2_AUDIO_STANDER) / MESC;
                     }
@@ -647,7 +647,7 @@ namespace Exporter.MainUIUitility
                         {
                             millSize = (double)(resultSize) * ((double)secondeResult + (double)MPEG2_AUDIO_FIVEDOTONE) / MESC;
                         }
-                        else if (audioFormat == MPEG2AudioFormat.STERO)
+                        else if (audioFormat == MPEG2AudioFormat.STANDER)
                         {
                             millSize = (double)(resultSize) * ((double)secondeResult + (double)MPEG2_AUDIO_STANDER) / MESC;
                         }
@@ -705,7 +705,7 @@ namespace Exporter.MainUIUitility
                     switch (audioFormat)
                     {
                         //STERO
-                        case MPEG4AudioFormat.STERO:
+                        case MPEG4AudioFormat.STANDER:
                             resultFileSize = ((double)MPEG4_VIDEO_HIGHT + (double)MPEG4_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -715,7 +715,7 @@ namespace Exporter.MainUIUitility
                     switch (audioFormat)
                     {
                         //STERO
-                        case MPEG4AudioFormat.STERO:
+                        case MPEG4AudioFormat.STANDER:
                             resultFileSize = ((double)MPEG4_VIDEO_LOW + (double)MPEG4_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -746,7 +746,7 @@ namespace Exporter.MainUIUitility
                             resultFileSize = ((double)DVAVI_VIDEO_STANDER + (double)DVAVI_AUDIO_FIVEDOTONE) * millsec / MESC;
                             break;
                         //Stander
-                        case DVAVIAudioFormat.STERO:
+                        case DVAVIAudioFormat.STANDER:
                             resultFileSize = ((double)DVAVI_VIDEO_STANDER + (double)DVAVI_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -773,7 +773,7 @@ namespace Exporter.MainUIUitility
                     switch (audioFormat)
                     {
                         //Stander
-                        case MICROMVAudioFormat.STERO:
+                        case MICROMVAudioFormat.STANDER:
                             resultFileSize = ((double)MICROMV_VIDEO_STANDER + (double)MICROMV_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -800,7 +800,7 @@ namespace Exporter.MainUIUitility
                     switch (audioFormat)
                     {
                         //Stander
-                        case HDV1080iAudioFormat.STERO:
+                        case HDV1080iAudioFormat.STANDER:
                             resultFileSize = ((double)HDV1080i_VIDEO_STANDER + (double)HDV1080i_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -831,7 +831,7 @@ namespace Exporter.MainUIUitility
                             resultFileSize = ((double)AVCHD1080_VIDEO_9M + (double)AVCHD1080_AUDIO_FIVEDOTONE) * millsec / MESC;
                             break;
                         //Stander
-                        case AVCHD1080iAudioFormat.STERO:
+                        case AVCHD1080iAudioFormat.STANDER:
                             resultFileSize = ((double)AVCHD1080_VIDEO_9M + (double)AVCHD1080_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -846,7 +846,7 @@ namespace Exporter.MainUIUitility
                             resultFileSize = ((double)AVCHD1080_VIDEO_5M + (double)AVCHD1080_AUDIO_FIVEDOTONE) * millsec / MESC;
                             break;
                         //Stander
-                        case AVCHD1080iAudioFormat.STERO:
+                        case AVCHD1080iAudioFormat.STANDER:
                             resultFileSize = ((double)AVCHD1080_VIDEO_5M + (double)AVCHD1080_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -861,7 +861,7 @@ namespace Exporter.MainUIUitility
                             resultFileSize = ((double)AVCHD1080_VIDEO_7M + (double)AVCHD1080_AUDIO_FIVEDOTONE) * millsec / MESC;
                             break;
                         //Stander
-                        case AVCHD1080iAudioFormat.STERO:
+                        case AVCHD1080iAudioFormat.STANDER:
                             resultFileSize = ((double)AVCHD1080_VIDEO_7M + (double)AVCHD1080_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -876,7 +876,7 @@ namespace Exporter.MainUIUitility
                             resultFileSize = ((double)AVCHD1080_VIDEO_14M + (double)AVCHD1080_AUDIO_FIVEDOTONE) * millsec / MESC;
                             break;
                         //Stander
-                        case AVCHD1080iAudioFormat.STERO:
+                        case AVCHD1080iAudioFormat.STANDER:
                             resultFileSize = ((double)AVCHD1080_VIDEO_14M + (double)AVCHD1080_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -891,7 +891,7 @@ namespace Exporter.MainUIUitility
                             resultFileSize = ((double)AVCHD1080_VIDEO_15M + (double)AVCHD1080_AUDIO_FIVEDOTONE) * millsec / MESC;
                             break;
                         //Stander
-                        case AVCHD1080iAudioFormat.STERO:
+                        case AVCHD1080iAudioFormat.STANDER:
                             resultFileSize = ((double)AVCHD1080_VIDEO_15M + (double)AVCHD1080_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -906,7 +906,7 @@ namespace Exporter.MainUIUitility
                             resultFileSize = ((double)AVCHD1080_VIDEO_16M + (double)AVCHD1080_AUDIO_FIVEDOTONE) * millsec / MESC;
                             break;
                         //Stander
-                        case AVCHD1080iAudioFormat.STERO:
+                        case AVCHD1080iAudioFormat.STANDER:
                             resultFileSize = ((double)AVCHD1080_VIDEO_16M + (double)AVCHD1080_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -921,7 +921,7 @@ namespace Exporter.MainUIUitility
                             resultFileSize = ((double)AVCHD1080_VIDEO_12M + (double)AVCHD1080_AUDIO_FIVEDOTONE) * millsec / MESC;
                             break;
                         //Stander
-                        case AVCHD1080iAudioFormat.STERO:
+                        case AVCHD1080iAudioFormat.STANDER:
                             resultFileSize = ((double)AVCHD1080_VIDEO_12M + (double)AVCHD1080_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -936,7 +936,7 @@ namespace Exporter.MainUIUitility
                             resultFileSize = ((double)AVCHD1080_VIDEO_5M + (double)AVCHD1080_AUDIO_FIVEDOTONE) * millsec / MESC;
                             break;
                         //Stander
-                        case AVCHD1080iAudioFormat.STERO:
+                        case AVCHD1080iAudioFormat.STANDER:
                             resultFileSize = ((double)AVCHD1080_VIDEO_5M + (double)AVCHD1080_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -951,7 +951,7 @@ namespace Exporter.MainUIUitility
                             resultFileSize = ((double)AVCHD1080_VIDEO_7M + (double)AVCHD1080_AUDIO_FIVEDOTONE) * millsec / MESC;
                             break;
                         //Stander
-                        case AVCHD1080iAudioFormat.STERO:
+                        case AVCHD1080iAudioFormat.STANDER:
                             resultFileSize = ((double)AVCHD1080_VIDEO_7M + (double)AVCHD1080_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -966,7 +966,7 @@ namespace Exporter.MainUIUitility
                             resultFileSize = ((double)AVCHD1080_VIDEO_9M + (double)AVCHD1080_AUDIO_FIVEDOTONE) * millsec / MESC;
                             break;
                         //Stander
-                        case AVCHD1080iAudioFormat.STERO:
+                        case AVCHD1080iAudioFormat.STANDER:
                             resultFileSize = ((double)AVCHD1080_VIDEO_9M + (double)AVCHD1080_AUDIO_STANDER) * millsec / MESC;
                             break;
                     }
@@ -1183,7 +1183,7 @@ namespace Exporter.MainUIUitility
             {
                 tempTSSize = (double)(result) * ((double)max + (double)AVCHD1080_AUDIO_FIVEDOTONE) / MESC;
             }
-            else if (audioFormat == AVCHD1080iAudioFormat.STERO)
+            else if (audioFormat == AVCHD1080iAudioFormat.STANDER)
             {
                 tempTSSize = (double)(result) * ((double)max + (double)AVCHD1080_AUDIO_STANDER) / MESC;
             }
@@ -1290,7 +1290,7 @@ namespace Exporter.MainUIUitility
                     {
                         millSize = (double)(result) * ((double)MPEG2_VIDEO_SIXMBPS + (double)MPEG2_AUDIO_FIVEDOTONE) / MESC;
                     }
-                    else if (audioFormat == AVCHD1080iAudioFormat.STERO)
+                    else if (audioFormat == AVCHD1080iAudioFormat.STANDER)
                     {
                         millSize = (double)(result) * ((double)MPEG2_VIDEO_SIXMBPS + (double)MPEG2_AUDIO_STANDER) / MESC;
                     }
@@ -1314,7 +1314,7 @@ namespace Exporter.MainUIUitility
                     {
                         millSize = (double)(result) * ((double)MPEG2_VIDEO_SIXMBPS + (double)MPEG2_AUDIO_FIVEDOTONE) / MESC;
                     }
-                    else if (audioFormat == AVCHD1080iAudioFormat.STERO)
+                    else if (audioFormat == AVCHD1080iAudioFormat.STANDER)
                     {
                         millSize = (double)(result) * ((double)MPEG2_VIDEO_SIXMBPS + (double)MPEG2_AUDIO_STANDER) / MESC;
                     }
@@ -1338,7 +1338,7 @@ namespace Exporter.MainUIUitility
                     {
                         millSize = (double)(result) * ((double)AVCHD1080_VIDEO_14M + (double)AVCHD1080_AUDIO_FIVEDOTONE) / MESC;
                     }
-                    else if (audioFormat == AVCHD1080iAudioFormat.STERO)
+                    else if (audioFormat == AVCHD1080iAudioFormat.STANDER)
                     {
                         millSize = (double)(result) * ((double)AVCHD1080_VIDEO_14M + (double)AVCHD1080_AUDIO_STANDER) / MESC;
                     }
@@ -1362,7 +1362,7 @@ namespace Exporter.MainUIUitility
                     {
                         millSize = (double)(result) * ((double)AVCHD1080_VIDEO_14M + (double)AVCHD1080_AUDIO_FIVEDOTONE) / MESC;
                     }
-                    else if (audioFormat == AVCHD1080iAudioFormat.STERO)
+                    else if (audioFormat == AVCHD1080iAudioFormat.STANDER)
                     {
                         millSize = (double)(result) * ((double)AVCHD1080_VIDEO_14M + (double)AVCHD1080_AUDIO_STANDER) / MESC;
                     }
@@ -1430,7 +1430,7 @@ namespace Exporter.MainUIUitility
                         {
                             millSize = (double)(result) * ((double)secondResult + (double)AVCHD1080_AUDIO_FIVEDOTONE) / MESC;
                         }
-                        else if (audioFormat == AVCHD1080iAudioFormat.STERO)
+                        else if (audioFormat == AVCHD1080iAudioFormat.STANDER)
                         {
                             millSize = (double)(result) * ((double)secondResult + (double)AVCHD1080_AUDIO_STANDER) / MESC;
                         }

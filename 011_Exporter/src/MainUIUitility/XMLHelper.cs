@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using UICommon;
 
 namespace Exporter.MainUIUitility
 {
