@@ -18,6 +18,7 @@ using VistaFileOpenDialog;
 using System.Drawing.Imaging;
 using EditorDll.EditorCollections;
 using EditorDll.EventHandler;
+using Exporter;
 using System.Runtime.InteropServices;
 using OnimushaUICommon;
 using System.Text;
@@ -93,6 +94,11 @@ namespace EditorDll
         private int m_SelectedIndex = 1;
         private Brush brushButtonEnabled = Brushes.Black;
         private Brush brushButtonDisabled = Brushes.Gray;
+        // The scene brushes are keyed resources of canvasRectAndLine in EditorUI.xaml.
+        public Brush LineCheckedBrush { get { return (Brush)canvasRectAndLine.Resources["LineCheckedBrush"]; } }
+        public Brush LineUnCheckedBrush { get { return (Brush)canvasRectAndLine.Resources["LineUnCheckedBrush"]; } }
+        public Brush sDivisionMarkedBrush { get { return (Brush)canvasRectAndLine.Resources["sDivisionMarkedBrush"]; } }
+        public Brush sDivisionUnMarkedBrush { get { return (Brush)canvasRectAndLine.Resources["sDivisionUnMarkedBrush"]; } }
         private bool m_PosChangeFromDrag = true;
         private EditorPlayState m_PlayState = EditorPlayState.Stoped;
         private string m_SelectedArea = "";

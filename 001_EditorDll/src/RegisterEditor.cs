@@ -1,6 +1,7 @@
 #region Using Directives
 using System.Windows;
 using Microsoft.Win32;
+using Exporter;
 #endregion
 
 namespace EditorDll

@@ -1,4 +1,5 @@
 using ExporterWrapper;
+using Exporter.FileExportCollections;
 
 namespace EditorDll.EditorUtility
 {

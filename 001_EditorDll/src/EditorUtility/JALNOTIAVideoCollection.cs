@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
+using Exporter.FileExportCollections;
 
 namespace EditorDll.EditorUtility
 {

@@ -2,6 +2,11 @@ using System;
 
 namespace EditorDll.EventHandler
 {
+    /// <summary>
+    /// 帧数改变事件参数
+    /// </summary>
+    public delegate void FrameNumChangeEventHandler(object sender,FrameNumChangeEventArgs e);
+
     // -------------------------------------------------------------------------
     // Get the frame number change event
     // -------------------------------------------------------------------------

@@ -2,6 +2,9 @@ using System;
 
 namespace EditorDll.EventHandler
 {
+    /// <summary>定义slider位置改变的委托函数</summary>
+    public delegate void SliderPosChangeEventHandler(object sender, SliderPosChangeEventArgs e);
+
     /// <summary>
     /// 长滑块(#660)位置改变触发事件参数定义
     /// </summary>

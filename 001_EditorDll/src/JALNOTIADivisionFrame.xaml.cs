@@ -6,11 +6,10 @@ using System.Windows.Data;
 using System.ComponentModel;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using Exporter;
-using Exporter.Converter;
-using Exporter.EventHandler;
+using EditorDll.Converter;
+using EditorDll.EventHandler;
 
-namespace Exporter
+namespace EditorDll
 {
     public partial class JALNOTIADivisionFrame : INotifyPropertyChanged
     {
@@ -26,6 +25,7 @@ namespace Exporter
         public MouseEventHandler FrameDbClickEventHandler = null;
         public KeyEventHandler OnEscapePressEventHandler = null;
         public FrameNumChangeEventHandler OnFrameNumChangeHandler = null;
+        public event SendDivisionFrameHandler SendDivisionFrameEvent;
         private bool m_Active = false;
         private bool m_Marked = false;
         private bool m_bCanDrag = false;
@@ -202,7 +202,7 @@ namespace Exporter
                     }
                     if (DivisionViewer.IsChangeMarkAction)
                     {
-                        EditorCollections.ChangMarkCommand theChangeMarkComm = new Exporter.EditorCollections.ChangMarkCommand(DivisionViewer, DivisionViewer.GetDivisionIndex(FrameNo),
+                        EditorCollections.ChangMarkCommand theChangeMarkComm = new EditorCollections.ChangMarkCommand(DivisionViewer, DivisionViewer.GetDivisionIndex(FrameNo),
                                                                       !m_Marked);
                         DivisionViewer.CMDManager.OperationCommand(theChangeMarkComm);
                         // enable undo
@@ -218,6 +218,10 @@ namespace Exporter
                         DivisionViewer.IsChangeMarkAction = true;
                     }
                     DivisionViewer.CalculateAllDivisionArea();
+                    if (SendDivisionFrameEvent != null)
+                    {
+                        SendDivisionFrameEvent(this, EventArgs.Empty);
+                    }
                     NotifyPropertyChanged("Marked");
                     SetMenuState();
                     DivisionViewer.ChangMenuItemState();
@@ -294,6 +298,10 @@ namespace Exporter
                         if (value == true)
                         {
                             pathThumb.Fill = sThumbnailActiveBrush;
+                            if (SendDivisionFrameEvent != null)
+                            {
+                                SendDivisionFrameEvent(this, EventArgs.Empty);
+                            }
                             (DivisionViewer.canvasDivisionArea.Children[divisionIndex] as JALNOTIADivisionArea).Area.StrokeThickness = 2;
                             DivisionViewer.lstDivisionMessage.Focus();
                             DivisionViewer.lstDivisionMessage.SelectedIndex = divisionIndex;
@@ -561,53 +569,6 @@ namespace Exporter
         }
     }
 
-
-
-}
-namespace Exporter.Converter
-{
-
-    public class JALNOTIAButtonConverter : System.Windows.Data.IValueConverter
-    {
-        public object Convert(object o, Type t, object param, System.Globalization.CultureInfo culture)
-        {
-            // A null or non-bool value throws here.
-            bool b = (bool)o;
-            if (b == true)
-                return System.Windows.Visibility.Visible;
-            else
-                return System.Windows.Visibility.Hidden;
-        }
-        public object ConvertBack(object value,
-            Type targetType, object parameter,
-            System.Globalization.CultureInfo culture)
-        {
-
-            // These converters support one-way binding only.
-            return null;
-        }
-    }
-    public class JALNOTIAButtonEnableConverter : System.Windows.Data.IValueConverter
-    {
-        public object Convert(object o, Type t, object param, System.Globalization.CultureInfo culture)
-        {
-            // A null value gives false. A value that is not a string throws InvalidCastException.
-            string b = (string)o;
-            if (string.IsNullOrEmpty(b))
-            {
-                return false;
-            }
-            else
-                return true;
-        }
-        public object ConvertBack(object value,
-            Type targetType, object parameter,
-            System.Globalization.CultureInfo culture)
-        {
-
-            return null;
-        }
-    }
 
 
 }

@@ -1,4 +1,4 @@
-namespace Exporter.EditorCollections
+namespace EditorDll.EditorCollections
 {
     /// <summary>命令模式的基础接口</summary>
     public interface ICommand

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Media.Imaging;
 
-namespace Exporter
+namespace EditorDll
 {
     #region 隔变状态
     /// <summary>隔变状态</summary>

@@ -1,9 +1,0 @@
-namespace Exporter.EventHandler
-{
-    #region 活动画面改变
-
-    /// <summary>活动画面改变时，委托的触发函数的定义</summary>
-    public delegate void ActiveFrameChangeEventHandler(object sender,ActiveFrameChangeEventArgs e);
-
-    #endregion
-}
