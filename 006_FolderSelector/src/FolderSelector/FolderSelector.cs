@@ -1,6 +1,5 @@
 using System;
 
-using FolderWatch;
 
 
 using System.Collections.ObjectModel;

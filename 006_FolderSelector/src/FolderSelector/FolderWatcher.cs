@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 using PelrinixUICommon;
-using PelrinixUtility;
 
 namespace FolderSelector
 {

@@ -6,7 +6,7 @@ using System.Windows.Shapes;
 
 
 using PelrinixUICommon;
-using PelrinixUtility;
+using OnimushaUICommon;
 
 namespace FolderSelector
 {
@@ -19,7 +19,7 @@ namespace FolderSelector
         private IWndWaitHook m_waitHook;
 
         private const string STRINGLOADER = "stringLoaderKey";
-        private StringLoader m_resourceStringLoader;
+        private PelrinixUICommon.StringLoader m_resourceStringLoader;
 
         /// <summary>
         /// FolderWatcher, AppName and Path must be set before the dialog is shown. They are read
@@ -29,7 +29,7 @@ namespace FolderSelector
 		{
 			this.InitializeComponent();
             
-            m_resourceStringLoader = this.Resources[STRINGLOADER] as StringLoader;
+            m_resourceStringLoader = this.Resources[STRINGLOADER] as PelrinixUICommon.StringLoader;
             // This registration name must match the one removed in OnClosing.
             m_waitHook = WndWaitHook.RegisteWindow(this, "LogonInWindow");
 
