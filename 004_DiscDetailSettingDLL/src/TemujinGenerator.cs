@@ -145,8 +145,8 @@ namespace DiscDetailSettingDLL
                                     + "\"\\\"/ReturnFilePath=" + vceFilePath 
                                     + "\\\"\"";
                 temujinProc.StartInfo = startInfo;
-                // EnableRaisingEvents is never set and temujinProc_Exited is never attached here,
-                // so ProcessExitHandler is not raised for this launch.
+                temujinProc.EnableRaisingEvents = true;
+                temujinProc.Exited += new EventHandler(temujinProc_Exited);
                 temujinProc.Start();
             }
             catch
@@ -171,6 +171,8 @@ namespace DiscDetailSettingDLL
                 // application receives the switch with no file.
                 startInfo.Arguments = "\"/Open=\\\"" + projectFilePath + "\\\"\"" + " " + "\"/Importer=\\\"" + vciFilePath+"\\\"\"";     
                 temujinProc.StartInfo = startInfo;
+                temujinProc.EnableRaisingEvents = true;
+                temujinProc.Exited += new EventHandler(temujinProc_Exited);
                 temujinProc.Start();
             }
             catch

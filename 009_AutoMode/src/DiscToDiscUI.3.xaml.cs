@@ -348,15 +348,15 @@ namespace AutoMode
 					switch (eFormatType)
 					{
 						case BurnFormat.BD_VIDEO:
-							this.strMenuType = MenuTemplateDll.MenuType.DVDWithMenu;
+							this.strMenuType = MenuTemplateDll.MenuType.MeunType_VIDEO;
 							objMenuTemplateGenerator.InvokeMenuTemplateExcute(strMenuTemplatePath, this.strMenuType);
 							break;
 						case BurnFormat.DATA:
-							this.strMenuType = MenuTemplateDll.MenuType.BDMV;
+							this.strMenuType = MenuTemplateDll.MenuType.MeunType_HDMV;
 							objMenuTemplateGenerator.InvokeMenuTemplateExcute(strMenuTemplatePath, this.strMenuType);
 							break;
 						case BurnFormat.BDMV:
-							this.strMenuType = MenuTemplateDll.MenuType.BDJ;
+							this.strMenuType = MenuTemplateDll.MenuType.MeunType_BDJAVA;
 							objMenuTemplateGenerator.InvokeMenuTemplateExcute(strMenuTemplatePath, this.strMenuType);
 							break;
 					}
@@ -386,20 +386,20 @@ namespace AutoMode
 
                     // The ID, name and thumbnail fields are overwritten with whatever the parse
                     // returned, even when nRet reports a failure. Only the display step below
-                    // depends on SELECT_SUCCESS.
+                    // depends on MENUTEMPLATEERROR_SUCCESS.
                     switch (this.strMenuType)
                     {
-                        case MenuTemplateDll.MenuType.DVDWithMenu:
+                        case MenuTemplateDll.MenuType.MeunType_VIDEO:
                             this.DVDVideoThemeID = szID1;
                             this.DVDVideoThemeName = szMenuName1;
                             this.DVDVideoThumbnailPath = szThumnailPath1;
                             break;
-                        case MenuTemplateDll.MenuType.BDMV:
+                        case MenuTemplateDll.MenuType.MeunType_HDMV:
                             this.BDMVThemeID = szID1;
                             this.BDMVThemeName = szMenuName1;
                             this.BDMVThumbnailPath = szThumnailPath1;
                             break;
-                        case MenuTemplateDll.MenuType.BDJ:
+                        case MenuTemplateDll.MenuType.MeunType_BDJAVA:
                             this.BDJThemeID = szID1;
                             this.BDJThemeName = szMenuName1;
                             this.BDJThumbnailPath = szThumnailPath1;
@@ -410,11 +410,11 @@ namespace AutoMode
 
                     switch (nRet)
                     {
-                        case MenuTemplateDll.MenuTemplateError.NO_INFO_SELECT:
-                        case MenuTemplateDll.MenuTemplateError.NO_XML_FILE:
-                        case MenuTemplateDll.MenuTemplateError.PARSEXML_FAILED:
+                        case MenuTemplateDll.MenuTemplateError.MENUTEMPLATEERROR_UNKNOWERROR:
+                        case MenuTemplateDll.MenuTemplateError.MENUTEMPLATEERROR_PROJECTFILELOST:
+                        case MenuTemplateDll.MenuTemplateError.MENUTEMPLATEERROR_PROJECTFILEWRONG:
                             break;
-                        case MenuTemplateDll.MenuTemplateError.SELECT_SUCCESS:
+                        case MenuTemplateDll.MenuTemplateError.MENUTEMPLATEERROR_SUCCESS:
                             this.DisplayMenuTemplate(szMenuName1, szThumnailPath1);
                             break;
                         default:

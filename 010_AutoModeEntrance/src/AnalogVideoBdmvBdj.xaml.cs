@@ -596,17 +596,17 @@ namespace AutoModeEntrance
             string projectName = string.Empty;
 
             //Parameter
-            if (this.PassType == MenuType.Video.ToString())
+            if (this.PassType == MenuType.MeunType_VIDEO.ToString())
             {
-                strtype = MenuType.Video;
+                strtype = MenuType.MeunType_VIDEO;
             }
-            else if (this.PassType == MenuType.Mhdmv.ToString())
+            else if (this.PassType == MenuType.MeunType_HDMV.ToString())
             {
-                strtype = MenuType.Mhdmv;
+                strtype = MenuType.MeunType_HDMV;
             }
-            else if (this.PassType == MenuType.Mhbdj.ToString())
+            else if (this.PassType == MenuType.MeunType_BDJAVA.ToString())
             {
-                strtype = MenuType.Mhbdj;
+                strtype = MenuType.MeunType_BDJAVA;
             }
 
             // The tool is started only when IsCanInvokeApplication allows it. The wait thread is
@@ -668,19 +668,19 @@ namespace AutoModeEntrance
                 // whatever ParseXMLFile returned, as long as strtype is one of the three types.
                 switch (strtype)
                 {
-                    case MenuType.Video:
+                    case MenuType.MeunType_VIDEO:
                         strVideoFileName = displayTitle;
                         strVideoThemeId = likedTitleId;
                         strVideoThumbnailFilePath = thumbnailFilePath;
                         EntranceA.GETMENUID = likedTitleId;
                         break;
-                    case MenuType.Mhdmv:
+                    case MenuType.MeunType_HDMV:
                         strBdmvFileName = displayTitle;
                         strBdmvThemeId = likedTitleId;
                         strBdmvThumbnailFilePath = thumbnailFilePath;
                         EntranceA.GETMENUID = likedTitleId;
                         break;
-                    case MenuType.Mhbdj:
+                    case MenuType.MeunType_BDJAVA:
                         strBdjFileName = displayTitle;
                         strBdjThemeId = likedTitleId;
                         strBdjThumbnailFilePath = thumbnailFilePath;
@@ -688,18 +688,16 @@ namespace AutoModeEntrance
                         break;
                     default: break;
                 }
-                // Of the results listed here, only NOT_FOUND_THUMBNAIL_PNG refreshes the name and
-                // thumbnail shown. Any other result, including success, leaves the display
-                // unchanged.
+                // Only a successful read refreshes the name and thumbnail shown.
                 switch (returnValue)
                 {
-                    case MenuTemplateError.NOT_ISDN_MATCH_TEMPLATE_DIRECTORY:
+                    case MenuTemplateError.MENUTEMPLATEERROR_PROJECTFILELOST:
                         EntranceA.GETMENUID = likedTitleId;
                         break;
-                    case MenuTemplateError.NOT_GUID_MATCH_TITLE_IMAGE:
+                    case MenuTemplateError.MENUTEMPLATEERROR_PROJECTFILEWRONG:
                         EntranceA.GETMENUID = likedTitleId;
                         break;
-                    case MenuTemplateError.NOT_FOUND_THUMBNAIL_PNG:
+                    case MenuTemplateError.MENUTEMPLATEERROR_SUCCESS:
                         EntranceA.GETMENUID = likedTitleId;
                         DisplayMenuTemplate(displayTitle, thumbnailFilePath);
                         break;

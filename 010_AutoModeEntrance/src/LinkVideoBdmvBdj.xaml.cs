@@ -194,22 +194,22 @@ namespace AutoModeEntrance
 
             // If PassType matches none of the three names, strtype keeps its value from the
             // previous call (initially DVDVIDEO, the enum default).
-            if (PassType == MenuType.DVDVIDEO.ToString())
+            if (PassType == MenuType.MeunType_VIDEO.ToString())
             {
-                strtype = MenuType.DVDVIDEO;
+                strtype = MenuType.MeunType_VIDEO;
             }
             else
-                if (PassType == MenuType.HDMV.ToString())
+                if (PassType == MenuType.MeunType_HDMV.ToString())
                 {
-                    strtype = MenuType.HDMV;
+                    strtype = MenuType.MeunType_HDMV;
                 }
                 else
-                    if (PassType == MenuType.BD_J.ToString())
+                    if (PassType == MenuType.MeunType_BDJAVA.ToString())
                     {
-                        strtype = MenuType.BD_J;
+                        strtype = MenuType.MeunType_BDJAVA;
                     }
 
-            if (mtinfo.IsCanInvokeApplication(out exepath))
+            if (mtinfo.IsCanInvokeApplication(ref exepath))
             {
                 mtinfo.InvokeMenuTemplateExcute(exepath, strtype);
 
@@ -274,12 +274,12 @@ namespace AutoModeEntrance
         private void mtinfo_ProcessExitHandler(object sender, MenuTemplateInfoGenerator.ProcessExitEventArgs e)
         {//戻り値が 1:キャンセルボタン押下終了
             // Cancel leaves the current selection and display unchanged.
-            if (e.ProcessExitCode == Convert.ToInt32(MenuTemplateError.CANCEL))
+            if (e.ProcessExitCode == 1)
             {//メニュー選択画面には表示しない
             }//戻り値が 0：正常終了 or 
-            else if ((e.ProcessExitCode == Convert.ToInt32(MenuTemplateError.SUCESS) ||
+            else if ((e.ProcessExitCode == 0 ||
                      //戻り値が 3:メニューなし終了 or 
-                     e.ProcessExitCode == Convert.ToInt32(MenuTemplateError.NO_MENU_END)))
+                     e.ProcessExitCode == 3))
             {//メニュー選択画面に$(MenuTemplateName)が設定した画像と名称を表示
 
                 MenuTemplateInfoGenerator mtg = MenuTemplateInfoGenerator.GetAnGeneratorInstance();
@@ -290,27 +290,27 @@ namespace AutoModeEntrance
                 System.Collections.ArrayList newAddOnMenuTemplate = new System.Collections.ArrayList(); ;
 
                 // メニューテンプレートからはidを取れないので、xmlを読みに行く...
-                err = mtg.ParseXMLFile(out menuTemplateId, out menuTemplateName,
-                                        out menuTemplateThumnaiPath, strtype);
+                err = mtg.ParseXMLFile(ref menuTemplateId, ref menuTemplateName,
+                                        ref menuTemplateThumnaiPath, strtype);
 
 
                 // The fields are overwritten whatever ParseXMLFile returned, so a failed parse can
                 // leave empty or partial values here; only the display below depends on err.
                 switch (strtype)
                 {
-                    case MenuType.DVDVIDEO:
+                    case MenuType.MeunType_VIDEO:
                         this.strVideoFileName = menuTemplateName;
                         this.strVideoThemeId = menuTemplateId;
                         this.strVideoThumbnailFilePath = menuTemplateThumnaiPath;
                         EntranceA.GETMENUID = menuTemplateId;
                         break;
-                    case MenuType.HDMV:
+                    case MenuType.MeunType_HDMV:
                         this.strBdmvFileName = menuTemplateName;
                         this.strBdmvThemeId = menuTemplateId;
                         this.strBdmvThumbnailFilePath = menuTemplateThumnaiPath;
                         EntranceA.GETMENUID = menuTemplateId;
                         break;
-                    case MenuType.BD_J:
+                    case MenuType.MeunType_BDJAVA:
                         this.strBdjFileName = menuTemplateName;
                         this.strBdjThemeId = menuTemplateId;
                         this.strBdjThumbnailFilePath = menuTemplateThumnaiPath;
@@ -318,12 +318,10 @@ namespace AutoModeEntrance
                         break;
                 }
 
-                // The name and thumbnail are shown only when the XML parse reported success or
-                // no-menu.
+                // The name and thumbnail are shown only when the XML parse reported success.
                 switch (err)
                 {//strBdvFileNameに登録を行う
-                    case MenuTemplateError.SUCESS:
-                    case MenuTemplateError.NO_MENU_END:
+                    case MenuTemplateError.MENUTEMPLATEERROR_SUCCESS:
                         {
                             EntranceA.GETMENUID = menuTemplateId;
                             DisplayMenuTemplate(menuTemplateName, menuTemplateThumnaiPath);

@@ -176,32 +176,32 @@ namespace Exporter
                 {
                     if (m_isInstallMetaDataBDHDMV || m_isInstallMetaDataBDJ)
                     {
-                        result = discGen.InvokeDiscDetailSettingExcute(DiscType.BD, pathStr, TemujinCaller.MAIN_UI);
+                        result = discGen.InvokeDiscDetailSettingExcute(DiscType.DISC_FORMAT_ONE, pathStr, TemujinCaller.CALLED_BY_EXPORTER);
                     }
                     else
                     {
-                        result = discGen.InvokeDiscDetailSettingExcute(DiscType.DVD, pathStr, TemujinCaller.MAIN_UI);
+                        result = discGen.InvokeDiscDetailSettingExcute(DiscType.DISC_FORMAT_TWO, pathStr, TemujinCaller.CALLED_BY_EXPORTER);
                     }
                 }
                 else if (m_isInstalledCTDBD)
                 {
-                    result = discGen.InvokeDiscDetailSettingExcute(DiscType.BD, pathStr, TemujinCaller.MAIN_UI);
+                    result = discGen.InvokeDiscDetailSettingExcute(DiscType.DISC_FORMAT_ONE, pathStr, TemujinCaller.CALLED_BY_EXPORTER);
                 }
                 else
                 {
-                    result = discGen.InvokeDiscDetailSettingExcute(DiscType.DVD, pathStr, TemujinCaller.MAIN_UI);
+                    result = discGen.InvokeDiscDetailSettingExcute(DiscType.DISC_FORMAT_TWO, pathStr, TemujinCaller.CALLED_BY_EXPORTER);
                 }
                 StartModalModeWait();
 
                 switch (result)
                 {
-                    case DiscDetailSettingError.Success:
+                    case DiscDetailSettingError.DISCDETAILSETTINGERROR_SUCCESS:
                         break;
-                    case DiscDetailSettingError.InvokePathGettingError:
+                    case DiscDetailSettingError.DISCDETAILSETTINGERROR_EXCUTEFILENOTEXISTS:
                         break;
-                    case DiscDetailSettingError.ParameterFormatError:
+                    case DiscDetailSettingError.DISCDETAILSETTINGERROR_UNKNOWERROR:
                         break;
-                    case DiscDetailSettingError.ProcessRunningError:
+                    case DiscDetailSettingError.DISCDETAILSETTINGERROR_CANNOTEXCUTEMENUTEMPLATE:
                         break;
                     default:
                         break;
