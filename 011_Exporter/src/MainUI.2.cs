@@ -545,7 +545,7 @@ namespace Exporter
                 SetOutputType(ref outputType);
             }
 
-            bool isHardEncode = IExporterUtilityToolWrapper.HasTsubakiBoardInstalled();
+            bool isHardEncode = OnimushaUICommon.OnimushaOptions.IsTsubakiBoardInstalled();
             if (isHardEncode)
             {
                 hardEncode.Visibility = Visibility.Visible;
