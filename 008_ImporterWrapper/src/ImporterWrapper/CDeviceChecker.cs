@@ -2,6 +2,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using ImporterEngine;
 
 namespace ImporterWrapper
 {
@@ -12,6 +13,35 @@ namespace ImporterWrapper
 	{
 		public CDeviceChecker()
 		{
+		}
+
+		/// <summary>
+		/// What is behind a volume (AutoPlay hands the volume over): the tape camcorder (i.LINK), a card or
+		/// still camera (DCF), an HDD camcorder, a disc, or a device the importers cannot take.
+		/// </summary>
+		public deviceType CheckDeviceType(string volume)
+		{
+			switch (DiscReader.Classify(volume))
+			{
+				case MediaKind.Tape:
+					return deviceType.checkIlink;
+				case MediaKind.Card:
+					return deviceType.checkDcf;
+				case MediaKind.HardDisk:
+				case MediaKind.Avchd:
+					return deviceType.HddCam;
+				case MediaKind.DvdVideo:
+					return deviceType.Dvd_Video;
+				case MediaKind.DvdVr:
+					return deviceType.DvdDashVr;
+				case MediaKind.Bdmv:
+				case MediaKind.BdJava:
+					return deviceType.DvdBDMV;
+				case MediaKind.Bdav:
+					return deviceType.DvdBDAV;
+				default:
+					return deviceType.HddNoSupport;
+			}
 		}
 
 		/// <summary>

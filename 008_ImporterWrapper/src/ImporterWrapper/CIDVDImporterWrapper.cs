@@ -2,6 +2,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using ExporterWrapper;
 
 namespace ImporterWrapper
 {
@@ -15,6 +16,10 @@ namespace ImporterWrapper
 		}
 
 		public virtual void SetPreviewRect(int left, int top, int right, int bottom)
+		{
+		}
+
+		public unsafe void InitPlay(HWND__* hWnd, HWND__* hWndParent)
 		{
 		}
 

@@ -1,7 +1,13 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.CodeDom.Compiler;
+using System.IO;
+using System.Threading;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using ExporterWrapper;
+using ImporterEngine;
 
 namespace ImporterWrapper
 {
@@ -13,6 +19,237 @@ namespace ImporterWrapper
 
 		public virtual void SetPreviewRect(int left, int top, int right, int bottom)
 		{
+		}
+
+		public unsafe void InitPlay(HWND__* hWnd, HWND__* hWndParent)
+		{
+			this.m_hWnd = hWnd;
+		}
+
+		/// <summary>
+		/// The tape is the folder of IMPORTER_TAPE_FOLDER; without it no camcorder is connected.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public bool InitializeVideoDevice()
+		{
+			this.m_tape = EngineSettings.TapeFolder;
+			return this.m_tape != null;
+		}
+
+		public void UninitializeVideoDevice()
+		{
+			this.StopCapturing();
+			this.m_tape = null;
+		}
+
+		public void Destroy()
+		{
+			this.Release();
+		}
+
+		private void Release()
+		{
+			this.DetachNotify();
+			this.UninitializeVideoDevice();
+		}
+
+		public void AttachNotify(ILinkCallbackRef notify)
+		{
+			this.m_notify = notify;
+		}
+
+		public void DetachNotify()
+		{
+			this.m_notify = null;
+		}
+
+		/// <summary>
+		/// A connected tape plays back (VTR mode); with no tape the mode is unknown.
+		/// </summary>
+		public camcorderMode GetCamcorderMode()
+		{
+			return (this.m_tape != null) ? camcorderMode.kVtr : camcorderMode.kUnknown;
+		}
+
+		public videoDeviceState GetDeviceState()
+		{
+			return videoDeviceState.kStop;
+		}
+
+		/// <summary>
+		/// A DV tape: no HDV mode and none of the AVCHD/HDD capabilities.
+		/// </summary>
+		public videoDeviceHdvMode GetHdvMode()
+		{
+			return videoDeviceHdvMode.kNotHdv;
+		}
+
+		public uint GetVideoDeviceCapabilities()
+		{
+			return 0u;
+		}
+
+		public videoSystem GetVideoSystem()
+		{
+			List<string> files = EngineSettings.FilesOf(this.m_tape);
+			return (files.Count > 0) ? DvProbe.VideoSystemOf(files[0]) : videoSystem.VideoSystem_Invalid;
+		}
+
+		/// <summary>
+		/// One record section per recording (file) on the tape.
+		/// </summary>
+		public void GetRecordSectionList(ref ArrayList list)
+		{
+			foreach (string file in EngineSettings.FilesOf(this.m_tape))
+			{
+				recordSection section = default(recordSection);
+				section.fileName = Path.GetFileName(file);
+				section.recordingDateTime = File.GetLastWriteTime(file).ToString("yyyy/MM/dd HH:mm:ss");
+				list.Add(section);
+			}
+		}
+
+		/// <summary>
+		/// The recorded time in milliseconds, from the DV data rate (3,600,000 bytes a second).
+		/// </summary>
+		public uint GetTapeRecordTime()
+		{
+			long bytes = 0;
+			foreach (string file in EngineSettings.FilesOf(this.m_tape))
+			{
+				bytes += new FileInfo(file).Length;
+			}
+			return (uint)(bytes * 1000 / DvProbe.BytesPerSecond);
+		}
+
+		public void SetCapturingFileType(VIDEO_CODEC codec, uint bitrate)
+		{
+			this.m_codec = codec;
+			this.m_bitrate = bitrate;
+		}
+
+		public void SetCapturingFlag([MarshalAs(UnmanagedType.U1)] bool fromHeader, [MarshalAs(UnmanagedType.U1)] bool split)
+		{
+			this.m_fromHeader = fromHeader;
+			this.m_split = split;
+		}
+
+		public void SetCapturingFolder(string folder)
+		{
+			this.m_captureFolder = folder;
+		}
+
+		public void SetFlags(powerStatus status)
+		{
+			this.m_powerStatus = status;
+		}
+
+		public void SetNoPreviewWindow()
+		{
+			this.m_noPreview = true;
+		}
+
+		public void SetOnTheFly([MarshalAs(UnmanagedType.U1)] bool onTheFly)
+		{
+			this.m_onTheFly = onTheFly;
+		}
+
+		public void SetPreviewVolume(uint volume)
+		{
+			this.m_volume = volume;
+		}
+
+		/// <summary>
+		/// Reads the tape's recordings on a worker thread, then reports ScanTapeComplete.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public bool StartScanningTape()
+		{
+			if (this.m_tape == null)
+			{
+				return false;
+			}
+			this.m_scanning = true;
+			Thread thread = new Thread(delegate()
+			{
+				bool complete = EngineSettings.FilesOf(this.m_tape).Count > 0 && this.m_scanning;
+				ILinkCallbackRef notify = this.m_notify;
+				if (notify != null)
+				{
+					notify.ScanTapeComplete(complete);
+				}
+			});
+			thread.IsBackground = true;
+			thread.Start();
+			return true;
+		}
+
+		public void StopScanningTape()
+		{
+			this.m_scanning = false;
+		}
+
+		/// <summary>
+		/// Captures every recording of the tape into the capturing folder: the start time, each file as
+		/// it is created and closed, then CAPTURE_SUCCESSED (260), ERROR_DISK_FULL (264),
+		/// ERROR_USER_ABORTED (274) or CAPTURE_FAILED (259).
+		/// </summary>
+		public void StartAutoCapturing()
+		{
+			CopyJob job = new CopyJob(EngineSettings.FilesOf(this.m_tape), this.m_captureFolder, false);
+			uint fileCount = 0;
+			job.FileStarted += delegate(int index, int count, string source, string dest, int percent)
+			{
+				ILinkCallbackRef notify = this.m_notify;
+				if (notify != null)
+				{
+					if (index == 0)
+					{
+						notify.onNotifyCaptureStartTime();
+					}
+					notify.onNotifyCreateCaptureFile(dest);
+				}
+			};
+			job.FileCopied += delegate(int index, int count, string source, string dest, int percent)
+			{
+				ILinkCallbackRef notify = this.m_notify;
+				if (notify != null)
+				{
+					CopyFileInfo info = new CopyFileInfo();
+					info.filePath = source;
+					info.destPath = dest;
+					info.fileCreateTime = File.GetCreationTime(dest);
+					info.lastModifyTime = File.GetLastWriteTime(dest);
+					info.lastAccessTime = File.GetLastAccessTime(dest);
+					notify.onNotifyFileCount(++fileCount);
+					notify.onCloseCaptureFileComplete(info);
+				}
+			};
+			job.Finished += delegate(CopyResult result)
+			{
+				ILinkCallbackRef notify = this.m_notify;
+				if (notify != null)
+				{
+					notify.DeviceStateChanged(result == CopyResult.Completed ? 260 : result == CopyResult.DiskFull ? 264 : result == CopyResult.Cancelled ? 274 : 259);
+				}
+			};
+			this.m_job = job;
+			job.Start();
+		}
+
+		public void StopCapturing()
+		{
+			if (this.m_job != null)
+			{
+				this.m_job.Cancel();
+				this.m_job.Wait();
+			}
+		}
+
+		public void Stop()
+		{
+			this.StopScanningTape();
+			this.StopCapturing();
 		}
 
 		/// <summary>
@@ -51,5 +288,33 @@ namespace ImporterWrapper
 			this.Dispose(true);
 			GC.SuppressFinalize(this);
 		}
+
+		private ILinkCallbackRef m_notify;
+
+		private string m_tape;
+
+		private string m_captureFolder;
+
+		private CopyJob m_job;
+
+		private volatile bool m_scanning;
+
+		private VIDEO_CODEC m_codec;
+
+		private uint m_bitrate;
+
+		private bool m_fromHeader;
+
+		private bool m_split;
+
+		private powerStatus m_powerStatus;
+
+		private bool m_noPreview;
+
+		private bool m_onTheFly;
+
+		private uint m_volume;
+
+		private unsafe HWND__* m_hWnd;
 	}
 }

@@ -13,6 +13,13 @@ namespace ImporterWrapper
         HddNoSupport = 10,
         checkDcf = 11,
         checkIlink = 12,
+        DEVTYPE_TV = 13,
+        DEVTYPE_LD_PLAYER = 14,
+        DEVTYPE_VHS_PLAYER = 15,
+        DEVTYPE_CD_PLAYER = 16,
+        DEVTYPE_DVD_PLAYER = 17,
+        DEVTYPE_DTV_PLAYER = 18,
+        DEVTYPE_BD_PLAYER = 19,
         /// <summary>
         /// Count is 9, a value no other member uses, while HddNoSupport, checkDcf and checkIlink
         /// lie above it, so it is no upper bound.
@@ -44,6 +51,7 @@ namespace ImporterWrapper
         DiscUpdate_TooLongName = 19,
         DiscUpdate_ChangeDestName = 20,
         DiscUpdate_NotExistDestinationPath = 21,
+        DISC_EVENT_ON_GROUP_PROCESS = 22,
         /// <summary>
         /// Values are set explicitly with gaps, so new codes need unused numbers, not a position in
         /// the list.
@@ -77,7 +85,14 @@ namespace ImporterWrapper
         OneFileCopied = 12,
         TooLongName = 13,
         FolderReadOnly = 14,
-        DestinationLost = 15
+        DestinationLost = 15,
+        COMPLETED = 16,
+        ERROR_READ_HDD = 17,
+        ERROR_WRITE_HDD = 18,
+        ERROR_WRITE_VALIDATE_EXCEPTION = 19,
+        EXCEPT_STOP_ERR = 20,
+        MOC_FILE_CHANGE_ERR = 21,
+        RTIMPORT_FAILED = 22
     }
 
     public enum stopProgram : int

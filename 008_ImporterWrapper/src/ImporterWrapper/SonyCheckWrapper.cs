@@ -1,5 +1,6 @@
 using ImporterWrapper;
 using System.Runtime.InteropServices;
+using SonyChecker = ImporterEngine.HardwareCheck;
 
 namespace ImporterWrapper
 {
