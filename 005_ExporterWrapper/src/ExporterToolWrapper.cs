@@ -3,9 +3,8 @@ using System.Runtime.InteropServices;
 
 class ExporterToolWrapper
 {
-    [DllImport("EXPORTERSONYPC.dll", CallingConvention = CallingConvention.Cdecl)]
-    [return: MarshalAs(UnmanagedType.I1)]
-    unsafe private static extern bool CreateFolderAPI(ushort* path);
+    // The engine's export, served by the stand-in (stubs/ExporterEngine).
+    unsafe private static bool CreateFolderAPI(ushort* path) { return EXPORTERSONYPC.CreateFolderAPI(path); }
 
 
     // Constructor

@@ -10,7 +10,7 @@ namespace ExporterWrapper
     /// Wraps a native editor instance created in the constructor; Release, Dispose and the
     /// finalizer all funnel into freeing that one pointer.
     /// </summary>
-    public class CEditorWrapper : IPlayControl, IDisposable
+    public partial class CEditorWrapper : IPlayControl, IDisposable
     {
         public static uint STATE_PLAY = 1;
         public static uint STATE_PAUSE = 2;
@@ -30,8 +30,8 @@ namespace ExporterWrapper
             editor = CreateEditorNative();
         }
 
-        [DllImport("EXPORTERSONYPC.dll", EntryPoint="CreateEditor", CallingConvention = CallingConvention.Cdecl )]
-        extern unsafe private static IFileEditor * CreateEditorNative();
+        // The engine's CreateEditor export, served by the stand-in (stubs/ExporterEngine).
+        unsafe private static IFileEditor * CreateEditorNative() { return EXPORTERSONYPC.CreateEditor(); }
 
         unsafe private void ReleaseEditor()
         {
@@ -50,8 +50,7 @@ namespace ExporterWrapper
         {
         }
 
-        [DllImport("EXPORTERSONYPC.dll", EntryPoint = "ReleaseEditor", CallingConvention = CallingConvention.Cdecl)]
-        extern unsafe private static void ReleaseEditorNative(IFileEditor* pFileEditor);
+        unsafe private static void ReleaseEditorNative(IFileEditor* pFileEditor) { EXPORTERSONYPC.ReleaseEditor(pFileEditor); }
 
         unsafe public void Release()
         {

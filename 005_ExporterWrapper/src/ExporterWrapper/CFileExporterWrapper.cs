@@ -9,7 +9,7 @@ namespace ExporterWrapper
     /// Holds a native callback pointer, but Dispose frees nothing, so the caller owns any native
     /// state.
     /// </summary>
-    unsafe public class CFileExporterWrapper : IDisposable
+    unsafe public partial class CFileExporterWrapper : IDisposable
     {
         CFileExporterCallbackImpl* m_notify;
 
@@ -39,8 +39,8 @@ namespace ExporterWrapper
             return ptr;
         }
 
-        [DllImport("EXPORTERSONYPC.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern uint GetVideoProfileAPI();
+        // The engine's export, served by the stand-in (stubs/ExporterEngine).
+        private static uint GetVideoProfileAPI() { return EXPORTERSONYPC.GetVideoProfileAPI(); }
 
         protected virtual void Dispose(bool disposing)
         {

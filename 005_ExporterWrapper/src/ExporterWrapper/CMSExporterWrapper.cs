@@ -7,7 +7,7 @@ namespace ExporterWrapper
     /// <summary>
     /// Dispose does not free m_notify; its lifetime is handled elsewhere.
     /// </summary>
-    unsafe public class CMSExporterWrapper : IDisposable
+    unsafe public partial class CMSExporterWrapper : IDisposable
     {
         CExporterNotify* m_notify;
 

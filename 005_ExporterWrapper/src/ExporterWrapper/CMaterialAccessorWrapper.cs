@@ -4,7 +4,7 @@ using ExporterWrapper;
 
 namespace ExporterWrapper
 {
-    unsafe public class CMaterialAccessorWrapper : IDisposable
+    unsafe public partial class CMaterialAccessorWrapper : IDisposable
     {
         IMaterialAccessor* m_MAccessor;
         /// <summary>
@@ -22,12 +22,10 @@ namespace ExporterWrapper
             m_MAccessor = CreateDBAccessorInstanceAPI();
         }
 
-        [DllImport("EXPORTERSONYPC.dll", EntryPoint = "CreateDBAccessor", CallingConvention = CallingConvention.Cdecl)]
-        unsafe extern private static IMaterialAccessor* CreateDBAccessorInstanceAPI();
+        // The engine's CreateDBAccessor/ReleaseDBAccessor exports, served by the stand-in (stubs/ExporterEngine).
+        unsafe private static IMaterialAccessor* CreateDBAccessorInstanceAPI() { return EXPORTERSONYPC.CreateDBAccessor(); }
 
-        [DllImport("EXPORTERSONYPC.dll", EntryPoint = "ReleaseDBAccessor", CallingConvention = CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.I1)]
-        unsafe extern private static bool ReleaseDBAccessorAPI(IMaterialAccessor* pAccessor);
+        unsafe private static bool ReleaseDBAccessorAPI(IMaterialAccessor* pAccessor) { return EXPORTERSONYPC.ReleaseDBAccessor(pAccessor); }
 
         // Destructor, clean up unmanaged resources here
         ~CMaterialAccessorWrapper()

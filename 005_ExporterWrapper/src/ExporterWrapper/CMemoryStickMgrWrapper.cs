@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace ExporterWrapper
 {
-    unsafe public class CMemoryStickMgrWrapper
+    unsafe public partial class CMemoryStickMgrWrapper
     {
         CMemoryStickMgrCallbackImpl* m_callback;
 

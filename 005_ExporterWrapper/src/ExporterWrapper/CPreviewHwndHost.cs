@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
@@ -18,6 +19,17 @@ namespace ExporterWrapper
         CallbackFunc m_pCallbackFunc;
         public CVolumeControl pVolumeControl;
         public IVolumeCallback m_callback;
+        bool m_bDVD;
+
+        // Player notifications (M_DRP_PREVIEW_NOTIFY_INITIALIZED .. _ERROR) go to m_pCallbackFunc.
+        const int M_DRP_PREVIEW_NOTIFY_FIRST = 0x0464;
+        const int M_DRP_PREVIEW_NOTIFY_LAST = 0x0469;
+        const int WS_CHILD = 0x40000000;
+        const int WS_VISIBLE = 0x10000000;
+        const int WS_CLIPCHILDREN = 0x02000000;
+
+        [DllImport("user32.dll", EntryPoint = "CreateWindowExW", CharSet = CharSet.Unicode)]
+        unsafe private static extern HWND__* CreateWindowEx(int dwExStyle, string lpClassName, string lpWindowName, int dwStyle, int x, int y, int nWidth, int nHeight, IntPtr hWndParent, IntPtr hMenu, IntPtr hInstance, IntPtr lpParam);
 
         [DllImport("user32.dll", EntryPoint = "DestroyWindow")]
         [return: MarshalAs(UnmanagedType.Bool)]
@@ -90,6 +102,47 @@ namespace ExporterWrapper
         public void SetVolumnCallback(IVolumeCallback callback)
         {
             m_callback = callback;
+        }
+
+        public void SetDVDFlags(bool bDVD)
+        {
+            m_bDVD = bDVD;
+        }
+
+        /// <summary>
+        /// Creates the child window the player draws into.
+        /// </summary>
+        unsafe protected override HandleRef BuildWindowCore(HandleRef hwndParent)
+        {
+            m_hWndParent = (HWND__*)hwndParent.Handle;
+            m_hWnd = CreateWindowEx(0, "static", "", WS_CHILD | WS_VISIBLE | WS_CLIPCHILDREN, m_topLeftX, m_topLeftY, m_width, m_height, hwndParent.Handle, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+            return new HandleRef(this, (IntPtr)m_hWnd);
+        }
+
+        /// <summary>
+        /// Hands the player's notifications to the callback set by SetCallback, and the volume
+        /// control's changes to the IVolumeCallback set by SetVolumnCallback.
+        /// </summary>
+        protected override IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+        {
+            if (msg >= M_DRP_PREVIEW_NOTIFY_FIRST && msg <= M_DRP_PREVIEW_NOTIFY_LAST && m_pCallbackFunc != null)
+            {
+                handled = true;
+                return (IntPtr)(long)m_pCallbackFunc((uint)msg, (ulong)wParam.ToInt64(), (ulong)lParam.ToInt64());
+            }
+            if (msg == SonyVzAudioControl.WM_VOLUME_CHANGED && m_callback != null)
+            {
+                handled = true;
+                m_callback.OnNotifyVolumeChange(wParam.ToInt32());
+                return IntPtr.Zero;
+            }
+            if (msg == SonyVzAudioControl.WM_MUTE_CHANGED && m_callback != null)
+            {
+                handled = true;
+                m_callback.OnNotifyVolumeStatus(wParam.ToInt32() != 0);
+                return IntPtr.Zero;
+            }
+            return base.WndProc(hwnd, msg, wParam, lParam, ref handled);
         }
 
         /// <summary>

@@ -62,6 +62,8 @@ namespace ExporterWrapper
 
   public enum DiscLangType
 	{
+		op_DiscLangType = 12,
+		DiscLangTypeSWE = 11,
 		DiscLangTypeNLD = 10,
 		DiscLangTypeRUS = 9,
 		DiscLangTypeESP = 8,
@@ -102,7 +104,9 @@ namespace ExporterWrapper
 		WritingModeDvdVideo,
 		WritingModeDvdDashVr,
 		WritingModeDvdPlusVr,
-		WritingModeBdBdav
+		WritingModeBdBdav,
+		WritingModeAvchd,
+		WritingModeData
 	}
 
   [StructLayout(LayoutKind.Sequential)]
@@ -155,7 +159,15 @@ namespace ExporterWrapper
 	ResultErrorInVrWriting				= 0x00000400,
 	ResultErrorVrMediaFull				= 0x00000401,
 	ResultErrorUnknown					= 0x00000600,
-	ResultErrorNotImpl					= 0x00000601
+	ResultErrorNotImpl					= 0x00000601,
+	// Results the callers test for that have no held name above.
+	ResultDriveNotChange				= 0x00000700,
+	ResultErrorOverUpperLimit			= 0x00000701,
+	ResultErrorCapacityOverUpperLimit	= 0x00000702,
+	ResultErrorMidUOperate				= 0x00000703,
+	ResultErrorBdNeedAacs				= 0x00000704,
+	ResultErrorUdf						= 0x00000705,
+	ResultErrorBadInputLocation			= 0x00000706
   }
 
   /// <summary>

@@ -3,20 +3,17 @@ using System.Runtime.InteropServices;
 
 namespace ExporterWrapper
 {
-    unsafe public class IExporterUtilityToolWrapper
+    unsafe public partial class IExporterUtilityToolWrapper
     {
         public IExporterUtilityToolWrapper()
         {
         }
 
 
-        [DllImport("EXPORTERSONYPC.dll", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.I1)]
-        extern private static bool HasTsubakiBoardInstalledAPI();
+        // The engine's exports, served by the stand-in (stubs/ExporterEngine).
+        private static bool HasTsubakiBoardInstalledAPI() { return EXPORTERSONYPC.HasTsubakiBoardInstalledAPI(); }
 
-        [DllImport("EXPORTERSONYPC.dll", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.I1)]
-        extern private static bool IsTsubakiBoardFreeAPI();
+        private static bool IsTsubakiBoardFreeAPI() { return EXPORTERSONYPC.IsTsubakiBoardFreeAPI(); }
 
         /// <summary>
         /// Static pass-throughs to the native engine, returning whatever boolean it reports.

@@ -1,0 +1,526 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using Microsoft.Win32;
+using CommonWrapper;
+
+namespace ExporterWrapper
+{
+    /// <summary>
+    /// The authoring server, drive detector and file conversion calls, each passed to the native
+    /// engine. Results come back through the callbacks given to the constructor and AttachNotify.
+    /// </summary>
+    unsafe public partial class CIDiscExporterWrapper
+    {
+        DiscExporterEngine m_engine = new DiscExporterEngine();
+        List<diskSpaceCheckErrorInfo> m_errorDrives = new List<diskSpaceCheckErrorInfo>();
+        static DiscLangType s_discLangType = DiscLangType.DiscLangTypeENG;
+        static uint s_cancelAutoPlayRegistered;
+
+        public CIDiscExporterWrapper(IAuthoringServerCallbackRef authoringCallback, IDiscExportConvertCallbackRef convertCallback)
+        {
+            m_engine.AuthoringCallback = authoringCallback;
+            m_engine.ConvertCallback = convertCallback;
+        }
+
+        /// <summary>
+        /// Stops any running job and the disc watcher; safe to call more than once.
+        /// </summary>
+        public void Release()
+        {
+            m_engine.Cancel();
+            m_engine.StopWatcher();
+            m_engine.DeviceCallbacks.Clear();
+            m_engine.Initialized = false;
+        }
+
+        // Authoring server life cycle
+
+        public bool LoadAsWrapper() { return true; }
+        public AuthoringServerResult CreateAuthoringServer() { return AuthoringServerResult.ResultSucess; }
+
+        public AuthoringServerResult Initialize(DvdType dvdType, String pLogFilePath, uint logFilePathLen)
+        {
+            m_engine.Settings["DvdType"] = dvdType;
+            return m_engine.Initialize();
+        }
+
+        public AuthoringServerResult InitializeWithWritingMode(DvdType dvdType, String pLogFilePath, uint logFilePathLen, DvdWritingMode writingMode)
+        {
+            m_engine.Settings["DvdWritingMode"] = writingMode;
+            return Initialize(dvdType, pLogFilePath, logFilePathLen);
+        }
+
+        public AuthoringServerResult Reconnect(DvdType dvdType, String pLogFilePath, uint logFilePathLen)
+        {
+            return Initialize(dvdType, pLogFilePath, logFilePathLen);
+        }
+
+        public AuthoringServerResult CheckAuthoringServerStatus()
+        {
+            return m_engine.Initialized ? AuthoringServerResult.ResultSucess : AuthoringServerResult.ResultErrorNotInitialized;
+        }
+
+        public AuthoringServerResult Destroy()
+        {
+            Release();
+            return AuthoringServerResult.ResultSucess;
+        }
+
+        public AuthoringServerResult GetBaseModuleVersion(ref String version)
+        {
+            version = typeof(CIDiscExporterWrapper).Assembly.GetName().Version.ToString();
+            return AuthoringServerResult.ResultSucess;
+        }
+
+        public AuthoringServerResult SetWorkFolder(String workFolder)
+        {
+            Directory.CreateDirectory(workFolder);
+            m_engine.WorkFolder = workFolder;
+            return AuthoringServerResult.ResultSucess;
+        }
+
+        public AuthoringServerResult GetWorkFolder(ref String workFolder)
+        {
+            workFolder = m_engine.WorkFolder;
+            return AuthoringServerResult.ResultSucess;
+        }
+
+        // Drive detector
+
+        public void CreateDetector() { }
+        public void DestroyDetector() { m_engine.StopWatcher(); }
+
+        public void AttachNotify(IDeviceChangeNotifyRef notify)
+        {
+            m_engine.DeviceCallbacks.Add(notify);
+        }
+
+        public void DetachNotify(IDeviceChangeNotifyRef notify)
+        {
+            m_engine.DeviceCallbacks.Remove(notify);
+        }
+
+        public long StartDiscWatcher()
+        {
+            m_engine.StartWatcher();
+            return 0;
+        }
+
+        public long StopDiscWatcher()
+        {
+            m_engine.StopWatcher();
+            return 0;
+        }
+
+        public AuthoringServerResult GetNumberOfDrives(ref uint driveCount)
+        {
+            driveCount = (uint)m_engine.Drives.Count;
+            return AuthoringServerResult.ResultSucess;
+        }
+
+        public AuthoringServerResult GetDriveInfo(uint index, ref AuthoringDriveInfo info)
+        {
+            List<StandInDrive> drives = m_engine.Drives;
+            if (index >= drives.Count)
+            {
+                return AuthoringServerResult.ResultErrorDriveNotFound;
+            }
+            info.strName = Path.GetFileName(drives[(int)index].Folder);
+            info.dwDriveLetter = (uint)drives[(int)index].Letter;
+            return AuthoringServerResult.ResultSucess;
+        }
+
+        public AuthoringServerResult GetDriverList(ArrayList driverList)
+        {
+            foreach (StandInDrive drive in m_engine.Drives)
+            {
+                DriverInfoWrapper info = new DriverInfoWrapper();
+                info.driver = drive.Letter;
+                info.mediaType = drive.MediaType;
+                GetDirveDisplayName(drive.Letter, ref info.dispName);
+                driverList.Add(info);
+            }
+            return AuthoringServerResult.ResultSucess;
+        }
+
+        public int GetDirveDisplayName(sbyte driver, ref String displayName)
+        {
+            displayName = String.Format("{0}:", (char)driver);
+            return 0;
+        }
+
+        public AuthoringServerResult SelectDrive(uint index) { return m_engine.SelectDrive((int)index); }
+        public AuthoringServerResult SelectDrive(int index) { return m_engine.SelectDrive(index); }
+        public AuthoringServerResult SelectDrive(sbyte driver) { return m_engine.SelectDriveByLetter(driver); }
+
+        public AuthoringServerResult GetCurrentDrive(ref uint index)
+        {
+            index = m_engine.CurrentIndex;
+            return m_engine.CurrentDrive == null ? AuthoringServerResult.ResultErrorNoDvdDrive : AuthoringServerResult.ResultSucess;
+        }
+
+        public AuthoringServerResult UpdateMediaInformation(uint timeout) { return m_engine.MediaCheck(); }
+
+        /// <summary>
+        /// Reads the media again and tells the device listeners that a disc is in the drive.
+        /// </summary>
+        public AuthoringServerResult UpdateMediaInformationAsync(DvdWritingMode writingMode)
+        {
+            AuthoringServerResult result = m_engine.MediaCheck();
+            if (result == AuthoringServerResult.ResultSucess)
+            {
+                foreach (IDeviceChangeNotifyRef notify in m_engine.DeviceCallbacks.ToArray())
+                {
+                    notify.DiskInsert(m_engine.CurrentDrive.Letter);
+                }
+            }
+            return result;
+        }
+
+        public AuthoringServerResult GetMediaType(ref MediaType mediaType)
+        {
+            AuthoringServerResult result = m_engine.MediaCheck();
+            mediaType = m_engine.CurrentDrive == null ? MediaType.MT_NONE : m_engine.CurrentDrive.MediaType;
+            return result;
+        }
+
+        public AuthoringServerResult GetMediaStatus(ref MediaStatus mediaStatus, ref uint capability)
+        {
+            AuthoringServerResult result = m_engine.MediaCheck();
+            mediaStatus = m_engine.CurrentDrive == null ? MediaStatus.MS_NOMEDIA : m_engine.CurrentDrive.Status;
+            return result;
+        }
+
+        public AuthoringServerResult GetMediaMaxCapacity(ref ulong maxCapacity)
+        {
+            AuthoringServerResult result = m_engine.MediaCheck();
+            maxCapacity = result == AuthoringServerResult.ResultSucess ? m_engine.CurrentDrive.Capacity : 0;
+            return result;
+        }
+
+        public AuthoringServerResult GetMediaUsedSpace(ref ulong usedSpace)
+        {
+            AuthoringServerResult result = m_engine.MediaCheck();
+            usedSpace = result == AuthoringServerResult.ResultSucess ? m_engine.CurrentDrive.UsedSpace : 0;
+            return result;
+        }
+
+        public AuthoringServerResult GetMediaUsedSpaceByFileSize(ref ulong usedSpace)
+        {
+            return GetMediaUsedSpace(ref usedSpace);
+        }
+
+        /// <summary>
+        /// Programs (titles) already on the disc, and how many more fit (99 in all).
+        /// </summary>
+        public AuthoringServerResult GetNumberOfPrograms(ref uint dwExist, ref uint dwRest)
+        {
+            AuthoringServerResult result = m_engine.MediaCheck();
+            dwExist = 0;
+            if (result == AuthoringServerResult.ResultSucess && Directory.Exists(m_engine.CurrentDrive.DiscFolder))
+            {
+                dwExist = (uint)Directory.GetFiles(m_engine.CurrentDrive.DiscFolder).Length;
+            }
+            dwRest = 99 - Math.Min(99, dwExist);
+            return result;
+        }
+
+        public AuthoringServerResult CanAppendProgramToMedia(ref uint number)
+        {
+            uint exist = 0;
+            return GetNumberOfPrograms(ref exist, ref number);
+        }
+
+        public AuthoringServerResult GetDVDType(ref DvdType dvdType)
+        {
+            object value;
+            dvdType = m_engine.Settings.TryGetValue("DvdType", out value) ? (DvdType)value : DvdType.DvdTypeUnknown;
+            return AuthoringServerResult.ResultSucess;
+        }
+
+        public AuthoringServerResult GetVideoSystem(ref VideoSystem videoSystem)
+        {
+            object value;
+            videoSystem = !m_engine.Settings.TryGetValue("NTSC", out value) ? VideoSystem.Invalid : ((bool)value ? VideoSystem.NTSC : VideoSystem.PAL);
+            return AuthoringServerResult.ResultSucess;
+        }
+
+        public AuthoringServerResult GetBitrateConversionCapability(ref uint capability)
+        {
+            capability = (uint)BitrateConversionFlag.Cbr;
+            return AuthoringServerResult.ResultSucess;
+        }
+
+        public bool IsCanAppendBdJava()
+        {
+            return m_engine.CurrentDrive != null && m_engine.CurrentDrive.Status == MediaStatus.MS_BLANK;
+        }
+
+        public bool IsSupportOnTheFly() { return true; }
+
+        public AuthoringServerResult Eject()
+        {
+            AuthoringServerResult result = m_engine.MediaCheck();
+            if (result == AuthoringServerResult.ResultSucess)
+            {
+                foreach (IDeviceChangeNotifyRef notify in m_engine.DeviceCallbacks.ToArray())
+                {
+                    notify.DiskEject(m_engine.CurrentDrive.Letter);
+                }
+            }
+            return result;
+        }
+
+        public AuthoringServerResult EraseMediaQuickly(int driveLetter)
+        {
+            AuthoringServerResult result = m_engine.SelectDriveByLetter((sbyte)driveLetter);
+            return result == AuthoringServerResult.ResultSucess ? m_engine.Erase() : result;
+        }
+
+        public AuthoringServerResult GetDiskSpace(String path, ref long available, ref long total, ref long free)
+        {
+            DriveInfo drive = new DriveInfo(Path.GetPathRoot(Path.GetFullPath(path)));
+            available = drive.AvailableFreeSpace;
+            total = drive.TotalSize;
+            free = drive.TotalFreeSpace;
+            return AuthoringServerResult.ResultSucess;
+        }
+
+        /// <summary>
+        /// Checks that the work folder's drive can hold the job's files: 1 enough, 0 not enough
+        /// (GetErrorDriveCount/GetErrorDriveInfo then tell which drive and how many KB it needs),
+        /// -1 when the space cannot be read.
+        /// </summary>
+        public int CheckDiskSpace(discExportType exportType)
+        {
+            m_errorDrives.Clear();
+            try
+            {
+                string work = m_engine.WorkFolder ?? EXPORTERSONYPC.Folder("Work");
+                DriveInfo drive = new DriveInfo(Path.GetPathRoot(Path.GetFullPath(work)));
+                ulong required = m_engine.SourceSize;
+                if ((ulong)drive.AvailableFreeSpace >= required)
+                {
+                    return 1;
+                }
+                diskSpaceCheckErrorInfo info = new diskSpaceCheckErrorInfo();
+                info.driveId = (sbyte)(Char.ToUpper(drive.Name[0]) - 'A');
+                info.requiredDiskSpace = required / 1024;
+                m_errorDrives.Add(info);
+                return 0;
+            }
+            catch (Exception)
+            {
+                return -1;
+            }
+        }
+
+        public int GetErrorDriveCount() { return m_errorDrives.Count; }
+        public diskSpaceCheckErrorInfo GetErrorDriveInfo(int index) { return m_errorDrives[index]; }
+
+        // What goes on the disc
+
+        public void SetVideoData(ArrayList data) { m_engine.VideoData = data; }
+        public void SetStillData(ArrayList data) { m_engine.StillData = data; }
+        public void SetDiscInfo(discInfo info) { m_engine.Settings["discInfo"] = info; }
+        public void SetMenuInfo(menuInfo info) { m_engine.Settings["menuInfo"] = info; }
+        public void SetDVDInformation(ValueType info) { m_engine.Settings["dvdInformation"] = info; }
+        public void SetHDDVideoContentInfoList(ArrayList videoList) { m_engine.Settings["HDDVideoContentInfoList"] = videoList; }
+        public void SetRecordSectionList(ArrayList sections) { m_engine.Settings["RecordSectionList"] = sections; }
+        public void SetRecordDateTime(String recordDateTime) { m_engine.Settings["RecordDateTime"] = recordDateTime; }
+        public void SetRecordFolder(String folderPath) { m_engine.Settings["RecordFolder"] = folderPath; }
+        public void SetCategoryID(String id) { m_engine.Settings["CategoryID"] = id; }
+        public void SetOnTheFly(discOnTheFlyType type) { m_engine.Settings["OnTheFly"] = type; }
+        public void SetVideoSystem(bool bNTSC) { m_engine.Settings["NTSC"] = bNTSC; }
+        public void SetIsConvertAgain(bool value) { m_engine.Settings["ConvertAgain"] = value; }
+        public void SetNeedDeleteDvrmsMidFile(bool value) { m_engine.Settings["DeleteDvrmsMidFile"] = value; }
+        public void SetTsubakiFlags(bool useTsubaki, bool afterUse) { m_engine.Settings["Tsubaki"] = useTsubaki; }
+        public bool SetMetadata() { return true; }
+        public bool SetCTDFolderPath(String folderPath) { m_engine.Settings["CTDFolder"] = folderPath; return Directory.Exists(folderPath); }
+        public bool SetFlags(powerStatus status) { m_engine.Settings["powerStatus"] = status; return true; }
+        public void SetPowerManagerStatus(bool enable) { m_engine.Settings["PowerManager"] = enable; }
+        public bool StopPowerManage() { m_engine.Settings["PowerManager"] = false; return true; }
+
+        // Estimates: the stand-in's image is the files themselves.
+
+        public AuthoringServerResult EstimateImageSize(String authoringDefinitionFilePath, ref ulong estimatedSpace, ref bool writableIfAdjustBitrate)
+        {
+            estimatedSpace = m_engine.SourceSize;
+            writableIfAdjustBitrate = Fits(estimatedSpace);
+            return AuthoringServerResult.ResultSucess;
+        }
+
+        public AuthoringServerResult EstimateAuthoringTime(String authoringDefinitionFilePath, ref uint estimatedTime)
+        {
+            uint time = 0;
+            EstimateVirtualAuthoringTime(discEstimateType.DVD, ref time);
+            estimatedTime = time;
+            return AuthoringServerResult.ResultSucess;
+        }
+
+        /// <summary>
+        /// Seconds to write the files at 10 MB/s.
+        /// </summary>
+        public bool EstimateVirtualAuthoringTime(discEstimateType type, ref uint burnTime)
+        {
+            burnTime = (uint)(m_engine.SourceSize / (10 * 1024 * 1024));
+            return true;
+        }
+
+        public bool EstimateVirtualImageSize(discEstimateType type, ref ulong estimatedSpace, ref bool writableIfAdjustBitrate)
+        {
+            estimatedSpace = m_engine.SourceSize;
+            writableIfAdjustBitrate = Fits(estimatedSpace);
+            return true;
+        }
+
+        public bool EstimateVirtualImageSize(discEstimateType type, ref ulong estimatedSpace, ref bool writableIfAdjustBitrate, bool includeMenu)
+        {
+            return EstimateVirtualImageSize(type, ref estimatedSpace, ref writableIfAdjustBitrate);
+        }
+
+        /// <summary>
+        /// The size of dwCount clips of dwDuration milliseconds at dwBitrate bits per second.
+        /// </summary>
+        public bool EstimateVirtualImageSize(discEstimateType type, ulong dwDuration, uint dwBitrate, uint dwCount, ref ulong estimatedSpace, ref int writableIfAdjustBitrate)
+        {
+            estimatedSpace = dwDuration / 1000 * dwBitrate / 8 * Math.Max(1, dwCount);
+            writableIfAdjustBitrate = Fits(estimatedSpace) ? 1 : 0;
+            return true;
+        }
+
+        bool Fits(ulong size)
+        {
+            StandInDrive drive = m_engine.CurrentDrive;
+            return drive != null && drive.Capacity >= drive.UsedSpace + size;
+        }
+
+        // Converting and writing
+
+        public bool IsFileNeedConvert(fileConvertType convertType, String fileName)
+        {
+            return MidFileMgrEngine.NeedToConvert(fileName);
+        }
+
+        public void ConvertMediaFile(fileConvertType convertType)
+        {
+            m_engine.Settings["fileConvertType"] = convertType;
+            m_engine.Convert();
+        }
+
+        public void ConvertMediaFile(fileConvertType convertType, uint dwBitrate)
+        {
+            m_engine.Settings["Bitrate"] = dwBitrate;
+            ConvertMediaFile(convertType);
+        }
+
+        public bool CancelConvert()
+        {
+            m_engine.Cancel();
+            return true;
+        }
+
+        public bool ResetEventCancel() { return true; }
+
+        public discExporterErrorCode StartDVDRecord(discExportType exportType)
+        {
+            m_engine.Settings["discExportType"] = exportType;
+            return m_engine.Record();
+        }
+
+        public discExporterErrorCode StartDVDRecord(discExportType exportType, bool showProgress)
+        {
+            return StartDVDRecord(exportType);
+        }
+
+        public AuthoringServerResult StartAuthoring(ref String authoringDefinitionFilePath, bool showProgressDialog)
+        {
+            AuthoringServerResult result = m_engine.MediaCheck();
+            if (result == AuthoringServerResult.ResultSucess)
+            {
+                m_engine.Record();
+            }
+            return result;
+        }
+
+        public long StartClickToDvd()
+        {
+            return (long)StartDVDRecord(discExportType.DVD);
+        }
+
+        public AuthoringServerResult CancelAuthoring()
+        {
+            m_engine.Cancel();
+            return AuthoringServerResult.ResultSucess;
+        }
+
+        public void BreakAuthoring() { m_engine.Cancel(); }
+        public AuthoringServerResult ContinueAuthoring() { return AuthoringServerResult.ResultSucess; }
+        public AuthoringServerResult UpdateProgress() { return AuthoringServerResult.ResultSucess; }
+        public AuthoringServerResult StopStream() { m_engine.Cancel(); return AuthoringServerResult.ResultSucess; }
+        public void AutoCaptureCompleted() { }
+
+        /// <summary>
+        /// Removes the intermediate files of a conversion from the work folder.
+        /// </summary>
+        public bool DeleteTempFile(discExportType exportType)
+        {
+            foreach (string file in m_engine.SourceFiles)
+            {
+                string converted = Path.Combine(m_engine.WorkFolder ?? EXPORTERSONYPC.Folder("Work"), Path.GetFileName(file ?? ""));
+                if (File.Exists(converted))
+                {
+                    File.Delete(converted);
+                }
+            }
+            return true;
+        }
+
+        public bool DeleteTempFile(fileConvertType convertType)
+        {
+            return DeleteTempFile(discExportType.DVD);
+        }
+
+        public bool DeleteMidFile(fileConvertType convertType)
+        {
+            return DeleteTempFile(discExportType.DVD);
+        }
+
+        // Statics
+
+        public static void SetDiscLangType(DiscLangType type)
+        {
+            s_discLangType = type;
+        }
+
+        public static void GetUsableThemes(ref discThemeType type)
+        {
+            type = DiscExporterEngine.UsableThemes;
+        }
+
+        public static long GetClickToDvdPath(ref String path)
+        {
+            path = EXPORTERSONYPC.Folder("ClickToDVD");
+            return 0;
+        }
+
+        /// <summary>
+        /// Counts registrations; while any is held the engine keeps Windows AutoPlay from starting
+        /// on an inserted disc.
+        /// </summary>
+        public static void RegisterCancelAutoPlay()
+        {
+            s_cancelAutoPlayRegistered++;
+        }
+
+        public static void RevokeCancelAutoPlay()
+        {
+            if (s_cancelAutoPlayRegistered > 0)
+            {
+                s_cancelAutoPlayRegistered--;
+            }
+        }
+    }
+}

@@ -1,0 +1,319 @@
+using System;
+using System.Collections;
+
+namespace ExporterWrapper
+{
+    // Callback interfaces: the caller implements one and hands it to AttachNotify; the engine
+    // calls it back from its worker thread.
+
+    public interface IDeviceChangeNotifyRef
+    {
+        void DiskInsert(sbyte driver);
+        void DiskEject(sbyte driver);
+        void DeviceAdded(sbyte driver);
+        void DeviceRemoved(sbyte driver);
+    }
+
+    public interface IAuthoringServerCallbackRef
+    {
+        void AuthoringAborted();
+        void AuthoringCompleted();
+        void AuthoringFailed(AuthoringServerResult result);
+        void AuthoringStopped();
+        void ConvertingProgress(uint current, uint total, AuthoringProgressInfo info);
+        void WritingProgress(uint current, uint total, AuthoringProgressInfo info);
+        void DirectRecordingWritingProgress(long writtenSize);
+        void DirectRecordingFinalizingProgress(uint current, uint total);
+        void BdjOnTheFlyRecordingReady();
+        void HDFileOverSize();
+    }
+
+    public interface IDiscExportConvertCallbackRef
+    {
+        void FileConvertCompleted();
+        void FileConvertFailed(fileConvertErrorCode errorCode);
+        void FileConvertNotifyProcess(uint totalPercent, uint currentPercent, uint currentFile, uint remainTime, bool isConverting, bool isLastFile);
+        void NotifyConvertAgain(uint bitrate);
+        void NotifyStopProgram(stopProgram method);
+    }
+
+    public interface IMemoryStickMgrCallbackRef
+    {
+        void OnNotifyDriveStatus(ArrayList driverInfoList);
+        void OnNotifyStatus(msNotifyArg arg);
+    }
+
+    public interface FileExporterCallbackRef
+    {
+        void OnNotifyStatus(fileOutputProgressState state);
+    }
+
+    public interface IMidFileMgrCallbackWrapper
+    {
+        void OnNotifyStatus(msNotifyArg arg);
+        void OnNotifyDriveStatus(ArrayList driverInfoList);
+    }
+
+    // Data passed to and from the engine.
+
+    public struct msNotifyArg
+    {
+        public uint ulStatus;
+        public uint ulWholePercent;
+        public uint ulSinglePercent;
+        public uint ulRemainTime;
+        public uint ulErrorCode;
+        public String fileConverting;
+    }
+
+    public struct fileOutputProgressState
+    {
+        public fileExporterStatusCode state;
+        public uint flag;
+        public String filename;
+        public uint totalProgress;
+        public uint currentItemProgress;
+        public uint remainTime;
+        public uint createTime;
+        public uint errorCode;
+    }
+
+    public struct MaterialVideoInfo
+    {
+        public String fileName;
+        public ulong duration;
+        public ulong frameNum;
+        public float frameRate;
+        public uint framerate;
+        public uint framerateBase;
+        public uint widthSize;
+        public uint heightSize;
+        public uint aspectNum;
+        public uint aspectDen;
+        public ExDrpMediaTypeRef mediaType;
+        public ExDrpVideoFormatRef videoFormat;
+        public ExDrpMpegSystemType videoSystemType;
+        public ExDrpMpegVideoCodec videoCodec;
+        public ExDrpMpegSubType videoSubType;
+        public uint videoBitrate;
+        public uint Bitrate;
+        public ExDrpBitrateType bitrateType;
+        public uint audioCodec;
+        public ExDrpMpegAudioStreamType audioStreamType;
+        public uint audioBitrate;
+        public ArrayList audioIDs;
+        public ArrayList videoIDs;
+        public ArrayList pcrIDs;
+        public ArrayList pmtIDs;
+        public uint packetSize;
+        public uint channels;
+        public uint samplingRate;
+        public uint bitsPerSample;
+        public ExDrpAvcLevel avcLevel;
+        public ExDrpAvcProfile avcProfile;
+        public ArrayList cutInfo;
+        public IntPtr thumbnailsPtr;
+        public String title;
+        public String ChannelName;
+        public String ProgramInformation;
+        public DateTime RecordingDateTime;
+        public DateTime createDate;
+        public DateTime changeDate;
+        public uint fileType;
+        public bool bDvrms;
+        public bool bTvRecorded;
+        public bool bHasClosedCaption;
+        public bool bDecodeSuccess;
+    }
+
+    public struct MaterialImageInfo
+    {
+        public String fileName;
+        public uint width;
+        public uint height;
+        public uint fileFormat;
+        public DateTime recordDate;
+        public DateTime createDate;
+        public DateTime changeDate;
+    }
+
+    public struct sceneInfo
+    {
+        public uint inPoint;
+        public uint outPoint;
+        public uint inFrameNo;
+        public uint outFrameNo;
+        public uint inMsec;
+        public uint outMsec;
+        public uint state;
+    }
+
+    public struct videoData
+    {
+        public String fileName;
+        public String title;
+        public ArrayList sceneInfoList;
+        public ExDrpVideoFormatRef videoFormat;
+        public DateTime recordingDatetime;
+        public String channelName;
+        public String programInformation;
+        public ulong ulDurationMilliSec;
+        public ulong ulFrameNum;
+        public uint width;
+        public uint height;
+        public uint dwAspectRatio;
+        public ExDrpMediaTypeRef mediaType;
+        public ExDrpMpegVideoCodec videoCodec;
+        public ExDrpMpegSubType videoSubType;
+        public ExDrpMpegSystemType videoSystemType;
+        public uint videoBitrate;
+        public uint Bitrate;
+        public ExDrpBitrateType bitrateType;
+        public uint Framerate;
+        public uint FramerateBase;
+        public uint audioCodec;
+        public ExDrpMpegAudioStreamType audioType;
+        public uint dwAudioBitrate;
+        public uint channels;
+        public ArrayList audioIDs;
+        public ArrayList videoIDs;
+        public ArrayList pcrIDs;
+        public ArrayList pmtIDs;
+        public uint packetSize;
+        public ExDrpAvcLevel avcLevel;
+        public ExDrpAvcProfile avcProfile;
+        public String extendName;
+        public String strDrpEditInfo;
+        public String strMediaGuid;
+        public bool bDrpTimelineEx;
+        public bool bNeedConvert;
+        public bool bOmitNoUseCut;
+        public bool bDvrms;
+        public bool bTvRecorded;
+        public bool bHasClosedCaption;
+        public bool bDecodeSuccess;
+    }
+
+    public struct stillData
+    {
+        public String source;
+        public String captionTitle;
+        public DateTime photoDateTime;
+    }
+
+    public struct discInfo
+    {
+        public String title;
+        public uint mediaForat;
+        public uint systemInformation;
+        public bool adjustBitrate;
+    }
+
+    public struct menuInfo
+    {
+        public String strThemeID;
+        public String strBGM;
+        public String strPlayListTitle;
+        public String strVideoContentListTitle;
+        public String strStillContentListTitle;
+    }
+
+    public struct dvdInformation
+    {
+        public String contentTitle;
+        public bool topMenuStart;
+        public uint systemInformation;
+        public String cutListName;
+        public String stillListName;
+    }
+
+    public struct diskSpaceCheckErrorInfo
+    {
+        public sbyte driveId;
+        public ulong requiredDiskSpace;
+    }
+
+    public struct VideoInfoOfUILayer
+    {
+        public bool isNtsc;
+        public bool isNeedConvert720;
+        public uint bitrate;
+        public uint widthSize;
+        public uint heightSize;
+        public uint videoCodec;
+        public uint mediaType;
+    }
+
+    public struct tagPlayCutInfo
+    {
+        public uint inPoint;
+        public uint outPoint;
+        public uint state;
+    }
+
+    public struct tagPlayVideoInfo
+    {
+        public String filePath;
+        public ArrayList cutInfo;
+        public bool isDVRMS;
+    }
+
+    public struct SCENE_INFO_WRAPPER
+    {
+        public uint inPoint;
+        public uint outPoint;
+        public SCENE_STATE_WRAPPER state;
+    }
+
+    public struct ONI_INPUT_WRAPPER
+    {
+        public String fileName;
+        public ulong duration;
+        public ulong frameNum;
+        public ExDrpMediaTypeRef mediaType;
+        public ExDrpVideoFormatRef videoFormat;
+        public DateTime createTime;
+        public ArrayList sceneListPtr;
+        public bool bIsEdited;
+        public bool isDrpTimelineEx;
+        public uint ulWidth;
+        public uint ulHeight;
+        public uint aspectRatio;
+        public uint audioCodec;
+        public uint audioBitrate;
+        public ArrayList audioIDs;
+        public uint videoCodec;
+        public uint videoBitrate;
+        public ArrayList videoIDs;
+        public uint samplingRate;
+        public ExDrpBitrateType bitrateType;
+        public uint packetSize;
+        public ArrayList pcrIDs;
+        public ArrayList pmtIDs;
+        public String drpEditInfo;
+        public String mediaGuid;
+        public String ThumbnailPath;
+        public bool bCanUseTSUBAKI;
+    }
+
+    public struct recordSection
+    {
+        public String fileName;
+        public String recordingDateTime;
+    }
+
+    public struct splitInfo
+    {
+        public long inTime;
+        public long outTime;
+    }
+
+    public struct hddVideoContentInfo
+    {
+        public ArrayList filePaths;
+        public ArrayList splitInfos;
+        public long duration;
+        public String recordingDateTime;
+        public VideoSystem videoFormat;
+    }
+}

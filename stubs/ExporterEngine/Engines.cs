@@ -1,0 +1,924 @@
+// Stand-in for the objects inside the native export engine (not the real thing): editor/player,
+// material database, authoring server with its drive detector, file exporter, Memory Stick
+// exporter and device watch, intermediate-file manager. Each does plain work on the folders
+// described in EXPORTERSONYPC.cs and reports progress, then completion, through the callback the
+// caller attached, from a worker thread as the engine does.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Threading;
+using ExporterWrapper;
+
+/// <summary>
+/// Runs one job at a time on a background thread; Cancel asks it to stop.
+/// </summary>
+internal class EngineJob
+{
+    Thread m_thread;
+    volatile bool m_cancel;
+
+    public bool Cancelled { get { return m_cancel; } }
+
+    public void Start(ThreadStart job)
+    {
+        m_cancel = false;
+        m_thread = new Thread(job);
+        m_thread.IsBackground = true;
+        m_thread.Start();
+    }
+
+    public void Cancel()
+    {
+        m_cancel = true;
+    }
+
+    public void Wait()
+    {
+        Thread thread = m_thread;
+        if (thread != null)
+        {
+            thread.Join();
+        }
+    }
+
+    /// <summary>
+    /// Copies a file in chunks, calling progress(percent) as it goes; false when cancelled.
+    /// </summary>
+    public bool Copy(string source, string target, Action<uint> progress)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(target));
+        using (FileStream input = File.OpenRead(source))
+        using (FileStream output = File.Create(target))
+        {
+            byte[] buffer = new byte[1 << 16];
+            long length = Math.Max(1, input.Length);
+            long done = 0;
+            int read;
+            while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
+            {
+                if (m_cancel)
+                {
+                    return false;
+                }
+                output.Write(buffer, 0, read);
+                done += read;
+                progress((uint)(done * 100 / length));
+            }
+        }
+        progress(100);
+        return true;
+    }
+}
+
+/// <summary>
+/// One disc drive: a folder under Drives, its medium described by media.txt.
+/// </summary>
+internal class StandInDrive
+{
+    public string Folder;
+
+    public StandInDrive(string folder)
+    {
+        Folder = folder;
+    }
+
+    public sbyte Letter { get { return (sbyte)Char.ToUpper(Path.GetFileName(Folder)[0]); } }
+    public string DiscFolder { get { return Path.Combine(Folder, "disc"); } }
+    string MediaFile { get { return Path.Combine(Folder, "media.txt"); } }
+
+    public static List<StandInDrive> List(string root)
+    {
+        List<StandInDrive> drives = new List<StandInDrive>();
+        foreach (string folder in Directory.GetDirectories(root))
+        {
+            if (Path.GetFileName(folder).Length == 1)
+            {
+                drives.Add(new StandInDrive(folder));
+            }
+        }
+        drives.Sort((a, b) => a.Letter.CompareTo(b.Letter));
+        return drives;
+    }
+
+    string[] Media { get { return File.Exists(MediaFile) ? File.ReadAllLines(MediaFile) : new string[0]; } }
+
+    public bool HasMedia { get { return File.Exists(MediaFile); } }
+
+    public MediaType MediaType
+    {
+        get
+        {
+            MediaType type = MediaType.MT_NONE;
+            if (Media.Length > 0 && !Enum.TryParse(Media[0].Trim(), out type))
+            {
+                type = MediaType.MT_UNKNOWN;
+            }
+            return type;
+        }
+    }
+
+    public MediaStatus Status
+    {
+        get
+        {
+            MediaStatus status = MediaStatus.MS_NOMEDIA;
+            if (HasMedia)
+            {
+                status = MediaStatus.MS_UNKNOWN;
+                if (Media.Length > 1)
+                {
+                    Enum.TryParse(Media[1].Trim(), out status);
+                }
+            }
+            return status;
+        }
+        set
+        {
+            string[] media = Media;
+            File.WriteAllLines(MediaFile, new string[] { media.Length > 0 ? media[0] : MediaType.MT_UNKNOWN.ToString(), value.ToString(), Capacity.ToString() });
+        }
+    }
+
+    public ulong Capacity
+    {
+        get
+        {
+            ulong capacity = 0;
+            string[] media = Media;
+            if (media.Length > 2)
+            {
+                UInt64.TryParse(media[2].Trim(), out capacity);
+            }
+            return capacity;
+        }
+    }
+
+    public ulong UsedSpace
+    {
+        get
+        {
+            ulong used = 0;
+            if (Directory.Exists(DiscFolder))
+            {
+                foreach (string file in Directory.GetFiles(DiscFolder, "*", SearchOption.AllDirectories))
+                {
+                    used += (ulong)new FileInfo(file).Length;
+                }
+            }
+            return used;
+        }
+    }
+}
+
+/// <summary>
+/// The editor/player behind CEditorWrapper: a timeline of (file, first frame, last frame) entries
+/// and a play position; playing steps the position by the frame rate and reports it to the preview
+/// window with the player's notify messages.
+/// </summary>
+internal class FileEditorEngine
+{
+    public const uint M_DRP_PREVIEW_NOTIFY_INITIALIZED = 0x0464;
+    public const uint M_DRP_PREVIEW_NOTIFY_STARTED = 0x0465;
+    public const uint M_DRP_PREVIEW_NOTIFY_PROGRESS = 0x0466;
+    public const uint M_DRP_PREVIEW_NOTIFY_END = 0x0467;
+    public const uint M_DRP_PREVIEW_NOTIFY_SEEK = 0x0468;
+
+    [DllImport("user32.dll")]
+    [return: MarshalAs(UnmanagedType.Bool)]
+    static extern bool PostMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
+
+    string m_file;
+    Dictionary<string, string> m_info = new Dictionary<string, string>();
+    List<uint[]> m_timeline;
+    IntPtr m_hWnd;
+    uint m_position;
+    uint m_volume = 100;
+    bool m_silence;
+    Timer m_timer;
+    int m_direction;
+
+    public bool OpenFile(string fileName)
+    {
+        if (!File.Exists(fileName))
+        {
+            return false;
+        }
+        m_file = fileName;
+        m_info = EXPORTERSONYPC.ReadVideoInfo(fileName);
+        m_position = 0;
+        return true;
+    }
+
+    public void CloseFile()
+    {
+        StopPlay();
+        m_file = null;
+        m_info.Clear();
+    }
+
+    public uint Info(string key)
+    {
+        return EXPORTERSONYPC.InfoValue(m_info, key);
+    }
+
+    public void CreateTimeline()
+    {
+        m_timeline = new List<uint[]>();
+    }
+
+    public void DeleteTimeline()
+    {
+        m_timeline = null;
+    }
+
+    public void AddSource(uint from, uint to)
+    {
+        if (m_timeline != null)
+        {
+            m_timeline.Add(new uint[] { from, to });
+        }
+    }
+
+    public uint TotalFrame
+    {
+        get
+        {
+            if (m_timeline == null || m_timeline.Count == 0)
+            {
+                return Info("frames");
+            }
+            uint total = 0;
+            foreach (uint[] cut in m_timeline)
+            {
+                total += cut[1] - cut[0] + 1;
+            }
+            return total;
+        }
+    }
+
+    public void InitPlay(IntPtr hWnd)
+    {
+        m_hWnd = hWnd;
+        Notify(M_DRP_PREVIEW_NOTIFY_INITIALIZED, 0);
+    }
+
+    public void SetPosition(uint frame)
+    {
+        m_position = Math.Min(frame, TotalFrame);
+        Notify(M_DRP_PREVIEW_NOTIFY_SEEK, m_position);
+    }
+
+    public uint Position { get { return m_position; } }
+
+    /// <summary>
+    /// Starts stepping: direction 1 plays, 0 pauses; forward/reverse step one frame.
+    /// </summary>
+    public void Play()
+    {
+        m_direction = 1;
+        Notify(M_DRP_PREVIEW_NOTIFY_STARTED, m_position);
+        uint rate = Math.Max(1, Info("rate") / Math.Max(1, Info("scale")));
+        if (m_timer == null)
+        {
+            m_timer = new Timer(Tick, null, 0, (int)(1000 / rate));
+        }
+    }
+
+    public void Pause()
+    {
+        m_direction = 0;
+    }
+
+    public void StopPlay()
+    {
+        m_direction = 0;
+        if (m_timer != null)
+        {
+            m_timer.Dispose();
+            m_timer = null;
+        }
+    }
+
+    public void Step(int frames)
+    {
+        long position = (long)m_position + frames;
+        SetPosition((uint)Math.Max(0, position));
+    }
+
+    void Tick(object state)
+    {
+        if (m_direction == 0)
+        {
+            return;
+        }
+        if (m_position + 1 >= TotalFrame)
+        {
+            StopPlay();
+            Notify(M_DRP_PREVIEW_NOTIFY_END, m_position);
+            return;
+        }
+        m_position++;
+        Notify(M_DRP_PREVIEW_NOTIFY_PROGRESS, m_position);
+    }
+
+    public uint Volume { get { return m_volume; } set { m_volume = value; } }
+    public bool Silence { get { return m_silence; } set { m_silence = value; } }
+
+    void Notify(uint msg, uint frame)
+    {
+        if (m_hWnd != IntPtr.Zero)
+        {
+            PostMessage(m_hWnd, msg, (IntPtr)frame, IntPtr.Zero);
+        }
+    }
+
+    /// <summary>
+    /// The stand-in decodes no video: a frame comes back black (all pixels 0).
+    /// </summary>
+    public void GetPicture(uint width, uint height, uint[] pixels)
+    {
+        Array.Clear(pixels, 0, (int)Math.Min((long)pixels.Length, (long)width * height));
+    }
+
+    public bool SavePicture(string path)
+    {
+        uint width = Math.Max(1, Info("width"));
+        uint height = Math.Max(1, Info("height"));
+        using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap((int)width, (int)height))
+        {
+            bitmap.Save(path);
+        }
+        return true;
+    }
+}
+
+/// <summary>
+/// The material database behind CMaterialAccessorWrapper: file checks and properties.
+/// </summary>
+internal class MaterialAccessorEngine
+{
+    static readonly string[] VideoExtensions = { ".mpg", ".mpeg", ".m2p", ".m2ts", ".mts", ".m2t", ".ts", ".avi", ".dv", ".mp4", ".mov", ".wmv", ".mod", ".vob", ".dvr-ms" };
+    static readonly string[] ImageExtensions = { ".jpg", ".jpeg", ".bmp", ".png", ".gif", ".tif", ".tiff" };
+
+    public static bool IsVideo(string fileName)
+    {
+        return Array.IndexOf(VideoExtensions, Path.GetExtension(fileName).ToLowerInvariant()) >= 0;
+    }
+
+    public bool IsSupportedImage(string fileName)
+    {
+        return Array.IndexOf(ImageExtensions, Path.GetExtension(fileName ?? "").ToLowerInvariant()) >= 0;
+    }
+
+    public materialAddFileError GetVideoInfo(ref MaterialVideoInfo info)
+    {
+        if (!File.Exists(info.fileName))
+        {
+            return materialAddFileError.MA_ERROR_FILE_NOT_FOUND;
+        }
+        if (!IsVideo(info.fileName))
+        {
+            return materialAddFileError.MA_ERROR_FILE_NOT_SUPPORTED;
+        }
+        Dictionary<string, string> values = EXPORTERSONYPC.ReadVideoInfo(info.fileName);
+        FileInfo file = new FileInfo(info.fileName);
+        info.createDate = file.CreationTime;
+        info.changeDate = file.LastWriteTime;
+        info.widthSize = EXPORTERSONYPC.InfoValue(values, "width");
+        info.heightSize = EXPORTERSONYPC.InfoValue(values, "height");
+        info.frameNum = EXPORTERSONYPC.InfoValue(values, "frames");
+        info.framerate = EXPORTERSONYPC.InfoValue(values, "rate");
+        info.framerateBase = EXPORTERSONYPC.InfoValue(values, "scale");
+        info.frameRate = info.framerateBase == 0 ? 0 : (float)info.framerate / info.framerateBase;
+        info.duration = EXPORTERSONYPC.InfoValue(values, "duration");
+        info.aspectNum = EXPORTERSONYPC.InfoValue(values, "aspectNum");
+        info.aspectDen = EXPORTERSONYPC.InfoValue(values, "aspectDen");
+        info.bDvrms = Path.GetExtension(info.fileName).ToLowerInvariant() == ".dvr-ms";
+        info.mediaType = info.bDvrms ? ExDrpMediaTypeRef.DrpMediaTypeDvrms : ExDrpMediaTypeRef.DrpMediaTypeMpeg2SD;
+        info.bDecodeSuccess = values.Count > 0;
+        return materialAddFileError.MA_ERROR_NONE;
+    }
+
+    public materialAddFileError GetImageInfo(string fileName, ref MaterialImageInfo info)
+    {
+        if (!File.Exists(fileName))
+        {
+            return materialAddFileError.MA_ERROR_FILE_NOT_FOUND;
+        }
+        if (!IsSupportedImage(fileName))
+        {
+            return materialAddFileError.MA_ERROR_IMAGE_NOT_SUPPORTED;
+        }
+        FileInfo file = new FileInfo(fileName);
+        info.fileName = fileName;
+        info.createDate = file.CreationTime;
+        info.changeDate = file.LastWriteTime;
+        try
+        {
+            using (System.Drawing.Image image = System.Drawing.Image.FromFile(fileName))
+            {
+                info.width = (uint)image.Width;
+                info.height = (uint)image.Height;
+            }
+        }
+        catch (Exception)
+        {
+            return materialAddFileError.MA_ERROR_FILE_ACCESS_DENIED;
+        }
+        return materialAddFileError.MA_ERROR_NONE;
+    }
+}
+
+/// <summary>
+/// The authoring server and drive detector behind CIDiscExporterWrapper. Converting copies the
+/// source videos into the work folder; recording copies them onto the selected drive's disc folder.
+/// </summary>
+internal class DiscExporterEngine
+{
+    public IAuthoringServerCallbackRef AuthoringCallback;
+    public IDiscExportConvertCallbackRef ConvertCallback;
+    public List<IDeviceChangeNotifyRef> DeviceCallbacks = new List<IDeviceChangeNotifyRef>();
+    public bool Initialized;
+    public ArrayList VideoData = new ArrayList();
+    public ArrayList StillData = new ArrayList();
+    public string WorkFolder;
+    public Dictionary<string, object> Settings = new Dictionary<string, object>();
+    int m_drive = -1;
+    EngineJob m_job = new EngineJob();
+    FileSystemWatcher m_watcher;
+
+    public List<StandInDrive> Drives
+    {
+        get { return StandInDrive.List(EXPORTERSONYPC.Folder("Drives")); }
+    }
+
+    public StandInDrive CurrentDrive
+    {
+        get
+        {
+            List<StandInDrive> drives = Drives;
+            return m_drive >= 0 && m_drive < drives.Count ? drives[m_drive] : null;
+        }
+    }
+
+    public uint CurrentIndex { get { return (uint)m_drive; } }
+
+    public AuthoringServerResult Initialize()
+    {
+        Initialized = true;
+        if (WorkFolder == null)
+        {
+            WorkFolder = EXPORTERSONYPC.Folder("Work");
+        }
+        return AuthoringServerResult.ResultSucess;
+    }
+
+    public AuthoringServerResult SelectDrive(int index)
+    {
+        if (!Initialized)
+        {
+            return AuthoringServerResult.ResultErrorNotInitialized;
+        }
+        if (index < 0 || index >= Drives.Count)
+        {
+            return AuthoringServerResult.ResultErrorDriveNotFound;
+        }
+        m_drive = index;
+        return AuthoringServerResult.ResultSucess;
+    }
+
+    public AuthoringServerResult SelectDriveByLetter(sbyte letter)
+    {
+        return SelectDrive(Drives.FindIndex(d => d.Letter == Char.ToUpper((char)letter)));
+    }
+
+    public AuthoringServerResult MediaCheck()
+    {
+        if (!Initialized)
+        {
+            return AuthoringServerResult.ResultErrorNotInitialized;
+        }
+        if (CurrentDrive == null)
+        {
+            return AuthoringServerResult.ResultErrorNoDvdDrive;
+        }
+        return CurrentDrive.HasMedia ? AuthoringServerResult.ResultSucess : AuthoringServerResult.ResultErrorNoMedia;
+    }
+
+    /// <summary>
+    /// Total bytes of the source videos and stills: the stand-in's image size.
+    /// </summary>
+    public ulong SourceSize
+    {
+        get
+        {
+            ulong size = 0;
+            foreach (string file in SourceFiles)
+            {
+                if (File.Exists(file))
+                {
+                    size += (ulong)new FileInfo(file).Length;
+                }
+            }
+            return size;
+        }
+    }
+
+    public List<string> SourceFiles
+    {
+        get
+        {
+            List<string> files = new List<string>();
+            foreach (object item in VideoData)
+            {
+                files.Add(item is videoData ? ((videoData)item).fileName : item as string);
+            }
+            foreach (object item in StillData)
+            {
+                files.Add(item is stillData ? ((stillData)item).source : item as string);
+            }
+            return files;
+        }
+    }
+
+    /// <summary>
+    /// Converts (copies) the sources into the work folder, reporting each file's progress.
+    /// </summary>
+    public void Convert()
+    {
+        m_job.Start(delegate
+        {
+            List<string> files = SourceFiles;
+            for (int i = 0; i < files.Count; i++)
+            {
+                if (!File.Exists(files[i]))
+                {
+                    ConvertCallback.FileConvertFailed(fileConvertErrorCode.FCEC_NOT_FIND_SOURCE_FILES);
+                    return;
+                }
+                uint index = (uint)i;
+                if (!m_job.Copy(files[i], Path.Combine(WorkFolder, Path.GetFileName(files[i])),
+                    p => ConvertCallback.FileConvertNotifyProcess(p, 0, index, (uint)files.Count, false, false)))
+                {
+                    return;
+                }
+            }
+            ConvertCallback.FileConvertCompleted();
+        });
+    }
+
+    /// <summary>
+    /// Writes the converted files (or the sources) onto the current drive's disc folder.
+    /// </summary>
+    public discExporterErrorCode Record()
+    {
+        StandInDrive drive = CurrentDrive;
+        if (drive == null || !drive.HasMedia)
+        {
+            return discExporterErrorCode.UNKNOWN;
+        }
+        m_job.Start(delegate
+        {
+            List<string> files = SourceFiles;
+            AuthoringProgressInfo info = new AuthoringProgressInfo();
+            info.curAuthoringPhase = AuthoringPhase.WritingDiscPhase;
+            for (int i = 0; i < files.Count; i++)
+            {
+                string converted = Path.Combine(WorkFolder, Path.GetFileName(files[i]));
+                string source = File.Exists(converted) ? converted : files[i];
+                if (!File.Exists(source))
+                {
+                    AuthoringCallback.AuthoringFailed(AuthoringServerResult.ResultErrorFailedConverting);
+                    return;
+                }
+                int index = i;
+                if (!m_job.Copy(source, Path.Combine(drive.DiscFolder, Path.GetFileName(source)),
+                    p => AuthoringCallback.WritingProgress((uint)((index * 100 + p) / files.Count), 0, info)))
+                {
+                    AuthoringCallback.AuthoringStopped();
+                    return;
+                }
+            }
+            drive.Status = MediaStatus.MS_COMPLETE;
+            AuthoringCallback.AuthoringCompleted();
+        });
+        return discExporterErrorCode.DER_NO_ERR;
+    }
+
+    public void Cancel()
+    {
+        m_job.Cancel();
+    }
+
+    public void Wait()
+    {
+        m_job.Wait();
+    }
+
+    public AuthoringServerResult Erase()
+    {
+        AuthoringServerResult result = MediaCheck();
+        if (result == AuthoringServerResult.ResultSucess)
+        {
+            if (Directory.Exists(CurrentDrive.DiscFolder))
+            {
+                Directory.Delete(CurrentDrive.DiscFolder, true);
+            }
+            CurrentDrive.Status = MediaStatus.MS_BLANK;
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// Watches the drive folders: a media.txt appearing or going is a disc insert or eject.
+    /// </summary>
+    public void StartWatcher()
+    {
+        if (m_watcher != null)
+        {
+            return;
+        }
+        m_watcher = new FileSystemWatcher(EXPORTERSONYPC.Folder("Drives"), "media.txt");
+        m_watcher.IncludeSubdirectories = true;
+        m_watcher.Created += (s, e) => NotifyDevices(e.FullPath, true);
+        m_watcher.Deleted += (s, e) => NotifyDevices(e.FullPath, false);
+        m_watcher.EnableRaisingEvents = true;
+    }
+
+    public void StopWatcher()
+    {
+        if (m_watcher != null)
+        {
+            m_watcher.Dispose();
+            m_watcher = null;
+        }
+    }
+
+    void NotifyDevices(string mediaFile, bool inserted)
+    {
+        sbyte letter = new StandInDrive(Path.GetDirectoryName(mediaFile)).Letter;
+        foreach (IDeviceChangeNotifyRef notify in DeviceCallbacks.ToArray())
+        {
+            if (inserted)
+            {
+                notify.DiskInsert(letter);
+            }
+            else
+            {
+                notify.DiskEject(letter);
+            }
+        }
+    }
+
+    public static discThemeType UsableThemes
+    {
+        get
+        {
+            string themes = EXPORTERSONYPC.Folder("Themes");
+            discThemeType type = discThemeType.kType_None;
+            if (Directory.Exists(Path.Combine(themes, "DVD"))) type |= discThemeType.kType_Video;
+            if (Directory.Exists(Path.Combine(themes, "BD"))) type |= discThemeType.kType_BDHDMV;
+            if (Directory.Exists(Path.Combine(themes, "BDJ"))) type |= discThemeType.kType_BDJ;
+            return type;
+        }
+    }
+}
+
+/// <summary>
+/// The file exporter behind CFileExporterWrapper: writes each input file into the Output folder,
+/// reporting START, progress and COMPLETE per file.
+/// </summary>
+internal class FileExporterEngine
+{
+    public FileExporterCallbackRef Callback;
+    EngineJob m_job = new EngineJob();
+
+    public static string OutputFolder { get { return EXPORTERSONYPC.Folder("Output"); } }
+
+    public fileExporterInitErrorCode Initialize(ArrayList inputs)
+    {
+        return fileExporterInitErrorCode.FileExporterInitOK;
+    }
+
+    public void Execute(ArrayList inputs)
+    {
+        m_job.Start(delegate
+        {
+            for (int i = 0; i < inputs.Count; i++)
+            {
+                string source = ((ONI_INPUT_WRAPPER)inputs[i]).fileName;
+                string name = Path.GetFileName(source);
+                fileOutputProgressState state = new fileOutputProgressState();
+                state.filename = name;
+                state.state = fileExporterStatusCode.START;
+                Notify(state);
+                int index = i;
+                bool done = File.Exists(source) && m_job.Copy(source, Path.Combine(OutputFolder, name), p =>
+                {
+                    state.currentItemProgress = p;
+                    state.totalProgress = (uint)((index * 100 + p) / inputs.Count);
+                });
+                if (m_job.Cancelled)
+                {
+                    return;
+                }
+                state.state = done ? fileExporterStatusCode.COMPLETE : fileExporterStatusCode.ERROR;
+                Notify(state);
+            }
+        });
+    }
+
+    void Notify(fileOutputProgressState state)
+    {
+        FileExporterCallbackRef callback = Callback;
+        if (callback != null)
+        {
+            callback.OnNotifyStatus(state);
+        }
+    }
+
+    public void Stop()
+    {
+        m_job.Cancel();
+    }
+
+    public void Wait()
+    {
+        m_job.Wait();
+    }
+}
+
+/// <summary>
+/// The Memory Stick exporter behind CMSExporterWrapper: copies the videos and images to the
+/// MemoryStick folder, reporting the MS export status codes (1 converting, 7 one file written,
+/// 8 all written).
+/// </summary>
+internal class MSExporterEngine
+{
+    public const uint STATUS_FINISHED = 0, STATUS_CONVERTING = 1, STATUS_FAILED = 2, STATUS_TRANSFER_FINISHED = 7, STATUS_TRANSFER_FINISHED_ALL = 8, STATUS_TRANSFERING = 11;
+    public CExporterCallback Callback;
+    public uint DeviceType;
+    public ArrayList Sources = new ArrayList();
+    public ArrayList ErrorFiles = new ArrayList();
+    EngineJob m_job = new EngineJob();
+
+    public void Start()
+    {
+        m_job.Start(delegate
+        {
+            string target = EXPORTERSONYPC.Folder("MemoryStick");
+            ErrorFiles.Clear();
+            for (int i = 0; i < Sources.Count; i++)
+            {
+                string source = Sources[i] is ONI_INPUT_WRAPPER ? ((ONI_INPUT_WRAPPER)Sources[i]).fileName : (string)Sources[i];
+                msNotifyArg arg = new msNotifyArg();
+                arg.fileConverting = source;
+                arg.ulStatus = STATUS_TRANSFERING;
+                int index = i;
+                bool done = File.Exists(source) && m_job.Copy(source, Path.Combine(target, Path.GetFileName(source)), p =>
+                {
+                    arg.ulSinglePercent = p * 10;
+                    arg.ulWholePercent = (uint)((index * 100 + p) * 10 / Sources.Count);
+                    Callback.OnNotifyStatus(arg);
+                });
+                if (m_job.Cancelled)
+                {
+                    return;
+                }
+                if (!done)
+                {
+                    ErrorFiles.Add(source);
+                }
+                arg.ulStatus = STATUS_TRANSFER_FINISHED;
+                Callback.OnNotifyStatus(arg);
+            }
+            msNotifyArg all = new msNotifyArg();
+            all.ulStatus = STATUS_TRANSFER_FINISHED_ALL;
+            all.ulWholePercent = 1000;
+            Callback.OnNotifyStatus(all);
+        });
+    }
+
+    public void Stop()
+    {
+        m_job.Cancel();
+    }
+}
+
+/// <summary>
+/// The intermediate-file manager behind CMidFileMgrWrapper: converting a file copies it into the
+/// MidFiles folder and records the pair in midfiles.txt (source|intermediate per line).
+/// </summary>
+internal class MidFileMgrEngine
+{
+    public const uint STATUS_FINISHED = 0, STATUS_CONVERTING = 1, STATUS_FAILED = 2, STATUS_CANCEL = 3, STATUS_FINISHED_ALL = 4;
+    public ArrayList Sources = new ArrayList();
+    EngineJob m_job = new EngineJob();
+
+    public const string SIZE_LIMIT_VARIABLE = "EXPORTER_ENGINE_MIDFILE_LIMIT_MB";
+
+    public static string Folder { get { return EXPORTERSONYPC.Folder(Path.Combine("Work", "MidFiles")); } }
+
+    /// <summary>
+    /// Bytes the intermediate files may take: setting EXPORTER_ENGINE_MIDFILE_LIMIT_MB, 10 GB if unset.
+    /// </summary>
+    public static long SizeLimit
+    {
+        get
+        {
+            long megabytes;
+            return (Int64.TryParse(Environment.GetEnvironmentVariable(SIZE_LIMIT_VARIABLE), out megabytes) ? megabytes : 10240) * 1024 * 1024;
+        }
+    }
+    static string IndexFile { get { return Path.Combine(Folder, "midfiles.txt"); } }
+
+    public static Dictionary<string, string> Index
+    {
+        get
+        {
+            Dictionary<string, string> index = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            if (File.Exists(IndexFile))
+            {
+                foreach (string line in File.ReadAllLines(IndexFile))
+                {
+                    string[] pair = line.Split('|');
+                    if (pair.Length == 2 && File.Exists(pair[1]))
+                    {
+                        index[pair[0]] = pair[1];
+                    }
+                }
+            }
+            return index;
+        }
+        set
+        {
+            List<string> lines = new List<string>();
+            foreach (KeyValuePair<string, string> pair in value)
+            {
+                lines.Add(pair.Key + "|" + pair.Value);
+            }
+            File.WriteAllLines(IndexFile, lines.ToArray());
+        }
+    }
+
+    /// <summary>
+    /// Recordings (.dvr-ms) need an intermediate file before they can be edited or exported.
+    /// </summary>
+    public static bool NeedToConvert(string fileName)
+    {
+        return Path.GetExtension(fileName).ToLowerInvariant() == ".dvr-ms" && !Index.ContainsKey(fileName);
+    }
+
+    public void Start(Action<msNotifyArg> notify)
+    {
+        m_job.Start(delegate
+        {
+            for (int i = 0; i < Sources.Count; i++)
+            {
+                string source = (string)Sources[i];
+                string target = Path.Combine(Folder, Path.GetFileNameWithoutExtension(source) + ".mpg");
+                msNotifyArg arg = new msNotifyArg();
+                arg.fileConverting = source;
+                arg.ulStatus = STATUS_CONVERTING;
+                int index = i;
+                bool done = File.Exists(source) && m_job.Copy(source, target, p =>
+                {
+                    arg.ulSinglePercent = p;
+                    arg.ulWholePercent = (uint)((index * 100 + p) / Sources.Count);
+                    notify(arg);
+                });
+                if (m_job.Cancelled)
+                {
+                    arg.ulStatus = STATUS_CANCEL;
+                    notify(arg);
+                    return;
+                }
+                if (done)
+                {
+                    Dictionary<string, string> map = Index;
+                    map[source] = target;
+                    Index = map;
+                    arg.fileConverting = target;
+                }
+                arg.ulStatus = done ? STATUS_FINISHED : STATUS_FAILED;
+                notify(arg);
+            }
+            msNotifyArg all = new msNotifyArg();
+            all.ulStatus = STATUS_FINISHED_ALL;
+            all.ulWholePercent = 100;
+            notify(all);
+        });
+    }
+
+    public void Stop()
+    {
+        m_job.Cancel();
+    }
+
+    public void Wait()
+    {
+        m_job.Wait();
+    }
+}
