@@ -42,24 +42,18 @@ namespace ShellDll
         public enum SHCNE : uint
         {
             RENAMEITEM = 0x00000001,
-            CREATE = 0x00000002,
-            DELETE = 0x00000004,
             MKDIR = 0x00000008,
             RMDIR = 0x00000010,
             MEDIAINSERTED = 0x00000020,
             MEDIAREMOVED = 0x00000040,
-            DRIVEREMOVED = 0x00000080,
-            DRIVEADD = 0x00000100,
             NETSHARE = 0x00000200,
             NETUNSHARE = 0x00000400,
             ATTRIBUTES = 0x00000800,
             UPDATEDIR = 0x00001000,
             UPDATEITEM = 0x00002000,
-            SERVERDISCONNECT = 0x00004000,
             UPDATEIMAGE = 0x00008000,
             DRIVEADDGUI = 0x00010000,
             RENAMEFOLDER = 0x00020000,
-            FREESPACE = 0x00040000,
             ASSOCCHANGED = 0x08000000,
         }
 
@@ -68,8 +62,6 @@ namespace ShellDll
         {
             InterruptLevel = 0x0001,
             ShellLevel = 0x0002,
-            RecursiveInterrupt = 0x1000,
-            NewDelivery = 0x8000,
         }
 
         /// <summary>
@@ -87,28 +79,19 @@ namespace ShellDll
         [Flags]
         public enum SFGAO : uint
         {
-            HIDDEN = 0x00080000,
-            STREAM = 0x00400000,
             HASSUBFOLDER = 0x80000000,
-            FOLDER = 0x20000000,
-            FILESYSTEM = 0x40000000,
         }
 
         [Flags]
         public enum SHCONTF
         {
             FOLDERS = 0x0020,
-            NONFOLDERS = 0x0040,
-            INCLUDEHIDDEN = 0x0080,
         }
 
         [Flags]
         public enum SHGNO
         {
-            NORMAL = 0x0000,
             INFOLDER = 0x0001,
-            FOREDITING = 0x1000,
-            FORADDRESSBAR = 0x4000,
             FORPARSING = 0x8000,
         }
 
@@ -153,7 +136,7 @@ namespace ShellDll
     }
 
     /// <summary>
-    /// Enumerates the items of a shell folder (IShellFolder.EnumObjects); vtable order must not change.
+    /// Enumerates the items of a shell folder (IShellFolder.EnumObjects); Next is its first vtable slot.
     /// </summary>
     [ComImport]
     [Guid("000214F2-0000-0000-C000-000000000046")]
@@ -162,14 +145,5 @@ namespace ShellDll
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
         int Next(int celt, out IntPtr rgelt, out int pceltFetched);
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        int Skip(int celt);
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        int Reset();
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-        int Clone(out IEnumIDList ppenum);
     }
 }
