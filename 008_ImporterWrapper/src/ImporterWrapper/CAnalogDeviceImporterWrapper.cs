@@ -29,13 +29,12 @@ namespace ImporterWrapper
 		/// The analog device is the folder of IMPORTER_ANALOG_FOLDER; each sub-folder is one input
 		/// (named as the device names it, e.g. "VIDEO INPUT", "S VIDEO INPUT").
 		/// </summary>
-		[return: MarshalAs(UnmanagedType.U1)]
-		public unsafe bool InitializeAnalogDevice(IAnalogCallbackRef callback)
+		public unsafe ErrorCode InitializeAnalogDevice(IAnalogCallbackRef callback)
 		{
 			NativeCallback.Free(this.m_callback);
 			this.m_callback = NativeCallback.Create<CIAnalogCallbackImpl>(callback);
 			this.m_device = EngineSettings.AnalogFolder;
-			return this.m_device != null;
+			return (this.m_device != null) ? ErrorCode.SUCCESS : ErrorCode.ERROR_CWNDDEVICEIMPORT_NO_DEVICE;
 		}
 
 		public unsafe void UninitializeAnalogDevice()
@@ -96,7 +95,7 @@ namespace ImporterWrapper
 			return this.IsAnalogCapturing() ? ErrorCode.ERROR_CWNDDEVICEIMPORT_INUSE : ErrorCode.SUCCESS;
 		}
 
-		public void SelectInput(int index)
+		public void SelectInput(uint index)
 		{
 			this.m_input = index;
 		}
@@ -124,7 +123,7 @@ namespace ImporterWrapper
 		public void StartCapturing(uint minutes)
 		{
 			string[] inputs = this.Inputs();
-			string input = (this.m_input >= 0 && this.m_input < inputs.Length) ? inputs[this.m_input] : this.m_device;
+			string input = (this.m_input < inputs.Length) ? inputs[this.m_input] : this.m_device;
 			CopyJob job = new CopyJob(EngineSettings.FilesOf(input), this.m_filePath, false);
 			job.Progress += delegate(int index, int count, string source, string dest, int percent)
 			{
@@ -173,10 +172,10 @@ namespace ImporterWrapper
 			return this.m_job != null && this.m_job.IsRunning;
 		}
 
-		public videoSystem GetTunerVideoSystem(int index)
+		public videoSystem GetTunerVideoSystem(uint index)
 		{
 			string[] inputs = this.Inputs();
-			List<string> files = EngineSettings.FilesOf((index >= 0 && index < inputs.Length) ? inputs[index] : this.m_device);
+			List<string> files = EngineSettings.FilesOf((index < inputs.Length) ? inputs[index] : this.m_device);
 			return (files.Count > 0) ? DvProbe.VideoSystemOf(files[0]) : videoSystem.VideoSystem_Invalid;
 		}
 
@@ -230,7 +229,7 @@ namespace ImporterWrapper
 
 		private string m_device;
 
-		private int m_input;
+		private uint m_input;
 
 		private uint m_bitRate;
 

@@ -142,7 +142,7 @@ namespace ImporterWrapper
 					hddStillInfo still = default(hddStillInfo);
 					still.source = file;
 					still.caption_title = Path.GetFileNameWithoutExtension(file);
-					still.photo_date_time = File.GetLastWriteTime(file).ToString("yyyy/MM/dd HH:mm:ss");
+					still.photo_date_time = File.GetLastWriteTime(file);
 					stills.Add(still);
 				}
 				else

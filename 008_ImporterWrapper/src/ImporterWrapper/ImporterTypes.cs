@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 
 namespace ImporterWrapper
@@ -154,7 +155,7 @@ namespace ImporterWrapper
 	{
 		public string source;
 		public string caption_title;
-		public string photo_date_time;
+		public DateTime photo_date_time;
 	}
 
 	public struct videoInput
