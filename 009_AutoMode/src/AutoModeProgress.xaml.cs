@@ -1338,11 +1338,11 @@ namespace AutoMode
                 // video Mode
                 if (this.videoMode == 0)
                 {
-                    this.videoSystemModeBurning = ImporterWrapper.videoSystem.VIDEOSYS_NTSC;
+                    this.videoSystemModeBurning = ImporterWrapper.videoSystem.VideoSystem_NTSC;
                 }
                 else
                 {
-                    this.videoSystemModeBurning = ImporterWrapper.videoSystem.VIDEOSYS_PAL;
+                    this.videoSystemModeBurning = ImporterWrapper.videoSystem.VideoSystem_PAL;
                 }
 
                 // has key value

@@ -47,7 +47,7 @@ namespace AutoMode
                     // Capture is handed straight to the authoring server, and device notifications
                     // are detached first.
                     if (outputType == discExportType.PS_WAIT_ON_THE_FLY && AuthoringServerManager.IsOnTheFly()
-                        && iLinkImporterWrapper != null && iLinkImporterWrapper.GetVideoDeviceCapabilities() == (uint)ImporterWrapper.videoDeviceCapabilities.ePOWER_TAPE_DRIVE)
+                        && iLinkImporterWrapper != null && iLinkImporterWrapper.GetVideoDeviceCapabilities() == (uint)ImporterWrapper.SonyCapabilities.OT_AVCHD)
                     {
                         iLinkImporterWrapper.DetachNotify();
                         DiskBurningStatus();
@@ -265,7 +265,7 @@ namespace AutoMode
                 {
                     SetPreviewWidows();
                     isInitVideoDeviceSuccess = iLinkImporterWrapper.InitializeVideoDevice();
-                    if (iLinkImporterWrapper.GetVideoDeviceCapabilities() == (uint)ImporterWrapper.videoDeviceCapabilities.ePOWER_TAPE_DRIVE)
+                    if (iLinkImporterWrapper.GetVideoDeviceCapabilities() == (uint)ImporterWrapper.SonyCapabilities.OT_AVCHD)
                     {
                         iLinkImporterWrapper.SetOnTheFly(true);
                     }
@@ -743,7 +743,7 @@ namespace AutoMode
                             // the server still exists.
                             if (inputType == ImportType.iTypeCapturing && selectedMediaType == ExportType.eDVD_BS
                                 && iLinkImporterWrapper != null
-                                && iLinkImporterWrapper.GetVideoDeviceCapabilities() == (uint)ImporterWrapper.videoDeviceCapabilities.ePOWER_TAPE_DRIVE
+                                && iLinkImporterWrapper.GetVideoDeviceCapabilities() == (uint)ImporterWrapper.SonyCapabilities.OT_AVCHD
                                 && AuthoringServerManager.IsOnTheFly())
                             {
                                 authoringServerManager.StopStream();

@@ -1,7 +1,7 @@
 using System;
 using System.CodeDom;
 using System.Linq;
-using iLinkCaptureWrapper = ImporterWrapper.CILinkCaptureWrapper;
+using iLinkCaptureWrapper = ImporterWrapper.CILinkImporterWrapper;
 using ExporterWrapper;
 using ImporterWrapper;
 using OnimushaUICommon;
@@ -33,7 +33,7 @@ namespace AutoMode
                     // The burning page is skipped only for an on-the-fly Video CD-R from a device
                     // that reports only video capability. In every other case the page is shown
                     // before writing.
-                    if (outputType != discExportType.dtVideoCDR || !AuthoringServerManager.IsOnTheFly() || iLinkImporterWrapper == null || iLinkImporterWrapper.GetVideoDeviceCapabilities() != (uint)DeviceCapability.cVideo)
+                    if (outputType != discExportType.dtVideoCDR || !AuthoringServerManager.IsOnTheFly() || iLinkImporterWrapper == null || iLinkImporterWrapper.GetVideoDeviceCapabilities() != (uint)SonyCapabilities.OT_AVCHD)
                     {
                         DiskBurningStatus();
                     }
@@ -429,19 +429,19 @@ namespace AutoMode
             }
        }
 
-        private void NotifyAuthoringServerStopProgram(stopProgram method)
+        private void NotifyAuthoringServerStopProgram(ExporterWrapper.stopProgram method)
         {
             this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new DlgtAuthoringServerStopProgram(CallNotifyAuthoringServerStopProgram), method);
         }
 
-        private void CallNotifyAuthoringServerStopProgram(stopProgram method)
+        private void CallNotifyAuthoringServerStopProgram(ExporterWrapper.stopProgram method)
         {
             try
             {
                 // spLater stops the work only while converting or burning; on other pages it is
                 // ignored. spNow aborts on any page, but cancels the service work only on those
                 // two.
-                if (method == stopProgram.spLater)
+                if (method == ExporterWrapper.stopProgram.spLater)
                 {
                     if (currentPage == AutoModeCurrentPage.FILE_CONVERT_PAGE || currentPage == AutoModeCurrentPage.DISK_BURNING_PAGE)
                     {
@@ -468,7 +468,7 @@ namespace AutoMode
                         this.OnBtnAbortClick(null, null);
                     }
                 }
-                else if (method == stopProgram.spNow)
+                else if (method == ExporterWrapper.stopProgram.spNow)
                 {
                     if (currentPage == AutoModeCurrentPage.FILE_CONVERT_PAGE)
                     {

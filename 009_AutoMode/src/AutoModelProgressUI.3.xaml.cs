@@ -74,7 +74,7 @@ namespace AutoMode
                 }
 
                 // unknown media type, continue to process the next drive
-                if (mediaType == MediaType.MT_UNKNOWN)
+                if (mediaType == MediaType.UnknownMedia)
                 {
                     return false;
                 }
@@ -90,9 +90,9 @@ namespace AutoMode
 
                 switch (mediaStatus)
                 {
-                    case MediaStatus.MS_BLANK:
+                    case MediaStatus.Blank:
                         return true;
-                    case MediaStatus.MS_ERROR:
+                    case MediaStatus.FatalError:
                         return false;
                     default:
                         // The wait status is not shown while the no-space-for-append or

@@ -168,7 +168,7 @@ namespace AutoMode
                 }
 
                 // Power flags are restored to all-on before the completion view starts.
-                analogImporter.SetFlags(powerStatus.POWERSTAT_ALL_POWERON);
+                analogImporter.SetFlags(ImporterWrapper.powerStatus.ePOWER_INIT);
 
                 // the FileCaptureCompleted
                 FileCaptureCompleted();
@@ -605,7 +605,7 @@ namespace AutoMode
                 // The observer is detached before Destroy, so the disc importer sends no more
                 // callbacks into this window while it is torn down.
                 discImporter.DetacheObserver(this);
-                discImporter.SetFlags(powerStatus.POWERSTAT_ALL_POWERON);
+                discImporter.SetFlags(ImporterWrapper.powerStatus.ePOWER_INIT);
                 discImporter.Destroy();
 
                 // the FileCaptureCompleted
@@ -928,7 +928,7 @@ namespace AutoMode
                 {
                     return;
                 }
-                dcfImporter.SetFlags(powerStatus.POWERSTAT_ALL_POWERON);
+                dcfImporter.SetFlags(ImporterWrapper.powerStatus.ePOWER_INIT);
                 // Detaching after the power flags are reset stops further copy callbacks before
                 // the completion view.
                 dcfImporter.CopyDetatchObserver(this);
@@ -955,7 +955,7 @@ namespace AutoMode
                 if (null != this.dcfImporter)
                 {
                     Activate();
-                    if (error == ERRORTYPE.ERROR_DISKFULL)
+                    if (error == ERRORTYPE.InsufficiencyDiskFreeSpace)
                     {
                         MessageBox.Show(MessageBoxManager.IMP_MES_FULLDISK_IMPORTING, MessageBoxManager.MES_OMK_TITLE,
                             MessageBoxButton.OK, MessageBoxImage.Exclamation);
@@ -975,7 +975,7 @@ namespace AutoMode
                         MessageBox.Show(MessageBoxManager.IMP_MES_IMPORTING_ERROR, MessageBoxManager.MES_OMK_TITLE,
                             MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     }
-                    else if (error == ERRORTYPE.ERROR_DEVICE_STATUS_CALLBACK)
+                    else if (error == ERRORTYPE.driveLost)
                     {
                         // On device removal, the copy thread is stopped and waited for, and the
                         // resources are released before the message is shown. The shared stop
@@ -987,7 +987,7 @@ namespace AutoMode
                         MessageBox.Show(MessageBoxManager.IMP_MES_HDD_CAMERA_REMOVED, MessageBoxManager.MES_OMK_TITLE,
                             MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     }
-                    else if (error == ERRORTYPE.ERROR_FILENAME_TOO_LONG)
+                    else if (error == ERRORTYPE.TooLongName)
                     {
                         MessageBox.Show(MessageBoxManager.IMP_MES_TOO_LONG_FILE_NAME,
                             MessageBoxManager.MES_OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Exclamation);
@@ -1013,7 +1013,7 @@ namespace AutoMode
         /// <summary>
         /// Notify copy(import) contents is stopped by user
         /// </summary>
-        private void NotifyDCFStopImporter(stopProgram status)
+        private void NotifyDCFStopImporter(ImporterWrapper.stopProgram status)
         {
             if (this.Dispatcher.CheckAccess())
             {

@@ -25,29 +25,29 @@ namespace AutoMode
         {
             switch (fileConvertWorkType)
             {
-                case fileConvertType.FCT_TS_EXPORT_DVD:
-                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD);
+                case fileConvertType.DVD_VIDEO:
+                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD_VIDEO);
                     break;
                 case fileConvertType.DVD_VIDEO_REENCODE:
-                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD);
+                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD_VIDEO);
                     break;
-                case fileConvertType.FCT_TS_EXPORT_DVDRW:
-                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD_RW);
+                case fileConvertType.DVD_VR:
+                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD_VR);
                     break;
-                case fileConvertType.FCT_TS_EXPORT_AVCHD:
+                case fileConvertType.AVCHD:
                     authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.AVCHD);
                     break;
                 case fileConvertType.DVD_VIDEO_ANALOG:
                     authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD_VIDEO_ANALOG);
                     break;
-                case fileConvertType.FCT_TS_EXPORT_BDAV:
+                case fileConvertType.BDAV:
                     authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.BDAV);
                     break;
-                case fileConvertType.FCT_TS_EXPORT_BDMV:
+                case fileConvertType.BDMV:
                     authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.BDMV);
                     break;
-                case fileConvertType.FCT_PS_EXPORT_BDAV:
-                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.BDJ_ON_THE_FLY);
+                case fileConvertType.BDJ:
+                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.BDJ);
                     break;
                 case fileConvertType.DVD_VIDEO_ONTHEFLY:
                     authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD_VIDEO_ONTHEFLY);
@@ -265,7 +265,7 @@ namespace AutoMode
             try
             {
                 // The estimating flag is raised only for the DVD-Video output variants.
-                if (outputType == ExporterWrapper.discExportType.DVD
+                if (outputType == ExporterWrapper.discExportType.DVD_VIDEO
                     || outputType == ExporterWrapper.discExportType.DVD_VIDEO_WIDE
                     || outputType == ExporterWrapper.discExportType.DVD_VIDEO_ANALOG)
                 {
@@ -367,7 +367,7 @@ namespace AutoMode
                     videoInfo.fileName = fileName;
                     videoInfo.cutInfo = new ArrayList();
                     materialAddFileError addResult = materialAccessorWrapper.GetVideoInfo(ref videoInfo);
-                    if (addResult == materialAddFileError.MA_ERROR_SHORT_DURATION)
+                    if (addResult == materialAddFileError.SHORT_DURATION)
                     {
                         // A clip the material reader rejects as too short has no usable duration,
                         // so a fixed 500 is charged to the short-clip total in its place.
@@ -376,7 +376,7 @@ namespace AutoMode
                     }
                     // Any other read failure stops the scan at once; clips after this one are not
                     // measured and the effective list stays partial.
-                    if (addResult != materialAddFileError.MA_ERROR_NONE)
+                    if (addResult != materialAddFileError.SUCCESS)
                     {
                         isMaterialAddFileError = true;
                         return;
@@ -427,7 +427,7 @@ namespace AutoMode
             }
             catch
             {
-                updateMediaInforResult = AuthoringServerResult.ResultErrorUnknown;
+                updateMediaInforResult = AuthoringServerResult.UNKNOWN_ERROR;
             }
         }
 
@@ -443,7 +443,7 @@ namespace AutoMode
             }
             catch
             {
-                updateMediaInforResult = AuthoringServerResult.ResultErrorUnknown;
+                updateMediaInforResult = AuthoringServerResult.UNKNOWN_ERROR;
             }
             return updateMediaInforResult;
         }
@@ -510,22 +510,22 @@ namespace AutoMode
                 }
 
                 // No disc in the drive is never a valid target.
-                if (mediaType == MediaType.MT_NONE)
+                if (mediaType == MediaType.NONE)
                 {
                     return false;
                 }
 
-                bool isBlank = mediaStatus == MediaStatus.MS_BLANK;
-                bool isBluRay = mediaType == MediaType.MT_BDRE || mediaType == MediaType.MT_BDR;
+                bool isBlank = mediaStatus == MediaStatus.BLANK;
+                bool isBluRay = mediaType == MediaType.BD_RE || mediaType == MediaType.BD_R;
 
                 switch (selectedMediaType)
                 {
                     case OnimushaUICommon.ExportType.DVD_VIDEO:
                         // DVD-Video accepts rewritable DVDs in any state, but write-once DVD±R
                         // only when blank.
-                        if (!(mediaType == MediaType.MT_DVDRW || mediaType == MediaType.MT_DVDPLUSRW
-                              || (mediaType == MediaType.MT_DVDR && isBlank)
-                              || (mediaType == MediaType.MT_DVDPLUSR && isBlank)))
+                        if (!(mediaType == MediaType.DVD_RW || mediaType == MediaType.DVD_PLUS_RW
+                              || (mediaType == MediaType.DVD_R && isBlank)
+                              || (mediaType == MediaType.DVD_PLUS_R && isBlank)))
                         {
                             return false;
                         }
@@ -533,7 +533,7 @@ namespace AutoMode
                         break;
 
                     case OnimushaUICommon.ExportType.DVD_VR:
-                        if (mediaType != MediaType.MT_DVDRW && mediaType != MediaType.MT_DVDRAM)
+                        if (mediaType != MediaType.DVD_RW && mediaType != MediaType.DVD_RAM)
                         {
                             return false;
                         }
@@ -554,7 +554,7 @@ namespace AutoMode
                                 return false;
                             }
                         }
-                        else if (mediaType != MediaType.MT_BDRE && !isBlank)
+                        else if (mediaType != MediaType.BD_RE && !isBlank)
                         {
                             return false;
                         }
@@ -562,7 +562,7 @@ namespace AutoMode
                         break;
 
                     case OnimushaUICommon.ExportType.BDMV:
-                        if (!(mediaType == MediaType.MT_BDRE || (mediaType == MediaType.MT_BDR && isBlank)))
+                        if (!(mediaType == MediaType.BD_RE || (mediaType == MediaType.BD_R && isBlank)))
                         {
                             return false;
                         }
@@ -579,13 +579,13 @@ namespace AutoMode
                             // Appending BD-Java is allowed if the server reports it can append or
                             // the disc is appendable or incomplete.
                             if (!(authoringServerManager.IsCanAppendBdJava()
-                                  || mediaStatus == MediaStatus.MS_APPENDABLE
-                                  || mediaStatus == MediaStatus.MS_INCOMPLETE))
+                                  || mediaStatus == MediaStatus.APPENDABLE
+                                  || mediaStatus == MediaStatus.INCOMPLETE))
                             {
                                 return false;
                             }
                         }
-                        else if (mediaType != MediaType.MT_BDRE && !isBlank)
+                        else if (mediaType != MediaType.BD_RE && !isBlank)
                         {
                             return false;
                         }
@@ -595,8 +595,8 @@ namespace AutoMode
 
                 // Rewritable media are accepted past the switch whatever the format check found;
                 // other media only fail when isRewritableDisk is set and no format matched.
-                bool isRewritableMedia = mediaType == MediaType.MT_DVDRW || mediaType == MediaType.MT_DVDPLUSRW
-                                      || mediaType == MediaType.MT_DVDRAM || mediaType == MediaType.MT_BDRE;
+                bool isRewritableMedia = mediaType == MediaType.DVD_RW || mediaType == MediaType.DVD_PLUS_RW
+                                      || mediaType == MediaType.DVD_RAM || mediaType == MediaType.BD_RE;
                 if (isRewritableMedia)
                 {
                     return true;
@@ -664,7 +664,7 @@ namespace AutoMode
                 authoringServerInitResult = authoringServerManager.CheckAuthoringServerStatus();
                 // The server counts as running only if a process with the expected name exists and
                 // its status is not NONE.
-                return authoringServerInitResult != AuthoringServerResult.ResultErrorNotInitialized && serverProcesses.Length != 0;
+                return authoringServerInitResult != AuthoringServerResult.NONE && serverProcesses.Length != 0;
             }
             catch
             {
@@ -718,11 +718,11 @@ namespace AutoMode
                 {
                     if (selectedMediaType == OnimushaUICommon.ExportType.BDAV)
                     {
-                        RefreshNumberOfPrograms(DvdWritingMode.WritingModeBdBdav);
+                        RefreshNumberOfPrograms(DvdWritingMode.BDAV);
                     }
                     if (selectedMediaType == OnimushaUICommon.ExportType.DVD_VR)
                     {
-                        RefreshNumberOfPrograms(DvdWritingMode.WritingModeDvdDashVr);
+                        RefreshNumberOfPrograms(DvdWritingMode.VR);
                     }
                     // When appending, the titles still free on the disc must cover every clip to
                     // import.

@@ -32,8 +32,8 @@ namespace AutoMode
 
                 if (inputType == ImportType.DISC)
                 {
-                    if (discImportInfo.discType == dvdDiscType.DiscTypeDvdRam ||
-                        discImportInfo.discType == dvdDiscType.DiscTypeMRW)
+                    if (discImportInfo.discType == ImporterWrapper.dvdDiscType.DVDRAM ||
+                        discImportInfo.discType == ImporterWrapper.dvdDiscType.DiscTypeMRW)
                     {
                         // DVD-RAM and MRW source discs get SetIsConvertAgain(true) before
                         // conversion starts.

@@ -809,11 +809,11 @@ namespace AutoMode
         {
             switch (method)
             {
-                case ImporterWrapper.stopProgram.POWER_CURRENT:
+                case ImporterWrapper.stopProgram.stopCurrent:
 
                     AnalogUpdatePowerCurrent();
                     break;
-                case ImporterWrapper.stopProgram.POWER_PROGRAM:
+                case ImporterWrapper.stopProgram.stopProgram:
                     AnalogUpdatePowerProgram();
                     break;
             }
@@ -832,13 +832,13 @@ namespace AutoMode
         {
             switch (eventCode)
             {
-                case ImporterWrapper.discEventCode.DISC_EVENT_DISC_IMPORT_CAPTION_UPDATE:
+                case ImporterWrapper.discEventCode.DiscUpdateUICopyProgress:
                     NotifyDiscShowCopyInfo(fileName, ThumbName, currentNo, TotalNum, progress, totalProgress, remainTime);
                     break;
-                case ImporterWrapper.discEventCode.DISC_EVENT_DISC_IMPORT_FINISHED:
+                case ImporterWrapper.discEventCode.DiscUpdateUICopyComplete:
                     NotifyDiscCopyCompleted();
                     break;
-                case ImporterWrapper.discEventCode.DISC_EVENT_DISC_IMPORT_REQUEST_NEXT_FILE:
+                case ImporterWrapper.discEventCode.DiscUpdateImportNext:
                     // For BDJ discs, currentNo indexes contentList, and its title and chapter are
                     // passed on. For other discs, TotalNum and currentNo are passed straight
                     // through.
@@ -852,19 +852,19 @@ namespace AutoMode
                         discImporter.ImportNextFile(TotalNum, currentNo);
                     }
                     break;
-                case ImporterWrapper.discEventCode.DISC_EVENT_POWER_SWITCH_CURRENT:
+                case ImporterWrapper.discEventCode.DiscUpdatePowerCurrent:
                     NotifyDiscPowerCurrent();
                     break;
-                case ImporterWrapper.discEventCode.DISC_EVENT_POWER_SWITCH_PROGRAM:
+                case ImporterWrapper.discEventCode.DiscUpdatePowerProgram:
                     NotifyDiscPowerProgram();
                     break;
-                case ImporterWrapper.discEventCode.DISC_EVENT_DISK_FULL:
+                case ImporterWrapper.discEventCode.DiscUpdateDiskFull:
                     NotifyDiscDiskSpaceFull();
                     break;
-                case ImporterWrapper.discEventCode.DISC_EVENT_DELETE_ORIGIN_FAILED:
+                case ImporterWrapper.discEventCode.DiscUpdateCannotDelFile:
                     NotifyCannotDelImportingFile();
                     break;
-                case ImporterWrapper.discEventCode.DISC_EVENT_DISC_IMPORT_ERROR:
+                case ImporterWrapper.discEventCode.DiscUpdateCopyError:
                     NotifyDiskDoCopyError();
                     break;
             }
@@ -880,10 +880,10 @@ namespace AutoMode
 
             switch (devent)
             {
-                case ImporterWrapper.deviceEvent.DEVICE_EVENT_INSERT:
+                case ImporterWrapper.deviceEvent.deviceAdded:
                     NotifySourceDriveArrival(drive, driveWithLabel);
                     break;
-                case ImporterWrapper.deviceEvent.DEVICE_EVENT_EJECT:
+                case ImporterWrapper.deviceEvent.deviceRemoved:
                     NotifyDiskDeleted(drive, driveWithLabel);
                     break;
             }
@@ -910,7 +910,7 @@ namespace AutoMode
                 case UPDATEINFOTYPE.FILE_PROGRESSINFO:
                     // A percentage is forwarded only when there is no error. Progress that carries
                     // an error is dropped.
-                    if (error == ImporterWrapper.ERRORTYPE.NO_ERROR)
+                    if (error == ImporterWrapper.ERRORTYPE.OK)
                     {
                         NotifyDCFUpdatePercentage(percentage);
                     }
@@ -964,9 +964,9 @@ namespace AutoMode
             switch (status)
             {
                 // A POWER_CURRENT request is ignored here. Only POWER_PROGRAM stops the importer.
-                case ImporterWrapper.stopProgram.POWER_CURRENT:
+                case ImporterWrapper.stopProgram.stopCurrent:
                     break;
-                case ImporterWrapper.stopProgram.POWER_PROGRAM:
+                case ImporterWrapper.stopProgram.stopProgram:
                     NotifyDCFStopImporter(status);
                     break;
             }

@@ -161,7 +161,7 @@ namespace AutoMode
 										}
 										else if (JudgeIlinkFileTolDurValidity())
 										{
-											iLinkImporterWrapper.SetFlags(powerStatus.kSetStandby);
+											iLinkImporterWrapper.SetFlags(ImporterWrapper.powerStatus.kSetStandby);
 											FileCaptureCompleted();
 										}
 										else
@@ -395,7 +395,7 @@ namespace AutoMode
 							}
 							else if (JudgeIlinkFileTolDurValidity())
 							{
-								iLinkImporterWrapper.SetFlags(powerStatus.kSetStandby);
+								iLinkImporterWrapper.SetFlags(ImporterWrapper.powerStatus.kSetStandby);
 								FileCaptureCompleted();
 							}
 							else
@@ -419,10 +419,10 @@ namespace AutoMode
 						MediaImportingStatus();
 						break;
 					case 769:
-						videoSystemModeFile = ImporterWrapper.videoSystem.kPal;
+						videoSystemModeFile = ImporterWrapper.videoSystem.VideoSystem_PAL;
 						break;
 					case 770:
-						videoSystemModeFile = ImporterWrapper.videoSystem.kNtsc;
+						videoSystemModeFile = ImporterWrapper.videoSystem.VideoSystem_NTSC;
 						break;
 					case 513:
 					case 515:
@@ -600,7 +600,7 @@ namespace AutoMode
 						iLinkImporterWrapper.SetNoPreviewWindow();
 					}
 				}
-				iLinkImporterWrapper.SetFlags(powerStatus.kSetActive);
+				iLinkImporterWrapper.SetFlags(ImporterWrapper.powerStatus.kSetActive);
 				// On-the-fly capture is turned on only for i.LINK input with on-the-fly output and
 				// a device reporting 50. It is set explicitly either way, so a value left from an
 				// earlier run never carries over.
@@ -628,7 +628,7 @@ namespace AutoMode
 				int actualHeight = (int)this.borderPlayerWindow.ActualHeight;
 				int actualWidth = (int)this.borderPlayerWindow.ActualWidth;
 				System.Windows.Point point = this.borderPlayerWindow.TranslatePoint(new System.Windows.Point(0.0, 0.0), (System.Windows.UIElement)this.Parent);
-				ImporterWrapper.CPreviewHwndHost cPreviewHwndHost = new ImporterWrapper.CPreviewHwndHost((int)point.X, (int)point.Y, actualWidth, actualHeight);
+				ExporterWrapper.CPreviewHwndHost cPreviewHwndHost = new ExporterWrapper.CPreviewHwndHost((int)point.X, (int)point.Y, actualWidth, actualHeight);
 				this.borderPlayerWindow.Child = (System.Windows.UIElement)cPreviewHwndHost;
 				cPreviewHwndHost.SetManagedClass(iLinkImporterWrapper);
 				cPreviewHwndHost.SetWindowToHandler();

@@ -58,7 +58,7 @@ namespace AutoMode
 					// shown instead of the start status. The other error codes each map to their
 					// own warning string.
 					this.analogErrorCode = this.analogImporter.QueryCanCapturing(this.queryCanCaptureTime);
-					if (this.analogErrorCode == ErrorCode.ERROR_SUCCESS)
+					if (this.analogErrorCode == ErrorCode.SUCCESS)
 					{
 						ErrorCode errorCode = this.analogImporter.QueryTunnerIsFree();
 						if (errorCode == ErrorCode.ERROR_CWNDDEVICEIMPORT_INUSE)
@@ -206,7 +206,7 @@ namespace AutoMode
 						this.discImporter.DetacheObserver(this);
 						this.discImporter.AttacheObserver(this);
 						this.discImporter.SetAutoModeFlags(true);
-						this.discImporter.SetFlags(powerStatus.POWER_SUSPEND_QUERY);
+						this.discImporter.SetFlags(ImporterWrapper.powerStatus.POWER_SUSPEND_QUERY);
 						this.discImporter.ImportDiscContents(this.discImportInfo.importList, this.sonyTempPath, this.discImportInfo.importAllPictures, this.discImportInfo.dontImportTwice);
 						this.MediaImportingStatus();
 					}
@@ -274,7 +274,7 @@ namespace AutoMode
 						this.dcfImporter.InitCopyManager();
 						this.dcfImporter.CopyAttatchObserver(this);
 						this.dcfImporter.AttachPowerObserver(this);
-						this.dcfImporter.SetFlags(powerStatus.POWER_SUSPEND_QUERY);
+						this.dcfImporter.SetFlags(ImporterWrapper.powerStatus.POWER_SUSPEND_QUERY);
 						this.discImporter.SetAutoModeFlags(true);
 						this.dcfImporter.StartCopyContents();
 						this.MediaImportingStatus();

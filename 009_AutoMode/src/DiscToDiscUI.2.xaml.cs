@@ -33,7 +33,7 @@ namespace AutoMode
     public partial class DiscToDiscUI : Window,
                                         DiscEventObserverRef,
                                         IDeviceObserverRef,
-                                        ImporterWrapper.IVolumeCallback,
+                                        ExporterWrapper.IVolumeCallback,
                                         IManagerCallback
     {
         enum DiskRegisterItem

@@ -20,7 +20,7 @@ using System.Windows.Threading;
 
 namespace AutoMode
 {
-    public partial class DiscToDiscUI : Window, ImporterWrapper.DiscEventObserverRef, ImporterWrapper.IDeviceObserverRef, ImporterWrapper.IVolumeCallback, OnimushaUICommon.IManagerCallback
+    public partial class DiscToDiscUI : Window, ImporterWrapper.DiscEventObserverRef, ImporterWrapper.IDeviceObserverRef, ExporterWrapper.IVolumeCallback, OnimushaUICommon.IManagerCallback
     {
         /// <summary>
         /// タイトルの文字数をチェックします
@@ -209,7 +209,7 @@ namespace AutoMode
                     {
                         case ImporterWrapper.dvdDiscType.dvdM_DiscType_DVDR:
                         case ImporterWrapper.dvdDiscType.dvdM_DiscType_DVDRW:
-                        case ImporterWrapper.dvdDiscType.dvdM_DiscType_DVDRAM:
+                        case ImporterWrapper.dvdDiscType.DVDRAM:
                         case ImporterWrapper.dvdDiscType.dvdM_DiscType_DVDR_DL:
                         case ImporterWrapper.dvdDiscType.dvdM_DiscType_DVDPR:
                             for (int i = 0; i < ItemImportListID.Count; i++)
@@ -226,8 +226,8 @@ namespace AutoMode
                             break;
                         // These disc types are checked here only when the format is
                         // DVDVideo_PLUS_R. For them the rule is on running length, not on size.
-                        case ImporterWrapper.dvdDiscType.dvdM_DiscType_BD_R:
-                        case ImporterWrapper.dvdDiscType.dvdM_DiscType_BD_RE:
+                        case ImporterWrapper.dvdDiscType.BDR:
+                        case ImporterWrapper.dvdDiscType.BDRE:
                         case ImporterWrapper.dvdDiscType.dvdM_DiscType_BD_R_DL:
                         case ImporterWrapper.dvdDiscType.dvdM_DiscType_BD_RE_DL:
                             ulong durationSum = 0;
@@ -278,7 +278,7 @@ namespace AutoMode
         private ImporterWrapper.videoSystem GetVideoSystem(ArrayList allImportList, bool importAllPictures, ref bool canOnTheFly)
         {
             bool canMpeg2pto = true;
-            ImporterWrapper.videoSystem videoType = ImporterWrapper.videoSystem.gvTvSystem50Hz;
+            ImporterWrapper.videoSystem videoType = ImporterWrapper.videoSystem.VideoSystem_PAL;
 
 
             try
@@ -328,7 +328,7 @@ namespace AutoMode
                 if (!canMpeg2pto || i < contents.Count)
                 {
                     //とりあえず50Hzにしておこうか
-                    videoType = ImporterWrapper.videoSystem.gvTvSystem50Hz;
+                    videoType = ImporterWrapper.videoSystem.VideoSystem_PAL;
                 }
 
             }
@@ -336,7 +336,7 @@ namespace AutoMode
             catch
             {
                 //とりあえず50Hzにしておこうか
-                videoType = ImporterWrapper.videoSystem.gvTvSystem50Hz;
+                videoType = ImporterWrapper.videoSystem.VideoSystem_PAL;
             }
 
             // Written after the try/catch, so the caller still gets a value if the list call

@@ -19,7 +19,7 @@ namespace AutoMode
     /// <summary>
     /// importer settings ui for autorun ap
     /// </summary>
-    public partial class DiscToDiscUI : Window, DiscEventObserverRef, IDeviceObserverRef, IVolumeCallback, IManagerCallback
+    public partial class DiscToDiscUI : Window, DiscEventObserverRef, IDeviceObserverRef, ExporterWrapper.IVolumeCallback, IManagerCallback
     {
         #region ui event
         private void btnPrevious_Click(object sender, RoutedEventArgs e)
@@ -71,7 +71,7 @@ namespace AutoMode
                                 playStatus = PlayStatus.PLAY;
                                 PlayNext();
                             }
-                            discImporter.SetFlags(powerStatus.POWER_KEEP);
+                            discImporter.SetFlags(ImporterWrapper.powerStatus.POWER_KEEP);
                             break;
 
                         case PlayStatus.PAUSE:
@@ -85,7 +85,7 @@ namespace AutoMode
                                 discImporter.SetAudioVolume((int)sliderVolume.Value);
                             }
 
-                            discImporter.SetFlags(powerStatus.POWER_KEEP);
+                            discImporter.SetFlags(ImporterWrapper.powerStatus.POWER_KEEP);
                             break;
 
                         case PlayStatus.STOP:
@@ -100,7 +100,7 @@ namespace AutoMode
                             btnStop.IsEnabled = false;
                             // In the stopped state the power flag is POWER_CONTINUE, while playing
                             // or paused it is POWER_KEEP.
-                            discImporter.SetFlags(powerStatus.POWER_CONTINUE);
+                            discImporter.SetFlags(ImporterWrapper.powerStatus.POWER_CONTINUE);
                             break;
                     }
 
@@ -143,7 +143,7 @@ namespace AutoMode
                                 //change play time text
                                 txtPlayTimeInfo.Text = string.Format(strPlayTimeSource, "00:00:00", strPreviewDuration); ;
 
-                                discImporter.SetFlags(powerStatus.POWER_KEEP);
+                                discImporter.SetFlags(ImporterWrapper.powerStatus.POWER_KEEP);
                                 break;
 
                             case PlayStatus.PAUSE:
@@ -161,7 +161,7 @@ namespace AutoMode
                                 //change play time text
                                 txtPlayTimeInfo.Text = string.Format(strPlayTimeSource, "00:00:00", strPreviewDuration);
 
-                                discImporter.SetFlags(powerStatus.POWER_KEEP);
+                                discImporter.SetFlags(ImporterWrapper.powerStatus.POWER_KEEP);
                                 break;
 
                             case PlayStatus.STOP:
@@ -180,7 +180,7 @@ namespace AutoMode
                                 txtPlayTimeInfo.Text = string.Format(strPlayTimeSource, "00:00:00", strPreviewDuration);
 
                                 btnStop.IsEnabled = false;
-                                discImporter.SetFlags(powerStatus.POWER_CONTINUE);
+                                discImporter.SetFlags(ImporterWrapper.powerStatus.POWER_CONTINUE);
                                 break;
                         }
 
@@ -281,7 +281,7 @@ namespace AutoMode
                                 }
                             }
                             
-                            discImporter.SetFlags(powerStatus.POWER_KEEP);
+                            discImporter.SetFlags(ImporterWrapper.powerStatus.POWER_KEEP);
                             break;
 
                         case PlayStatus.PAUSE:
@@ -296,7 +296,7 @@ namespace AutoMode
                             seekBarPlay.Value = m_PreviewPos;
 
                             txtPlayTimeInfo.Text = string.Format(strPlayTimeSource, "00:00:00", strPreviewDuration);
-                            discImporter.SetFlags(powerStatus.POWER_KEEP);
+                            discImporter.SetFlags(ImporterWrapper.powerStatus.POWER_KEEP);
                             break;
 
                         case PlayStatus.STOP:
@@ -309,7 +309,7 @@ namespace AutoMode
                             }
 
                             btnStop.IsEnabled = false;
-                            discImporter.SetFlags(powerStatus.POWER_CONTINUE);
+                            discImporter.SetFlags(ImporterWrapper.powerStatus.POWER_CONTINUE);
                             break;
                     }
                 }
@@ -870,7 +870,7 @@ namespace AutoMode
                     RegisterEditor.Write(OnimushaType.IMPORTER, OnimushaModule.Common,
                         DiskRegisterItem.UseHardwareTranscoder.ToString(), m_IsUseHardEncode);
                 }
-                else if (discType != ImporterWrapper.dvdDiscType.DVD_TYPE_UNKNOWN)
+                else if (discType != ImporterWrapper.dvdDiscType.Unknown)
                 {
                     RegisterEditor.Write(OnimushaType.IMPORTER, OnimushaModule.Disc,
                         DiskRegisterItem.ATSourceDrive.ToString(), strSourceDrive);
@@ -900,12 +900,12 @@ namespace AutoMode
             switch (lEventCode)
             {
                 //Get items list progress/complete
-                case discEventCode.DISC_EVENT_ON_GOT_LIST:
+                case discEventCode.DiscUpdateGetListProgress:
 
                     LoadImageInfo(fileName, dwValue);
                     break;
 
-                case discEventCode.DISC_EVENT_ON_GET_THUMBNAIL:
+                case discEventCode.DiscUpdateCreateThumb:
 
                     UpdateVideoImage(dwValue);
                     break;
@@ -919,7 +919,7 @@ namespace AutoMode
                     break;
                 
                 //get list complete
-                case discEventCode.DISC_EVENT_ON_GOT_LIST_COMPLETE:
+                case discEventCode.DiscUpdateGetListComplete:
 
                     // For AVCHD discs, completion goes through LoadImageInfo with a marker name,
                     // and other disc types finish the list directly.
@@ -934,17 +934,17 @@ namespace AutoMode
                     }
                     break;
 
-                case discEventCode.DISC_EVENT_ON_POWER_CURRENT:
+                case discEventCode.DiscUpdatePowerCurrent:
 
                     DiscUpdatePowerCurrent();
                     break;
 
-                case discEventCode.DISC_EVENT_ON_POWER_PROGRAM:
+                case discEventCode.DiscUpdatePowerProgram:
 
                     DiscUpdatePowerProgram();
                     break;
 
-                case discEventCode.DISC_EVENT_ON_POWER_RESUME:
+                case discEventCode.DiscUpdatePowerResume:
 
                     DiscUpdatePowerResume();
                     break;
@@ -966,7 +966,7 @@ namespace AutoMode
 
         private void cllDiscUpdatePowerResume()
         {
-            discImporter.SetFlags(powerStatus.POWER_CONTINUE);
+            discImporter.SetFlags(ImporterWrapper.powerStatus.POWER_CONTINUE);
             PreviewStop();
         }
 
@@ -984,7 +984,7 @@ namespace AutoMode
 
         private void cllDiscUpdatePowerCurrent()
         {
-            discImporter.SetFlags(powerStatus.POWER_CONTINUE);
+            discImporter.SetFlags(ImporterWrapper.powerStatus.POWER_CONTINUE);
             PreviewStop();
         }
 

@@ -195,7 +195,7 @@ namespace AutoMode
             //Not use here
         }
 
-        public void NotifyStopProgram(stopProgram method)
+        public void NotifyStopProgram(ExporterWrapper.stopProgram method)
         {            
             //Not use here
         }

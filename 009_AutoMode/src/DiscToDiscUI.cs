@@ -172,7 +172,7 @@ namespace AutoMode
                         // On DVD-RAM or an unrecognized disc, the question is asked only if at
                         // least one selected video is AVCHD. The inner break stops the loop after
                         // the first AVCHD video, so the question is asked at most once.
-                        case dvdDiscType.DVD_DVDRAM:    // DVD-RAM
+                        case dvdDiscType.DVDRAM:    // DVD-RAM
                         case dvdDiscType.DVD_WHOLECD:   // Un-recognized
                             ArrayList videoInfoList = new ArrayList();
                             ArrayList pictureInfoList = new ArrayList();
@@ -181,7 +181,7 @@ namespace AutoMode
 
                             for (int i = 0; i < videoInfoList.Count; i++)
                             {
-                                hddVideoContentInfo videoFile = (hddVideoContentInfo)videoInfoList[i];
+                                ImporterWrapper.hddVideoContentInfo videoFile = (ImporterWrapper.hddVideoContentInfo)videoInfoList[i];
 
                                 if (videoFile.isAVCHD)
                                 {
@@ -270,7 +270,7 @@ namespace AutoMode
                 DiscImportInfo.contentList = contentList;
                 DiscImportInfo.isBDJDisc = bdType == DiscType.BDROM;
                 DiscImportInfo.videoSystemMode = discImporter.GetVideoSystem();
-                if (DiscImportInfo.videoSystemMode == videoSystem.VIDEO_UNKNOWN)
+                if (DiscImportInfo.videoSystemMode == videoSystem.VideoSystem_Invalid)
                 {
                     // If the disc does not report a video system, it is worked out from the
                     // selected items. This also decides whether on-the-fly burning is possible. A
@@ -337,7 +337,7 @@ namespace AutoMode
                 dialog.SetImporter(discImporter);
                 dialog.SetDiscImportInfo = DiscImportInfo;
                 Hide();
-                discImporter.SetFlags(powerStatus.POWERSTATUS_SHUTOFF);
+                discImporter.SetFlags(ImporterWrapper.powerStatus.POWERSTATUS_SHUTOFF);
                 discImporter.DetacheObserver(this);
                 virtualWnd.DetachObserver(this);
                 AuthoringServerManager.GetAuthoringServerManagerInstance.DetachNotify(this);
@@ -484,7 +484,7 @@ namespace AutoMode
                     }
                     // ShowDialog is called again because Hide() ended the earlier modal loop. This
                     // window becomes modal once more until it closes.
-                    discImporter.SetFlags(powerStatus.POWERSTATUS_AUTOPOWEROFF);
+                    discImporter.SetFlags(ImporterWrapper.powerStatus.POWERSTATUS_AUTOPOWEROFF);
                     ShowDialog();
 
                 }
@@ -528,7 +528,7 @@ namespace AutoMode
             bool isHardEncode = (chkHardEncode.IsChecked == true);
             for (int i = 0; i < videoList.Count; i++)
             {
-                hddVideoContentInfo file = (hddVideoContentInfo)videoList[i];
+                ImporterWrapper.hddVideoContentInfo file = (ImporterWrapper.hddVideoContentInfo)videoList[i];
 
                 if (isHardEncode && CanFileConvertingUseTSUBAKI(file))
                 {
@@ -539,7 +539,7 @@ namespace AutoMode
             return TotalDecodeTime;
         }
 
-        private bool CanFileConvertingUseTSUBAKI(hddVideoContentInfo videoInfo)
+        private bool CanFileConvertingUseTSUBAKI(ImporterWrapper.hddVideoContentInfo videoInfo)
         {
             BurnFormat bOutputDiscType = (OnimushaUICommon.BurnFormat)cboDVDFormat.SelectedIndex;
 
@@ -552,11 +552,11 @@ namespace AutoMode
             // the file's video system matches the configured output system. Only 1920- or
             // 1440-wide AVCHD qualifies.
             if ((discType != dvdDiscType.DVD_BDROM &&
-                discType != dvdDiscType.DVD_DVDRAM &&
+                discType != dvdDiscType.DVDRAM &&
                 discType != dvdDiscType.DVD_WHOLECD &&
                 discType != dvdDiscType.DVD_BDMV) ||
-                ((IsOutputVideoModeNTSC() && videoInfo.videoFormat != videoSystem.VIDEO_NTSC) ||
-                (!IsOutputVideoModeNTSC() && videoInfo.videoFormat != videoSystem.VIDEO_PAL)))
+                ((IsOutputVideoModeNTSC() && videoInfo.videoFormat != videoSystem.VideoSystem_NTSC) ||
+                (!IsOutputVideoModeNTSC() && videoInfo.videoFormat != videoSystem.VideoSystem_PAL)))
             {
                 return false;
             }
@@ -619,7 +619,7 @@ namespace AutoMode
                 if (isPlay)
                 {
                     discImporter.Pause();
-                    discImporter.SetFlags(powerStatus.POWERSTATUS_AUTOPOWEROFF);
+                    discImporter.SetFlags(ImporterWrapper.powerStatus.POWERSTATUS_AUTOPOWEROFF);
                     btnPlay.ToolTip = string.Format(stringLoader.GetString(BUTTON_PAUSE_TOOLTIP));
                     imgPausedStatus.Visibility = Visibility.Visible;
                     imgPlayingStatus.Visibility = Visibility.Collapsed;
@@ -679,7 +679,7 @@ namespace AutoMode
                     {
                         discImporter.SetAudioVolume(0);
                     }
-                    discImporter.SetFlags(powerStatus.POWERSTATUS_RESETTIMER);
+                    discImporter.SetFlags(ImporterWrapper.powerStatus.POWERSTATUS_RESETTIMER);
                     aTimer.Start();
                     btnPlay.ToolTip = string.Format(stringLoader.GetString(BUTTON_PLAY_TOOLTIP));
                     imgPausedStatus.Visibility = Visibility.Collapsed;
@@ -710,7 +710,7 @@ namespace AutoMode
                 // Stop is followed by a seek to 0 and a pause, so the player stays loaded at the
                 // start rather than unloaded. Volume is briefly set to 0 around the seek.
                 discImporter.Stop();
-                discImporter.SetFlags(powerStatus.POWERSTATUS_AUTOPOWEROFF);
+                discImporter.SetFlags(ImporterWrapper.powerStatus.POWERSTATUS_AUTOPOWEROFF);
                 m_PreviewPos = playDispatcher.Seeking(m_PreviewPos);
                 discImporter.SetPreviewPos(m_PreviewPos);
                 discImporter.SetAudioVolume(0);

@@ -317,7 +317,7 @@ namespace AutoMode
         private void OnRendered(object sender, EventArgs e)
         {
             // Power flags are set on the importer before the authoring-server check begins.
-            discImporter.SetFlags(powerStatus.Normal);
+            discImporter.SetFlags(ImporterWrapper.powerStatus.ePOWER_INIT);
             SystemDriveCheck();
         }
 

@@ -73,7 +73,7 @@ namespace AutoMode
         /// </summary>
         public void SetAuthoringLangType()
         {
-            ExporterWrapper.DiscLangType authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeENG;
+            ExporterWrapper.DiscLangType authoringLangType = ExporterWrapper.DiscLangType.ENGLISH;
 
             try
             {
@@ -82,37 +82,37 @@ namespace AutoMode
                 switch (culture)
                 {
                     case LanguageType.ENGLISH:
-                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeENG;
+                        authoringLangType = ExporterWrapper.DiscLangType.ENGLISH;
                         break;
                     case LanguageType.GERMAN:
-                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeDEU;
+                        authoringLangType = ExporterWrapper.DiscLangType.GERMAN;
                         break;
                     case LanguageType.FRENCH:
-                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeFRA;
+                        authoringLangType = ExporterWrapper.DiscLangType.FRENCH;
                         break;
                     case LanguageType.ITALIAN:
-                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeITA;
+                        authoringLangType = ExporterWrapper.DiscLangType.ITALIAN;
                         break;
                     case LanguageType.SPANISH:
-                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeESP;
+                        authoringLangType = ExporterWrapper.DiscLangType.SPANISH;
                         break;
                     case LanguageType.RUSSIAN:
-                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeRUS;
+                        authoringLangType = ExporterWrapper.DiscLangType.RUSSIAN;
                         break;
                     case LanguageType.CHINESE_SIMPLE:
-                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeCHS;
+                        authoringLangType = ExporterWrapper.DiscLangType.SIMPLE_CHINESE;
                         break;
                     case LanguageType.CHINESE_TRADITIONAL:
-                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeCHT;
+                        authoringLangType = ExporterWrapper.DiscLangType.TRADITIONAL_CHINESE;
                         break;
                     case LanguageType.KOREAN:
-                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeKOR;
+                        authoringLangType = ExporterWrapper.DiscLangType.KOREAN;
                         break;
                     case LanguageType.JAPANESE:
-                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeJPN;
+                        authoringLangType = ExporterWrapper.DiscLangType.JAPANESE;
                         break;
                     case LanguageType.AMERICA:
-                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeENG;
+                        authoringLangType = ExporterWrapper.DiscLangType.AMERICA;
                         break;
                 }
             }

@@ -287,7 +287,7 @@ namespace Exporter
                     this.btnStart.IsEnabled = false;
                     this.m_MainWindow.SetMenuEnable(false);
                 }
-                if (this.m_MainWindow.GetDriverListResult == AuthoringServerResult.ResultSucess)
+                if (this.m_MainWindow.GetDriverListResult == AuthoringServerResult.EXPORTER_SUCCESS)
                 {
                     this.m_BurningWindow = this.m_MainWindow.BurningWindow;
                     this.m_DiscSpaceCheckingWindow = this.m_MainWindow.DiscSpaceCheckingWindow;
@@ -442,27 +442,27 @@ namespace Exporter
         {
             switch (typeOfMedia)
             {
-                case MediaType.MT_CDR:
+                case MediaType.CDR:
                     return "CD-R";
-                case MediaType.MT_CDROM:
+                case MediaType.CDROM:
                     return "CD-Rom";
-                case MediaType.MT_CDRW:
+                case MediaType.CDRW:
                     return "CD-RW";
-                case MediaType.MT_DVDR:
+                case MediaType.DVDR:
                     return "DVD-R";
-                case MediaType.MT_DVDRW:
+                case MediaType.DVDRW:
                     return "DVD-RW";
-                case MediaType.MT_DVDPLUSR:
+                case MediaType.DVDPlusR:
                     return "DVD+R";
-                case MediaType.MT_DVDPLUSRW:
+                case MediaType.DVDPlusRW:
                     return "DVD+RW";
-                case MediaType.MT_DVDRAM:
+                case MediaType.DVDRAM:
                     return "DVD-Ram";
-                case MediaType.MT_DVDROM:
+                case MediaType.DVDROM:
                     return "DVD-Rom";
-                case MediaType.MT_DVDRW:
+                case MediaType.DVDMinusRW:
                     return "DVD-RW";
-                case MediaType.MT_UNKNOWN:
+                case MediaType.UNKNOWN:
                     return "Unknown";
                 default:
                     return "Unknown";
@@ -839,7 +839,7 @@ namespace Exporter
                 // The drive letter is saved so UpdatecboDriveItems can reselect it later.
                 string driveLetter = (char)((DriverInfoWrapper)this.driverList[this.m_SelectedIndexOfCombox]).driver + "";
                 RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, "Drive", driveLetter);
-                MediaStatus newMediaStatus = MediaStatus.MS_UNKNOWN;
+                MediaStatus newMediaStatus = MediaStatus.MEDIA_std_undef;
                 newMediaStatus = ((DiscDriverInfo)this.m_MainWindow.MediaStatusArryList[this.m_SelectedIndexOfCombox]).NewMediaStatus;
                 this.TryToComboxSelectChanged(newMediaStatus);
                 // Wakes the worker so the sizes and the bar are recalculated for the new drive.
@@ -1319,7 +1319,7 @@ namespace Exporter
                 // The drive is selected again right before burning, because the drive list may
                 // have changed since the combo selection.
                 AuthoringServerResult authoringServerResult = this.m_MainWindow.SelectDrive((uint)this.cboDrive.SelectedIndex);
-                if (authoringServerResult == AuthoringServerResult.ResultErrorDriveNotFound)
+                if (authoringServerResult == AuthoringServerResult.EXPORTER_ERR_PROTOTYPESERVER_DISC_DEVICE_NOT_FOUND)
                 {
                     OnimushaUICommon.MessageBox.Show(this.stringLoader.GetString("EXP_MES_SPECIFIED_DRIVE_NOT_FOUND"), this.m_ApplicationTitle, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return;
@@ -1420,7 +1420,7 @@ namespace Exporter
             // Only clips that can be decoded in hardware count: the clip's video format matches
             // the output system, the whole clip is used (no marked scenes), media type is high,
             // and width is 1920 or 1440.
-            if (((MainUI.IsOutputNTSC() && vData.videoFormat == ExDrpVideoFormatRef.EDVFNTSC) || (!MainUI.IsOutputNTSC() && vData.videoFormat == ExDrpVideoFormatRef.EDVFPAL)) && vData.sceneInfoList.Count == 0 && vData.mediaType == ExDrpMediaTypeRef.high && (vData.width == 1920 || vData.width == 1440))
+            if (((MainUI.IsOutputNTSC() && vData.videoFormat == ExDrpVideoFormatRef.ntsc) || (!MainUI.IsOutputNTSC() && vData.videoFormat == ExDrpVideoFormatRef.pal)) && vData.sceneInfoList.Count == 0 && vData.mediaType == ExDrpMediaTypeRef.high && (vData.width == 1920 || vData.width == 1440))
             {
                 return true;
             }

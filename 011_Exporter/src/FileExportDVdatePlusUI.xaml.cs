@@ -1019,39 +1019,39 @@ namespace Exporter
                 switch(cboHowToUse.SelectedIndex)
                 {
                     case 0:
-                        orientationType = ExDrpMediaTypeRef.DrpMediaTypeHDV;
+                        orientationType = ExDrpMediaTypeRef.ExDrpMediaTypeRefHDV1080i;
                         tempExtentName = HDV;
                         break;
                     case 1:
-                        orientationType = ExDrpMediaTypeRef.DrpMediaTypeDV25;
+                        orientationType = ExDrpMediaTypeRef.ExDrpMediaTypeRefDV;
                         tempExtentName = DV;
                         break;
                     case 2:
-                        orientationType = ExDrpMediaTypeRef.DrpMediaTypeMmv;
+                        orientationType = ExDrpMediaTypeRef.ExDrpMediaTypeRefMICROMV;
                         tempExtentName = MICROMW;
                         break;
                     default:
-                        orientationType = ExDrpMediaTypeRef.DrpMediaTypeHDV;
+                        orientationType = ExDrpMediaTypeRef.ExDrpMediaTypeRefHDV1080i;
                         tempExtentName = HDV;
                         break;
                 }
-                ExDrpVideoFormatRef newCreateVideoFormat = ExDrpVideoFormatRef.EDVFNTSC;
+                ExDrpVideoFormatRef newCreateVideoFormat = ExDrpVideoFormatRef.VideoFormatNTSC;
                 // If VideoMode is missing, it is written as 0 here, so later reads see NTSC as the
                 // stored default.
                 if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, "VideoMode") == null)
                 {
                     RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, "VideoMode", 0);
-                    newCreateVideoFormat = ExDrpVideoFormatRef.EDVFNTSC;
+                    newCreateVideoFormat = ExDrpVideoFormatRef.VideoFormatNTSC;
                 }
                 else
                 {
                     if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, "VideoMode") == "0")
                     {
-                        newCreateVideoFormat = ExDrpVideoFormatRef.EDVFNTSC;
+                        newCreateVideoFormat = ExDrpVideoFormatRef.VideoFormatNTSC;
                     }
                     else
                     {
-                        newCreateVideoFormat = ExDrpVideoFormatRef.EDVFPAL;
+                        newCreateVideoFormat = ExDrpVideoFormatRef.VideoFormatPAL;
                     }
                 }
                 for (int i = 0; i < videoCollection.Count; i++)

@@ -572,11 +572,11 @@ namespace Exporter {
             string videoFomatStr = "";
             try {
                 switch (videoFormat) {
-                    case ExDrpVideoFormatRef.EDVFNTSC:
+                    case ExDrpVideoFormatRef.VideoFormat_NTSC:
                         videoFomatStr = this.stringLoader.GetString("EXP_GENERAL_VIDEO_SYSTEM_NTSC");
                         break;
 
-                    case ExDrpVideoFormatRef.EDVFPAL:
+                    case ExDrpVideoFormatRef.VideoFormat_PAL:
                         videoFomatStr = this.stringLoader.GetString("EXP_GENERAL_VIDEO_SYSTEM_PAL");
                         break;
 

@@ -1164,14 +1164,14 @@ namespace Exporter
                         materialAddFileError mediaAddResult = m_MaterialAccessor.GetImageInfo(imageInfo.fileName, ref imageInfo);
                         switch (mediaAddResult)
                         {
-                            case materialAddFileError.MA_ERROR_NONE:
+                            case materialAddFileError.materialAddFileSucceed:
                                 {
                                     // Only a successful read adds the image; every other result is
                                     // recorded as an error and the file is skipped.
                                     TryToAddImageFile(imageInfo, f);
                                 }
                                 break;
-                            case materialAddFileError.MA_ERROR_FILE_ACCESS_DENIED:
+                            case materialAddFileError.materialAddFileCanNotAccess:
                                 {
                                     if (fileExporterCollection != null)
                                     {
@@ -1185,7 +1185,7 @@ namespace Exporter
                                     }
                                     break;
                                 }
-                            case materialAddFileError.MA_ERROR_FILE_NOT_FOUND:
+                            case materialAddFileError.materialAddFileNoFile:
                                 {
                                     if (fileExporterCollection != null)
                                     {
@@ -1199,7 +1199,7 @@ namespace Exporter
                                     }
                                     break;
                                 }
-                            case materialAddFileError.MA_ERROR_FILE_NOT_SUPPORTED:
+                            case materialAddFileError.materialAddFileNotSupportVideo:
                                 {
                                     if (fileExporterCollection != null)
                                     {
@@ -1213,7 +1213,7 @@ namespace Exporter
                                     }
                                     break;
                                 }
-                            case materialAddFileError.MA_ERROR_IMAGE_NOT_SUPPORTED:
+                            case materialAddFileError.materialAddFileNotSupportImage:
                                 {
                                     if (fileExporterCollection != null)
                                     {
