@@ -43,6 +43,15 @@ namespace OnimushaUICommon
 
 		public static MessageBoxResult Show(string text, string caption, MessageBoxButton button, MessageBoxImage icon, MessageBoxResult defaultResult)
 		{
+			// The owner window lives on the UI thread: a call from another thread is shown from there.
+			Application app = Application.Current;
+			if (app != null && !app.Dispatcher.CheckAccess())
+			{
+				return (MessageBoxResult)app.Dispatcher.Invoke(new Func<MessageBoxResult>(delegate
+				{
+					return Show(text, caption, button, icon, defaultResult);
+				}));
+			}
 			Window owner = Owner();
 			if (owner != null)
 			{
