@@ -300,7 +300,7 @@ namespace Exporter
             {
                     // If the drive list could not be fetched, the error cover is shown and the
                     // page stays uninitialised.
-                    if (this.m_MainWindow.GetDriverListResult != ExporterWrapper.AuthoringServerResult.SERVER_SUCCESS)
+                    if (this.m_MainWindow.GetDriverListResult != ExporterWrapper.AuthoringServerResult.ResultSucess)
                     {
                         //Print error comment
                         this.TryToSetGridCover();
@@ -1194,7 +1194,7 @@ namespace Exporter
             {
                 DiscDetailSettingDLL.TemujinGenerator generator = DiscDetailSettingDLL.TemujinGenerator.GetAnGeneratorInstance();
                 string applicationPath = string.Empty;
-                if (generator.IsCanInvokeApplication(out applicationPath))
+                if (generator.IsCanInvokeApplication(ref applicationPath))
                 {
                     //如果有timeline EX container则报错，不能跳出
                     if (this.m_MainWindow.TimeLineExCount != 0)
@@ -1339,7 +1339,7 @@ namespace Exporter
 
                     // The space-check dialog is modal, and cancelling it stops the export before
                     // any data is pushed.
-                    this.m_DiscSpaceCheckingWindow.DiscExportType = discExportType.DISC_EXPORT_BDROM;
+                    this.m_DiscSpaceCheckingWindow.DiscExportType = discExportType.BDMV;
                     this.m_DiscSpaceCheckingWindow.Owner = m_MainWindow;
                     this.m_DiscSpaceCheckingWindow.ShowDialog();
                     this.m_DiscSpaceCheckingWindow.Owner = null;
