@@ -29,13 +29,13 @@ namespace AutoMode
                 {
                     switch (mediaStatus)
                     {
-                        case MediaStatus.Blank:
+                        case MediaStatus.MS_BLANK:
                             SingleDriveWaitDiskStatus();
                             break;
-                        case MediaStatus.FatalError:
+                        case MediaStatus.MS_ERROR:
                             SingleDriveDiskErrorStatus();
                             break;
-                        case MediaStatus.Finalized:
+                        case MediaStatus.MS_COMPLETE:
                             // A finalized disc gets a size check first. If the data does not fit,
                             // the space-error status is shown and nothing is burned.
                             isSuccess = VirtualImageSizeCheck();
@@ -80,9 +80,9 @@ namespace AutoMode
                             }
 
                             break;
-                        case MediaStatus.Unknown:
-                        case MediaStatus.Unformatted:
-                        case MediaStatus.None:
+                        case MediaStatus.MS_UNKNOWN:
+                        case MediaStatus.MS_UNFORMATTED:
+                        case MediaStatus.MS_NOMEDIA:
                             // Appending to BDAV or AVCHD media lets the user choose between adding
                             // and formatting. Every other case goes to format identification.
                             if (isAppendDisk)

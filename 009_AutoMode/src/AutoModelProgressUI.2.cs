@@ -54,7 +54,7 @@ namespace AutoMode
                 multDriveWaitDiskPage.cboDrive.Items.Clear();
                 // If fetching the drive list failed, the combo box stays empty. SelectedIndex is
                 // still set below, so selectedDriverIndex must tolerate an empty list.
-                if (getDriverListResult == AuthoringServerResult.SUCCESSED)
+                if (getDriverListResult == AuthoringServerResult.ResultSucess)
                 {
                     string previousDriver = discImportInfo.destinationDriveName;
                     // Only on the first load is the saved destination cut down to its first
@@ -134,7 +134,7 @@ namespace AutoMode
                     // For BD-R, formatting is disabled when isAppendDisk was already true on
                     // entry. The flag is forced to true further down, so the next visit to this
                     // page will also disable formatting.
-                    if (mediaType == MediaType.BDR)
+                    if (mediaType == MediaType.MT_BDR)
                     {
                         if (isAppendDisk)
                         {
@@ -186,7 +186,7 @@ namespace AutoMode
                 else
                     multDriveSelectAddOrFormatPage.txtAppendSize.Text = String.Format(StringLoaderManager.DISK_ADD_SIZE_ABILITY_FOR_HDD, mediaVisiableSpaceGB.ToString());
                 multDriveSelectAddOrFormatPage.cboDrive.Items.Clear();
-                if (getDriverListResult == AuthoringServerResult.SUCCESSED)
+                if (getDriverListResult == AuthoringServerResult.ResultSucess)
                 {
                     for (int count = 0; count < driverList.Count; count++)
                     {
@@ -206,7 +206,7 @@ namespace AutoMode
                 // disables formatting.
                 if (this.selectedMediaType == ExportType.BDMV || selectedMediaType == ExportType.BDMV_JPEG)
                 {
-                    if (mediaType == MediaType.BDR)
+                    if (mediaType == MediaType.MT_BDR)
                     {
                         if (isAppendDisk)
                         {
@@ -277,7 +277,7 @@ namespace AutoMode
                 multDriveDiskFormatIdentifyPage = new MultDriveDiskFormatIdentifyPage();
                 multDriveDiskFormatIdentifyPage.AttachNotify(this);
                 multDriveDiskFormatIdentifyPage.cboDrive.Items.Clear();
-                if (getDriverListResult == AuthoringServerResult.SUCCESSED)
+                if (getDriverListResult == AuthoringServerResult.ResultSucess)
                 {
                     for (int count = 0; count < driverList.Count; count++)
                     {
@@ -357,7 +357,7 @@ namespace AutoMode
                 multDriveDiskSpaceErrorPage.txtComment.Text = String.Format(StringLoaderManager.IMP_DP_01_STR_16_1, mediaVisiableSpaceGB.ToString(), "GB");
                
                 multDriveDiskSpaceErrorPage.cboDrive.Items.Clear();
-                if (getDriverListResult == AuthoringServerResult.SUCCESSED)
+                if (getDriverListResult == AuthoringServerResult.ResultSucess)
                 {
                     for (int count = 0; count < driverList.Count; count++)
                     {
@@ -425,7 +425,7 @@ namespace AutoMode
                multDriveDiskErrorPage = new MultDriveDiskErrorPage();
                multDriveDiskErrorPage.AttachNotify(this);
                multDriveDiskErrorPage.cboDrive.Items.Clear();
-               if (getDriverListResult == AuthoringServerResult.SUCCESSED)
+               if (getDriverListResult == AuthoringServerResult.ResultSucess)
                {
                    for (int count = 0; count < driverList.Count; count++)
                    {
@@ -641,16 +641,16 @@ namespace AutoMode
                 // These two BDMV_JPEG cases are handed to BDJFailed and return early. They skip
                 // restarting the disc watcher, deleting temp files and the abort below.
                 if (this.selectedMediaType == ExportType.BDMV_JPEG 
-	                && result == AuthoringServerResult.CAMMODE_VTR 
-	                && authoringServerInitResult == AuthoringServerResult.SUCCESSED)
+	                && result == AuthoringServerResult.RusultErrorJavaMoudleNotInstalled 
+	                && authoringServerInitResult == AuthoringServerResult.ResultSucess)
                 {
 	                BDJFailed();
                     return;
                 }
                 // A SUCCESSED result still counts as a failure when Java is missing.
                 if (this.selectedMediaType == ExportType.BDMV_JPEG && 
-                    result == AuthoringServerResult.SUCCESSED && 
-                    authoringServerInitResult == AuthoringServerResult.SUCCESSED  
+                    result == AuthoringServerResult.ResultSucess && 
+                    authoringServerInitResult == AuthoringServerResult.ResultSucess  
                     && !OnimushaOptions.IsJavaExists())
                 {
                     BDJFailed();
@@ -658,19 +658,19 @@ namespace AutoMode
                 }
                 // The explicit result codes are checked before the burn-state cases. A space or
                 // limit error therefore shows its own message even after a burn has started.
-                if (result == AuthoringServerResult.ERROR_UNKNOWN)
+                if (result == AuthoringServerResult.ResultErrorUnknown)
                 {
                     isExceptionClose = true;
                     OnimushaUICommon.MessageBox.Show(MessageBoxManager.OMK_STOP_IMP_NOT_ENOUGH_SPACE, MessageBoxManager.MES_TITLE,
                             MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
-                else if (result == AuthoringServerResult.BURNING_ERROR_OVER_UPPLER_LIMIT)
+                else if (result == AuthoringServerResult.ResultErrorOverUpperLimit)
                 {
                     isExceptionClose = true;
                     OnimushaUICommon.MessageBox.Show(MessageBoxManager.OMK_MES_DISC_BURNING_ERROR_OVER_UPPER_LIMIT, MessageBoxManager.MES_TITLE,
                             MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
-                else if (result == AuthoringServerResult.BURNING_ERROR_CAPACITY_OVER_UPPER_LIMIT)
+                else if (result == AuthoringServerResult.ResultErrorCapacityOverUpperLimit)
                 {
                     isExceptionClose = true;
                     OnimushaUICommon.MessageBox.Show(MessageBoxManager.OMK_MES_DISC_BURNING_ERROR_CAPACITY_OVER_UPPER_LIMIT, MessageBoxManager.MES_TITLE,
@@ -726,7 +726,7 @@ namespace AutoMode
                 // same abort path.
                 switch (errorCode)
                 {
-                    case fileConvertErrorCode.AVCSHD_FILE_NOT_FOUND:
+                    case fileConvertErrorCode.FCEC_NOT_FIND_SOURCE_FILES:
                         this.Activate();
                         OnimushaUICommon.MessageBox.Show(MessageBoxManager.EXP_MES_SOURCE_FILE_NOT_FOUND_S, MessageBoxManager.MES_TITLE,
                                 MessageBoxButton.OK, MessageBoxImage.Warning);

@@ -74,7 +74,7 @@ namespace AutoMode
                 }
 
                 // unknown media type, continue to process the next drive
-                if (mediaType == MediaType.UnknownMedia)
+                if (mediaType == MediaType.MT_UNKNOWN)
                 {
                     return false;
                 }
@@ -90,9 +90,9 @@ namespace AutoMode
 
                 switch (mediaStatus)
                 {
-                    case MediaStatus.Blank:
+                    case MediaStatus.MS_BLANK:
                         return true;
-                    case MediaStatus.FatalError:
+                    case MediaStatus.MS_ERROR:
                         return false;
                     default:
                         // The wait status is not shown while the no-space-for-append or

@@ -25,29 +25,29 @@ namespace AutoMode
         {
             switch (fileConvertWorkType)
             {
-                case fileConvertType.DVD_VIDEO:
-                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD_VIDEO);
+                case fileConvertType.FCT_TS_EXPORT_DVD:
+                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD);
                     break;
                 case fileConvertType.DVD_VIDEO_REENCODE:
-                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD_VIDEO);
+                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD);
                     break;
-                case fileConvertType.DVD_VR:
-                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD_VR);
+                case fileConvertType.FCT_TS_EXPORT_DVDRW:
+                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD_RW);
                     break;
-                case fileConvertType.AVCHD:
+                case fileConvertType.FCT_TS_EXPORT_AVCHD:
                     authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.AVCHD);
                     break;
                 case fileConvertType.DVD_VIDEO_ANALOG:
                     authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD_VIDEO_ANALOG);
                     break;
-                case fileConvertType.BDAV:
+                case fileConvertType.FCT_TS_EXPORT_BDAV:
                     authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.BDAV);
                     break;
-                case fileConvertType.BDMV:
+                case fileConvertType.FCT_TS_EXPORT_BDMV:
                     authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.BDMV);
                     break;
-                case fileConvertType.BDJ:
-                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.BDJ);
+                case fileConvertType.FCT_PS_EXPORT_BDAV:
+                    authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.BDJ_ON_THE_FLY);
                     break;
                 case fileConvertType.DVD_VIDEO_ONTHEFLY:
                     authoringServerManager.DeleteTempFile(ExporterWrapper.discExportType.DVD_VIDEO_ONTHEFLY);
@@ -265,7 +265,7 @@ namespace AutoMode
             try
             {
                 // The estimating flag is raised only for the DVD-Video output variants.
-                if (outputType == ExporterWrapper.discExportType.DVD_VIDEO
+                if (outputType == ExporterWrapper.discExportType.DVD
                     || outputType == ExporterWrapper.discExportType.DVD_VIDEO_WIDE
                     || outputType == ExporterWrapper.discExportType.DVD_VIDEO_ANALOG)
                 {
@@ -367,7 +367,7 @@ namespace AutoMode
                     videoInfo.fileName = fileName;
                     videoInfo.cutInfo = new ArrayList();
                     materialAddFileError addResult = materialAccessorWrapper.GetVideoInfo(ref videoInfo);
-                    if (addResult == materialAddFileError.SHORT_DURATION)
+                    if (addResult == materialAddFileError.MA_ERROR_SHORT_DURATION)
                     {
                         // A clip the material reader rejects as too short has no usable duration,
                         // so a fixed 500 is charged to the short-clip total in its place.
@@ -376,7 +376,7 @@ namespace AutoMode
                     }
                     // Any other read failure stops the scan at once; clips after this one are not
                     // measured and the effective list stays partial.
-                    if (addResult != materialAddFileError.SUCCESS)
+                    if (addResult != materialAddFileError.MA_ERROR_NONE)
                     {
                         isMaterialAddFileError = true;
                         return;
@@ -427,7 +427,7 @@ namespace AutoMode
             }
             catch
             {
-                updateMediaInforResult = AuthoringServerResult.UNKNOWN_ERROR;
+                updateMediaInforResult = AuthoringServerResult.ResultErrorUnknown;
             }
         }
 
@@ -443,7 +443,7 @@ namespace AutoMode
             }
             catch
             {
-                updateMediaInforResult = AuthoringServerResult.UNKNOWN_ERROR;
+                updateMediaInforResult = AuthoringServerResult.ResultErrorUnknown;
             }
             return updateMediaInforResult;
         }
@@ -510,22 +510,22 @@ namespace AutoMode
                 }
 
                 // No disc in the drive is never a valid target.
-                if (mediaType == MediaType.NONE)
+                if (mediaType == MediaType.MT_NONE)
                 {
                     return false;
                 }
 
-                bool isBlank = mediaStatus == MediaStatus.BLANK;
-                bool isBluRay = mediaType == MediaType.BD_RE || mediaType == MediaType.BD_R;
+                bool isBlank = mediaStatus == MediaStatus.MS_BLANK;
+                bool isBluRay = mediaType == MediaType.MT_BDRE || mediaType == MediaType.MT_BDR;
 
                 switch (selectedMediaType)
                 {
                     case OnimushaUICommon.ExportType.DVD_VIDEO:
                         // DVD-Video accepts rewritable DVDs in any state, but write-once DVD±R
                         // only when blank.
-                        if (!(mediaType == MediaType.DVD_RW || mediaType == MediaType.DVD_PLUS_RW
-                              || (mediaType == MediaType.DVD_R && isBlank)
-                              || (mediaType == MediaType.DVD_PLUS_R && isBlank)))
+                        if (!(mediaType == MediaType.MT_DVDRW || mediaType == MediaType.MT_DVDPLUSRW
+                              || (mediaType == MediaType.MT_DVDR && isBlank)
+                              || (mediaType == MediaType.MT_DVDPLUSR && isBlank)))
                         {
                             return false;
                         }
@@ -533,7 +533,7 @@ namespace AutoMode
                         break;
 
                     case OnimushaUICommon.ExportType.DVD_VR:
-                        if (mediaType != MediaType.DVD_RW && mediaType != MediaType.DVD_RAM)
+                        if (mediaType != MediaType.MT_DVDRW && mediaType != MediaType.MT_DVDRAM)
                         {
                             return false;
                         }
@@ -554,7 +554,7 @@ namespace AutoMode
                                 return false;
                             }
                         }
-                        else if (mediaType != MediaType.BD_RE && !isBlank)
+                        else if (mediaType != MediaType.MT_BDRE && !isBlank)
                         {
                             return false;
                         }
@@ -562,7 +562,7 @@ namespace AutoMode
                         break;
 
                     case OnimushaUICommon.ExportType.BDMV:
-                        if (!(mediaType == MediaType.BD_RE || (mediaType == MediaType.BD_R && isBlank)))
+                        if (!(mediaType == MediaType.MT_BDRE || (mediaType == MediaType.MT_BDR && isBlank)))
                         {
                             return false;
                         }
@@ -579,13 +579,13 @@ namespace AutoMode
                             // Appending BD-Java is allowed if the server reports it can append or
                             // the disc is appendable or incomplete.
                             if (!(authoringServerManager.IsCanAppendBdJava()
-                                  || mediaStatus == MediaStatus.APPENDABLE
-                                  || mediaStatus == MediaStatus.INCOMPLETE))
+                                  || mediaStatus == MediaStatus.MS_APPENDABLE
+                                  || mediaStatus == MediaStatus.MS_INCOMPLETE))
                             {
                                 return false;
                             }
                         }
-                        else if (mediaType != MediaType.BD_RE && !isBlank)
+                        else if (mediaType != MediaType.MT_BDRE && !isBlank)
                         {
                             return false;
                         }
@@ -595,8 +595,8 @@ namespace AutoMode
 
                 // Rewritable media are accepted past the switch whatever the format check found;
                 // other media only fail when isRewritableDisk is set and no format matched.
-                bool isRewritableMedia = mediaType == MediaType.DVD_RW || mediaType == MediaType.DVD_PLUS_RW
-                                      || mediaType == MediaType.DVD_RAM || mediaType == MediaType.BD_RE;
+                bool isRewritableMedia = mediaType == MediaType.MT_DVDRW || mediaType == MediaType.MT_DVDPLUSRW
+                                      || mediaType == MediaType.MT_DVDRAM || mediaType == MediaType.MT_BDRE;
                 if (isRewritableMedia)
                 {
                     return true;
@@ -664,7 +664,7 @@ namespace AutoMode
                 authoringServerInitResult = authoringServerManager.CheckAuthoringServerStatus();
                 // The server counts as running only if a process with the expected name exists and
                 // its status is not NONE.
-                return authoringServerInitResult != AuthoringServerResult.NONE && serverProcesses.Length != 0;
+                return authoringServerInitResult != AuthoringServerResult.ResultErrorNotInitialized && serverProcesses.Length != 0;
             }
             catch
             {
@@ -718,11 +718,11 @@ namespace AutoMode
                 {
                     if (selectedMediaType == OnimushaUICommon.ExportType.BDAV)
                     {
-                        RefreshNumberOfPrograms(DvdWritingMode.BDAV);
+                        RefreshNumberOfPrograms(DvdWritingMode.WritingModeBdBdav);
                     }
                     if (selectedMediaType == OnimushaUICommon.ExportType.DVD_VR)
                     {
-                        RefreshNumberOfPrograms(DvdWritingMode.VR);
+                        RefreshNumberOfPrograms(DvdWritingMode.WritingModeDvdDashVr);
                     }
                     // When appending, the titles still free on the disc must cover every clip to
                     // import.

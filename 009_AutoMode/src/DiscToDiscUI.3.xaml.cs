@@ -189,7 +189,7 @@ namespace AutoMode
 									OnimushaUICommon.MessageBox.Show(MessageBoxManager.EXP_MES_ERROR_AUTHORING_SERVER_INITIALIZE_FAILED, MessageBoxManager.MES_OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
                                     return;
                                 }
-                                AuthoringServerManager.GetAuthoringServerManagerInstance.InitializeWithWritingMode(DvdType.kBD_VIDEO, null, 0, DvdWritingMode.kBDMVMode);                                
+                                AuthoringServerManager.GetAuthoringServerManagerInstance.InitializeWithWritingMode(DvdType.DvdtTypeGenericVideoDvd, null, 0, DvdWritingMode.WritingModeBdBdav);                                
                                 curBurnFormat = BurnFormat.BD_VIDEO;     //' BD
                                 this.BDJAuthoringServer = false;
                             }
@@ -206,7 +206,7 @@ namespace AutoMode
 									OnimushaUICommon.MessageBox.Show(MessageBoxManager.EXP_MES_ERROR_AUTHORING_SERVER_INITIALIZE_FAILED, MessageBoxManager.MES_OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
                                     return;
                                 }
-                                AuthoringServerManager.GetAuthoringServerManagerInstance.InitializeWithWritingMode(DvdType.kBD_VIDEO, null, 0, DvdWritingMode.kAVCHDMode);
+                                AuthoringServerManager.GetAuthoringServerManagerInstance.InitializeWithWritingMode(DvdType.DvdtTypeGenericVideoDvd, null, 0, DvdWritingMode.WritingModeAvchd);
                                 curBurnFormat = BurnFormat.AVCHD;     //' BD
                                 this.BDJAuthoringServer = false;
                             }
@@ -223,7 +223,7 @@ namespace AutoMode
 									OnimushaUICommon.MessageBox.Show(MessageBoxManager.EXP_MES_ERROR_AUTHORING_SERVER_INITIALIZE_FAILED, MessageBoxManager.MES_OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
                                     return;
                                 }
-                                AuthoringServerManager.GetAuthoringServerManagerInstance.InitializeWithWritingMode(DvdType.kBD_VIDEO, null, 0, DvdWritingMode.kDataMode);
+                                AuthoringServerManager.GetAuthoringServerManagerInstance.InitializeWithWritingMode(DvdType.DvdtTypeGenericVideoDvd, null, 0, DvdWritingMode.WritingModeData);
                                 curBurnFormat = BurnFormat.BD_DATA;     //' BD
                                 this.BDJAuthoringServer = false;
                             }
@@ -243,7 +243,7 @@ namespace AutoMode
                                 // Only BDMV starts the server in BDJ mode through Initialize
                                 // rather than InitializeWithWritingMode. It is also the only
                                 // branch that sets BDJAuthoringServer to true.
-                                AuthoringServerManager.GetAuthoringServerManagerInstance.Initialize(DvdType.kBDJ_MODE, null, 0);
+                                AuthoringServerManager.GetAuthoringServerManagerInstance.Initialize(DvdType.DvdTypeAuthoringServerBdj, null, 0);
                                 curBurnFormat = BurnFormat.BDMV;     //' BD
                                 this.BDJAuthoringServer = true;
                             }

@@ -73,7 +73,7 @@ namespace AutoMode
         /// </summary>
         public void SetAuthoringLangType()
         {
-            ExporterWrapper.DiscLangType authoringLangType = ExporterWrapper.DiscLangType.ENGLISH;
+            ExporterWrapper.DiscLangType authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeENG;
 
             try
             {
@@ -82,37 +82,37 @@ namespace AutoMode
                 switch (culture)
                 {
                     case LanguageType.ENGLISH:
-                        authoringLangType = ExporterWrapper.DiscLangType.ENGLISH;
+                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeENG;
                         break;
                     case LanguageType.GERMAN:
-                        authoringLangType = ExporterWrapper.DiscLangType.GERMAN;
+                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeDEU;
                         break;
                     case LanguageType.FRENCH:
-                        authoringLangType = ExporterWrapper.DiscLangType.FRENCH;
+                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeFRA;
                         break;
                     case LanguageType.ITALIAN:
-                        authoringLangType = ExporterWrapper.DiscLangType.ITALIAN;
+                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeITA;
                         break;
                     case LanguageType.SPANISH:
-                        authoringLangType = ExporterWrapper.DiscLangType.SPANISH;
+                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeESP;
                         break;
                     case LanguageType.RUSSIAN:
-                        authoringLangType = ExporterWrapper.DiscLangType.RUSSIAN;
+                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeRUS;
                         break;
                     case LanguageType.CHINESE_SIMPLE:
-                        authoringLangType = ExporterWrapper.DiscLangType.SIMPLE_CHINESE;
+                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeCHS;
                         break;
                     case LanguageType.CHINESE_TRADITIONAL:
-                        authoringLangType = ExporterWrapper.DiscLangType.TRADITIONAL_CHINESE;
+                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeCHT;
                         break;
                     case LanguageType.KOREAN:
-                        authoringLangType = ExporterWrapper.DiscLangType.KOREAN;
+                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeKOR;
                         break;
                     case LanguageType.JAPANESE:
-                        authoringLangType = ExporterWrapper.DiscLangType.JAPANESE;
+                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeJPN;
                         break;
                     case LanguageType.AMERICA:
-                        authoringLangType = ExporterWrapper.DiscLangType.AMERICA;
+                        authoringLangType = ExporterWrapper.DiscLangType.DiscLangTypeENG;
                         break;
                 }
             }

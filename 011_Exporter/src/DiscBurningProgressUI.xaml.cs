@@ -561,7 +561,7 @@ namespace Exporter
                 if (m_WorkType != fileConvertType.FCT_MGT_COPY_XML_CONVERT &&
                     m_WorkType != fileConvertType.FCT_MGT_COPY_XML_UPDATE &&
                     m_WorkType != fileConvertType.FCT_MGT_VIDEO_MK &&
-                    this.m_DiscExporterWrapper.CheckAuthoringServerStatus() == AuthoringServerResult.ASR_NO_ERR)
+                    this.m_DiscExporterWrapper.CheckAuthoringServerStatus() == AuthoringServerResult.ResultSucess)
                 {
                     this.m_WritingUIIsShowed = false;
                     this.m_FileConvertUIIsShowed = false;
@@ -1679,15 +1679,15 @@ namespace Exporter
                     // initialisation result was clean.
                     if (!this.m_MainUI.DiscWrapperInitialCompleted)
                     {
-                        if (result == AuthoringServerResult.ASR_JAVA_NOT_INSTALLED)
+                        if (result == AuthoringServerResult.RusultErrorJavaMoudleNotInstalled)
                         {
-                            if (m_MainUI.AsInitResult == AuthoringServerResult.ASR_NO_ERR)
+                            if (m_MainUI.AsInitResult == AuthoringServerResult.ResultSucess)
                             {
                                 m_MainUI.ShowJavaRunTimeNotInstalledErrorMessage();
                             }
                             return;
                         }
-                        else if (result == AuthoringServerResult.ASR_NO_ERR)
+                        else if (result == AuthoringServerResult.ResultSucess)
                         {
                             if (!OnimushaUICommon.OnimushaOptions.IsJavaExists())
                             {
@@ -1710,10 +1710,10 @@ namespace Exporter
 
                     switch (result)
                     {
-                        case AuthoringServerResult.ASR_LIMITED_TIMELINE_NUM:
+                        case AuthoringServerResult.ResultErrorOverUpperLimit:
                             OnimushaUICommon.MessageBox.Show(stringLoader.GetString("EXP_MES_DISC_BURNING_ERROR_OVER_UPPER_LIMIT"), m_ApplicationTitle, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                             break;
-                        case AuthoringServerResult.ASR_EXPORTER_BDJ_NOT_ENOUGH_FREE_DISK:
+                        case AuthoringServerResult.ResultErrorCapacityOverUpperLimit:
                             OnimushaUICommon.MessageBox.Show(stringLoader.GetString("EXP_MES_DISC_BURNING_ERROR_CAPACITY_OVER_UPPER_LIMIT"), m_ApplicationTitle, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                             break;
                         default:
@@ -1725,10 +1725,10 @@ namespace Exporter
                     // set to null, so the null check below skips the disc watcher and temp
                     // cleanup. Those steps then depend on the next OnUIVisibleChanged picking up a
                     // new wrapper.
-                    if ((int)AuthoringServerResult.ASR_MID_UOPERATE == (int)result ||
-                        (int)AuthoringServerResult.ASR_BD_NEED_AACS == (int)result ||
-                        (int)AuthoringServerResult.ASR_UDF_ERROR == (int)result ||
-                        (int)AuthoringServerResult.ASR_BAD_INPUT_LOCATION == (int)result)
+                    if ((int)AuthoringServerResult.ResultErrorMidUOperate == (int)result ||
+                        (int)AuthoringServerResult.ResultErrorBdNeedAacs == (int)result ||
+                        (int)AuthoringServerResult.ResultErrorUdf == (int)result ||
+                        (int)AuthoringServerResult.ResultErrorBadInputLocation == (int)result)
                     {
                         m_WritingUIIsShowed = false;
                         DeleteTempFile();
@@ -3110,7 +3110,7 @@ namespace Exporter
                 m_newMediaStatus = MediaStatus.MS_UNKNOWN;
                 this.m_MainUI.UpdateMediaInformation();
                 if (this.m_MainUI.GetMediaStatus(ref m_newMediaStatus, ref driverType) ==
-                    AuthoringServerResult.ASR_NO_ERR)
+                    AuthoringServerResult.ResultSucess)
                 {
                 }
                 else
@@ -3125,7 +3125,7 @@ namespace Exporter
                     this.m_MainUI.UpdateMediaInformation();
                     nRetryTimes++;
                     if (this.m_MainUI.GetMediaStatus(ref m_newMediaStatus, ref driverType) != 
-                        AuthoringServerResult.ASR_NO_ERR)
+                        AuthoringServerResult.ResultSucess)
                     {
                         m_newMediaStatus = MediaStatus.MS_UNKNOWN;
                     }
@@ -3414,7 +3414,7 @@ namespace Exporter
                     // DVD-RW allows MAX_DVD_VR_CONTENT (99).
                     if (m_WrittingMode == WRITING_MODE_ADD)
                     {
-                        this.m_MainUI.UpdateMediaInformationAsync(DvdWritingMode.dwmDVR_INSERTING);
+                        this.m_MainUI.UpdateMediaInformationAsync(DvdWritingMode.WritingModeDvdDashVr);
                         this.m_DiscExporterWrapper.GetNumberOfPrograms(ref uiCurNum, ref uiTotalNum);
                     }
                     else
@@ -3426,10 +3426,10 @@ namespace Exporter
                 {
                     if (m_WrittingMode == WRITING_MODE_ADD)
                     {
-                        this.m_MainUI.UpdateMediaInformationAsync(DvdWritingMode.dwmBDAV_INSERTING);
+                        this.m_MainUI.UpdateMediaInformationAsync(DvdWritingMode.WritingModeBdBdav);
                         // If the program query fails, the limit is worked out from the .m2ts files
                         // on the disc. For example, 150 files leave 200−150 = 50 free slots.
-                        if (m_DiscExporterWrapper.GetNumberOfPrograms(ref uiCurNum, ref uiTotalNum) != AuthoringServerResult.ASR_NO_ERR)
+                        if (m_DiscExporterWrapper.GetNumberOfPrograms(ref uiCurNum, ref uiTotalNum) != AuthoringServerResult.ResultSucess)
                         {
                             string strFolder = m_SelectedDisc + @":\BDAV\STREAM";
                             DirectoryInfo directoryAdded = new DirectoryInfo(strFolder);

@@ -260,7 +260,7 @@ namespace Exporter
                 }
                 try
                 {
-                    if (m_MainWindow.GetDriverListResult != AuthoringServerResult.UNKNOWN_AS_RESULT_SUCCEEDED)
+                    if (m_MainWindow.GetDriverListResult != AuthoringServerResult.ResultSucess)
                     {
                         TryToSetGridCover();
                     }
@@ -838,27 +838,27 @@ namespace Exporter
         {
             switch (typeOfMedia)
             {
-                case ExporterWrapper.MediaType.mediaCdr:
+                case ExporterWrapper.MediaType.MT_CDR:
                     return "CD-R";
-                case ExporterWrapper.MediaType.mediaCdrom:
+                case ExporterWrapper.MediaType.MT_CDROM:
                     return "CD-Rom";
-                case ExporterWrapper.MediaType.mediaCdrw:
+                case ExporterWrapper.MediaType.MT_CDRW:
                     return "CD-RW";
-                case ExporterWrapper.MediaType.mediaDvdR:
+                case ExporterWrapper.MediaType.MT_DVDR:
                     return "DVD-R";
-                case ExporterWrapper.MediaType.mediaDvdRw:
+                case ExporterWrapper.MediaType.MT_DVDRW:
                     return "DVD-RW";
-                case ExporterWrapper.MediaType.mediaDvdPlusR:
+                case ExporterWrapper.MediaType.MT_DVDPLUSR:
                     return "DVD+R";
-                case ExporterWrapper.MediaType.mediaDvdPlusRw:
+                case ExporterWrapper.MediaType.MT_DVDPLUSRW:
                     return "DVD+RW";
-                case ExporterWrapper.MediaType.mediaDvdRam:
+                case ExporterWrapper.MediaType.MT_DVDRAM:
                     return "DVD-Ram";
-                case ExporterWrapper.MediaType.mediaDvdRom:
+                case ExporterWrapper.MediaType.MT_DVDROM:
                     return "DVD-Rom";
-                case ExporterWrapper.MediaType.mediaDvdRwSequential:
+                case ExporterWrapper.MediaType.MT_DVDRW:
                     return "DVD-RW";
-                case ExporterWrapper.MediaType.mediaUnknown:
+                case ExporterWrapper.MediaType.MT_UNKNOWN:
                     return "Unknown";
                 default:
                     return "Unknown";
@@ -990,7 +990,7 @@ namespace Exporter
             }
             string selectDriveLetter = (char)((DriverInfoWrapper)driverList[m_SelectedIndexOfCombox]).driver + "";
             RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, "Drive", selectDriveLetter);
-            ExporterWrapper.MediaStatus discMediaStatus =  MediaStatus.MEDIA_STATUS_NO_MEDIA;
+            ExporterWrapper.MediaStatus discMediaStatus =  MediaStatus.MS_NOMEDIA;
 
             discMediaStatus = ((DiscDriverInfo)m_MainWindow.MediaStatusArryList[m_SelectedIndexOfCombox]).NewMediaStatus;
             TryToComboxSelectChanged(discMediaStatus);
@@ -1051,7 +1051,7 @@ namespace Exporter
                     m_WriteMode = 0;
                     rdoAdd.Visibility = Visibility.Collapsed;
                     rdoFormat.Visibility = Visibility.Collapsed;
-                    if (((DriverInfoWrapper)driverList[m_SelectedIndexOfCombox]).mediaType == MediaType.mediaBdRom)
+                    if (((DriverInfoWrapper)driverList[m_SelectedIndexOfCombox]).mediaType == MediaType.MT_BDROM)
                     {
                         string folderpath = (char)((DriverInfoWrapper)driverList[m_SelectedIndexOfCombox]).driver + FOLDER_DVDVR;
                         DirectoryInfo DvdVrDirectory = new DirectoryInfo(folderpath);
@@ -1337,7 +1337,7 @@ namespace Exporter
                     }
                     
                 }
-                if ((int)AuthoringServerResult.UNKNOWN_AS_RESULT_DRIVE_NOT_FOUND == (int)m_MainWindow.SelectDrive((uint)cboDrive.SelectedIndex))
+                if ((int)AuthoringServerResult.ResultErrorDriveNotFound == (int)m_MainWindow.SelectDrive((uint)cboDrive.SelectedIndex))
                 {
                     OnimushaUICommon.MessageBox.Show(stringLoader.GetString("EXP_MES_SPECIFIED_DRIVE_NOT_FOUND"), m_ApplicationTitle, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
@@ -1383,7 +1383,7 @@ namespace Exporter
                             else
                             {
                                 //Disk容量チェック用の画面表示
-                                m_DiscSpaceCheckingWindow.DiscExportType = discExportType.DiscMediaFormatBDAV;
+                                m_DiscSpaceCheckingWindow.DiscExportType = discExportType.BDAV;
                                 m_DiscSpaceCheckingWindow.Owner = m_MainWindow;
                                 m_DiscSpaceCheckingWindow.ShowDialog();
                                 m_DiscSpaceCheckingWindow.Owner = null;
@@ -1398,13 +1398,13 @@ namespace Exporter
                                 AddDataForExport();
 
                                 m_BurningWindow.IsNeedConfirmBDR = true;
-                                MediaType mediaType = MediaType.mediaUnknown;
+                                MediaType mediaType = MediaType.MT_UNKNOWN;
                                 m_MainWindow.GetMediaType(ref mediaType);
                                 // When the medium reports BD-ROM and already holds BDAV, the burn
                                 // is forced to Add and the user must confirm. "No" is the default
                                 // answer. Once confirmed, the burning window skips its own BD-R
                                 // confirmation.
-                                if (mediaType == MediaType.mediaBdRom)
+                                if (mediaType == MediaType.MT_BDROM)
                                 {
                                     string folderpath = (char)((DriverInfoWrapper)driverList[m_SelectedIndexOfCombox]).driver + FOLDER_DVDVR;
                                     DirectoryInfo DvdVrDirectory = new DirectoryInfo(folderpath);

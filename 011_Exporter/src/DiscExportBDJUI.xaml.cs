@@ -403,14 +403,14 @@ namespace Exporter
 
 
                 //点【开始】发现是追加内容后，点【取消】则返回
-                MediaType mtemp = MediaType.MEDIATYPE_CDROM;
+                MediaType mtemp = MediaType.MT_CDROM;
                 m_MainWindow.GetMediaType(ref mtemp);
-                if (MediaType.MEDIATYPE_BDR == mtemp)
+                if (MediaType.MT_BDR == mtemp)
                 {
-                    MediaStatus media = MediaStatus.MEDIASTATUS_NOMEDIA;
+                    MediaStatus media = MediaStatus.MS_NOMEDIA;
                     uint naite = 0;
                     m_MainWindow.GetMediaStatus(ref media, ref naite);
-                    if (MediaStatus.MEDIASTATUS_APPENDABLE == media)
+                    if (MediaStatus.MS_APPENDABLE == media)
                     {
                         // An appendable BD-R is forced to add mode before asking the user.
                         // Answering No keeps m_WriteMode at 1.
@@ -430,7 +430,7 @@ namespace Exporter
                     }
                 }
 
-                m_DiscSpaceCheckingWindow.DiscExportType = discExportType.DISCEXPORT_TYPE_BDJ;
+                m_DiscSpaceCheckingWindow.DiscExportType = discExportType.BDJ_ON_THE_FLY;
                 m_DiscSpaceCheckingWindow.Owner = m_MainWindow;
                 m_DiscSpaceCheckingWindow.ShowDialog();
                 // The owner is cleared after each modal dialog so the reused dialog does not stay
@@ -557,7 +557,7 @@ namespace Exporter
                     driverInfoForMe.Scale = 1;
 
                     #region 光驱介质的各种属性
-                    MediaStatus photo = MediaStatus.MEDIASTATUS_NOMEDIA;
+                    MediaStatus photo = MediaStatus.MS_NOMEDIA;
                     //光驱的总容量
                     ulong SourceMaxScale = 0;
                     //光驱的已使用空间
@@ -568,7 +568,7 @@ namespace Exporter
 
                     // No media or unidentified media gets the no-media capacity, so the bar never
                     // divides by a reported zero.
-                    if (photo == MediaStatus.MEDIASTATUS_NOMEDIA || photo == MediaStatus.MEDIASTATUS_UNIDENTIFIED)
+                    if (photo == MediaStatus.MS_NOMEDIA || photo == MediaStatus.MS_UNKNOWN)
                     {
                         driverInfoForMe.MediaMaxCapacity = SIZE_OF_NOMEDIA;
                     }
@@ -587,7 +587,7 @@ namespace Exporter
                     m_MainWindow.OmitDiscEventTimer.Start();
                 }
                 #endregion
-                MediaStatus realStatus = MediaStatus.MEDIASTATUS_UNIDENTIFIED;
+                MediaStatus realStatus = MediaStatus.MS_UNKNOWN;
                 realStatus = ((DiscDriverInfo)m_MainWindow.MediaStatusArryList[m_SelectedIndexOfCombox]).NewMediaStatus;
                 TryToComboxSelectChanged(realStatus);
                 // A pass is requested only after the write mode and radio visibility are updated,
@@ -805,7 +805,7 @@ namespace Exporter
                 {
                     // A failed drive enumeration leaves the cover shown and m_UIInitialCompleted
                     // false. No background pass ever runs.
-                    if (m_MainWindow.GetDriverListResult != AuthoringServerResult.AUTHORINGSERVER_OK)
+                    if (m_MainWindow.GetDriverListResult != AuthoringServerResult.ResultSucess)
                     {
                         SetGridCover();
                         return;
@@ -1017,7 +1017,7 @@ namespace Exporter
                         }
                         else
                         {
-                            if (!m_DiscExporterWrapper.EstimateVirtualImageSize(discEstimateType.DISCESTIMATE_BDJ,
+                            if (!m_DiscExporterWrapper.EstimateVirtualImageSize(discEstimateType.BDJ_ON_THE_FLY,
                                 ref m_MediaRequireSpace, ref m_RoomIsEnough))
                             {
                                 //重置为估算失败的状态
@@ -1049,8 +1049,8 @@ namespace Exporter
                 m_isMustAdd = false;
                 // Format or add choices appear only for complete rewritable media. The outer test
                 // can pass for pre-recorded media, but the inner test still requires REWRITABLE.
-                if ( MediaStatus == MediaStatus.MEDIASTATUS_COMPLETE
-                      || ((DriverInfoWrapper)driverList[m_SelectedIndexOfCombox]).mediaType == MediaType.MEDIATYPE_DVDPRERECORDED)
+                if ( MediaStatus == MediaStatus.MS_COMPLETE
+                      || ((DriverInfoWrapper)driverList[m_SelectedIndexOfCombox]).mediaType == MediaType.MT_DVDROM)
                 {
                     if (MediaStatus == MediaStatus.MEDIASTATUS_REWRITABLE)
                     {
@@ -1083,8 +1083,8 @@ namespace Exporter
                     rdoFormat.Visibility = Visibility.Collapsed;
 
                     //可追加的BD-R光碟只能追加写入
-                    if (((DriverInfoWrapper)driverList[m_SelectedIndexOfCombox]).mediaType == MediaType.MEDIATYPE_BDR
-                     && MediaStatus == MediaStatus.MEDIASTATUS_APPENDABLE)
+                    if (((DriverInfoWrapper)driverList[m_SelectedIndexOfCombox]).mediaType == MediaType.MT_BDR
+                     && MediaStatus == MediaStatus.MS_APPENDABLE)
                     {
                         m_isMustAdd = true;
                         m_WriteMode = 1;

@@ -1409,8 +1409,8 @@ namespace Exporter
                     // system: 576 for anything not NTSC, 480 for NTSC. It is converted only if
                     // that system differs from the application video mode.
                     if( data.width == 720 &&
-                        ( data.videoFormat != ExDrpVideoFormatRef.DrpVideoFormatNTSC && data.height == 576 || // PAL
-                         data.videoFormat == ExDrpVideoFormatRef.DrpVideoFormatNTSC && data.height == 480 ) ) // NTSC
+                        ( data.videoFormat != ExDrpVideoFormatRef.EDVFNTSC && data.height == 576 || // PAL
+                         data.videoFormat == ExDrpVideoFormatRef.EDVFNTSC && data.height == 480 ) ) // NTSC
                     {
 						if( !IsSameWithAppVideoSystem(data) ){
 							needConvert = true;
@@ -1493,12 +1493,12 @@ namespace Exporter
                                                    "VideoMode" );
 			// Any registry value other than the PAL code, including a missing one, counts as NTSC.
 			if( strVMode == VIDEO_MODE_PAL ){
-                if (data.videoFormat == ExDrpVideoFormatRef.DrpVideoFormatPAL)
+                if (data.videoFormat == ExDrpVideoFormatRef.EDVFPAL)
                 {
                     return true;
                 }
 			}else{
-                if (data.videoFormat == ExDrpVideoFormatRef.DrpVideoFormatNTSC)
+                if (data.videoFormat == ExDrpVideoFormatRef.EDVFNTSC)
                 {
                     return true;
                 }

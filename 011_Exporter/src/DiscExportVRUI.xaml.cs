@@ -287,7 +287,7 @@ namespace Exporter
                     this.btnStart.IsEnabled = false;
                     this.m_MainWindow.SetMenuEnable(false);
                 }
-                if (this.m_MainWindow.GetDriverListResult == AuthoringServerResult.EXPORTER_SUCCESS)
+                if (this.m_MainWindow.GetDriverListResult == AuthoringServerResult.ResultSucess)
                 {
                     this.m_BurningWindow = this.m_MainWindow.BurningWindow;
                     this.m_DiscSpaceCheckingWindow = this.m_MainWindow.DiscSpaceCheckingWindow;
@@ -442,27 +442,27 @@ namespace Exporter
         {
             switch (typeOfMedia)
             {
-                case MediaType.CDR:
+                case MediaType.MT_CDR:
                     return "CD-R";
-                case MediaType.CDROM:
+                case MediaType.MT_CDROM:
                     return "CD-Rom";
-                case MediaType.CDRW:
+                case MediaType.MT_CDRW:
                     return "CD-RW";
-                case MediaType.DVDR:
+                case MediaType.MT_DVDR:
                     return "DVD-R";
-                case MediaType.DVDRW:
+                case MediaType.MT_DVDRW:
                     return "DVD-RW";
-                case MediaType.DVDPlusR:
+                case MediaType.MT_DVDPLUSR:
                     return "DVD+R";
-                case MediaType.DVDPlusRW:
+                case MediaType.MT_DVDPLUSRW:
                     return "DVD+RW";
-                case MediaType.DVDRAM:
+                case MediaType.MT_DVDRAM:
                     return "DVD-Ram";
-                case MediaType.DVDROM:
+                case MediaType.MT_DVDROM:
                     return "DVD-Rom";
-                case MediaType.DVDMinusRW:
+                case MediaType.MT_DVDRW:
                     return "DVD-RW";
-                case MediaType.UNKNOWN:
+                case MediaType.MT_UNKNOWN:
                     return "Unknown";
                 default:
                     return "Unknown";
@@ -839,7 +839,7 @@ namespace Exporter
                 // The drive letter is saved so UpdatecboDriveItems can reselect it later.
                 string driveLetter = (char)((DriverInfoWrapper)this.driverList[this.m_SelectedIndexOfCombox]).driver + "";
                 RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.DVD, "Drive", driveLetter);
-                MediaStatus newMediaStatus = MediaStatus.MEDIA_std_undef;
+                MediaStatus newMediaStatus = MediaStatus.MS_UNKNOWN;
                 newMediaStatus = ((DiscDriverInfo)this.m_MainWindow.MediaStatusArryList[this.m_SelectedIndexOfCombox]).NewMediaStatus;
                 this.TryToComboxSelectChanged(newMediaStatus);
                 // Wakes the worker so the sizes and the bar are recalculated for the new drive.
@@ -1319,7 +1319,7 @@ namespace Exporter
                 // The drive is selected again right before burning, because the drive list may
                 // have changed since the combo selection.
                 AuthoringServerResult authoringServerResult = this.m_MainWindow.SelectDrive((uint)this.cboDrive.SelectedIndex);
-                if (authoringServerResult == AuthoringServerResult.EXPORTER_ERR_PROTOTYPESERVER_DISC_DEVICE_NOT_FOUND)
+                if (authoringServerResult == AuthoringServerResult.ResultErrorDriveNotFound)
                 {
                     OnimushaUICommon.MessageBox.Show(this.stringLoader.GetString("EXP_MES_SPECIFIED_DRIVE_NOT_FOUND"), this.m_ApplicationTitle, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return;
@@ -1420,7 +1420,7 @@ namespace Exporter
             // Only clips that can be decoded in hardware count: the clip's video format matches
             // the output system, the whole clip is used (no marked scenes), media type is high,
             // and width is 1920 or 1440.
-            if (((MainUI.IsOutputNTSC() && vData.videoFormat == ExDrpVideoFormatRef.ntsc) || (!MainUI.IsOutputNTSC() && vData.videoFormat == ExDrpVideoFormatRef.pal)) && vData.sceneInfoList.Count == 0 && vData.mediaType == ExDrpMediaTypeRef.high && (vData.width == 1920 || vData.width == 1440))
+            if (((MainUI.IsOutputNTSC() && vData.videoFormat == ExDrpVideoFormatRef.EDVFNTSC) || (!MainUI.IsOutputNTSC() && vData.videoFormat == ExDrpVideoFormatRef.EDVFPAL)) && vData.sceneInfoList.Count == 0 && vData.mediaType == ExDrpMediaTypeRef.high && (vData.width == 1920 || vData.width == 1440))
             {
                 return true;
             }

@@ -382,7 +382,7 @@ namespace Exporter
 
 				// If the drive list could not be obtained, the page stays covered and the wrapper
 				// is never configured.
-				if (m_MainWindow.GetDriverListResult != AuthoringServerResult.RESULT_OK)
+				if (m_MainWindow.GetDriverListResult != AuthoringServerResult.ResultSucess)
 				{
 					TryToSetGridCover();
 					return;
@@ -1461,7 +1461,7 @@ namespace Exporter
 
 				// The drive is selected again right before burning, because the disc or drive may
 				// have gone since it was last chosen.
-				if ((int)(discAuthorResult.NGN_DISC_ERROR_DEVICE_NOT_FOUND) == (int)(m_MainWindow.SelectDrive((uint)cboDrive.SelectedIndex)))
+				if ((int)(AuthoringServerResult.ResultErrorDriveNotFound) == (int)(m_MainWindow.SelectDrive((uint)cboDrive.SelectedIndex)))
 				{
 					MessageBox.Show(stringLoader.GetString("EXP_MES_SPECIFIED_DRIVE_NOT_FOUND"), m_ApplicationTitle, MessageBoxButton.OK, MessageBoxImage.Exclamation);
 					return;
@@ -1604,8 +1604,8 @@ namespace Exporter
 			// Only clips whose video system matches the output system, which have no marked scenes
 			// and are HD at width 1920 or 1440, qualify.
 			if (
-				((MainUI.IsOutputNTSC()) && (vData.videoFormat == ExDrpVideoFormatRef.EX_DRP_VIDEO_FORMAT_NTSC)) ||
-				((!MainUI.IsOutputNTSC()) && (vData.videoFormat == ExDrpVideoFormatRef.EX_DRP_VIDEO_FORMAT_PAL))
+				((MainUI.IsOutputNTSC()) && (vData.videoFormat == ExDrpVideoFormatRef.EDVFNTSC)) ||
+				((!MainUI.IsOutputNTSC()) && (vData.videoFormat == ExDrpVideoFormatRef.EDVFPAL))
 			   )
 			{
                 //support SD frame size 1440 * 1080

@@ -1019,39 +1019,39 @@ namespace Exporter
                 switch(cboHowToUse.SelectedIndex)
                 {
                     case 0:
-                        orientationType = ExDrpMediaTypeRef.ExDrpMediaTypeRefHDV1080i;
+                        orientationType = ExDrpMediaTypeRef.DrpMediaTypeHDV;
                         tempExtentName = HDV;
                         break;
                     case 1:
-                        orientationType = ExDrpMediaTypeRef.ExDrpMediaTypeRefDV;
+                        orientationType = ExDrpMediaTypeRef.DrpMediaTypeDV25;
                         tempExtentName = DV;
                         break;
                     case 2:
-                        orientationType = ExDrpMediaTypeRef.ExDrpMediaTypeRefMICROMV;
+                        orientationType = ExDrpMediaTypeRef.DrpMediaTypeMmv;
                         tempExtentName = MICROMW;
                         break;
                     default:
-                        orientationType = ExDrpMediaTypeRef.ExDrpMediaTypeRefHDV1080i;
+                        orientationType = ExDrpMediaTypeRef.DrpMediaTypeHDV;
                         tempExtentName = HDV;
                         break;
                 }
-                ExDrpVideoFormatRef newCreateVideoFormat = ExDrpVideoFormatRef.VideoFormatNTSC;
+                ExDrpVideoFormatRef newCreateVideoFormat = ExDrpVideoFormatRef.EDVFNTSC;
                 // If VideoMode is missing, it is written as 0 here, so later reads see NTSC as the
                 // stored default.
                 if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, "VideoMode") == null)
                 {
                     RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, "VideoMode", 0);
-                    newCreateVideoFormat = ExDrpVideoFormatRef.VideoFormatNTSC;
+                    newCreateVideoFormat = ExDrpVideoFormatRef.EDVFNTSC;
                 }
                 else
                 {
                     if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, "VideoMode") == "0")
                     {
-                        newCreateVideoFormat = ExDrpVideoFormatRef.VideoFormatNTSC;
+                        newCreateVideoFormat = ExDrpVideoFormatRef.EDVFNTSC;
                     }
                     else
                     {
-                        newCreateVideoFormat = ExDrpVideoFormatRef.VideoFormatPAL;
+                        newCreateVideoFormat = ExDrpVideoFormatRef.EDVFPAL;
                     }
                 }
                 for (int i = 0; i < videoCollection.Count; i++)

@@ -3129,7 +3129,7 @@ namespace Exporter
                     // The HD result requires a confirmation. If the hardware path is used and has
                     // a time estimate, the hardware message replaces the plain HD question.
                     // Declining either one disposes the exporter and returns false.
-                    case ExporterWrapper.fileExporterInitErrorCode.fileExporterInitErrMpegHaba:
+                    case ExporterWrapper.fileExporterInitErrorCode.FileExporterInitInvalidAudio:
 
                         //TSUBAKI transcode confirmation
                         if (MainUI.GetIsUseHardEncode() && TransCodeTime != 0)
@@ -3159,7 +3159,7 @@ namespace Exporter
 
                         break;
                     // The downmix result is only a notice. Export continues after OK.
-                    case ExporterWrapper.fileExporterInitErrorCode.fileExporterInitErrMpegDolby:
+                    case ExporterWrapper.fileExporterInitErrorCode.FileExporterInitDolbyDownmix:
                         OnimushaUICommon.MessageBox.Show(stringLoader.GetString("EXP_MES_DOLBY_DIGITAL_DOWNMIX"), stringLoader.GetString("EXP_MW-EXP00_RES_1"), MessageBoxButton.OK, MessageBoxImage.Asterisk);
                         ReturnValue = true;
                         break;
@@ -3214,8 +3214,8 @@ namespace Exporter
 
             // Apart from that case, the clip's NTSC/PAL standard must match the output standard,
             // and the clip must have no marked scenes.
-            if (((oniInput.videoFormat == ExporterWrapper.ExDrpVideoFormatRef.EXDRP_VIDEO_FORMAT_NTSC) && MainUI.IsOutputNTSC()) ||
-                ((oniInput.videoFormat == ExporterWrapper.ExDrpVideoFormatRef.EXDRP_VIDEO_FORMAT_PAL) && !MainUI.IsOutputNTSC()))
+            if (((oniInput.videoFormat == ExporterWrapper.ExDrpVideoFormatRef.EDVFNTSC) && MainUI.IsOutputNTSC()) ||
+                ((oniInput.videoFormat == ExporterWrapper.ExDrpVideoFormatRef.EDVFPAL) && !MainUI.IsOutputNTSC()))
             {
                 if (oniInput.sceneListPtr.Count == 0)
                 {
@@ -3233,7 +3233,7 @@ namespace Exporter
                         }
                     }
                     else if (m_outPutSelectedIndex == MPEG2PS_INDEX &&
-                             oniInput.mediaType == ExporterWrapper.ExDrpMediaTypeRef.EXDRP_HDV)
+                             oniInput.mediaType == ExporterWrapper.ExDrpMediaTypeRef.DrpMediaTypeHDV)
                     {
                         // The operators here bind as written: && before ||. GetMPEG2AudioCodec()
                         // == 0 appears as its own alternative in both channel groups, and the

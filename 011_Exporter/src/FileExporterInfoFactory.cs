@@ -43,16 +43,16 @@ namespace Exporter {
             // Unknown error values fall back to the unexpected-error message, the same text as
             // EXP_MAT_CACHE_ERROR.
             switch (error) {
-                case materialAddFileError.EXP_MAT_CACHE_CANNOT_ACCESS:
+                case materialAddFileError.MA_ERROR_FILE_ACCESS_DENIED:
                     fileExporterInfo = GetFileInfo("EXP_MES_CANT_ACCESS_A_SPECIFIED_FILE_S", fileName);
                     break;
-                case materialAddFileError.EXP_MAT_CACHE_FILE_NOTFOUND:
+                case materialAddFileError.MA_ERROR_FILE_NOT_FOUND:
                     fileExporterInfo = GetFileInfo("EXP_MES_SPECIFIED_FILE_NOT_FOUND_S", fileName);
                     break;
-                case materialAddFileError.EXP_MAT_CACHE_ERROR:
+                case materialAddFileError.MA_ERROR_UNEXPECTED:
                     fileExporterInfo = GetFileInfo("EXP_MES_UNEXPECTED_ERROR_S", fileName);
                     break;
-                case materialAddFileError.EXP_MAT_CACHE_UNSUPPORTED:
+                case materialAddFileError.MA_ERROR_FILE_NOT_SUPPORTED:
                     fileExporterInfo = GetFileInfo("EXP_MES_UNSUPPORTED_FILE_S", fileName);
                     break;
                 default:

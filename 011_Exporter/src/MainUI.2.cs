@@ -72,16 +72,16 @@ namespace Exporter
         ArrayList m_MediaStatusArryList = new ArrayList();
         MediaStatus newMediaStatus = MediaStatus.MediaFmt_BDRE_UF;
 
-        AuthoringServerResult m_getMediaStatusResult = AuthoringServerResult.DriveNotChange;
+        AuthoringServerResult m_getMediaStatusResult = AuthoringServerResult.ResultDriveNotChange;
 
         //updateMediaInforAsync method 
         MediaStatus m_newMediaStatus = MediaStatus.MediaFmt_CDRW_UF;
-        AuthoringServerResult m_getMediaTypeResult = AuthoringServerResult.DriveNotChange;
+        AuthoringServerResult m_getMediaTypeResult = AuthoringServerResult.ResultDriveNotChange;
         MediaType m_newMediaType = MediaType.kMediaType_4;
-        AuthoringServerResult m_selectDriveResult = AuthoringServerResult.DriveNotChange;
-        AuthoringServerResult m_getCurrentDriveResult = AuthoringServerResult.DriveNotChange;
-        AuthoringServerResult m_getMediaMaxCapacityResult = AuthoringServerResult.DriveNotChange;
-        AuthoringServerResult m_getMediaUsedSpaceResult = AuthoringServerResult.DriveNotChange;
+        AuthoringServerResult m_selectDriveResult = AuthoringServerResult.ResultDriveNotChange;
+        AuthoringServerResult m_getCurrentDriveResult = AuthoringServerResult.ResultDriveNotChange;
+        AuthoringServerResult m_getMediaMaxCapacityResult = AuthoringServerResult.ResultDriveNotChange;
+        AuthoringServerResult m_getMediaUsedSpaceResult = AuthoringServerResult.ResultDriveNotChange;
         int m_eraseMediaResult = -1;
 
         // 为了确保线程安全

@@ -36,7 +36,7 @@ namespace Exporter
             }
             try
             {
-                AuthoringServerResult asIntialResult = AuthoringServerResult.AS_RESULT_OK;
+                AuthoringServerResult asIntialResult = AuthoringServerResult.ResultSucess;
                 // Cleared on every call, so the flag only reflects the outcome of the current
                 // attempt.
                 m_DiscWrapperInitialFailed = false;
@@ -101,37 +101,37 @@ namespace Exporter
                             if (m_OutPutSelectedIndex == VREXPORTISSELECTED)
                             {
                                 asIntialResult = m_DiscExporterWrapper.InitializeWithWritingMode(
-                                    DvdType.DvdTypeDvdMemoryCard,
+                                    DvdType.DvdtTypeGenericVideoDvd,
                                     null,
                                     0,
-                                    DvdWritingMode.DvdWriteVR);
+                                    DvdWritingMode.WritingModeDvdDashVr);
                             }
                             else if (m_OutPutSelectedIndex == BDAVEXPORTISSELECTED)
                             {
                                 asIntialResult = m_DiscExporterWrapper.InitializeWithWritingMode(
-                                    DvdType.DvdTypeDvdMemoryCard,
+                                    DvdType.DvdtTypeGenericVideoDvd,
                                     null,
                                     0,
-                                    DvdWritingMode.DvdWriteBDMV);
+                                    DvdWritingMode.WritingModeBdBdav);
                             }
                             else
                             {
                                 asIntialResult = m_DiscExporterWrapper.InitializeWithWritingMode(
-                                    DvdType.DvdTypeDvdMemoryCard,
+                                    DvdType.DvdtTypeGenericVideoDvd,
                                     null,
                                     0,
-                                    DvdWritingMode.DvdWriteVideo);
+                                    DvdWritingMode.WritingModeDvdVideo);
                             }
                         }
                         else
                         {
                             asIntialResult = m_DiscExporterWrapper.
-                                Initialize(DvdType.DvdTypeBluRayDisc, null, 0);
+                                Initialize(DvdType.DvdTypeAuthoringServerBdj, null, 0);
                             // The result is stored only for BDJ, so code elsewhere can tell a
                             // missing Java runtime apart from other failures.
                             m_asInitResult = asIntialResult;
                         }
-                        if (AuthoringServerResult.AS_RESULT_OK != asIntialResult)
+                        if (AuthoringServerResult.ResultSucess != asIntialResult)
                         {
                             // On failure the handle is set here, so waiters are released instead
                             // of being left blocked.
@@ -140,8 +140,8 @@ namespace Exporter
                             // ILLEGAL_OPERATION and VM_IS_NOT_INSTALLED are not reported as a
                             // general error. All other failures show the error box and mark the UI
                             // with true.
-                            if (AuthoringServerResult.AS_RESULT_ILLEGAL_OPERATION != asIntialResult
-                                && AuthoringServerResult.AS_RESULT_VM_IS_NOT_INSTALLED != asIntialResult)
+                            if (AuthoringServerResult.ResultErrorSequence != asIntialResult
+                                && AuthoringServerResult.RusultErrorJavaMoudleNotInstalled != asIntialResult)
                             {
 
                                 MessageBox.Show(stringLoader.GetString("EXP_MES_ERROR_AUTHORING_SERVER_INITIALIZE_FAILED"), stringLoader.GetString("EXP_MW-EXP00_RES_1"), MessageBoxButton.OK, MessageBoxImage.Error);
@@ -152,7 +152,7 @@ namespace Exporter
                                 // A missing VM gets its own message only when BDJ is selected. For
                                 // the other formats it is handled like ILLEGAL_OPERATION, and the
                                 // UI is marked with false.
-                                if (AuthoringServerResult.AS_RESULT_VM_IS_NOT_INSTALLED == asIntialResult
+                                if (AuthoringServerResult.RusultErrorJavaMoudleNotInstalled == asIntialResult
                                 && BDJEXPORTISSELECTED == m_OutPutSelectedIndex)
                                 {
                                     ShowJavaRunTimeNotInstalledErrorMessage();
@@ -188,7 +188,7 @@ namespace Exporter
                     // The wrapper already exists, so this is a retry. It only continues if the
                     // existing server reports itself as usable.
                     if (m_DiscExporterWrapper.CheckAuthoringServerStatus() ==
-                        AuthoringServerResult.AS_RESULT_OK)
+                        AuthoringServerResult.ResultSucess)
                     {
                         m_IWndWaitHook.EnableHookWindow(false);
                         m_IWndWaitHook.ChangeWaitCursor(true);
@@ -220,44 +220,44 @@ namespace Exporter
                                 if (m_OutPutSelectedIndex == VREXPORTISSELECTED)
                                 {
                                     asIntialResult = m_DiscExporterWrapper.InitializeWithWritingMode(
-                                        DvdType.DvdTypeDvdMemoryCard,
+                                        DvdType.DvdtTypeGenericVideoDvd,
                                         null,
                                         0,
-                                        DvdWritingMode.DvdWriteVR);
+                                        DvdWritingMode.WritingModeDvdDashVr);
                                 }
                                 else if (m_OutPutSelectedIndex == BDAVEXPORTISSELECTED)
                                 {
                                     asIntialResult = m_DiscExporterWrapper.InitializeWithWritingMode(
-                                        DvdType.DvdTypeDvdMemoryCard,
+                                        DvdType.DvdtTypeGenericVideoDvd,
                                         null,
                                         0,
-                                        DvdWritingMode.DvdWriteBDMV);
+                                        DvdWritingMode.WritingModeBdBdav);
                                 }
                                 else
                                 {
                                     asIntialResult = m_DiscExporterWrapper.InitializeWithWritingMode(
-                                        DvdType.DvdTypeDvdMemoryCard,
+                                        DvdType.DvdtTypeGenericVideoDvd,
                                         null,
                                         0,
-                                        DvdWritingMode.DvdWriteVideo);
+                                        DvdWritingMode.WritingModeDvdVideo);
                                 }
                             }
                             else
                             {
-                                asIntialResult = m_DiscExporterWrapper.Initialize(DvdType.DvdTypeBluRayDisc, null, 0);
+                                asIntialResult = m_DiscExporterWrapper.Initialize(DvdType.DvdTypeAuthoringServerBdj, null, 0);
                                 m_asInitResult = asIntialResult;
                             }
-                            if (AuthoringServerResult.AS_RESULT_OK != asIntialResult)
+                            if (AuthoringServerResult.ResultSucess != asIntialResult)
                             {
-                                if (AuthoringServerResult.AS_RESULT_ILLEGAL_OPERATION != asIntialResult
-                                    && AuthoringServerResult.AS_RESULT_VM_IS_NOT_INSTALLED != asIntialResult)
+                                if (AuthoringServerResult.ResultErrorSequence != asIntialResult
+                                    && AuthoringServerResult.RusultErrorJavaMoudleNotInstalled != asIntialResult)
                                 {
                                     MessageBox.Show(stringLoader.GetString("EXP_MES_ERROR_AUTHORING_SERVER_INITIALIZE_FAILED"), stringLoader.GetString("EXP_MW-EXP00_RES_1"), MessageBoxButton.OK, MessageBoxImage.Error);
                                     UpdateUIWhenInitailFailed(true);
                                 }
                                 else
                                 {
-                                    if (AuthoringServerResult.AS_RESULT_VM_IS_NOT_INSTALLED == asIntialResult
+                                    if (AuthoringServerResult.RusultErrorJavaMoudleNotInstalled == asIntialResult
                                         && BDJEXPORTISSELECTED == m_OutPutSelectedIndex)
                                     {
                                         ShowJavaRunTimeNotInstalledErrorMessage();
@@ -283,44 +283,44 @@ namespace Exporter
                                 if (m_OutPutSelectedIndex == VREXPORTISSELECTED)
                                 {
                                     asIntialResult = m_DiscExporterWrapper.InitializeWithWritingMode(
-                                        DvdType.DvdTypeDvdMemoryCard,
+                                        DvdType.DvdtTypeGenericVideoDvd,
                                         null,
                                         0,
-                                        DvdWritingMode.DvdWriteVR);
+                                        DvdWritingMode.WritingModeDvdDashVr);
                                 }
                                 else if (m_OutPutSelectedIndex == BDAVEXPORTISSELECTED)
                                 {
                                     asIntialResult = m_DiscExporterWrapper.InitializeWithWritingMode(
-                                        DvdType.DvdTypeDvdMemoryCard,
+                                        DvdType.DvdtTypeGenericVideoDvd,
                                         null,
                                         0,
-                                        DvdWritingMode.DvdWriteBDMV);
+                                        DvdWritingMode.WritingModeBdBdav);
                                 }
                                 else
                                 {
                                     asIntialResult = m_DiscExporterWrapper.InitializeWithWritingMode(
-                                        DvdType.DvdTypeDvdMemoryCard,
+                                        DvdType.DvdtTypeGenericVideoDvd,
                                         null,
                                         0,
-                                        DvdWritingMode.DvdWriteVideo);
+                                        DvdWritingMode.WritingModeDvdVideo);
                                 }
                             }
                             else
                             {
-                                asIntialResult = m_DiscExporterWrapper.Initialize(DvdType.DvdTypeBluRayDisc, null, 0);
+                                asIntialResult = m_DiscExporterWrapper.Initialize(DvdType.DvdTypeAuthoringServerBdj, null, 0);
                                 m_asInitResult = asIntialResult;
                             }
-                            if (AuthoringServerResult.AS_RESULT_OK != asIntialResult)
+                            if (AuthoringServerResult.ResultSucess != asIntialResult)
                             {
-                                if (AuthoringServerResult.AS_RESULT_ILLEGAL_OPERATION != asIntialResult
-                                    && AuthoringServerResult.AS_RESULT_VM_IS_NOT_INSTALLED != asIntialResult)
+                                if (AuthoringServerResult.ResultErrorSequence != asIntialResult
+                                    && AuthoringServerResult.RusultErrorJavaMoudleNotInstalled != asIntialResult)
                                 {
                                     MessageBox.Show(stringLoader.GetString("EXP_MES_ERROR_AUTHORING_SERVER_INITIALIZE_FAILED"), stringLoader.GetString("EXP_MW-EXP00_RES_1"), MessageBoxButton.OK, MessageBoxImage.Error);
                                     UpdateUIWhenInitailFailed(true);
                                 }
                                 else
                                 {
-                                    if (AuthoringServerResult.AS_RESULT_VM_IS_NOT_INSTALLED == asIntialResult
+                                    if (AuthoringServerResult.RusultErrorJavaMoudleNotInstalled == asIntialResult
                                         && BDJEXPORTISSELECTED == m_OutPutSelectedIndex)
                                     {
                                         ShowJavaRunTimeNotInstalledErrorMessage();
@@ -439,7 +439,7 @@ namespace Exporter
                     if (CheckTemujinOrCtdExist())
                     {
                         if (m_DiscExporterWrapper.CheckAuthoringServerStatus() ==
-                                AuthoringServerResult.AS_RESULT_OK)
+                                AuthoringServerResult.ResultSucess)
                         {
                             m_IWndWaitHook.EnableHookWindow(false);
                             m_IWndWaitHook.ChangeWaitCursor(true);
@@ -455,7 +455,7 @@ namespace Exporter
                             EventWaitHandleHelper.
                                 GetInitializeAuthoringServerCompletedHandle.Reset();
 
-                            AuthoringServerResult asIntialResult = AuthoringServerResult.AS_RESULT_OK;
+                            AuthoringServerResult asIntialResult = AuthoringServerResult.ResultSucess;
 
                             if (m_OutPutSelectedIndex != BDJEXPORTISSELECTED)
                             {
@@ -463,50 +463,50 @@ namespace Exporter
                                 {
 
                                     asIntialResult = m_DiscExporterWrapper.InitializeWithWritingMode(
-                                        DvdType.DvdTypeDvdMemoryCard,
+                                        DvdType.DvdtTypeGenericVideoDvd,
                                         null,
                                         0,
-                                        DvdWritingMode.DvdWriteVR);
+                                        DvdWritingMode.WritingModeDvdDashVr);
                                 }
                                 else if (m_OutPutSelectedIndex == BDAVEXPORTISSELECTED)
                                 {
 
                                     asIntialResult = m_DiscExporterWrapper.InitializeWithWritingMode(
-                                        DvdType.DvdTypeDvdMemoryCard,
+                                        DvdType.DvdtTypeGenericVideoDvd,
                                         null,
                                         0,
-                                        DvdWritingMode.DvdWriteBDMV);
+                                        DvdWritingMode.WritingModeBdBdav);
                                 }
                                 else
                                 {
                                     asIntialResult = m_DiscExporterWrapper.InitializeWithWritingMode(
-                                        DvdType.DvdTypeDvdMemoryCard,
+                                        DvdType.DvdtTypeGenericVideoDvd,
                                         null,
                                         0,
-                                        DvdWritingMode.DvdWriteVideo);
+                                        DvdWritingMode.WritingModeDvdVideo);
                                 }
                             }
                             else
                             {
                                 asIntialResult = m_DiscExporterWrapper.
-                                    Initialize(DvdType.DvdTypeBluRayDisc, null, 0);
+                                    Initialize(DvdType.DvdTypeAuthoringServerBdj, null, 0);
                                 m_asInitResult = asIntialResult;
                             }
                             // The failure handling matches the first run, except that the general
                             // error box here uses the warning icon.
-                            if (AuthoringServerResult.AS_RESULT_OK != asIntialResult)
+                            if (AuthoringServerResult.ResultSucess != asIntialResult)
                             {
                                 EventWaitHandleHelper.
                                     GetInitializeAuthoringServerCompletedHandle.Set();
-                                if (AuthoringServerResult.AS_RESULT_ILLEGAL_OPERATION != asIntialResult
-                                    && AuthoringServerResult.AS_RESULT_VM_IS_NOT_INSTALLED != asIntialResult)
+                                if (AuthoringServerResult.ResultErrorSequence != asIntialResult
+                                    && AuthoringServerResult.RusultErrorJavaMoudleNotInstalled != asIntialResult)
                                 {
                                     MessageBox.Show(stringLoader.GetString("EXP_MES_ERROR_AUTHORING_SERVER_INITIALIZE_FAILED"), stringLoader.GetString("EXP_MW-EXP00_RES_1"), MessageBoxButton.OK, MessageBoxImage.Warning);
                                     UpdateUIWhenInitailFailed(true);
                                 }
                                 else
                                 {
-                                    if (AuthoringServerResult.AS_RESULT_VM_IS_NOT_INSTALLED == asIntialResult
+                                    if (AuthoringServerResult.RusultErrorJavaMoudleNotInstalled == asIntialResult
                                         && BDJEXPORTISSELECTED == m_OutPutSelectedIndex)
                                     {
                                         ShowJavaRunTimeNotInstalledErrorMessage();

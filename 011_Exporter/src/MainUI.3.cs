@@ -32,7 +32,7 @@ namespace Exporter
 		private void GetDriverList()
 		{
 			bool isGetDriveListFinish = false;
-			AuthoringServerResult ret = AuthoringServerResult.OK;
+			AuthoringServerResult ret = AuthoringServerResult.ResultSucess;
 			try
 			{
 				#region
@@ -60,7 +60,7 @@ namespace Exporter
                     OmitDiscEvent = true;
 					ret = m_DiscExporterWrapper.UpdateMediaInformation(MAX_TIME_UPDATE_MEDIA_INFORMATION);
                     OmitDiscEventTimer.Start();
-					if ((UInt32)AuthoringServerResult.AUTHORINGSERVER_NOT_INITIALIZED == ((UInt32)ret))
+					if ((UInt32)AuthoringServerResult.ResultErrorNotInitialized == ((UInt32)ret))
 					{
 						isGetDriveListFinish = true;
 						// The engine lost its initialisation. It is restarted and this pass is
@@ -75,7 +75,7 @@ namespace Exporter
 					}
 					UInt32 numberOfdrives = 0;
 					ret = m_DiscExporterWrapper.GetNumberOfDrives(ref numberOfdrives);
-					if ((UInt32)AuthoringServerResult.AUTHORINGSERVER_NOT_INITIALIZED == ((UInt32)ret))
+					if ((UInt32)AuthoringServerResult.ResultErrorNotInitialized == ((UInt32)ret))
 					{
 						isGetDriveListFinish = true;
 						InitialDiscExporterWrapperAgain();
@@ -90,7 +90,7 @@ namespace Exporter
 						}
 						AuthoringDriveInfo driInfo = new AuthoringDriveInfo();
 						ret = m_DiscExporterWrapper.GetDriveInfo(i, ref driInfo);
-						if ((UInt32)AuthoringServerResult.AUTHORINGSERVER_NOT_INITIALIZED == ((UInt32)ret))
+						if ((UInt32)AuthoringServerResult.ResultErrorNotInitialized == ((UInt32)ret))
 						{
 							isGetDriveListFinish = true;
 							InitialDiscExporterWrapperAgain();
@@ -112,7 +112,7 @@ namespace Exporter
 							throw new System.Exception();
 						}
 						ret = m_DiscExporterWrapper.GetMediaType(ref newDriveInfo.mediaType);
-						if ((UInt32)AuthoringServerResult.AUTHORINGSERVER_NOT_INITIALIZED == ((UInt32)ret))
+						if ((UInt32)AuthoringServerResult.ResultErrorNotInitialized == ((UInt32)ret))
 						{
 							isGetDriveListFinish = true;
 							InitialDiscExporterWrapperAgain();
@@ -122,7 +122,7 @@ namespace Exporter
 						// halfway leaves the shared lists untouched.
 						newDriverlistaAddForDelete.Add(newDriveInfo);
 					}
-					m_GetDriverListResult = AuthoringServerResult.OK;
+					m_GetDriverListResult = AuthoringServerResult.ResultSucess;
 					if (IsShouldExitGetDriveList())
 					{
 						isGetDriveListFinish = true;
@@ -146,7 +146,7 @@ namespace Exporter
 						m_DiscDriverList.Clear();
 						m_MediaStatusArryList.Clear();
 					}
-					if ((UInt32)AuthoringServerResult.AUTHORINGSERVER_NOT_INITIALIZED == ((UInt32)ret))
+					if ((UInt32)AuthoringServerResult.ResultErrorNotInitialized == ((UInt32)ret))
 					{
 						isGetDriveListFinish = true;
 						InitialDiscExporterWrapperAgain();
@@ -155,7 +155,7 @@ namespace Exporter
 					for (Int32 i = 0; i < m_DiscDriverList.Count; i++)
 					{
 						DiscDriverInfo diskdriverinfo = null;
-						newMediaStatus = MediaStatus.AS_MEDIA_STATUS_CANTCONNECTTOMEDIAINSERTED;
+						newMediaStatus = MediaStatus.MS_ERROR;
 						mediacontent = 0;
 
 						if (IsShouldExitGetDriveList())
@@ -166,7 +166,7 @@ namespace Exporter
 						// Media queries act on the selected drive, so each drive must be selected
 						// before GetDiscDriverInfo reads it.
 						ret = m_DiscExporterWrapper.SelectDrive((UInt32)i);
-						if ((UInt32)AuthoringServerResult.AUTHORINGSERVER_NOT_INITIALIZED == ((UInt32)ret))
+						if ((UInt32)AuthoringServerResult.ResultErrorNotInitialized == ((UInt32)ret))
 						{
 							isGetDriveListFinish = true;
 							InitialDiscExporterWrapperAgain();
@@ -207,7 +207,7 @@ namespace Exporter
                     // this output type.
                     OmitDiscEventTimer.Stop();
                     OmitDiscEvent = true;
-					if ((UInt32)AuthoringServerResult.AUTHORINGSERVER_NOT_INITIALIZED == ((UInt32)ret))
+					if ((UInt32)AuthoringServerResult.ResultErrorNotInitialized == ((UInt32)ret))
 					{
 						isGetDriveListFinish = true;
 						InitialDiscExporterWrapperAgain();
@@ -215,7 +215,7 @@ namespace Exporter
 					}
 					UInt32 numberOfdrives = 0;
 					ret = m_DiscExporterWrapper.GetNumberOfDrives(ref numberOfdrives);
-					if ((UInt32)AuthoringServerResult.AUTHORINGSERVER_NOT_INITIALIZED == ((UInt32)ret))
+					if ((UInt32)AuthoringServerResult.ResultErrorNotInitialized == ((UInt32)ret))
 					{
 						isGetDriveListFinish = true;
 						InitialDiscExporterWrapperAgain();
@@ -232,7 +232,7 @@ namespace Exporter
 						}
 						AuthoringDriveInfo driInfo = new AuthoringDriveInfo();
 						ret = m_DiscExporterWrapper.GetDriveInfo(i, ref driInfo);
-						if ((UInt32)AuthoringServerResult.AUTHORINGSERVER_NOT_INITIALIZED == ((UInt32)ret))
+						if ((UInt32)AuthoringServerResult.ResultErrorNotInitialized == ((UInt32)ret))
 						{
 							isGetDriveListFinish = true;
 							// This branch does not restart the engine on this error; it only
@@ -272,7 +272,7 @@ namespace Exporter
 						}
 						
 						newMedia.MediaUsedSpace = 0;
-						newMedia.NewMediaStatus = MediaStatus.AS_MEDIA_STATUS_NOMEDIAINSERTED;
+						newMedia.NewMediaStatus = MediaStatus.MS_NOMEDIA;
 						newMedia.Scale = 1.0;
 
 						newMediaStatus.Add(newMedia);
@@ -567,15 +567,15 @@ namespace Exporter
 		private bool GetDiscDriverInfo(int index, ref DiscDriverInfo driverInfo)
 		{
 			DiscDriverInfo driverstatus = new DiscDriverInfo();
-			newMediaStatus = MediaStatus.AS_MEDIA_STATUS_CANTCONNECTTOMEDIAINSERTED;
+			newMediaStatus = MediaStatus.MS_ERROR;
 			mediacontent = 0;
-			AuthoringServerResult ret = AuthoringServerResult.OK;
+			AuthoringServerResult ret = AuthoringServerResult.ResultSucess;
             // Suppresses the disc-change event that this status query itself may trigger.
             OmitDiscEventTimer.Stop();
             OmitDiscEvent = true;
 			ret = m_DiscExporterWrapper.GetMediaStatus(ref newMediaStatus, ref mediacontent);
             OmitDiscEventTimer.Start();
-			if ((UInt32)AuthoringServerResult.AUTHORINGSERVER_NOT_INITIALIZED == ((UInt32)ret))
+			if ((UInt32)AuthoringServerResult.ResultErrorNotInitialized == ((UInt32)ret))
 			{
 				return false;
 			}
@@ -585,8 +585,8 @@ namespace Exporter
 
 			// With no media, or media that cannot be reached, the default capacity for the output
 			// type is used and used space is 0.
-			if ((newMediaStatus == MediaStatus.AS_MEDIA_STATUS_NOMEDIAINSERTED)
-				|| (newMediaStatus == MediaStatus.AS_MEDIA_STATUS_CANTCONNECTTOMEDIAINSERTED))
+			if ((newMediaStatus == MediaStatus.MS_NOMEDIA)
+				|| (newMediaStatus == MediaStatus.MS_ERROR))
 			{
 				if ((m_OutPutSelectedIndex == VIDEOEXPORTISSELECTED) || (m_OutPutSelectedIndex == VREXPORTISSELECTED))
 				{
@@ -618,7 +618,7 @@ namespace Exporter
 				{
 					return false;
 				}
-				if ((int)(AuthoringServerResult.OK) == (int)m_DiscExporterWrapper.GetMediaMaxCapacity(ref mediamaxCapacity))
+				if ((int)(AuthoringServerResult.ResultSucess) == (int)m_DiscExporterWrapper.GetMediaMaxCapacity(ref mediamaxCapacity))
 				{
 					driverstatus.MediaMaxCapacity = mediamaxCapacity;
 					driverstatus.Scale = 1.0;
@@ -633,7 +633,7 @@ namespace Exporter
 						{
 							return false;
 						}
-						if ((int)(AuthoringServerResult.OK) == (int)m_DiscExporterWrapper.GetMediaUsedSpace(ref mediausedSpacea))
+						if ((int)(AuthoringServerResult.ResultSucess) == (int)m_DiscExporterWrapper.GetMediaUsedSpace(ref mediausedSpacea))
 						{
 							driverstatus.MediaUsedSpace = mediausedSpacea;
 						}
@@ -677,7 +677,7 @@ namespace Exporter
             {
                 // A failure here overwrites the stored result, so the caller sees UNKNOWN_ERROR
                 // rather than the result of an earlier call.
-                m_getMediaStatusResult = AuthoringServerResult.UNKNOWN_ERROR;
+                m_getMediaStatusResult = AuthoringServerResult.ResultErrorUnknown;
             }
             finally
             {
@@ -698,7 +698,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_getMediaStatusResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_getMediaStatusResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{
@@ -718,7 +718,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_getMediaTypeResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_getMediaTypeResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{
@@ -737,7 +737,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_getMediaTypeResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_getMediaTypeResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{
@@ -759,7 +759,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_selectDriveResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_selectDriveResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{
@@ -778,7 +778,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_selectDriveResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_selectDriveResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{
@@ -797,7 +797,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_updateMediaInforResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_updateMediaInforResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{
@@ -819,7 +819,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_updateMediaInforResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_updateMediaInforResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{
@@ -839,7 +839,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_getCurrentDriveResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_getCurrentDriveResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{
@@ -858,7 +858,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_getCurrentDriveResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_getCurrentDriveResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{
@@ -878,7 +878,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_getMediaMaxCapacityResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_getMediaMaxCapacityResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{
@@ -897,7 +897,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_getMediaMaxCapacityResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_getMediaMaxCapacityResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{
@@ -917,7 +917,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_getMediaUsedSpaceResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_getMediaUsedSpaceResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{
@@ -936,7 +936,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_getMediaUsedSpaceResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_getMediaUsedSpaceResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{
@@ -1043,7 +1043,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_DestroyAuthoringServerResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_DestroyAuthoringServerResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{
@@ -1065,7 +1065,7 @@ namespace Exporter
 			}
 			catch
 			{
-				m_DestroyAuthoringServerResult = AuthoringServerResult.UNKNOWN_ERROR;
+				m_DestroyAuthoringServerResult = AuthoringServerResult.ResultErrorUnknown;
 			}
 			finally
 			{

@@ -353,7 +353,7 @@ namespace Exporter
             }
             catch
             {
-                authoringServerResult = AuthoringServerResult.AuthoringServerApiFailed;
+                authoringServerResult = AuthoringServerResult.ResultErrorCommunication;
             }
             // The timer restarts after both success and failure. Nothing here sets OmitDiscEvent
             // back to false, so it stays set until the timer's handler clears it.
@@ -426,7 +426,7 @@ namespace Exporter
                 operateAsWorkingHandle.WaitOne();
                 // The result is preset to SUCCESS. If the worker dropped the operation, the caller
                 // would see success, not a stale code from an earlier run.
-                m_discExportErrorCode = discExporterErrorCode.SUCCESS;
+                m_discExportErrorCode = discExporterErrorCode.DER_NO_ERR;
                 m_discExportType = exportType;
                 operateAsCompleteHandle.Reset();
                 AddAsOpType(AsOpType.StartDVDRecord);

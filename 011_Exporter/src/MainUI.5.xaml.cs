@@ -572,11 +572,11 @@ namespace Exporter {
             string videoFomatStr = "";
             try {
                 switch (videoFormat) {
-                    case ExDrpVideoFormatRef.VideoFormat_NTSC:
+                    case ExDrpVideoFormatRef.EDVFNTSC:
                         videoFomatStr = this.stringLoader.GetString("EXP_GENERAL_VIDEO_SYSTEM_NTSC");
                         break;
 
-                    case ExDrpVideoFormatRef.VideoFormat_PAL:
+                    case ExDrpVideoFormatRef.EDVFPAL:
                         videoFomatStr = this.stringLoader.GetString("EXP_GENERAL_VIDEO_SYSTEM_PAL");
                         break;
 

@@ -1004,7 +1004,7 @@ namespace Exporter
         /// Until set, status is StatusUnknown, Scale 1.0 and both sizes 0. The sizes are ulong, so
         /// they can never be negative.
         /// </summary>
-        ExporterWrapper.MediaStatus m_newMediaStatus = MediaStatus.StatusUnknown;
+        ExporterWrapper.MediaStatus m_newMediaStatus = MediaStatus.MS_UNKNOWN;
         double m_Scale = 1.0;
         ulong m_MediaMaxCapacity;
         ulong m_MediaUsedSpace;

@@ -1164,14 +1164,14 @@ namespace Exporter
                         materialAddFileError mediaAddResult = m_MaterialAccessor.GetImageInfo(imageInfo.fileName, ref imageInfo);
                         switch (mediaAddResult)
                         {
-                            case materialAddFileError.materialAddFileSucceed:
+                            case materialAddFileError.MA_ERROR_NONE:
                                 {
                                     // Only a successful read adds the image; every other result is
                                     // recorded as an error and the file is skipped.
                                     TryToAddImageFile(imageInfo, f);
                                 }
                                 break;
-                            case materialAddFileError.materialAddFileCanNotAccess:
+                            case materialAddFileError.MA_ERROR_FILE_ACCESS_DENIED:
                                 {
                                     if (fileExporterCollection != null)
                                     {
@@ -1185,7 +1185,7 @@ namespace Exporter
                                     }
                                     break;
                                 }
-                            case materialAddFileError.materialAddFileNoFile:
+                            case materialAddFileError.MA_ERROR_FILE_NOT_FOUND:
                                 {
                                     if (fileExporterCollection != null)
                                     {
@@ -1199,7 +1199,7 @@ namespace Exporter
                                     }
                                     break;
                                 }
-                            case materialAddFileError.materialAddFileNotSupportVideo:
+                            case materialAddFileError.MA_ERROR_FILE_NOT_SUPPORTED:
                                 {
                                     if (fileExporterCollection != null)
                                     {
@@ -1213,7 +1213,7 @@ namespace Exporter
                                     }
                                     break;
                                 }
-                            case materialAddFileError.materialAddFileNotSupportImage:
+                            case materialAddFileError.MA_ERROR_IMAGE_NOT_SUPPORTED:
                                 {
                                     if (fileExporterCollection != null)
                                     {

@@ -32,16 +32,16 @@ namespace Exporter
             // Error values without a case show no message at all.
             switch (error)
             {
-                case (ExporterWrapper.materialAddFileError.ERROR_CANT_READ):
+                case (ExporterWrapper.materialAddFileError.MA_ERROR_FILE_ACCESS_DENIED):
                     ShowWarningMessage("EXP_MES_CANT_ACCESS_A_SPECIFIED_FILE", "EXP_MW-EXP00_RES_1");
                     break;
-                case (ExporterWrapper.materialAddFileError.ERROR_FILE_NOT_FOUND):
+                case (ExporterWrapper.materialAddFileError.MA_ERROR_FILE_NOT_FOUND):
                     ShowWarningMessage("EXP_MES_SPECIFIED_FILE_NOT_FOUND", "EXP_MW-EXP00_RES_1");
                     break;
-                case (ExporterWrapper.materialAddFileError.ERROR_OTHER):
+                case (ExporterWrapper.materialAddFileError.MA_ERROR_UNEXPECTED):
                     ShowWarningMessage("EXP_MES_UNEXPECTED_ERROR", "EXP_MW-EXP00_RES_1");
                     break;
-                case (ExporterWrapper.materialAddFileError.ERROR_UNSUPPORT_FILE):
+                case (ExporterWrapper.materialAddFileError.MA_ERROR_FILE_NOT_SUPPORTED):
                     ShowWarningMessage("EXP_MES_UNSUPPORTED_FILE", "EXP_MW-EXP00_RES_1");
                     break;
             }

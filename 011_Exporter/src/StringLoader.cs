@@ -50,23 +50,23 @@ namespace Exporter
         /// </summary>
         public void SetAuthoringLangType()
         {
-            ExporterWrapper.DiscLangType type = ExporterWrapper.DiscLangType.EN_UK_DiscLangType;
+            ExporterWrapper.DiscLangType type = ExporterWrapper.DiscLangType.DiscLangTypeENG;
             try
             {
                 UICommon.LanguageType langType = UICommon.Localize.GetDiscLanguageType(myCultureInfo);
                 switch (langType)
                 {
                     case UICommon.LanguageType.op:                 type = ExporterWrapper.DiscLangType.op_DiscLangType                   ;break;
-                    case UICommon.LanguageType.ENGLISH:              type = ExporterWrapper.DiscLangType.EN_UK_DiscLangType                ;break;
-                    case UICommon.LanguageType.SPANISH:          type = ExporterWrapper.DiscLangType.ES_Castle_DiscLangType            ;break;
-                    case UICommon.LanguageType.NL_Netherlands:     type = ExporterWrapper.DiscLangType.NL_Netherlands_DiscLangType       ;break;
-                    case UICommon.LanguageType.AMERICA:              type = ExporterWrapper.DiscLangType.EN_US_DiscLangType                ;break;
-                    case UICommon.LanguageType.FR_CN:              type = ExporterWrapper.DiscLangType.FR_CN_DiscLangType                ;break;
-                    case UICommon.LanguageType.GERMAN:            type = ExporterWrapper.DiscLangType.DE_West_DiscLangType              ;break;
-                    case UICommon.LanguageType.ITALIAN:              type = ExporterWrapper.DiscLangType.IT_IN_DiscLangType                ;break;
-                    case UICommon.LanguageType.ES_Zone:            type = ExporterWrapper.DiscLangType.ES_Zone_DiscLangType              ;break;
-                    case UICommon.LanguageType.SE_Sweden:          type = ExporterWrapper.DiscLangType.SE_Sweden_DiscLangType            ;break;
-                    case UICommon.LanguageType.FRENCH:           type = ExporterWrapper.DiscLangType.FR_Union_DiscLangType             ;break;
+                    case UICommon.LanguageType.ENGLISH:              type = ExporterWrapper.DiscLangType.DiscLangTypeENG                ;break;
+                    case UICommon.LanguageType.SPANISH:          type = ExporterWrapper.DiscLangType.DiscLangTypeESP            ;break;
+                    case UICommon.LanguageType.NL_Netherlands:     type = ExporterWrapper.DiscLangType.DiscLangTypeNLD       ;break;
+                    case UICommon.LanguageType.AMERICA:              type = ExporterWrapper.DiscLangType.DiscLangTypeENG                ;break;
+                    case UICommon.LanguageType.FR_CN:              type = ExporterWrapper.DiscLangType.DiscLangTypeFRA                ;break;
+                    case UICommon.LanguageType.GERMAN:            type = ExporterWrapper.DiscLangType.DiscLangTypeDEU              ;break;
+                    case UICommon.LanguageType.ITALIAN:              type = ExporterWrapper.DiscLangType.DiscLangTypeITA                ;break;
+                    case UICommon.LanguageType.ES_Zone:            type = ExporterWrapper.DiscLangType.DiscLangTypeESP              ;break;
+                    case UICommon.LanguageType.SE_Sweden:          type = ExporterWrapper.DiscLangType.DiscLangTypeSWE            ;break;
+                    case UICommon.LanguageType.FRENCH:           type = ExporterWrapper.DiscLangType.DiscLangTypeFRA             ;break;
                 }
             }
             catch

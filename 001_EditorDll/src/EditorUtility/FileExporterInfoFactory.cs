@@ -30,19 +30,19 @@ namespace EditorDll.EditorUtility
 
             switch (error)
             {
-                case materialAddFileError.EXIMP_IOERROR:
+                case materialAddFileError.MA_ERROR_FILE_ACCESS_DENIED:
                     //不能访问指定目录下的文件
                     fileExporterInfo = GetFileInfo("EXP_MES_CANT_ACCESS_A_SPECIFIED_FILE_S", fileName);
                     break;
-                case materialAddFileError.EXIMP_OPENERROR:
+                case materialAddFileError.MA_ERROR_FILE_NOT_FOUND:
                     //指定的文件不存在
                     fileExporterInfo = GetFileInfo("EXP_MES_SPECIFIED_FILE_NOT_FOUND_S", fileName);
                     break;
-                case materialAddFileError.EXIMP_PARAMEGITERROR:
+                case materialAddFileError.MA_ERROR_UNEXPECTED:
                     //意料之外的错误
                     fileExporterInfo = GetFileInfo("EXP_MES_UNEXPECTED_ERROR_S", fileName);
                     break;
-                case materialAddFileError.EXIMP_TYPEERROR:
+                case materialAddFileError.MA_ERROR_FILE_NOT_SUPPORTED:
                     //不支持的文件
                     fileExporterInfo = GetFileInfo("EXP_MES_UNSUPPORTED_FILE", fileName);
                     break;

@@ -51,9 +51,9 @@ namespace EditorDll.EditorUtility
                    
                     // The cut list is handed over empty. The scenes come only from the XML, not
                     // from the video.
-                    if (mediaManager.GetVideoInfo(ref VideoInfo) == materialAddFileError.matRes_OK)
+                    if (mediaManager.GetVideoInfo(ref VideoInfo) == materialAddFileError.MA_ERROR_NONE)
                     {
-                        if (VideoInfo.mediaType == ExDrpMediaTypeRef.mediaDVRMS)
+                        if (VideoInfo.mediaType == ExDrpMediaTypeRef.DrpMediaTypeDvrms)
                         {
                             return null;
                         }
@@ -204,7 +204,7 @@ namespace EditorDll.EditorUtility
             StringLoader stringLoader = StringLoaderCreator.GetStringLoader;
             switch (VideoInfo.mediaType)
             {
-                case ExDrpMediaTypeRef.mediaDV:
+                case ExDrpMediaTypeRef.DrpMediaTypeDV25:
                     jalnoTiaVideoInfo.FileType = stringLoader.GetString("EXP_DI-EXP01_RES_34-1");
                     break;
                 case ExDrpMediaTypeRef.mediaDVCAM:
@@ -216,7 +216,7 @@ namespace EditorDll.EditorUtility
                 case ExDrpMediaTypeRef.mediaHD:
                     jalnoTiaVideoInfo.FileType = stringLoader.GetString("EXP_DI-EXP01_RES_34-3");
                     break;
-                case ExDrpMediaTypeRef.mediaHDV:
+                case ExDrpMediaTypeRef.DrpMediaTypeHDV:
                     jalnoTiaVideoInfo.FileType = stringLoader.GetString("EXP_DI-EXP01_RES_34-3");
                     break;
                 case ExDrpMediaTypeRef.mediaMPEG:
@@ -234,10 +234,10 @@ namespace EditorDll.EditorUtility
                 case ExDrpMediaTypeRef.mediaDV24:
                     jalnoTiaVideoInfo.FileType = stringLoader.GetString("EXP_DI-EXP01_RES_34-7");
                     break;
-                case ExDrpMediaTypeRef.mediaMPEG2:
+                case ExDrpMediaTypeRef.DrpMediaTypeMpeg2SD:
                     jalnoTiaVideoInfo.FileType = "";
                     break;
-                case ExDrpMediaTypeRef.mediaDVRMS:
+                case ExDrpMediaTypeRef.DrpMediaTypeDvrms:
                     jalnoTiaVideoInfo.FileType = DVRMS;
                     break;
             }

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using Microsoft.Win32;
-using CommonWrapper;
 
 namespace ExporterWrapper
 {
@@ -273,19 +271,22 @@ namespace ExporterWrapper
             return result;
         }
 
-        public AuthoringServerResult EraseMediaQuickly(int driveLetter)
+        /// <summary>
+        /// Returns the AuthoringServerResult as an int (0 when erased).
+        /// </summary>
+        public int EraseMediaQuickly(int driveLetter)
         {
             AuthoringServerResult result = m_engine.SelectDriveByLetter((sbyte)driveLetter);
-            return result == AuthoringServerResult.ResultSucess ? m_engine.Erase() : result;
+            return (int)(result == AuthoringServerResult.ResultSucess ? m_engine.Erase() : result);
         }
 
-        public AuthoringServerResult GetDiskSpace(String path, ref long available, ref long total, ref long free)
+        public bool GetDiskSpace(String path, ref long available, ref long total, ref long free)
         {
             DriveInfo drive = new DriveInfo(Path.GetPathRoot(Path.GetFullPath(path)));
             available = drive.AvailableFreeSpace;
             total = drive.TotalSize;
             free = drive.TotalFreeSpace;
-            return AuthoringServerResult.ResultSucess;
+            return true;
         }
 
         /// <summary>

@@ -20,6 +20,7 @@ namespace ExporterWrapper
         public CVolumeControl pVolumeControl;
         public IVolumeCallback m_callback;
         bool m_bDVD;
+        bool m_bIlink;
 
         // Player notifications (M_DRP_PREVIEW_NOTIFY_INITIALIZED .. _ERROR) go to m_pCallbackFunc.
         const int M_DRP_PREVIEW_NOTIFY_FIRST = 0x0464;
@@ -107,6 +108,11 @@ namespace ExporterWrapper
         public void SetDVDFlags(bool bDVD)
         {
             m_bDVD = bDVD;
+        }
+
+        public void SetIlinkFlag(bool bIlink)
+        {
+            m_bIlink = bIlink;
         }
 
         /// <summary>

@@ -232,6 +232,7 @@ namespace ExporterWrapper
         EDMTSTREAM,
         EX_DRP_MEDIATYPE_HD,
         EX_MEDIA_TYPE_30_DRPCompliant,
+        EXDRP_MXF_HD_1080I,
         high,
         mediaAVI,
         mediaDV24,
@@ -317,6 +318,12 @@ namespace ExporterWrapper
         ePSP = 0,
         eMemoryStick = 1,
         eMylo = 2
+    }
+
+    public enum sectionFlag
+    {
+        SECTION_BEGIN = 0,
+        SECTION_END = 1
     }
 
     public enum SCENE_STATE_WRAPPER

@@ -69,7 +69,7 @@ namespace ExporterWrapper
     public struct fileOutputProgressState
     {
         public fileExporterStatusCode state;
-        public uint flag;
+        public sectionFlag flag;
         public String filename;
         public uint totalProgress;
         public uint currentItemProgress;
@@ -98,8 +98,8 @@ namespace ExporterWrapper
         public uint videoBitrate;
         public uint Bitrate;
         public ExDrpBitrateType bitrateType;
-        public uint audioCodec;
-        public ExDrpMpegAudioStreamType audioStreamType;
+        public ExDrpMpegAudioStreamType audioCodec;
+        public uint audioStreamType;
         public uint audioBitrate;
         public ArrayList audioIDs;
         public ArrayList videoIDs;
@@ -171,8 +171,8 @@ namespace ExporterWrapper
         public ExDrpBitrateType bitrateType;
         public uint Framerate;
         public uint FramerateBase;
-        public uint audioCodec;
-        public ExDrpMpegAudioStreamType audioType;
+        public ExDrpMpegAudioStreamType audioCodec;
+        public uint audioType;
         public uint dwAudioBitrate;
         public uint channels;
         public ArrayList audioIDs;
@@ -240,8 +240,8 @@ namespace ExporterWrapper
         public uint bitrate;
         public uint widthSize;
         public uint heightSize;
-        public uint videoCodec;
-        public uint mediaType;
+        public ExDrpMpegVideoCodec videoCodec;
+        public ExDrpMediaTypeRef mediaType;
     }
 
     public struct tagPlayCutInfo
@@ -262,7 +262,7 @@ namespace ExporterWrapper
     {
         public uint inPoint;
         public uint outPoint;
-        public SCENE_STATE_WRAPPER state;
+        public uint state;
     }
 
     public struct ONI_INPUT_WRAPPER
@@ -279,17 +279,18 @@ namespace ExporterWrapper
         public uint ulWidth;
         public uint ulHeight;
         public uint aspectRatio;
-        public uint audioCodec;
-        public uint audioBitrate;
-        public ArrayList audioIDs;
-        public uint videoCodec;
-        public uint videoBitrate;
-        public ArrayList videoIDs;
+        public ExDrpMpegAudioStreamType audioCodec;
+        public uint audioType;
+        public uint audioChannel;
+        public uint audioBitrates;
+        public uint videoBitrates;
         public uint samplingRate;
         public ExDrpBitrateType bitrateType;
         public uint packetSize;
-        public ArrayList pcrIDs;
-        public ArrayList pmtIDs;
+        public uint audioIDs;
+        public uint videoIDs;
+        public uint pcrIDs;
+        public uint pmtIDs;
         public String drpEditInfo;
         public String mediaGuid;
         public String ThumbnailPath;
