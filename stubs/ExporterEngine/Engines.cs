@@ -278,7 +278,8 @@ internal class FileEditorEngine
     public void Play()
     {
         m_direction = 1;
-        Notify(M_DRP_PREVIEW_NOTIFY_STARTED, m_position);
+        // STARTED carries the frame count, PROGRESS and SEEK the current frame.
+        Notify(M_DRP_PREVIEW_NOTIFY_STARTED, TotalFrame);
         uint rate = Math.Max(1, Info("rate") / Math.Max(1, Info("scale")));
         if (m_timer == null)
         {
