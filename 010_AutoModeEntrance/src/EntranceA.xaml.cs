@@ -209,7 +209,7 @@ namespace AutoModeEntrance
         // AutoPlay String
         private static string AutoPlayType;
 
-        private deviceType imDeviceType = deviceType.DEVTYPE_CAMERA;
+        private deviceType imDeviceType = deviceType.checkIlink;
 
         // 定义Handle
         private IntPtr m_Handle = IntPtr.Zero;
@@ -345,7 +345,7 @@ namespace AutoModeEntrance
 
                 //检查各种主题状态
                 //原始画质主题模态、液晶面板模式主题使用状态
-                if ((type & discThemeType.DTT_ORIGINAL) == discThemeType.DTT_ORIGINAL)
+                if ((type & discThemeType.kType_Video) == discThemeType.kType_Video)
                 {
                     dvdVideo.Visibility = Visibility.Visible;
                     dvdVR.Visibility = Visibility.Visible;
@@ -354,8 +354,8 @@ namespace AutoModeEntrance
                     bdJAVA.Visibility = Visibility.Collapsed;
                     Hdd.Visibility = Visibility.Visible;
                     //检查蓝光可用与否
-                    if (((type & discThemeType.DTT_GUACAMOLE) == discThemeType.DTT_GUACAMOLE)
-                        && ((type & discThemeType.DTT_BLUEY) == discThemeType.DTT_BLUEY))
+                    if (((type & discThemeType.kType_BDHDMV) == discThemeType.kType_BDHDMV)
+                        && ((type & discThemeType.kType_BDJ) == discThemeType.kType_BDJ))
                     {
                         bdBDAV.Visibility = Visibility.Visible;
                         bdHDMV.Visibility = Visibility.Visible;
@@ -454,7 +454,7 @@ namespace AutoModeEntrance
         {
         }
 
-        public void NotifyStopProgram(stopProgram method)
+        public void NotifyStopProgram(ImporterWrapper.stopProgram method)
         {
         }
 
@@ -2939,7 +2939,7 @@ namespace AutoModeEntrance
                 // including Wia situation
                 if (string.Compare(sCmdArgs[1].ToString(), WIA_IMPORTPICTURE) == 0)
                 {
-                    imDeviceType = deviceType.DEVTYPE_DIRECT_STORAGE;
+                    imDeviceType = deviceType.checkDcf;
                 }
                 else
                 {
@@ -2948,14 +2948,14 @@ namespace AutoModeEntrance
                 // Device types not listed here leave the result at 0, which is a normal start.
                 switch (imDeviceType)
                 {
-                    case deviceType.DEVTYPE_DIRECT_STORAGE:
+                    case deviceType.checkDcf:
                         {
                             AUTOPLAYTYPE = STILL;
                             nReturnValue = 1;
                         }
                         break;
 
-                    case deviceType.DEVTYPE_MEMORY:
+                    case deviceType.HddNoSupport:
                         {
                             MessageBox.Show(MessageBoxManager.OMK_CANNOT_DEAL_DEVICE,
                             stringLoader.GetString("IMP-ENT-00_STR_1-1"),
@@ -2964,7 +2964,7 @@ namespace AutoModeEntrance
                         }
                         break;
 
-                    case deviceType.DEVTYPE_STORAGE_MSC:
+                    case deviceType.HddCam:
                         {
                             AUTOPLAYTYPE = HDDCAM;
                             nReturnValue = 1;
@@ -2984,7 +2984,7 @@ namespace AutoModeEntrance
                         }
                         break;
 
-                    case deviceType.DEVTYPE_CAMERA:
+                    case deviceType.checkIlink:
                         {
                             AUTOPLAYTYPE = CHECKILINK;
                             nReturnValue = 1;
@@ -3149,16 +3149,16 @@ namespace AutoModeEntrance
                 }
                 if (ImportDvdVideoRadio.IsChecked == true)
                 {
-                    pgLinkVideoBdmvBdj.PassType = MenuType.DVD_VIDEO.ToString();
+                    pgLinkVideoBdmvBdj.PassType = MenuType.MeunType_VIDEO.ToString();
                 }
                 else if (ImportHdmvRadio.IsChecked == true)
                 {
-                    pgLinkVideoBdmvBdj.PassType = MenuType.HDMV.ToString();
+                    pgLinkVideoBdmvBdj.PassType = MenuType.MeunType_HDMV.ToString();
 
                 }
                 else if (ImportBdJavaRadio.IsChecked == true)
                 {
-                    pgLinkVideoBdmvBdj.PassType = MenuType.BD_J.ToString();
+                    pgLinkVideoBdmvBdj.PassType = MenuType.MeunType_BDJAVA.ToString();
                 }
             }
             else if (typeIorA == ANALOGTYPE)
@@ -3169,16 +3169,16 @@ namespace AutoModeEntrance
                 }
                 if (ImportDvdVideoRadio.IsChecked == true)
                 {
-                    pgAnalogVideoBdmvBdj.PassType = MenuType.DVD_VIDEO.ToString();
+                    pgAnalogVideoBdmvBdj.PassType = MenuType.MeunType_VIDEO.ToString();
                 }
                 else if (ImportHdmvRadio.IsChecked == true)
                 {
-                    pgAnalogVideoBdmvBdj.PassType = MenuType.HDMV.ToString();
+                    pgAnalogVideoBdmvBdj.PassType = MenuType.MeunType_HDMV.ToString();
 
                 }
                 else if (ImportBdJavaRadio.IsChecked == true)
                 {
-                    pgAnalogVideoBdmvBdj.PassType = MenuType.BD_J.ToString();
+                    pgAnalogVideoBdmvBdj.PassType = MenuType.MeunType_BDJAVA.ToString();
                 }
             }
         }
@@ -3634,23 +3634,23 @@ namespace AutoModeEntrance
                     // Blu-ray mode requires TemujinDetailSettingBlueDriver and all three theme
                     // bits. Otherwise the default mode opens.
                     if (TemujinDetailSettingBlueDriver
-                        && (type & ExporterWrapper.discThemeType.DTT_ORIGINAL) == ExporterWrapper.discThemeType.DTT_ORIGINAL
-                        && (type & ExporterWrapper.discThemeType.DTT_GUACAMOLE) == ExporterWrapper.discThemeType.DTT_GUACAMOLE
-                        && (type & ExporterWrapper.discThemeType.DTT_BLUEY) == ExporterWrapper.discThemeType.DTT_BLUEY
+                        && (type & ExporterWrapper.discThemeType.kType_Video) == ExporterWrapper.discThemeType.kType_Video
+                        && (type & ExporterWrapper.discThemeType.kType_BDHDMV) == ExporterWrapper.discThemeType.kType_BDHDMV
+                        && (type & ExporterWrapper.discThemeType.kType_BDJ) == ExporterWrapper.discThemeType.kType_BDJ
                         )
                     {
                         discGen.InvokeDiscDetailSettingExcute(
-                           DiscDetailSettingDLL.DiscType.BLUE_DRIVER,
+                           DiscDetailSettingDLL.DiscType.DISC_FORMAT_ONE,
                            temujinPath,
-                           DiscDetailSettingDLL.TemujinCaller.Automode
+                           DiscDetailSettingDLL.TemujinCaller.CALLED_BY_AUTOMODE
                            );
                     }
                     else
                     {
                         discGen.InvokeDiscDetailSettingExcute(
-                           DiscDetailSettingDLL.DiscType.DEFAULT,
+                           DiscDetailSettingDLL.DiscType.DISC_FORMAT_TWO,
                            temujinPath,
-                           DiscDetailSettingDLL.TemujinCaller.Automode
+                           DiscDetailSettingDLL.TemujinCaller.CALLED_BY_AUTOMODE
                            );
                     }
                 }
@@ -3658,9 +3658,9 @@ namespace AutoModeEntrance
                 {
                     // If the theme query throws, the Blu-ray mode opens anyway.
                     discGen.InvokeDiscDetailSettingExcute(
-                           DiscDetailSettingDLL.DiscType.BLUE_DRIVER,
+                           DiscDetailSettingDLL.DiscType.DISC_FORMAT_ONE,
                            temujinPath,
-                           DiscDetailSettingDLL.TemujinCaller.Automode
+                           DiscDetailSettingDLL.TemujinCaller.CALLED_BY_AUTOMODE
                            );
                 }
 
