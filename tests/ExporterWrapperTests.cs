@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using ExporterWrapper;
 using Xunit;
 
@@ -12,7 +13,8 @@ namespace Suite.Tests
         private class MidFileListener : IMidFileMgrCallbackWrapper
         {
             public ArrayList DriveStatus;
-            public void OnNotifyStatus(msNotifyArg arg) { }
+            public ManualResetEvent AllFinished = new ManualResetEvent(false);
+            public void OnNotifyStatus(msNotifyArg arg) { if (arg.ulStatus == 4) AllFinished.Set(); }
             public void OnNotifyDriveStatus(ArrayList driverInfoList) { DriveStatus = driverInfoList; }
         }
 
@@ -20,6 +22,47 @@ namespace Suite.Tests
         {
             public List<fileOutputProgressState> States = new List<fileOutputProgressState>();
             public void OnNotifyStatus(fileOutputProgressState state) { lock (States) { States.Add(state); } }
+        }
+
+        private class DiscListener : IAuthoringServerCallbackRef, IDiscExportConvertCallbackRef
+        {
+            public ManualResetEvent Converted = new ManualResetEvent(false);
+            public ManualResetEvent Written = new ManualResetEvent(false);
+            public void AuthoringAborted() { }
+            public void AuthoringCompleted() { Written.Set(); }
+            public void AuthoringFailed(AuthoringServerResult result) { }
+            public void AuthoringStopped() { }
+            public void ConvertingProgress(uint current, uint total, AuthoringProgressInfo info) { }
+            public void WritingProgress(uint current, uint total, AuthoringProgressInfo info) { }
+            public void DirectRecordingWritingProgress(long writtenSize) { }
+            public void DirectRecordingFinalizingProgress(uint current, uint total) { }
+            public void BdjOnTheFlyRecordingReady() { }
+            public void HDFileOverSize() { }
+            public void FileConvertCompleted() { Converted.Set(); }
+            public void FileConvertFailed(fileConvertErrorCode errorCode) { }
+            public void FileConvertNotifyProcess(uint totalPercent, uint currentPercent, uint currentFile, uint remainTime, bool isConverting, bool isLastFile) { }
+            public void NotifyConvertAgain(uint bitrate) { }
+            public void NotifyStopProgram(stopProgram method) { }
+        }
+
+        /// <summary>
+        /// Runs body with the engine stand-in's root set to a new temporary folder.
+        /// </summary>
+        private static void WithEngineRoot(Action<string> body)
+        {
+            string root = Path.Combine(Path.GetTempPath(), "ExporterEngineTest" + Guid.NewGuid().ToString("N"));
+            string saved = Environment.GetEnvironmentVariable("EXPORTER_ENGINE_ROOT");
+            Environment.SetEnvironmentVariable("EXPORTER_ENGINE_ROOT", root);
+            Directory.CreateDirectory(root);
+            try
+            {
+                body(root);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("EXPORTER_ENGINE_ROOT", saved);
+                Directory.Delete(root, true);
+            }
         }
 
         [Fact]
@@ -43,13 +86,9 @@ namespace Suite.Tests
         [Fact]
         public void FileExportWritesTheFileAndReportsCompletion()
         {
-            string root = Path.Combine(Path.GetTempPath(), "ExporterEngineTest" + Guid.NewGuid().ToString("N"));
-            string saved = Environment.GetEnvironmentVariable("EXPORTER_ENGINE_ROOT");
-            Environment.SetEnvironmentVariable("EXPORTER_ENGINE_ROOT", root);
-            try
+            WithEngineRoot(root =>
             {
                 string source = Path.Combine(root, "clip.mpg");
-                Directory.CreateDirectory(root);
                 File.WriteAllBytes(source, new byte[200000]);
                 ONI_INPUT_WRAPPER input = new ONI_INPUT_WRAPPER();
                 input.fileName = source;
@@ -68,12 +107,62 @@ namespace Suite.Tests
                 Assert.Equal(fileExporterStatusCode.START, listener.States[0].state);
                 Assert.Equal(fileExporterStatusCode.COMPLETE, listener.States[listener.States.Count - 1].state);
                 Assert.Equal("clip.mpg", listener.States[listener.States.Count - 1].filename);
-            }
-            finally
+            });
+        }
+
+        [Fact]
+        public void DiscExportConvertsThenWritesTheVideoOntoTheDisc()
+        {
+            WithEngineRoot(root =>
             {
-                Environment.SetEnvironmentVariable("EXPORTER_ENGINE_ROOT", saved);
-                Directory.Delete(root, true);
-            }
+                string drive = Path.Combine(Path.Combine(root, "Drives"), "E");
+                Directory.CreateDirectory(drive);
+                File.WriteAllLines(Path.Combine(drive, "media.txt"), new[] { "MT_DVDR", "MS_BLANK", "4700000000" });
+                videoData video = new videoData();
+                video.fileName = Path.Combine(root, "movie.mpg");
+                File.WriteAllBytes(video.fileName, new byte[100000]);
+                DiscListener listener = new DiscListener();
+                MediaStatus status = MediaStatus.MS_UNKNOWN;
+                uint capability = 0;
+
+                using (CIDiscExporterWrapper exporter = new CIDiscExporterWrapper(listener, listener))
+                {
+                    Assert.Equal(AuthoringServerResult.ResultSucess, exporter.Initialize(DvdType.DvdtTypeGenericVideoDvd, null, 0));
+                    Assert.Equal(AuthoringServerResult.ResultSucess, exporter.SelectDrive(0u));
+                    exporter.SetVideoData(new ArrayList { video });
+                    exporter.ConvertMediaFile(fileConvertType.FCT_TS_EXPORT_DVD);
+                    Assert.True(listener.Converted.WaitOne(10000));
+                    Assert.Equal(discExporterErrorCode.DER_NO_ERR, exporter.StartDVDRecord(discExportType.DVD));
+                    Assert.True(listener.Written.WaitOne(10000));
+                    exporter.GetMediaStatus(ref status, ref capability);
+                }
+
+                Assert.Equal(100000, new FileInfo(Path.Combine(Path.Combine(drive, "disc"), "movie.mpg")).Length);
+                Assert.Equal(MediaStatus.MS_COMPLETE, status);
+            });
+        }
+
+        [Fact]
+        public void MidFileConversionRecordsTheIntermediateFile()
+        {
+            WithEngineRoot(root =>
+            {
+                string recording = Path.Combine(root, "show.dvr-ms");
+                File.WriteAllBytes(recording, new byte[50000]);
+                MidFileListener listener = new MidFileListener();
+
+                using (CMidFileMgrWrapper manager = new CMidFileMgrWrapper())
+                {
+                    Assert.True(manager.NeedToConvert(recording));
+                    manager.AttachNotify(listener);
+                    manager.SetSource(new ArrayList { recording });
+                    manager.StartConvert();
+                    Assert.True(listener.AllFinished.WaitOne(10000));
+
+                    Assert.True(File.Exists(manager.GetInterMediateFilePath(recording)));
+                    Assert.False(manager.NeedToConvert(recording));
+                }
+            });
         }
     }
 }

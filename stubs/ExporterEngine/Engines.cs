@@ -556,17 +556,17 @@ internal class DiscExporterEngine
             {
                 if (!File.Exists(files[i]))
                 {
-                    ConvertCallback.FileConvertFailed(fileConvertErrorCode.FCEC_NOT_FIND_SOURCE_FILES);
+                    Converted(c => c.FileConvertFailed(fileConvertErrorCode.FCEC_NOT_FIND_SOURCE_FILES));
                     return;
                 }
                 uint index = (uint)i;
                 if (!m_job.Copy(files[i], Path.Combine(WorkFolder, Path.GetFileName(files[i])),
-                    p => ConvertCallback.FileConvertNotifyProcess(p, 0, index, (uint)files.Count, false, false)))
+                    p => Converted(c => c.FileConvertNotifyProcess(p, 0, index, (uint)files.Count, false, false))))
                 {
                     return;
                 }
             }
-            ConvertCallback.FileConvertCompleted();
+            Converted(c => c.FileConvertCompleted());
         });
     }
 
@@ -591,21 +591,38 @@ internal class DiscExporterEngine
                 string source = File.Exists(converted) ? converted : files[i];
                 if (!File.Exists(source))
                 {
-                    AuthoringCallback.AuthoringFailed(AuthoringServerResult.ResultErrorFailedConverting);
+                    Authored(c => c.AuthoringFailed(AuthoringServerResult.ResultErrorFailedConverting));
                     return;
                 }
                 int index = i;
                 if (!m_job.Copy(source, Path.Combine(drive.DiscFolder, Path.GetFileName(source)),
-                    p => AuthoringCallback.WritingProgress((uint)((index * 100 + p) / files.Count), 0, info)))
+                    p => Authored(c => c.WritingProgress((uint)((index * 100 + p) / files.Count), 0, info))))
                 {
-                    AuthoringCallback.AuthoringStopped();
+                    Authored(c => c.AuthoringStopped());
                     return;
                 }
             }
             drive.Status = MediaStatus.MS_COMPLETE;
-            AuthoringCallback.AuthoringCompleted();
+            Authored(c => c.AuthoringCompleted());
         });
         return discExporterErrorCode.DER_NO_ERR;
+    }
+
+    // A wrapper made without callbacks (no-argument constructor) gets no notifications.
+    void Converted(Action<IDiscExportConvertCallbackRef> notify)
+    {
+        if (ConvertCallback != null)
+        {
+            notify(ConvertCallback);
+        }
+    }
+
+    void Authored(Action<IAuthoringServerCallbackRef> notify)
+    {
+        if (AuthoringCallback != null)
+        {
+            notify(AuthoringCallback);
+        }
     }
 
     public void Cancel()
