@@ -61,6 +61,30 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void LaunchWritesTheSavedMenuChoiceIntoInputXmlAndReportsAPickerThatCannotStart()
+        {
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(MENU_DATA + "DVD-Video"))
+            {
+                key.SetValue("CategoryID", "cat-3");
+                key.SetValue("ThemeId", "tpl-9");
+                key.SetValue("name", "Classic");
+                key.SetValue("ThumbnailFilePath", "C:\\t\\classic.png");
+            }
+
+            MenuTemplateError result = MenuTemplateInfoGenerator.GetAnGeneratorInstance()
+                .InvokeMenuTemplateExcute(Path.Combine(Path.GetTempPath(), "no-such-picker.exe"), MenuType.MeunType_VIDEO);
+
+            Assert.Equal(MenuTemplateError.MENUTEMPLATEERROR_CANNOTEXCUTEMENUTEMPLATE, result);
+            System.Xml.XmlDocument input = new System.Xml.XmlDocument();
+            input.Load(Path.GetTempPath() + "input.xml");
+            Assert.Equal("DVD-VIDEO", input.SelectSingleNode("ctdeTemplateSelect/discInformation/@type").Value);
+            Assert.Equal("cat-3", input.SelectSingleNode("ctdeTemplateSelect/categoryID/@ID").Value);
+            Assert.Equal("tpl-9", input.SelectSingleNode("ctdeTemplateSelect/templateID/@ID").Value);
+            Assert.Equal("Classic", input.SelectSingleNode("ctdeTemplateSelect/templateName/@name").Value);
+            Assert.Equal("C:\\t\\classic.png", input.SelectSingleNode("ctdeTemplateSelect/templateThumbnailPath/@path").Value);
+        }
+
+        [Fact]
         public void ParseXmlFileReportsAMissingOutputAsLost()
         {
             File.Delete(OutputXml);
