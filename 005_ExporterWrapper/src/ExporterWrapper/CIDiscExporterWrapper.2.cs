@@ -508,8 +508,7 @@ namespace ExporterWrapper
         }
 
         /// <summary>
-        /// Counts registrations; while any is held the engine keeps Windows AutoPlay from starting
-        /// on an inserted disc.
+        /// Counts the holders that want AutoPlay kept from starting on an inserted disc.
         /// </summary>
         public static void RegisterCancelAutoPlay()
         {
