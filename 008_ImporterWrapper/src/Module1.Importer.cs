@@ -1,6 +1,5 @@
 using ImporterWrapper;
 using System;
-using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 /// <summary>
@@ -28,20 +27,10 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Disc copies still running when their importer is finalized, cancelled by ReleaseDiscImporterResources.
+	/// The engine stand-in keeps no module-wide resources: each importer owns its copy job.
 	/// </summary>
-	internal static readonly List<ImporterEngine.CopyJob> DiscJobs = new List<ImporterEngine.CopyJob>();
-
 	internal static void ReleaseDiscImporterResources()
 	{
-		lock (DiscJobs)
-		{
-			foreach (ImporterEngine.CopyJob job in DiscJobs)
-			{
-				job.Cancel();
-			}
-			DiscJobs.Clear();
-		}
 	}
 }
 

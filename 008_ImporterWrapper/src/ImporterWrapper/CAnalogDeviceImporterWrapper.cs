@@ -20,9 +20,11 @@ namespace ImporterWrapper
 		{
 		}
 
+		/// <summary>
+		/// The engine stand-in decodes no video, so it draws no preview into the host window.
+		/// </summary>
 		public unsafe void InitPlay(HWND__* hWnd, HWND__* hWndParent)
 		{
-			this.m_hWnd = hWnd;
 		}
 
 		/// <summary>
@@ -110,9 +112,11 @@ namespace ImporterWrapper
 			this.m_filePath = path;
 		}
 
+		/// <summary>
+		/// The stand-in has no power manager.
+		/// </summary>
 		public void SetFlags(powerStatus status)
 		{
-			this.m_powerStatus = status;
 		}
 
 		/// <summary>
@@ -235,10 +239,6 @@ namespace ImporterWrapper
 
 		private string m_filePath;
 
-		private powerStatus m_powerStatus;
-
 		private CopyJob m_job;
-
-		private unsafe HWND__* m_hWnd;
 	}
 }

@@ -94,9 +94,11 @@ namespace ImporterWrapper
 			this.m_powerCallback = null;
 		}
 
+		/// <summary>
+		/// The stand-in has no power manager.
+		/// </summary>
 		public void SetFlags(powerStatus status)
 		{
-			this.m_powerStatus = status;
 		}
 
 		/// <summary>
@@ -287,7 +289,5 @@ namespace ImporterWrapper
 		private List<string> m_contents;
 
 		private CopyJob m_job;
-
-		private powerStatus m_powerStatus;
 	}
 }

@@ -21,9 +21,11 @@ namespace ImporterWrapper
 		{
 		}
 
+		/// <summary>
+		/// The engine stand-in decodes no video, so it draws no preview into the host window.
+		/// </summary>
 		public unsafe void InitPlay(HWND__* hWnd, HWND__* hWndParent)
 		{
-			this.m_hWnd = hWnd;
 		}
 
 		/// <summary>
@@ -122,16 +124,16 @@ namespace ImporterWrapper
 			return (uint)(bytes * 1000 / DvProbe.BytesPerSecond);
 		}
 
+		/// <summary>
+		/// The stand-in captures the tape's DV as it is (from its start, one file per recording): it does
+		/// not transcode, split, preview or manage power, so these settings change nothing it writes.
+		/// </summary>
 		public void SetCapturingFileType(VIDEO_CODEC codec, uint bitrate)
 		{
-			this.m_codec = codec;
-			this.m_bitrate = bitrate;
 		}
 
 		public void SetCapturingFlag([MarshalAs(UnmanagedType.U1)] bool fromHeader, [MarshalAs(UnmanagedType.U1)] bool split)
 		{
-			this.m_fromHeader = fromHeader;
-			this.m_split = split;
 		}
 
 		public void SetCapturingFolder(string folder)
@@ -141,22 +143,18 @@ namespace ImporterWrapper
 
 		public void SetFlags(powerStatus status)
 		{
-			this.m_powerStatus = status;
 		}
 
 		public void SetNoPreviewWindow()
 		{
-			this.m_noPreview = true;
 		}
 
 		public void SetOnTheFly([MarshalAs(UnmanagedType.U1)] bool onTheFly)
 		{
-			this.m_onTheFly = onTheFly;
 		}
 
 		public void SetPreviewVolume(uint volume)
 		{
-			this.m_volume = volume;
 		}
 
 		/// <summary>
@@ -298,23 +296,5 @@ namespace ImporterWrapper
 		private CopyJob m_job;
 
 		private volatile bool m_scanning;
-
-		private VIDEO_CODEC m_codec;
-
-		private uint m_bitrate;
-
-		private bool m_fromHeader;
-
-		private bool m_split;
-
-		private powerStatus m_powerStatus;
-
-		private bool m_noPreview;
-
-		private bool m_onTheFly;
-
-		private uint m_volume;
-
-		private unsafe HWND__* m_hWnd;
 	}
 }

@@ -21,9 +21,11 @@ namespace ImporterWrapper
 			this.m_callback = null;
 		}
 
+		/// <summary>
+		/// The engine stand-in decodes no video, so it draws no preview into the host window.
+		/// </summary>
 		public unsafe void InitPlay(HWND__* hWnd, HWND__* hWndParent)
 		{
-			this.m_hWnd = hWnd;
 		}
 
 		public unsafe void AttacheObserver(DiscEventObserverRef observer)
@@ -224,10 +226,6 @@ namespace ImporterWrapper
 			};
 			job.Finished += delegate(CopyResult result)
 			{
-				lock (Module1.DiscJobs)
-				{
-					Module1.DiscJobs.Remove(job);
-				}
 				if (result == CopyResult.Completed)
 				{
 					this.Notify(discEventCode.DiscUpdateUICopyComplete, null, 0, 0, 100, 100, destination, null, 0);
@@ -242,20 +240,15 @@ namespace ImporterWrapper
 				}
 			};
 			this.m_job = job;
-			lock (Module1.DiscJobs)
-			{
-				Module1.DiscJobs.Add(job);
-			}
 			job.Start();
 		}
 
 		/// <summary>
-		/// The stand-in copies every listed file in one pass and never asks for a next file; a request
-		/// only records the title/chapter (or count/number) it names.
+		/// The stand-in copies every listed file in one pass and never asks for a next file, so there is
+		/// no request to answer.
 		/// </summary>
 		public void ImportNextFile(int first, int second)
 		{
-			this.m_nextFile = new KeyValuePair<int, int>(first, second);
 		}
 
 		public void ContentsCopyPause()
@@ -284,7 +277,8 @@ namespace ImporterWrapper
 		}
 
 		/// <summary>
-		/// Deletes the files the last import wrote (when told to) and forgets them.
+		/// Deletes the files the last import wrote (when told to; a copy still running is stopped first)
+		/// and forgets them.
 		/// </summary>
 		public void DeleteImportedFile([MarshalAs(UnmanagedType.U1)] bool delete)
 		{
@@ -292,6 +286,7 @@ namespace ImporterWrapper
 			{
 				if (delete)
 				{
+					this.ContentsCopyCancel();
 					foreach (string file in this.m_job.WrittenFiles)
 					{
 						try
@@ -362,24 +357,23 @@ namespace ImporterWrapper
 			return this.m_previewPos;
 		}
 
+		/// <summary>
+		/// Without a player or power manager in the stand-in, volume, power and auto-mode settings change nothing.
+		/// </summary>
 		public void SetAudioVolume(int volume)
 		{
-			this.m_volume = volume;
 		}
 
 		public void SetFlags(powerStatus status)
 		{
-			this.m_powerStatus = status;
 		}
 
 		public void SetAutoModeFlags([MarshalAs(UnmanagedType.U1)] bool autoMode)
 		{
-			this.m_autoMode = autoMode;
 		}
 
 		public void SetPlayUnitKeyValue(List<KeyValuePair<int, int>> playUnits)
 		{
-			this.m_playUnits = playUnits;
 		}
 
 		private List<string> Selected(ArrayList importList, bool importAllPictures)
@@ -486,22 +480,10 @@ namespace ImporterWrapper
 
 		private CopyJob m_job;
 
-		private KeyValuePair<int, int> m_nextFile;
-
 		private bool m_playing;
 
 		private int m_currentFile = -1;
 
 		private long m_previewPos;
-
-		private int m_volume;
-
-		private powerStatus m_powerStatus;
-
-		private bool m_autoMode;
-
-		private List<KeyValuePair<int, int>> m_playUnits;
-
-		private unsafe HWND__* m_hWnd;
 	}
 }
