@@ -304,24 +304,24 @@ namespace AutoMode
                         }
                         else
                         {
-                            instance.SetOnTheFly(discOnTheFlyType.OnTheDisc);
+                            instance.SetOnTheFly(discOnTheFlyType.DISC_ON_THE_FLY_NONE);
                         }
                     }
                     else
                     {
-                        instance.SetOnTheFly(discOnTheFlyType.OnTheDisc);
+                        instance.SetOnTheFly(discOnTheFlyType.DISC_ON_THE_FLY_NONE);
                     }
                 }
                 else
                 {
-                    instance.SetOnTheFly(discOnTheFlyType.OnTheDisc);
+                    instance.SetOnTheFly(discOnTheFlyType.DISC_ON_THE_FLY_NONE);
                 }
 
                 // The flag is raised before the status check, so each failure path below must
                 // lower it again and set the failed flag.
                 bAuthoringServerIsInitialling = true;        
-                ExporterWrapper.AuthoringServerResult enInitialize = ExporterWrapper.AuthoringServerResult.OK;
-                if (instance.CheckAuthoringServerStatus() != AuthoringServerResult.OK)
+                ExporterWrapper.AuthoringServerResult enInitialize = ExporterWrapper.AuthoringServerResult.ResultSucess;
+                if (instance.CheckAuthoringServerStatus() != AuthoringServerResult.ResultSucess)
                 {
                     this.Activate();
                     OnimushaUICommon.MessageBox.Show(
@@ -341,11 +341,11 @@ namespace AutoMode
                     #region DVD-Video/HD Movie
 
                     // HDMV shares the DVD-Video writing mode and burn format here. Both pass
-                    // DvdType.DVDVR, and only the writing mode tells them apart.
+                    // DvdType.DvdtTypeGenericVideoDvd, and only the writing mode tells them apart.
                     case DVDVideo:
                     case HDMV:
                         curBurnFormat = BurnFormat.DVDVideo;
-                        enInitialize = instance.InitializeWithWritingMode(ExporterWrapper.DvdType.DVDVR, null, 0, ExporterWrapper.DvdWritingMode.DvdVideo);
+                        enInitialize = instance.InitializeWithWritingMode(ExporterWrapper.DvdType.DvdtTypeGenericVideoDvd, null, 0, ExporterWrapper.DvdWritingMode.WritingModeDvdVideo);
                         this.BDJAuthoringServer = false;
                         break;
 
@@ -355,7 +355,7 @@ namespace AutoMode
 
                     case DVDVR:
                         curBurnFormat = BurnFormat.DVDVR;
-                        enInitialize = instance.InitializeWithWritingMode(ExporterWrapper.DvdType.DVDVR, null, 0, ExporterWrapper.DvdWritingMode.DvdVr);
+                        enInitialize = instance.InitializeWithWritingMode(ExporterWrapper.DvdType.DvdtTypeGenericVideoDvd, null, 0, ExporterWrapper.DvdWritingMode.WritingModeDvdDashVr);
                         this.BDJAuthoringServer = false;
                         break;
 
@@ -365,7 +365,7 @@ namespace AutoMode
 
                     case BDAV:
                         curBurnFormat = BurnFormat.BDAV;
-                        enInitialize = instance.InitializeWithWritingMode(ExporterWrapper.DvdType.DVDVR, null, 0, ExporterWrapper.DvdWritingMode.BdAv);
+                        enInitialize = instance.InitializeWithWritingMode(ExporterWrapper.DvdType.DvdtTypeGenericVideoDvd, null, 0, ExporterWrapper.DvdWritingMode.WritingModeBdBdav);
                         this.BDJAuthoringServer = false;
                         break;
                     #endregion
@@ -377,7 +377,7 @@ namespace AutoMode
                     // BDJAuthoringServer to true.
                     case BDJ:
                         curBurnFormat = BurnFormat.BDJava;
-                        enInitialize = instance.Initialize(ExporterWrapper.DvdType.BDJava, null, 0);
+                        enInitialize = instance.Initialize(ExporterWrapper.DvdType.DvdTypeAuthoringServerBdj, null, 0);
                         asInitResult = enInitialize;
                         this.BDJAuthoringServer = true;
                         break;
@@ -385,12 +385,12 @@ namespace AutoMode
                         #endregion
                 }
 
-                if (enInitialize != ExporterWrapper.AuthoringServerResult.OK)
+                if (enInitialize != ExporterWrapper.AuthoringServerResult.ResultSucess)
                 {
                     this.Activate();
                     // AS_BDPLUS_NOJAVA gets its own message about missing Java software. Every
                     // other non-OK result shows the generic initialization failure.
-                    if (enInitialize == AuthoringServerResult.AS_BDPLUS_NOJAVA)
+                    if (enInitialize == AuthoringServerResult.RusultErrorJavaMoudleNotInstalled)
                     {
                         OnimushaUICommon.MessageBox.Show(
                             MessageBoxManager.OMK_MES_NOTFOUND_JAVA_SOFTWARE_BDJ,
@@ -495,7 +495,7 @@ namespace AutoMode
                 ExporterWrapper.CIDiscExporterWrapper.GetUsableThemes(ref type);
                 // Every format, including Blu-ray, is offered only when DVD themes are usable.
                 // Without them the list stays empty and the method returns false.
-                if ((type & discThemeType.DVDThemeUsable) > 0)
+                if ((type & discThemeType.kType_Video) > 0)
                 {
                     DiscItem = new OutPutItem(stringLoader.GetString("IMP-DI-11_STR_16-1"),
                                                     "",
@@ -518,7 +518,7 @@ namespace AutoMode
                                                         DVDVR);
                     formatCollection.Add(DiscItem);
 
-                    if ((type & discThemeType.BDThemeUsable) > 0 || (type & discThemeType.BDJThemeUsable) > 0)
+                    if ((type & discThemeType.kType_BDHDMV) > 0 || (type & discThemeType.kType_BDJ) > 0)
                     {
                         DiscItem = new OutPutItem(stringLoader.GetString("IMP-DI-11_STR_22-1"),
                                                         "",
