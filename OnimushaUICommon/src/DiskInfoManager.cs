@@ -43,7 +43,7 @@ namespace OnimushaUICommon
 		/// </summary>
 		public static int GetVideoTypeFromXml()
 		{
-			weltevia.RegionConfig config = new weltevia.RegionConfig(AppDomain.CurrentDomain.BaseDirectory + REGION_CONFIG_FILE);
+			weltevia.RegionConfig config = new weltevia.RegionConfig(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, REGION_CONFIG_FILE));
 			return (int)config.GetVideoFormat();
 		}
 

@@ -16,7 +16,7 @@ namespace PelrinixUICommon
 
 		public StringLoader()
 		{
-			string folder = AppDomain.CurrentDomain.BaseDirectory + "StringTables";
+			string folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StringTables");
 			m_importer = ResourceManager.CreateFileBasedResourceManager("Importer", folder, null);
 			m_exporter = ResourceManager.CreateFileBasedResourceManager("Exporter", folder, null);
 			m_culture = UICommon.Localize.GetCultureInfo();
