@@ -256,13 +256,11 @@ namespace ExporterWrapper
 
     public enum ExDrpBitrateType
     {
-        VZBRTYPE_CBR = 0,
         VZBRTYPE_VBR
     }
 
     public enum ExDrpMpegSystemType
     {
-        ps = 0,
         ts
     }
 
