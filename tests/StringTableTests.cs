@@ -132,15 +132,20 @@ namespace Suite.Tests
             int keys = 0;
             foreach (string part in new[] { "001_EditorDll", "006_FolderSelector", "009_AutoMode", "010_AutoModeEntrance", "011_Exporter" })
             {
-                foreach (string file in Directory.GetFiles(Path.Combine(root, part), "*.cs", SearchOption.AllDirectories))
+                foreach (string file in Directory.GetFiles(Path.Combine(root, part), "*.*", SearchOption.AllDirectories))
                 {
-                    if (file.Contains(Path.DirectorySeparatorChar + "obj" + Path.DirectorySeparatorChar))
+                    bool xaml = file.EndsWith(".xaml");
+                    if ((!xaml && !file.EndsWith(".cs")) || file.Contains(Path.DirectorySeparatorChar + "obj" + Path.DirectorySeparatorChar))
                     {
                         continue;
                     }
                     string source = File.ReadAllText(file);
                     string[] tables = TablesFor(part, source);
-                    foreach (string key in KeysIn(source).Distinct())
+                    // XAML reads a key through StringLoaderConverter: ConverterParameter=KEY.
+                    IEnumerable<string> keysInFile = xaml
+                        ? Regex.Matches(source, @"ConverterParameter=([^,}\s]+)").Cast<Match>().Select(m => m.Groups[1].Value.Trim('\''))
+                        : KeysIn(source);
+                    foreach (string key in keysInFile.Distinct())
                     {
                         keys++;
                         bool found = false;
