@@ -139,6 +139,19 @@ namespace Suite.Tests
             Assert.Equal("1", DiscDetailSettingGenerator.FirstPlayForDvdVideo);
         }
         [Fact]
+        public void RegeditLooksUnderTheRootTheCallerNamesAndWritesForTheUser()
+        {
+            const string path = @"Software\Sony Corporation\PELVOVAN VP Utilities\1.0\Importer\iLINK";
+            Assert.True(Regedit.Write(path, "ATCaptureFromHead", "0"));
+
+            Assert.True(Regedit.IsRegisterItemExist("hkcu", path, "ATCaptureFromHead"));
+            Assert.False(Regedit.IsRegisterItemExist("hklm", path, "ATCaptureFromHead"));
+            Assert.True(Regedit.IsRegisterItemExist(null, path, "ATCaptureFromHead"));
+            Assert.Equal("0", Regedit.Read(path, "ATCaptureFromHead"));
+            Assert.Null(Regedit.Read(path, "NoSuchValue"));
+        }
+
+        [Fact]
         public void DiscLanguageFollowsTheCulturesRegionWhereMenusDifferAndIsOpOtherwise()
         {
             Assert.Equal(LanguageType.AMERICA, Localize.GetDiscLanguageType(new CultureInfo("en-US")));
