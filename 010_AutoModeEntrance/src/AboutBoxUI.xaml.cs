@@ -141,7 +141,7 @@ namespace AutoModeEntrance
                 BitmapImage bi5 = new BitmapImage();
                 bi5.BeginInit();
                 // BeginInit/EndInit are needed so UriSource is applied as part of initialisation.
-                bi5.UriSource = new Uri(@"pack://application:,,/icons/DolbyDigitalLogo.bmp");
+                bi5.UriSource = new Uri(@"pack://application:,,,/icons/DolbyDigitalLogo.bmp");
                 bi5.EndInit();
                 imgDolby.Source = bi5;
                 imgDolby.Margin = new Thickness(26, 17, 0, 17);
@@ -155,7 +155,7 @@ namespace AutoModeEntrance
                 Image imgXvColor = new Image();
                 BitmapImage bi6 = new BitmapImage();
                 bi6.BeginInit();
-                bi6.UriSource = new Uri(@"pack://application:,,/icons/xvColor_logo.png");
+                bi6.UriSource = new Uri(@"pack://application:,,,/icons/xvColor_logo.png");
                 bi6.EndInit();
                 imgXvColor.Source = bi6;
                 imgXvColor.Margin = new Thickness(5, 0, 0, 0);
