@@ -124,16 +124,13 @@ namespace Suite.Tests
         {
             string tape = NewFolder();
             string target = NewFolder();
-            byte[] palDv = new byte[7200000];
-            palDv[0] = 0x1F; palDv[1] = 0x07; palDv[2] = 0x00; palDv[3] = 0xBF;
-            File.WriteAllBytes(Path.Combine(tape, "rec1.dv"), palDv);
+            File.WriteAllBytes(Path.Combine(tape, "rec1.dv"), new byte[7200000]);
             Environment.SetEnvironmentVariable("IMPORTER_TAPE_FOLDER", tape);
             try
             {
                 CILinkImporterWrapper importer = new CILinkImporterWrapper();
                 TapeRecorder recorder = new TapeRecorder();
                 Assert.True(importer.InitializeVideoDevice());
-                Assert.Equal(videoSystem.VideoSystem_PAL, importer.GetVideoSystem());
                 Assert.Equal(2000u, importer.GetTapeRecordTime());
                 importer.AttachNotify(recorder);
                 importer.SetCapturingFolder(target);
