@@ -180,7 +180,7 @@ namespace ImporterWrapper
 		{
 			string[] inputs = this.Inputs();
 			List<string> files = EngineSettings.FilesOf((index < inputs.Length) ? inputs[index] : this.m_device);
-			return (files.Count > 0) ? DvProbe.VideoSystemOf(files[0]) : videoSystem.VideoSystem_Invalid;
+			return (files.Count > 0) ? EngineResults.VideoSystemOf(files[0]) : videoSystem.VideoSystem_Invalid;
 		}
 
 		private string[] Inputs()

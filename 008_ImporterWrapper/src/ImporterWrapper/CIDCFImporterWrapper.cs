@@ -129,11 +129,11 @@ namespace ImporterWrapper
 			{
 				if (result == CopyResult.Completed && this.m_initInfo.removeImportedContents)
 				{
-					this.DeleteFiles(this.m_contents);
+					EngineResults.Delete(this.m_contents);
 				}
 				else if (result == CopyResult.Cancelled && !this.m_initInfo.leaveContentsWhenCancel)
 				{
-					this.DeleteFiles(job.WrittenFiles);
+					EngineResults.Delete(job.WrittenFiles);
 				}
 				IDCFCallback callback = this.CopyObserver;
 				if (callback == null || result == CopyResult.Cancelled)
@@ -184,7 +184,7 @@ namespace ImporterWrapper
 		{
 			if (remove && this.m_job != null)
 			{
-				this.DeleteFiles(this.m_job.WrittenFiles);
+				EngineResults.Delete(this.m_job.WrittenFiles);
 			}
 		}
 
@@ -206,23 +206,6 @@ namespace ImporterWrapper
 					return ERRORTYPE.ERROR_READ_HDD;
 				default:
 					return ERRORTYPE.ERROR_WRITE_HDD;
-			}
-		}
-
-		private void DeleteFiles(List<string> files)
-		{
-			foreach (string file in files)
-			{
-				try
-				{
-					File.Delete(file);
-				}
-				catch (IOException)
-				{
-				}
-				catch (UnauthorizedAccessException)
-				{
-				}
 			}
 		}
 

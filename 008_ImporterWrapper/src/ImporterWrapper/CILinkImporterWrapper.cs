@@ -94,7 +94,7 @@ namespace ImporterWrapper
 		public videoSystem GetVideoSystem()
 		{
 			List<string> files = EngineSettings.FilesOf(this.m_tape);
-			return (files.Count > 0) ? DvProbe.VideoSystemOf(files[0]) : videoSystem.VideoSystem_Invalid;
+			return (files.Count > 0) ? EngineResults.VideoSystemOf(files[0]) : videoSystem.VideoSystem_Invalid;
 		}
 
 		/// <summary>
@@ -121,7 +121,7 @@ namespace ImporterWrapper
 			{
 				bytes += new FileInfo(file).Length;
 			}
-			return (uint)(bytes * 1000 / DvProbe.BytesPerSecond);
+			return (uint)(bytes * 1000 / EngineResults.BytesPerSecond);
 		}
 
 		/// <summary>
@@ -213,14 +213,8 @@ namespace ImporterWrapper
 				ILinkCallbackRef notify = this.m_notify;
 				if (notify != null)
 				{
-					CopyFileInfo info = new CopyFileInfo();
-					info.filePath = source;
-					info.destPath = dest;
-					info.fileCreateTime = File.GetCreationTime(dest);
-					info.lastModifyTime = File.GetLastWriteTime(dest);
-					info.lastAccessTime = File.GetLastAccessTime(dest);
 					notify.onNotifyFileCount(++fileCount);
-					notify.onCloseCaptureFileComplete(info);
+					notify.onCloseCaptureFileComplete(EngineResults.CopyInfo(source, dest));
 				}
 			};
 			job.Finished += delegate(CopyResult result)

@@ -155,7 +155,7 @@ namespace ImporterWrapper
 					video.filePaths.Add(file);
 					video.splitInfos = new ArrayList();
 					video.recordingDateTime = File.GetLastWriteTime(file).ToString("yyyy/MM/dd HH:mm:ss");
-					video.videoFormat = DvProbe.VideoSystemOf(file);
+					video.videoFormat = EngineResults.VideoSystemOf(file);
 					video.isAVCHD = extension == ".mts" || extension == ".m2ts";
 					video.isMpeg2psOrAvchd = video.isAVCHD || extension == ".mpg" || extension == ".mpeg" || extension == ".mod" || extension == ".vob";
 					videos.Add(video);
@@ -196,7 +196,7 @@ namespace ImporterWrapper
 		public videoSystem GetVideoSystem()
 		{
 			List<string> videos = DiscReader.Videos(this.m_drive);
-			return (videos.Count > 0) ? DvProbe.VideoSystemOf(videos[0]) : videoSystem.VideoSystem_Invalid;
+			return (videos.Count > 0) ? EngineResults.VideoSystemOf(videos[0]) : videoSystem.VideoSystem_Invalid;
 		}
 
 		/// <summary>
@@ -216,13 +216,7 @@ namespace ImporterWrapper
 			};
 			job.FileCopied += delegate(int index, int count, string source, string dest, int percent)
 			{
-				CopyFileInfo info = new CopyFileInfo();
-				info.filePath = source;
-				info.destPath = dest;
-				info.fileCreateTime = File.GetCreationTime(dest);
-				info.lastModifyTime = File.GetLastWriteTime(dest);
-				info.lastAccessTime = File.GetLastAccessTime(dest);
-				this.Notify(discEventCode.DiscUpdateUICopyProgress, Path.GetFileName(source), index + 1, count, 100, percent, dest, info, 0);
+				this.Notify(discEventCode.DiscUpdateUICopyProgress, Path.GetFileName(source), index + 1, count, 100, percent, dest, EngineResults.CopyInfo(source, dest), 0);
 			};
 			job.Finished += delegate(CopyResult result)
 			{
@@ -287,19 +281,7 @@ namespace ImporterWrapper
 				if (delete)
 				{
 					this.ContentsCopyCancel();
-					foreach (string file in this.m_job.WrittenFiles)
-					{
-						try
-						{
-							File.Delete(file);
-						}
-						catch (IOException)
-						{
-						}
-						catch (UnauthorizedAccessException)
-						{
-						}
-					}
+					EngineResults.Delete(this.m_job.WrittenFiles);
 				}
 				this.m_job = null;
 			}
