@@ -1,0 +1,142 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Xml;
+using Exporter;
+using Exporter.MainUIUitility;
+using Xunit;
+
+namespace Suite.Tests
+{
+    /// <summary>
+    /// Rules of the exporter's start-up and main-window jobs that live outside WPF classes.
+    /// </summary>
+    public class ExporterMainTests
+    {
+        private const string VCM = "http://xmlns.sony.net/pelvovan/vcm";
+
+        private static string WriteTemp(string extension, string text)
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        // J5: the host program hands over a play list; the first file of each entry is added.
+        [Fact]
+        public void PlayListGivesTheMainFileOfEachEntry()
+        {
+            string path = WriteTemp(".xml",
+                "<plist><dict><key>contentsgrouplist</key><array>" +
+                "<dict><key>contentslist</key><array>" +
+                "<dict><key>files</key><array><string>C:\\a.mts</string><string>C:\\a.thm</string></array></dict>" +
+                "<dict><key>files</key><array><string>C:\\b.mts</string></array></dict>" +
+                "</array></dict>" +
+                "</array></dict></plist>");
+            try
+            {
+                IPlayList list = new PlayListBuilder(path).Build();
+                ArrayList files = list.ReadFiles();
+                Assert.Equal(new object[] { "C:\\a.mts", "C:\\b.mts" }, files.ToArray());
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void PlayListOfAnotherKindOrMissingFileIsNull()
+        {
+            string path = WriteTemp(".xml", "<plist><dict><key>folderlist</key><array/></dict></plist>");
+            try
+            {
+                Assert.Null(new PlayListBuilder(path).Build());
+                Assert.Null(new PlayListBuilder(path + ".missing").Build());
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        private static XmlDocument Project(string body)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<vcmxml xmlns=\"" + VCM + "\">" + body + "</vcmxml>");
+            return doc;
+        }
+
+        // J13: a project file as the main window writes it (J15) is read back into its scene lists.
+        [Fact]
+        public void ProjectReadsVideoScenesAndPhotoSortOrder()
+        {
+            XmlDocument doc = Project(
+                "<sceneList type=\"movie\" unit=\"msec\">" +
+                "<item sourcePath=\"C:\\v.mpg\"><scene inPoint=\"0\" outPoint=\"1000\" state=\"1\"/>" +
+                "<scene inPoint=\"1000\" outPoint=\"2500\" state=\"0\"/></item></sceneList>" +
+                "<sceneList type=\"image\"><item sourcePath=\"C:\\p.jpg\"/></sceneList>" +
+                "<config><imageSort>bydate</imageSort></config>");
+
+            SceneListCollection lists = new XMLProvider().GetSceneListCollection(doc);
+
+            Assert.Equal(2, lists.Count);
+            Assert.True(lists[0].IsVideo);
+            FileItem video = lists[0].MyFileItemCollection[0];
+            Assert.Equal("C:\\v.mpg", video.SourcePath);
+            Assert.Equal(2, video.MySceneCollection.Count);
+            Assert.Equal(1000u, video.MySceneCollection[1].InPoint);
+            Assert.True(video.MySceneCollection[0].State);
+            Assert.False(video.MySceneCollection[1].State);
+            Assert.False(lists[1].IsVideo);
+            Assert.False(lists[1].IsSortByName);
+        }
+
+        [Fact]
+        public void ProjectWithOverlappingScenesIsRejectedWhole()
+        {
+            XmlDocument doc = Project(
+                "<sceneList type=\"image\"><item sourcePath=\"C:\\p.jpg\"/></sceneList>" +
+                "<sceneList type=\"movie\" unit=\"msec\">" +
+                "<item sourcePath=\"C:\\v.mpg\"><scene inPoint=\"100\" outPoint=\"200\" state=\"1\"/>" +
+                "<scene inPoint=\"150\" outPoint=\"300\" state=\"1\"/></item></sceneList>");
+
+            Assert.Empty(new XMLProvider().GetSceneListCollection(doc));
+        }
+
+        [Fact]
+        public void ProjectItemOfTheWrongKindIsRejected()
+        {
+            XmlDocument doc = Project("<sceneList type=\"movie\"><item sourcePath=\"C:\\p.jpg\"/></sceneList>");
+
+            Assert.Empty(new XMLProvider().GetSceneListCollection(doc));
+        }
+
+        [Fact]
+        public void PointValuesDropFractionsAndMarkBadInput()
+        {
+            Assert.Equal(12u, XMLHelper.GetPointValue("12.9"));
+            Assert.Equal(uint.MaxValue, XMLHelper.GetPointValue("-1"));
+            Assert.Equal(uint.MaxValue, XMLHelper.GetPointValue("x"));
+        }
+
+        [Fact]
+        public void FindNodeSearchesDepthFirstInDocumentOrder()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<r><a><b id=\"1\"/></a><b id=\"2\"/></r>");
+
+            Assert.Equal("1", XMLHelper.GetAttrValue("id", XMLHelper.FindNode(doc.DocumentElement, "b")));
+            Assert.Null(XMLHelper.FindNode(doc.DocumentElement, "c"));
+        }
+
+        // Output pages show the estimated size from the durations and the chosen quality.
+        [Fact]
+        public void EstimatedSizeAddsVideoAndAudioRatesPerSecond()
+        {
+            Assert.Equal(10320000d, CaculateFileSize.ConvertToMpeg1(MPEG1Videoquality.STANDER, MPEG1AudioFormat.STANDER, 60000));
+            Assert.Equal(10085000d, CaculateFileSize.ConvertToMpeg2(MPEG2Videoquality.EIGHTMBPS, MPEG2AudioFormat.FIVEDOTONE, 10000));
+            Assert.Equal(0d, CaculateFileSize.ConvertToMpeg2(MPEG2Videoquality.EIGHTMBPS, MPEG2AudioFormat.AUTO, 10000));
+        }
+    }
+}
