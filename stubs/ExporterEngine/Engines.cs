@@ -194,8 +194,6 @@ internal class FileEditorEngine
     List<uint[]> m_timeline;
     IntPtr m_hWnd;
     uint m_position;
-    uint m_volume = 100;
-    bool m_silence;
     Timer m_timer;
     int m_direction;
 
@@ -324,9 +322,6 @@ internal class FileEditorEngine
         Notify(M_DRP_PREVIEW_NOTIFY_PROGRESS, m_position);
     }
 
-    public uint Volume { get { return m_volume; } set { m_volume = value; } }
-    public bool Silence { get { return m_silence; } set { m_silence = value; } }
-
     void Notify(uint msg, uint frame)
     {
         if (m_hWnd != IntPtr.Zero)
@@ -445,7 +440,8 @@ internal class DiscExporterEngine
     public ArrayList VideoData = new ArrayList();
     public ArrayList StillData = new ArrayList();
     public string WorkFolder;
-    public Dictionary<string, object> Settings = new Dictionary<string, object>();
+    public DvdType DvdType = DvdType.DvdTypeUnknown;
+    public VideoSystem VideoSystem = VideoSystem.Invalid;
     int m_drive = -1;
     EngineJob m_job = new EngineJob();
     FileSystemWatcher m_watcher;
@@ -777,7 +773,6 @@ internal class MSExporterEngine
 {
     public const uint STATUS_FINISHED = 0, STATUS_CONVERTING = 1, STATUS_FAILED = 2, STATUS_TRANSFER_FINISHED = 7, STATUS_TRANSFER_FINISHED_ALL = 8, STATUS_TRANSFERING = 11;
     public CExporterCallback Callback;
-    public uint DeviceType;
     public ArrayList Sources = new ArrayList();
     public ArrayList ErrorFiles = new ArrayList();
     EngineJob m_job = new EngineJob();

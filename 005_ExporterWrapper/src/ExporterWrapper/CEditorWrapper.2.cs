@@ -13,6 +13,9 @@ namespace ExporterWrapper
             editor->Engine.InitPlay((IntPtr)hWnd);
         }
 
+        /// <summary>
+        /// Where in the preview window the picture goes; the stand-in player draws no picture.
+        /// </summary>
         public void SetPreviewRect(int left, int top, int right, int bottom)
         {
         }
@@ -141,14 +144,15 @@ namespace ExporterWrapper
             editor->Engine.SetPosition(frame);
         }
 
-        unsafe public void SetVolume(uint volume)
+        /// <summary>
+        /// Player sound; the stand-in player plays no sound, so volume and silence are ignored.
+        /// </summary>
+        public void SetVolume(uint volume)
         {
-            editor->Engine.Volume = volume;
         }
 
-        unsafe public void SetSilenceVolume(bool silence)
+        public void SetSilenceVolume(bool silence)
         {
-            editor->Engine.Silence = silence;
         }
 
         unsafe public void GetPictureByFrame(int frame, uint width, uint height, uint[] bgraValues)

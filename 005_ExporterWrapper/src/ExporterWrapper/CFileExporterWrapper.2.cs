@@ -10,7 +10,6 @@ namespace ExporterWrapper
     public partial class CFileExporterWrapper
     {
         FileExporterEngine m_engine = new FileExporterEngine();
-        bool m_useTsubaki;
 
         public void AttachNotify(FileExporterCallbackRef notify)
         {
@@ -37,9 +36,11 @@ namespace ExporterWrapper
             m_engine.Stop();
         }
 
+        /// <summary>
+        /// Hardware transcoding; the stand-in engine has no transcoder board, so it is ignored.
+        /// </summary>
         public void SetTsubakiFlags(bool useTsubaki)
         {
-            m_useTsubaki = useTsubaki;
         }
 
         /// <summary>

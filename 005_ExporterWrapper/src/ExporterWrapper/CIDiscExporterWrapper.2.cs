@@ -13,8 +13,6 @@ namespace ExporterWrapper
     {
         DiscExporterEngine m_engine = new DiscExporterEngine();
         List<diskSpaceCheckErrorInfo> m_errorDrives = new List<diskSpaceCheckErrorInfo>();
-        static DiscLangType s_discLangType = DiscLangType.DiscLangTypeENG;
-        static uint s_cancelAutoPlayRegistered;
 
         public CIDiscExporterWrapper(IAuthoringServerCallbackRef authoringCallback, IDiscExportConvertCallbackRef convertCallback)
         {
@@ -40,13 +38,12 @@ namespace ExporterWrapper
 
         public AuthoringServerResult Initialize(DvdType dvdType, String pLogFilePath, uint logFilePathLen)
         {
-            m_engine.Settings["DvdType"] = dvdType;
+            m_engine.DvdType = dvdType;
             return m_engine.Initialize();
         }
 
         public AuthoringServerResult InitializeWithWritingMode(DvdType dvdType, String pLogFilePath, uint logFilePathLen, DvdWritingMode writingMode)
         {
-            m_engine.Settings["DvdWritingMode"] = writingMode;
             return Initialize(dvdType, pLogFilePath, logFilePathLen);
         }
 
@@ -233,15 +230,13 @@ namespace ExporterWrapper
 
         public AuthoringServerResult GetDVDType(ref DvdType dvdType)
         {
-            object value;
-            dvdType = m_engine.Settings.TryGetValue("DvdType", out value) ? (DvdType)value : DvdType.DvdTypeUnknown;
+            dvdType = m_engine.DvdType;
             return AuthoringServerResult.ResultSucess;
         }
 
         public AuthoringServerResult GetVideoSystem(ref VideoSystem videoSystem)
         {
-            object value;
-            videoSystem = !m_engine.Settings.TryGetValue("NTSC", out value) ? VideoSystem.Invalid : ((bool)value ? VideoSystem.NTSC : VideoSystem.PAL);
+            videoSystem = m_engine.VideoSystem;
             return AuthoringServerResult.ResultSucess;
         }
 
@@ -325,24 +320,28 @@ namespace ExporterWrapper
 
         public void SetVideoData(ArrayList data) { m_engine.VideoData = data; }
         public void SetStillData(ArrayList data) { m_engine.StillData = data; }
-        public void SetDiscInfo(discInfo info) { m_engine.Settings["discInfo"] = info; }
-        public void SetMenuInfo(menuInfo info) { m_engine.Settings["menuInfo"] = info; }
-        public void SetDVDInformation(ValueType info) { m_engine.Settings["dvdInformation"] = info; }
-        public void SetHDDVideoContentInfoList(ArrayList videoList) { m_engine.Settings["HDDVideoContentInfoList"] = videoList; }
-        public void SetRecordSectionList(ArrayList sections) { m_engine.Settings["RecordSectionList"] = sections; }
-        public void SetRecordDateTime(String recordDateTime) { m_engine.Settings["RecordDateTime"] = recordDateTime; }
-        public void SetRecordFolder(String folderPath) { m_engine.Settings["RecordFolder"] = folderPath; }
-        public void SetCategoryID(String id) { m_engine.Settings["CategoryID"] = id; }
-        public void SetOnTheFly(discOnTheFlyType type) { m_engine.Settings["OnTheFly"] = type; }
-        public void SetVideoSystem(bool bNTSC) { m_engine.Settings["NTSC"] = bNTSC; }
-        public void SetIsConvertAgain(bool value) { m_engine.Settings["ConvertAgain"] = value; }
-        public void SetNeedDeleteDvrmsMidFile(bool value) { m_engine.Settings["DeleteDvrmsMidFile"] = value; }
-        public void SetTsubakiFlags(bool useTsubaki, bool afterUse) { m_engine.Settings["Tsubaki"] = useTsubaki; }
+        public void SetVideoSystem(bool bNTSC) { m_engine.VideoSystem = bNTSC ? VideoSystem.NTSC : VideoSystem.PAL; }
+        public bool SetCTDFolderPath(String folderPath) { return Directory.Exists(folderPath); }
+
+        // Menus, titles, metadata, recording details, bitrate, the hardware transcoder and power
+        // management shape the real engine's disc; the stand-in engine only copies the files, so it
+        // takes these and ignores them.
+        public void SetDiscInfo(discInfo info) { }
+        public void SetMenuInfo(menuInfo info) { }
+        public void SetDVDInformation(ValueType info) { }
+        public void SetHDDVideoContentInfoList(ArrayList videoList) { }
+        public void SetRecordSectionList(ArrayList sections) { }
+        public void SetRecordDateTime(String recordDateTime) { }
+        public void SetRecordFolder(String folderPath) { }
+        public void SetCategoryID(String id) { }
+        public void SetOnTheFly(discOnTheFlyType type) { }
+        public void SetIsConvertAgain(bool value) { }
+        public void SetNeedDeleteDvrmsMidFile(bool value) { }
+        public void SetTsubakiFlags(bool useTsubaki, bool afterUse) { }
         public bool SetMetadata() { return true; }
-        public bool SetCTDFolderPath(String folderPath) { m_engine.Settings["CTDFolder"] = folderPath; return Directory.Exists(folderPath); }
-        public bool SetFlags(powerStatus status) { m_engine.Settings["powerStatus"] = status; return true; }
-        public void SetPowerManagerStatus(bool enable) { m_engine.Settings["PowerManager"] = enable; }
-        public bool StopPowerManage() { m_engine.Settings["PowerManager"] = false; return true; }
+        public bool SetFlags(powerStatus status) { return true; }
+        public void SetPowerManagerStatus(bool enable) { }
+        public bool StopPowerManage() { return true; }
 
         // Estimates: the stand-in's image is the files themselves.
 
@@ -407,13 +406,11 @@ namespace ExporterWrapper
 
         public void ConvertMediaFile(fileConvertType convertType)
         {
-            m_engine.Settings["fileConvertType"] = convertType;
             m_engine.Convert();
         }
 
         public void ConvertMediaFile(fileConvertType convertType, uint dwBitrate)
         {
-            m_engine.Settings["Bitrate"] = dwBitrate;
             ConvertMediaFile(convertType);
         }
 
@@ -427,7 +424,6 @@ namespace ExporterWrapper
 
         public discExporterErrorCode StartDVDRecord(discExportType exportType)
         {
-            m_engine.Settings["discExportType"] = exportType;
             return m_engine.Record();
         }
 
@@ -491,9 +487,11 @@ namespace ExporterWrapper
 
         // Statics
 
+        /// <summary>
+        /// The menu language of the real engine's discs; the stand-in writes no menus.
+        /// </summary>
         public static void SetDiscLangType(DiscLangType type)
         {
-            s_discLangType = type;
         }
 
         public static void GetUsableThemes(ref discThemeType type)
@@ -508,19 +506,15 @@ namespace ExporterWrapper
         }
 
         /// <summary>
-        /// Counts the holders that want AutoPlay kept from starting on an inserted disc.
+        /// The real engine keeps Windows AutoPlay from starting on an inserted disc; the stand-in's
+        /// drives are folders, which AutoPlay never sees.
         /// </summary>
         public static void RegisterCancelAutoPlay()
         {
-            s_cancelAutoPlayRegistered++;
         }
 
         public static void RevokeCancelAutoPlay()
         {
-            if (s_cancelAutoPlayRegistered > 0)
-            {
-                s_cancelAutoPlayRegistered--;
-            }
         }
     }
 }

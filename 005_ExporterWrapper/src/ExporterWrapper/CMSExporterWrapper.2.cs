@@ -16,9 +16,12 @@ namespace ExporterWrapper
             m_engine.Callback = notify;
         }
 
+        /// <summary>
+        /// Starts a new output for the device type given (1 Memory Stick, 2 PSP); the stand-in
+        /// writes both to its MemoryStick folder.
+        /// </summary>
         public void Init(uint deviceType)
         {
-            m_engine.DeviceType = deviceType;
             m_engine.Sources.Clear();
         }
 

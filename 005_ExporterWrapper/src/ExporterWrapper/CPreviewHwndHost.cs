@@ -19,8 +19,6 @@ namespace ExporterWrapper
         CallbackFunc m_pCallbackFunc;
         public CVolumeControl pVolumeControl;
         public IVolumeCallback m_callback;
-        bool m_bDVD;
-        bool m_bIlink;
 
         // Player notifications (M_DRP_PREVIEW_NOTIFY_INITIALIZED .. _ERROR) go to m_pCallbackFunc.
         const int M_DRP_PREVIEW_NOTIFY_FIRST = 0x0464;
@@ -105,14 +103,16 @@ namespace ExporterWrapper
             m_callback = callback;
         }
 
+        /// <summary>
+        /// Say whether the player shows a disc or an i.LINK source; nothing in the host depends on
+        /// it, so the flags are taken and ignored.
+        /// </summary>
         public void SetDVDFlags(bool bDVD)
         {
-            m_bDVD = bDVD;
         }
 
         public void SetIlinkFlag(bool bIlink)
         {
-            m_bIlink = bIlink;
         }
 
         /// <summary>
