@@ -180,7 +180,8 @@ namespace Suite.Tests
             try
             {
                 domain.DoCallBack(ReadThroughTheLoaders);
-                Assert.Equal("Video Utilities|Log On to Network Folder|An unexpected error occurred.", domain.GetData("texts"));
+                Assert.Equal("Video Utilities|Log On to Network Folder|An unexpected error occurred.|Import and Burn Assistant|Video Exporter|Edit Video",
+                    domain.GetData("texts"));
             }
             finally
             {
@@ -197,7 +198,20 @@ namespace Suite.Tests
 
             // The shared loader reads Importer, then Exporter for a key only Exporter holds.
             PelrinixUICommon.StringLoader shared = new PelrinixUICommon.StringLoader();
-            AppDomain.CurrentDomain.SetData("texts", folderText + "|" + shared.GetString("IMP-Dialog-02_STR_11") + "|" + shared.GetString("EXP_MES_UNEXPECTED_ERROR_S"));
+
+            // The entrance (010) reads Importer, then Exporter; the exporter (011) reads Exporter.
+            Type entranceLoader = Assembly.Load("VCAutoModeEntrance").GetType("AutoModeEntrance.StringLoader", true);
+            object entrance = Activator.CreateInstance(entranceLoader, true);
+            Type exporterLoader = Assembly.Load("VCExporter").GetType("Exporter.StringLoader", true);
+            object exporter = Activator.CreateInstance(exporterLoader, true);
+
+            AppDomain.CurrentDomain.SetData("texts", string.Join("|", new[] {
+                folderText,
+                shared.GetString("IMP-Dialog-02_STR_11"),
+                shared.GetString("EXP_MES_UNEXPECTED_ERROR_S"),
+                (string)entranceLoader.GetMethod("GetString").Invoke(entrance, new object[] { "IMP-ENT-00_STR_1-1" }),
+                (string)entranceLoader.GetMethod("GetString").Invoke(entrance, new object[] { "EXP_MW-EXP00_RES_1" }),
+                (string)exporterLoader.GetMethod("GetString").Invoke(exporter, new object[] { "EXP_DI-EXP07_RES_1" }) }));
         }
     }
 }
