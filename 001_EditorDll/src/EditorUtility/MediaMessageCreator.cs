@@ -159,7 +159,7 @@ namespace EditorDll.EditorUtility
                         }
                         // These are set even when there are no scenes. That case yields a message
                         // with an empty division list.
-                        jalnoTiaVideoInfo.FileDuration = VideoInfo.duration;
+                        jalnoTiaVideoInfo.FileDuration = (uint)VideoInfo.duration;
                         jalnoTiaVideoInfo.FrameNumber = (uint)VideoInfo.frameNum;
                         jalnoTiaVideoInfo.Framerate = VideoInfo.frameRate;
                         GetMediaAndAudioTypeType(jalnoTiaVideoInfo, VideoInfo);
