@@ -5,9 +5,7 @@ using System.Runtime.InteropServices;
 
 using ImporterWrapper;
 using ExporterWrapper;
-using DiscDetailSetting;
 
-using OnimushaModule = OnimushaUICommon.ModuleManager;
 
 namespace AutoMode
 {

@@ -770,7 +770,7 @@ namespace AutoMode
 
         public void DetachNotify(IManagerCallback notify)
         {
-            if (deviceChanceNotify == null)
+            if (deviceChanceNotify == notify)
             {
                 deviceChanceNotify = null;
             }

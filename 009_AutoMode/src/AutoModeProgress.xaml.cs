@@ -21,7 +21,6 @@ namespace AutoMode
     using ExporterWrapper;
     using System.Threading;
 
-    using ThumbnailMakingProcess;
     using System.Collections.Generic;
     using System.Security.Cryptography;
 
@@ -38,331 +37,6 @@ namespace AutoMode
         ImporterWrapper.IDCFCallback,
         IWin32Window
     {
-        #region Const
-
-        /// <summary>
-        /// XML file Name
-        /// </summary>
-        private const string xmlName = "CapturingParameter.xml";
-        /// <summary>
-        /// XML Node Path
-        /// </summary>
-        private const string xmlNodePath = "PELVOVAN_VPS/AutoMode";
-        /// <summary>
-        /// Attribute Name
-        /// </summary>
-        private const string xmlAttributeName = "type";
-        /// <summary>
-        /// Attribute Name-Analog
-        /// </summary>
-        private const string Analog = "Analog";
-        /// <summary>
-        /// Attribute Name-Disc
-        /// </summary>
-        private const string Disc = "Disc";
-        /// <summary>
-        /// Attribute Name-HDD
-        /// </summary>
-        private const string HDD = "HDD";
-        /// <summary>
-        /// record medial type-ILink
-        /// </summary>
-        private const string Ilink = "iLINK";
-        /// <summary>
-        /// DVD-video Type
-        /// </summary>
-        private const string DVDVideo = "DVDVideo";
-        /// <summary>
-        /// record medial type-DVD-VR
-        /// </summary>
-        private const string DVDVR = "DVDVR";
-        /// <summary>
-        /// record medial type-BDAV
-        /// </summary>
-        private const string BDAV = "BDAV";
-        /// <summary>
-        /// record medial type-AVCHD
-        /// </summary>
-        private const string HDMV = "HDMV";
-        /// <summary>
-        /// record medial type-MPEG
-        /// </summary>
-        private const string BDJ = "BDJ";
-
-        /// <summary>
-        /// Path to general properties in regedit
-        /// </summary>
-        private const string REGEDIT_PATH = "Software\\Sony Corporation\\PELVOVAN VP Common\\General";
-        /// <summary>
-        /// Path to general properties in regedit
-        /// </summary>
-        private const string REGEDIT_PATH_EXPORTER = "Software\\Sony Corporation\\PELVOVAN VP Utilities\\1.0\\Exporter\\Common";
-
-
-        /// <summary>
-        /// Path to general properties in regedit
-        /// </summary>
-        private const string REGEDIT_PATH_LOG = "Software\\Sony Corporation\\PELVOVAN VP Utilities\\1.0\\AutoMode\\Common\\";
-
-        /// <summary>
-        /// HDD Free Space Check Log key
-        /// </summary>
-        private const string HDD_FREE_SPACE_CHECK_LOG = "HDDFreeSpaceCheckLogging";
-
-        /// <summary>
-        /// The semaphore name to mtAutoModeExit
-        /// </summary>
-        private const string AUTOMODE_EXIT_SEMAPHORE = "mtAutoModeExit";
-
-        /// <summary>
-        /// Init a Slider large change value
-        /// </summary>
-        private const int SLIDER_LARGE_CHANGE = 10;
-
-        #endregion
-
-        #region Private Member
-
-        /// <summary>
-        /// save capturing Time Of Second
-        /// </summary>
-        private uint capturingTimeSec;
-
-        /// <summary>
-        /// save capturing Time Of Millisecond
-        /// </summary>
-        private uint capturingTimeMillisecond;
-
-        /// <summary>
-        /// input Index
-        /// </summary>
-        private uint inputIndex;
-
-        /// <summary>
-        /// Selected Driver Index
-        /// </summary>
-        private sbyte selectedDriverIndex;
-
-        /// <summary>
-        /// Video Mode
-        /// </summary>
-        private int videoMode;
-
-        /// <summary>
-        /// Transcoding
-        /// </summary>
-        private uint useTranscodeOnCapture;
-
-        /// <summary>
-        /// Recording Stop
-        /// </summary>
-        private uint recDateStop;
-
-        /// <summary>
-        /// Is Init Video Device success
-        /// </summary>
-        private bool isInitVideoDeviceSuccess;
-
-        /// <summary>
-        /// Is capture from head
-        /// </summary>
-        private bool isCaptureFromHead;
-
-        /// <summary>
-        /// Is Append Disk
-        /// </summary>
-        private bool isAppendDisk;
-
-        /// <summary>
-        /// is BtnAbort Event
-        /// </summary>
-        private bool isBtnAbortEvent;
-
-        /// <summary>
-        /// Can this window close
-        /// </summary>
-        private bool isCanClose;
-
-        /// <summary>
-        /// Is close by exception
-        /// </summary>
-        private bool isExceptionClose;
-
-        /// <summary>
-        /// is cancelling burn
-        /// </summary>
-        private bool isCancellingBurn;
-
-        /// <summary>
-        /// flag the current status is burnning disc again
-        /// </summary>
-        private bool isBurnDiscAgain;
-
-        /// <summary>
-        /// is releasing resource
-        /// </summary>
-        private bool isReleasedResource;
-
-        /// <summary>
-        /// flag the current status is exporting log file
-        /// </summary>
-        private bool isExportLogFile;
-
-        /// <summary>
-        /// save opus Name
-        /// </summary>
-        private string opusName;
-
-        /// <summary>
-        /// save the menu ID
-        /// </summary>
-        private string menuID;
-
-        /// <summary>
-        /// save the categog ID
-        /// </summary>
-        private string categoryID;
-
-        /// <summary>
-        /// save the sony temp path
-        /// </summary>
-        private string sonyTempPath;
-
-        private string VCAutoModeEntranceFullFile;
-
-        /// <summary>
-        /// The Driver List
-        /// </summary>
-        private ArrayList driverList;
-
-        /// <summary>
-        /// Input type
-        /// </summary>
-        private ImportType inputType;
-
-        /// <summary>
-        /// save the export type
-        /// </summary>
-        private discExportType outputType;
-
-        /// <summary>
-        /// The Export Work Type
-        /// </summary>
-        private fileConvertType fileConvertWorkType;
-
-        /// <summary>
-        /// save the estimate Type
-        /// </summary>
-        private discEstimateType estimateType;
-
-        /// <summary>
-        /// The current page used to caculate the ordinal progress bitmap's width and height
-        /// </summary>
-        private AutoModeCurrentPage currentPage;
-
-        /// <summary>
-        /// save the convert type
-        /// </summary>
-        private DiscSizeEstimate.ConvertTo convertTo;
-
-        /// <summary>
-        /// save the video system
-        /// </summary>
-        private ImporterWrapper.videoSystem videoSystemModeBurning;
-
-        /// <summary>
-        /// save the iLink importer wrapper
-        /// </summary>
-        private ImporterWrapper.CILinkImporterWrapper iLinkImporterWrapper;
-
-        /// <summary>
-        /// save DiscImporterWrapper
-        /// </summary>
-        private ImporterWrapper.IDiscImporterWrapper discImporter;
-
-        /// <summary>
-        /// save the CVirtualWndWrapper
-        /// </summary>
-        private ImporterWrapper.CVirtualWndWrapper virtualWnd;
-
-        /// <summary>
-        /// save the CAnalogDeviceImporterWrapper
-        /// </summary>
-        private ImporterWrapper.CAnalogDeviceImporterWrapper analogImporter;
-
-        /// <summary>
-        /// save the CIDCFImporterWrapper
-        /// </summary>
-        private ImporterWrapper.CIDCFImporterWrapper dcfImporter;
-
-        /// <summary>
-        /// save the disc import info
-        /// </summary>
-        private DiscToDiscUI.DiscImportInitInfo discImportInfo;
-        
-        /// <summary>
-        /// save the tracelistener object
-        /// </summary>
-        private System.Diagnostics.TextWriterTraceListener listener;
-
-        /// <summary>
-        /// capturing time
-        /// </summary>
-        private uint capturingTime;
-
-        /// <summary>
-        /// 60
-        /// </summary>
-        private uint sixty;
-
-        /// <summary>
-        /// thousand
-        /// </summary>
-        private uint thousand;
-
-        /// <summary>
-        /// quer can capturing time
-        /// </summary>
-        private uint queryCanCaptureTime;
-
-
-        /// <summary>
-        /// flag whether virtual image size is suited
-        /// </summary>
-        private bool isVirtualImageSizeSuited;
-
-        /// <summary>
-        /// timer for get BDJ capactity
-        /// </summary>
-        private Timer getBDJDriveInfoTimer;
-
-        /// <summary>
-        /// get BDJ capacity or not
-        /// </summary>
-        public bool IsBDJGetDriveInfo { get; set; }
-
-        /// <summary>
-        /// The Export Type: DVD,DVD-VR,AVCHD,BDAV,BDJ
-        /// </summary>
-        private ExportType selectedMediaType;
-
-        /// <summary>
-        /// current media status defined in ExporterWrapper
-        /// </summary>
-        private MediaStatus mediaStatus;
-
-        /// <summary>
-        /// The Menu Info
-        /// </summary>
-        private menuInfo menuInfoAutoMode;
-
-        /// <summary>
-        /// Authoring server manager instance
-        /// </summary>
-        private AuthoringServerManager authoringServerManager;
-
-        #endregion
-
         /// <summary>
         /// Release resource
         /// </summary>
@@ -412,7 +86,7 @@ namespace AutoMode
 
                         break;
 
-                    case ImportType.Link:
+                    case ImportType.iLink:
 
                         // The FireWire device is only torn down if it was initialized. The order
                         // is: detach notifications, stop capturing, wait, uninitialize, then
@@ -421,7 +95,7 @@ namespace AutoMode
                         if (this.isInitVideoDeviceSuccess)
                         {
                             // Stop on the fly 
-                            if ((this.currentPage == AutoModeCurrentPage.CapturingPage)
+                            if ((this.currentPage == AutoModeCurrentPage.CAPTURING)
                                 && (this.selectedMediaType == ExportType.BDJ)
                                 && (null != iLinkImporterWrapper)
                                 && (this.iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50)
@@ -501,7 +175,7 @@ namespace AutoMode
                 }
 
                 // stop watcher for BDJ
-                if (this.currentPage == AutoModeCurrentPage.MakingPage)
+                if (this.currentPage == AutoModeCurrentPage.AutoModeFinish)
                 {
                     // On the making page, BDJ starts eject detection instead of shutting down the
                     // authoring server. Every other format waits 1 s, then stops the watcher,
@@ -521,13 +195,13 @@ namespace AutoMode
                 }
 
                 // is not finish total flows
-                if ((this.currentPage != AutoModeCurrentPage.MakingPage) || this.isExceptionClose)
+                if ((this.currentPage != AutoModeCurrentPage.AutoModeFinish) || this.isExceptionClose)
                 {
                     // Analog and FireWire capture use the authoring server directly. When the flow
                     // ends early or on an error, authoring is broken off, the server is destroyed,
                     // and the entrance program is launched with the semaphore name as its
                     // argument.
-                    if ((this.inputType == ImportType.Analog) || (this.inputType == ImportType.Link))
+                    if ((this.inputType == ImportType.Analog) || (this.inputType == ImportType.iLink))
                     {
                         this.authoringServerManager.StopDiscWatcher();
 
@@ -590,7 +264,7 @@ namespace AutoMode
                 // When a burn is being cancelled outside the making page, the button does not
                 // close the window. It returns to the cancel status only once the authoring server
                 // has gone. Until then, each click does nothing.
-                if (this.isCancellingBurn && this.currentPage != AutoModeCurrentPage.MakingPage)
+                if (this.isCancellingBurn && this.currentPage != AutoModeCurrentPage.AutoModeFinish)
                 {
                     // check authoring server is closed
                     if (!AuthoringServerExist())
@@ -642,8 +316,8 @@ namespace AutoMode
                 switch (this.currentPage)
                 {
                     // success page to make again
-                    case AutoModeCurrentPage.MakingSuccessPage:
-                    case AutoModeCurrentPage.MakingSuccessVerifyPage:
+                    case AutoModeCurrentPage.TOP_SCR:
+                    case AutoModeCurrentPage.TIMECODE_ERR:
 
                         // calculated for virtual image size 
                         this.isVirtualImageSizeSuited = this.VirtualImageSizeCheck();
@@ -708,8 +382,8 @@ namespace AutoMode
                         break;
 
                     // fail page to make again found Format or identify Status
-                    case AutoModeCurrentPage.MakingFailPage:
-                    case AutoModeCurrentPage.MakingFailVerifyPage:
+                    case AutoModeCurrentPage.SINGLE_SEL_ADD_OR_FORMAT:
+                    case AutoModeCurrentPage.SEL_ADD_OR_FORMAT:
 
                         // calculated for virtual image size 
                         this.isVirtualImageSizeSuited = this.VirtualImageSizeCheck();
@@ -782,7 +456,7 @@ namespace AutoMode
                         break;
 
                     // drive select
-                    case AutoModeCurrentPage.DriveSelectionPage:
+                    case AutoModeCurrentPage.DISK_INS_CONFIRM:
                         // select one disk which is not the original source disk 
                         string selectDriveName = this.discImportInfo.sourceDriveName;
 
@@ -815,7 +489,7 @@ namespace AutoMode
                             // A blank disc goes straight to the size check. There is only one
                             // error status here, the multi-drive one, because this page is only
                             // used when drives are being chosen.
-                            case ExporterWrapper.MediaStatus.kMediaBlank:
+                            case ExporterWrapper.MediaStatus.MS_BLANK:
 
                                 // calculated for virtual image size 
                                 this.isVirtualImageSizeSuited = this.VirtualImageSizeCheck();
@@ -1051,7 +725,7 @@ namespace AutoMode
 
                     case Ilink:
 
-                        this.inputType = ImportType.Link;
+                        this.inputType = ImportType.iLink;
 
                         recordMediaType = XmlOperator.GetNodeText(xmlNodePath, XmlNodeName.RecordingMode.ToString());
 
@@ -1134,11 +808,11 @@ namespace AutoMode
                     // recordMediaType as it was.
                     switch ((BurnFormat)this.discImportInfo.dvdFormat)
                     {
-                        case BurnFormat.DVD_VIDEO:
+                        case BurnFormat.DVD_Video:
                             recordMediaType = DVDVideo;
                             break;
 
-                        case BurnFormat.DVD_VR_1PASS:
+                        case BurnFormat.DVD_VR:
                             recordMediaType = DVDVR;
                             break;
 
@@ -1150,7 +824,7 @@ namespace AutoMode
                             recordMediaType = HDMV;
                             break;
 
-                        case BurnFormat.BDJ:
+                        case BurnFormat.BD_J:
                             recordMediaType = BDJ;
                             break;
                     }
@@ -1162,42 +836,42 @@ namespace AutoMode
                 switch (recordMediaType)
                 {
                     case DVDVideo:
-                        this.outputType = discExportType.kDiscTypeDVDVideo;
-                        this.selectedMediaType = ExportType.DVD_Video;
-                        this.fileConvertWorkType = fileConvertType.ctWorkTypeDVD;
-                        this.estimateType = discEstimateType.discEstimateTypeDVD;
+                        this.outputType = discExportType.DVD;
+                        this.selectedMediaType = ExportType.DVD_VIDEO;
+                        this.fileConvertWorkType = fileConvertType.FCT_TS_EXPORT_DVD;
+                        this.estimateType = discEstimateType.DVD;
                         this.convertTo = DiscSizeEstimate.ConvertTo.DVD;
                         break;
 
                     case DVDVR:
-                        this.outputType = discExportType.kDiscTypeDVDVR;
+                        this.outputType = discExportType.DVD_RW;
                         this.selectedMediaType = ExportType.DVD_VR;
-                        this.fileConvertWorkType = fileConvertType.ctWorkTypeDVDVR;
-                        this.estimateType = discEstimateType.discEstimateTypeDVDVR;
+                        this.fileConvertWorkType = fileConvertType.FCT_TS_EXPORT_DVDRW;
+                        this.estimateType = discEstimateType.DVD_RW;
                         this.convertTo = DiscSizeEstimate.ConvertTo.DVD_VR;
                         break;
 
                     case BDAV:
-                        this.outputType = discExportType.kDiscTypeAVCHD;
+                        this.outputType = discExportType.AVCHD;
                         this.selectedMediaType = ExportType.BDAV;
-                        this.fileConvertWorkType = fileConvertType.ctWorkTypeBDAV;
-                        this.estimateType = discEstimateType.discEstimateTypeAVCHD;
+                        this.fileConvertWorkType = fileConvertType.FCT_TS_EXPORT_BDAV;
+                        this.estimateType = discEstimateType.AVCHD;
                         this.convertTo = DiscSizeEstimate.ConvertTo.BDAV;
                         break;
 
                     case HDMV:
-                        this.outputType = discExportType.kDiscTypeBDAV;
-                        this.selectedMediaType = ExportType.HDMV;
-                        this.fileConvertWorkType = fileConvertType.ctWorkTypeAVCHD;
-                        this.estimateType = discEstimateType.discEstimateTypeBDAV;
+                        this.outputType = discExportType.BDAV;
+                        this.selectedMediaType = ExportType.BDMV;
+                        this.fileConvertWorkType = fileConvertType.FCT_TS_EXPORT_AVCHD;
+                        this.estimateType = discEstimateType.BDAV;
                         this.convertTo = DiscSizeEstimate.ConvertTo.HDMV;
                         break;
 
                     case BDJ:
-                        this.outputType = discExportType.kDiscTypeBDJ;
+                        this.outputType = discExportType.BDJ_ON_THE_FLY;
                         this.selectedMediaType = ExportType.BDJ;
-                        this.estimateType = discEstimateType.discEstimateTypeBDJ;
-                        this.fileConvertWorkType = fileConvertType.ctWorkTypeBDJ;
+                        this.estimateType = discEstimateType.BDJ_ON_THE_FLY;
+                        this.fileConvertWorkType = fileConvertType.FCT_PS_EXPORT_BDAV;
                         this.convertTo = DiscSizeEstimate.ConvertTo.BDJ;
                         break;
                 }

@@ -46,8 +46,8 @@ namespace AutoMode
                                 return;
                             }
 
-                            if (inputType == ImportType.DISC ||
-                                inputType == ImportType.CAMERA_HDD ||
+                            if (inputType == ImportType.Disc ||
+                                inputType == ImportType.HDVFile ||
                                 inputType == ImportType.HDD)
                             {
                                 if (!isBurnDiscAgain && !CheckVideoContentsOfDisc())
@@ -88,7 +88,7 @@ namespace AutoMode
                             if (isAppendDisk)
                             {
                                 if (selectedMediaType == ExportType.BDAV ||
-                                    selectedMediaType == ExportType.DVDAVCHD)
+                                    selectedMediaType == ExportType.BDJ)
                                 {
                                     SingleDriveSelectAddOrFormatStatus();
                                     break;
@@ -116,7 +116,7 @@ namespace AutoMode
             {
                 switch (inputType)
                 {
-                    case ImportType.CAMERA_ILINK:
+                    case ImportType.iLink:
                         if (driverList.Count == 1)
                         {
                             SingleDriveSelectAddOrFormatStatus();
@@ -126,7 +126,7 @@ namespace AutoMode
                             MultDriveSelectAddOrFormatStatus();
                         }
                         break;
-                    case ImportType.CAMERA_ANALOG:
+                    case ImportType.Analog:
                         if (driverList.Count == 1)
                         {
                             SingleDriveDiskFormatIdentifyStatus();
@@ -136,9 +136,9 @@ namespace AutoMode
                             MultDriveDiskFormatIdentifyStatus();
                         }
                         break;
-                    case ImportType.DISC:
+                    case ImportType.Disc:
                     case ImportType.HDD:
-                    case ImportType.CAMERA_HDD:
+                    case ImportType.HDVFile:
                         break;
                 }
             }
@@ -184,7 +184,7 @@ namespace AutoMode
 
                     // DVD-Video and BD-MV continue the existing authoring session. Other formats
                     // cancel it and start a new record with outputType.
-                    if (selectedMediaType == ExportType.DVDVIDEO ||
+                    if (selectedMediaType == ExportType.DVD_VIDEO ||
                         selectedMediaType == ExportType.BDMV)
                     {
                         isContinueAuthoring = true;
@@ -211,9 +211,9 @@ namespace AutoMode
 
             try
             {
-                if (inputType == ImportType.DISC ||
+                if (inputType == ImportType.Disc ||
                     inputType == ImportType.HDD ||
-                    inputType == ImportType.CAMERA_HDD)
+                    inputType == ImportType.HDVFile)
                 {
                     // For file imports the rate is the space left after photos, divided by the
                     // movie length, in Mbps rounded up. For example, 4,000,000,000 bytes over 3600
@@ -225,8 +225,8 @@ namespace AutoMode
 
                     bitrate = (uint)Math.Ceiling((remaindCapacity / movieDurationSeconds) * 8 / 1000000);
                 }
-                else if (inputType == ImportType.CAMERA_ANALOG ||
-                    selectedMediaType == ExportType.DVDVIDEO ||
+                else if (inputType == ImportType.Analog ||
+                    selectedMediaType == ExportType.DVD_VIDEO ||
                     selectedMediaType == ExportType.BDMV)
                 {
                     // Because of the order of these branches, analog input, DVD-Video and BD-MV
@@ -237,16 +237,16 @@ namespace AutoMode
                 {
                     switch (inputType)
                     {
-                        case ImportType.CAMERA_HDD:
-                        case ImportType.DISC:
+                        case ImportType.HDVFile:
+                        case ImportType.Disc:
                         case ImportType.HDD:
-                        case ImportType.CAMERA_ANALOG:
+                        case ImportType.Analog:
                             {
                                 bitrate = 9;
                             }
                             break;
 
-                        case ImportType.CAMERA_ILINK:
+                        case ImportType.iLink:
                             {
                                 uint cameraType = iLinkImporterWrapper.GetVideoDeviceCapabilities();
                                 if (cameraType == (uint)ImporterWrapper.SonyCapabilities.OT_AVCHD)
@@ -319,8 +319,8 @@ namespace AutoMode
                 {
                     switch (inputType)
                     {
-                        case ImportType.CAMERA_ILINK:
-                        case ImportType.CAMERA_ANALOG:
+                        case ImportType.iLink:
+                        case ImportType.Analog:
                             // With a zero capture time or zero bitrate, the estimate is 0 and
                             // always fits.
                             if (capturingTimeMillisecond == 0 || estimateVirtualImageSizeBitrate == 0)
@@ -335,13 +335,13 @@ namespace AutoMode
                                     (UInt64)capturingTimeMillisecond, estimateVirtualImageSizeBitrate, videoCount, ref virtualImageSize, ref adjustBitrate);
                             }
                             break;
-                        case ImportType.CAMERA_HDD:
-                        case ImportType.DISC:
+                        case ImportType.HDVFile:
+                        case ImportType.Disc:
                         case ImportType.HDD:
                             {
-                                if (inputType == ImportType.CAMERA_HDD || inputType == ImportType.HDD)
+                                if (inputType == ImportType.HDVFile || inputType == ImportType.HDD)
                                 {
-                                    if (selectedMediaType == ExportType.DVDAVCHD && discImportInfo.isCanOnTheFly == true && AuthoringServerManager.IsOnTheFly())
+                                    if (selectedMediaType == ExportType.BDJ && discImportInfo.isCanOnTheFly == true && AuthoringServerManager.IsOnTheFly())
                                     {
                                         isEstimateVirtualImageSizeOk = EstimateOnTheFlyHddCamVirtualImageSize(estimateType, ref virtualImageSize, ref adjustBitrate);
                                     }
@@ -384,9 +384,9 @@ namespace AutoMode
                     {
                         if (mediaTotalSpace <= virtualImageSize)
                         {
-                            if (inputType == ImportType.CAMERA_ILINK)
+                            if (inputType == ImportType.iLink)
                             {
-                                if (selectedMediaType == ExportType.DVDVIDEO ||
+                                if (selectedMediaType == ExportType.DVD_VIDEO ||
                                     selectedMediaType == ExportType.BDMV)
                                 {
                                     // i.LINK steps down 1 Mbps at a time and stops at 4. If no
@@ -423,7 +423,7 @@ namespace AutoMode
                                     isSuccess = false;
                                 }
                             }
-                            else if (inputType == ImportType.CAMERA_ANALOG)
+                            else if (inputType == ImportType.Analog)
                             {
                                 // Analog input first drops 1 Mbps and then 2 per step while above
                                 // 5. For example, 9 gives 8, 6, 4. The lowered rate goes into the

@@ -4,10 +4,8 @@ using System.Windows.Controls;
 using System.Threading;
 using ExporterWrapper;
 using ImporterWrapper;
-using FileUtility;
 using System.Timers;
 using OnimushaUICommon;
-using VCX_AutoMode;
 namespace AutoMode
 {
     public partial class AutoModelProgressUI : System.Windows.Window, ILinkCallbackRef, IAnalogCallbackRef, IManagerCallback, IPageExchangeCallback, DiscEventObserverRef, IDeviceObserverRef, IDCFCallback, System.Windows.Forms.IWin32Window
@@ -22,9 +20,7 @@ namespace AutoMode
                 // unchanged, or on the listed pages.
                 if (isGetDriverList && !selectedDriver.Equals('a') && selectedDriver != changedDriver
                     && currentPage != AutoModeCurrentPage.DISK_INS_CONFIRM
-                    && currentPage != AutoModeCurrentPage.EXCEP_STOP_3
-                    && currentPage != AutoModeCurrentPage.TOP_SCR
-                    && currentPage != AutoModeCurrentPage.IPHOTO_ALBUM_SEL)
+                    && currentPage != AutoModeCurrentPage.TOP_SCR)
                 {
                     // A page not named in this switch still returns without navigating anywhere,
                     // so the wizard stays where it is.
@@ -48,7 +44,7 @@ namespace AutoMode
 
                 // From here on, the wizard resets to the insert-disc confirmation page at step 0.
                 currentPage = AutoModeCurrentPage.DISK_INS_CONFIRM;
-                progressStep = AutoModeProStep.Step0;
+                progressStep = AutoModeProStep.STEP1;
                 multDriveWaitDiskPage = new MultDriveWaitDiskPage();
                 multDriveWaitDiskPage.AttachNotify(this);
                 multDriveWaitDiskPage.cboDrive.Items.Clear();
@@ -66,7 +62,7 @@ namespace AutoMode
                     }
                     for (int count = 0; count < driverList.Count; count++)
                     {
-                        if (this.selectedMediaType == ExportType.BDMV_JPEG)
+                        if (this.selectedMediaType == ExportType.BDJ)
                         {
                             sbyte drive = ((DriverInfoWrapper)driverList[count]).driver;
                             string dispName = "";
@@ -115,7 +111,7 @@ namespace AutoMode
             try
             {
                 currentPage = AutoModeCurrentPage.SINGLE_SEL_ADD_OR_FORMAT;
-                progressStep = AutoModeProStep.Step0;
+                progressStep = AutoModeProStep.STEP1;
                 this.UpdateAutoModeProgressStep();
                 btnNext.Visibility = Visibility.Visible;
                 // The append estimate must run before the text below, because it supplies
@@ -124,12 +120,12 @@ namespace AutoMode
                 singleDriveSelectAddOrFormatPage = new SingleDriveSelectAddOrFormatPage();
                 // Analog and i.LINK sources show both remaining space and appendable duration.
                 // Other sources show the space only.
-                if (inputType == ImportType.ANALOG || inputType == ImportType.ILINK)
+                if (inputType == ImportType.Analog || inputType == ImportType.iLink)
                     singleDriveSelectAddOrFormatPage.txtAppendSize.Text = String.Format(StringLoaderManager.DISK_ADD_SIZE_ABILITY, mediaVisiableSpaceGB.ToString(), appendableDuration.ToString());
                 else
                     singleDriveSelectAddOrFormatPage.txtAppendSize.Text = String.Format(StringLoaderManager.DISK_ADD_SIZE_ABILITY_FOR_HDD, mediaVisiableSpaceGB.ToString());
 
-                if (this.selectedMediaType == ExportType.BDMV || selectedMediaType == ExportType.BDMV_JPEG)
+                if (this.selectedMediaType == ExportType.BDAV || selectedMediaType == ExportType.BDJ)
                 {
                     // For BD-R, formatting is disabled when isAppendDisk was already true on
                     // entry. The flag is forced to true further down, so the next visit to this
@@ -173,7 +169,7 @@ namespace AutoMode
             try
             {
                 currentPage = AutoModeCurrentPage.SEL_ADD_OR_FORMAT;
-                progressStep = AutoModeProStep.Step0;
+                progressStep = AutoModeProStep.STEP1;
                 this.UpdateAutoModeProgressStep();
                 btnNext.Visibility = Visibility.Visible;
                 multDriveSelectAddOrFormatPage = new MultDriveSelectAddOrFormatPage();
@@ -181,7 +177,7 @@ namespace AutoMode
                 // In this multi-drive version, the append estimate runs after AttachNotify but
                 // still before the size text that depends on it.
                 this.EstimateDiskSpaceForAppend();
-                if (inputType == ImportType.ANALOG || inputType == ImportType.ILINK)
+                if (inputType == ImportType.Analog || inputType == ImportType.iLink)
                     multDriveSelectAddOrFormatPage.txtAppendSize.Text = String.Format(StringLoaderManager.DISK_ADD_SIZE_ABILITY, mediaVisiableSpaceGB.ToString(), appendableDuration.ToString());
                 else
                     multDriveSelectAddOrFormatPage.txtAppendSize.Text = String.Format(StringLoaderManager.DISK_ADD_SIZE_ABILITY_FOR_HDD, mediaVisiableSpaceGB.ToString());
@@ -190,7 +186,7 @@ namespace AutoMode
                 {
                     for (int count = 0; count < driverList.Count; count++)
                     {
-                        if (selectedMediaType == ExportType.BDMV_JPEG)
+                        if (selectedMediaType == ExportType.BDJ)
                         {
                             sbyte drive = ((DriverInfoWrapper)driverList[count]).driver;
                             string dispName = "";
@@ -204,7 +200,7 @@ namespace AutoMode
 
                 // Same enable rule as the single-drive page: on BD-R, a true isAppendDisk on entry
                 // disables formatting.
-                if (this.selectedMediaType == ExportType.BDMV || selectedMediaType == ExportType.BDMV_JPEG)
+                if (this.selectedMediaType == ExportType.BDAV || selectedMediaType == ExportType.BDJ)
                 {
                     if (mediaType == MediaType.MT_BDR)
                     {
@@ -246,7 +242,7 @@ namespace AutoMode
                 // The single-drive format-identify page registers as TOP_SCR. TOP_SCR is one of
                 // the pages excluded from the multi-drive re-render check above.
                 currentPage = AutoModeCurrentPage.TOP_SCR;
-                progressStep = AutoModeProStep.Step0;
+                progressStep = AutoModeProStep.STEP1;
                 this.UpdateAutoModeProgressStep();
                 btnNext.Visibility = Visibility.Visible;
                 singleDriveDiskFormatIdentifyPage = new SingleDriveDiskFormatIdentifyPage();
@@ -270,7 +266,7 @@ namespace AutoMode
                 // The multi-drive format-identify page registers as TIMECODE_ERR. That is the
                 // value the re-render switch maps back to this method.
                 currentPage = AutoModeCurrentPage.TIMECODE_ERR;
-                progressStep = AutoModeProStep.Step0;
+                progressStep = AutoModeProStep.STEP1;
                 this.UpdateAutoModeProgressStep();
                 btnNext.Visibility = Visibility.Visible;
                 btnNext.Focus();
@@ -281,7 +277,7 @@ namespace AutoMode
                 {
                     for (int count = 0; count < driverList.Count; count++)
                     {
-                        if (selectedMediaType == ExportType.BDMV_JPEG)
+                        if (selectedMediaType == ExportType.BDJ)
                         {
                             sbyte drive = ((DriverInfoWrapper)driverList[count]).driver;
                             string dispName = "";
@@ -309,7 +305,7 @@ namespace AutoMode
             try
             {
                 currentPage = AutoModeCurrentPage.ERROR10;
-                progressStep = AutoModeProStep.Step1;
+                progressStep = AutoModeProStep.STEP2;
                 this.UpdateAutoModeProgressStep();
                 // On this error page the abort button is relabelled Close. The page is at step 1,
                 // unlike the step-0 disc error pages.
@@ -328,7 +324,7 @@ namespace AutoMode
             try
             {
                 currentPage = AutoModeCurrentPage.SINGLE_DISK_SPACE_ERR;
-                progressStep = AutoModeProStep.Step0;
+                progressStep = AutoModeProStep.STEP1;
                 this.UpdateAutoModeProgressStep();
                 singleDiskSpaceErrorPage = new SingleDiskSpaceErrorPage();
                 //set the value of totalAvailableSize
@@ -347,7 +343,7 @@ namespace AutoMode
                 // This page registers as DV_MODE_COV_OFF. That is the value the re-render switch
                 // maps back to this method.
                 currentPage = AutoModeCurrentPage.DV_MODE_COV_OFF;
-                progressStep = AutoModeProStep.Step0;
+                progressStep = AutoModeProStep.STEP1;
                 this.UpdateAutoModeProgressStep();
                 // The page comes from a shared instance rather than a new one. Its combo box keeps
                 // old items, so it must be cleared below before refilling. AttachNotify runs again
@@ -361,7 +357,7 @@ namespace AutoMode
                 {
                     for (int count = 0; count < driverList.Count; count++)
                     {
-                        if (selectedMediaType == ExportType.BDMV_JPEG)
+                        if (selectedMediaType == ExportType.BDJ)
                         {
                             sbyte drive = ((DriverInfoWrapper)driverList[count]).driver;
                             string dispName = "";
@@ -387,7 +383,7 @@ namespace AutoMode
             try
             {
                 currentPage = AutoModeCurrentPage.READY_TO_CAPTURE;
-                progressStep = AutoModeProStep.Step1;
+                progressStep = AutoModeProStep.STEP2;
                 this.UpdateAutoModeProgressStep();
                 analogImportStartPage = new AnalogImportStartPage(this);
                 analogImportStartPage.btnAnalogCaptureStart.Focus();
@@ -403,7 +399,7 @@ namespace AutoMode
             try
             {
                 currentPage = AutoModeCurrentPage.SINGLE_DISK_ERR;
-                progressStep = AutoModeProStep.Step0;
+                progressStep = AutoModeProStep.STEP1;
                 this.UpdateAutoModeProgressStep();
                 singleDriveDiskErrorPage = new SingleDriveDiskErrorPage();
                 this.FrameConvert.Navigate(singleDriveDiskErrorPage);
@@ -420,7 +416,7 @@ namespace AutoMode
                // This page registers as DISK_ERR. That is the value the re-render switch maps back
                // to this method.
                currentPage = AutoModeCurrentPage.DISK_ERR;
-               progressStep = AutoModeProStep.Step0;
+               progressStep = AutoModeProStep.STEP1;
                this.UpdateAutoModeProgressStep();
                multDriveDiskErrorPage = new MultDriveDiskErrorPage();
                multDriveDiskErrorPage.AttachNotify(this);
@@ -429,7 +425,7 @@ namespace AutoMode
                {
                    for (int count = 0; count < driverList.Count; count++)
                    {
-                       if (selectedMediaType == ExportType.BDMV_JPEG)
+                       if (selectedMediaType == ExportType.BDJ)
                        {
                            sbyte drive = ((DriverInfoWrapper)driverList[count]).driver;
                            string dispName = "";
@@ -456,7 +452,7 @@ namespace AutoMode
                 // an earlier run is not counted.
                 isFileCaptureCompleted = false;
                 currentPage = AutoModeCurrentPage.CAPTURING;
-                progressStep = AutoModeProStep.Step3;
+                progressStep = AutoModeProStep.STEP3;
                 this.UpdateAutoModeProgressStep();
                 //Load media importing page	
                 mediaImportingPage = new MediaImportingPage();
@@ -482,13 +478,13 @@ namespace AutoMode
                 if (isSourceDiscDeleted)
                 {
                     discImporter.ContentsCopyCancel();
-                    if (inputType == ImportType.DCF || inputType == ImportType.LVR_SINGLE)
+                    if (inputType == ImportType.HDVFile || inputType == ImportType.HDD)
                     {
                         this.Activate();
                         OnimushaUICommon.MessageBox.Show(MessageBoxManager.OMK_STOP_DEVICE_NOT_FOUND, MessageBoxManager.MES_TITLE, MessageBoxButton.OK, MessageBoxImage.Warning);
                     }
                     else
-                        if (inputType == ImportType.LVR_MULTI)
+                        if (inputType == ImportType.Disc)
                         {
                             this.Activate();
                             OnimushaUICommon.MessageBox.Show(MessageBoxManager.OMK_STOP_DISC_NOT_FOUND, MessageBoxManager.MES_TITLE, MessageBoxButton.OK, MessageBoxImage.Warning);
@@ -512,18 +508,18 @@ namespace AutoMode
                 //Detatch observer from importer
                 switch (this.inputType)
                 {
-                    case ImportType.ILINK:
+                    case ImportType.iLink:
                         {
                             iLinkImporterWrapper.DetachNotify();
                         }
                         break;
-                    case ImportType.LVR_SINGLE:
-                    case ImportType.LVR_MULTI:
+                    case ImportType.HDD:
+                    case ImportType.Disc:
                         {
                             discImporter.DetacheObserver(this);
                         }
                         break;
-                    case ImportType.DCF:
+                    case ImportType.HDVFile:
                         {
                             dcfImporter.CopyDetatchObserver(this);
                             dcfImporter.DetachPowerObserver(this);
@@ -537,7 +533,7 @@ namespace AutoMode
                 // cleared.
                 isCancellingBurn = false;
                 currentPage = AutoModeCurrentPage.CANCEL;
-                progressStep = AutoModeProStep.Step8;
+                progressStep = AutoModeProStep.STEP8;
                 this.UpdateAutoModeProgressStep();
                 autoModeCancelPage = new AutoModeCancelPage();
 
@@ -590,7 +586,7 @@ namespace AutoMode
                     // An abort on the waiting or cancelling pages is expected and is not reported.
                     // An abort elsewhere shows an unknown-error message and marks the close as an
                     // exception.
-                    if ((currentPage != AutoModeCurrentPage.PLS_WAIT) && (currentPage != AutoModeCurrentPage.CANCELLING_2))
+                    if ((currentPage != AutoModeCurrentPage.PLS_WAIT) && (currentPage != AutoModeCurrentPage.CANCEL))
                     {
                         isExceptionClose = true;
                         this.Activate();
@@ -626,8 +622,8 @@ namespace AutoMode
             {
                 //for iLink capture VTR.
                 if ((this.currentPage == AutoModeCurrentPage.CAPTURING)
-                    && (this.inputType == ImportType.ILINK)
-                    && (this.selectedMediaType == ExportType.BDMV_JPEG)
+                    && (this.inputType == ImportType.iLink)
+                    && (this.selectedMediaType == ExportType.BDJ)
                     && ((this.iLinkImporterWrapper != null) && (this.iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50))
                     && AuthoringServerManager.IsOnTheFly())
                 {
@@ -640,7 +636,7 @@ namespace AutoMode
 
                 // These two BDMV_JPEG cases are handed to BDJFailed and return early. They skip
                 // restarting the disc watcher, deleting temp files and the abort below.
-                if (this.selectedMediaType == ExportType.BDMV_JPEG 
+                if (this.selectedMediaType == ExportType.BDJ 
 	                && result == AuthoringServerResult.RusultErrorJavaMoudleNotInstalled 
 	                && authoringServerInitResult == AuthoringServerResult.ResultSucess)
                 {
@@ -648,7 +644,7 @@ namespace AutoMode
                     return;
                 }
                 // A SUCCESSED result still counts as a failure when Java is missing.
-                if (this.selectedMediaType == ExportType.BDMV_JPEG && 
+                if (this.selectedMediaType == ExportType.BDJ && 
                     result == AuthoringServerResult.ResultSucess && 
                     authoringServerInitResult == AuthoringServerResult.ResultSucess  
                     && !OnimushaOptions.IsJavaExists())
@@ -778,7 +774,7 @@ namespace AutoMode
                 // The conversion page is rebuilt from scratch, so the previous page instance and
                 // its values are discarded.
                 currentPage = AutoModeCurrentPage.PRO_BAR;
-                progressStep = AutoModeProStep.Step4;
+                progressStep = AutoModeProStep.STEP4;
                 this.UpdateAutoModeProgressStep();
                 fileConvertPage = new FileConvertPage();
                 this.FrameConvert.Navigate(fileConvertPage);
@@ -811,7 +807,7 @@ namespace AutoMode
                 // again. If it fails, the drive list is never requested.
                 if (!isHddSizeChecked && 
                     !isBurnDiscAgain &&
-                    inputType == ImportType.ANALOG )   
+                    inputType == ImportType.Analog )   
                 {	
                     isHddSizeChecked = true;
                     isOKHddSizeCheck = HddSizeCheck();
@@ -820,7 +816,7 @@ namespace AutoMode
                 }
                 // BDMV_JPEG uses the extended drive list call. Its display names are fetched
                 // separately per drive.
-                if (selectedMediaType == ExportType.BDMV_JPEG)
+                if (selectedMediaType == ExportType.BDJ)
                     authoringServerManager.GetDriverListEx();
                 else
                     authoringServerManager.GetDriverList();

@@ -12,12 +12,10 @@ using System.Diagnostics;
 using System.IO;
 
 using OnimushaUICommon;
-using OnimushaCtdAccessor;
-using OnimushaCommon;
 using ExporterWrapper;
 using ImporterWrapper;
 using CommonWrapper;
-using DiscToDiscUI;
+using static AutoMode.DiscToDiscUI;
 namespace AutoMode
 {
 	/// <summary>
@@ -166,10 +164,10 @@ namespace AutoMode
         private ArrayList photoList = new ArrayList();
         private ArrayList iLinkAllFileList = new ArrayList();
         private ArrayList iLinkEffFileList = new ArrayList();
-        private ExportType selectedMediaType = ExportType.eDVD_Video;
+        private ExportType selectedMediaType = ExportType.DVD_VIDEO;
         private MediaStatus mediaStatus = MediaStatus.BD_Unformatted_SRMPlus_Rewritable;
-        private MediaType mediaType = MediaType.BD_R;
-        private AutoModeProStep progressStep = AutoModeProStep.eAuto_DetectDisk;
+        private MediaType mediaType = MediaType.MT_BDR;
+        private AutoModeProStep progressStep = AutoModeProStep.STEP1;
         private ExporterWrapper.menuInfo menuInfoAutoMode = new menuInfo();
         private ExporterWrapper.MaterialVideoInfo videoInfo = new MaterialVideoInfo();
         private CMaterialAccessorWrapper materialAccessorWrapper = new CMaterialAccessorWrapper();
@@ -254,7 +252,7 @@ namespace AutoMode
                 {
                     iLinkImporterWrapper.SetOnTheFly(false);
                 }
-                if (inputType != ImportType.iTypeCapturing)
+                if (inputType != ImportType.iLink)
                 {
                     // For non-capture inputs, the bitrate is used to estimate the size of the
                     // output image.
@@ -315,7 +313,7 @@ namespace AutoMode
                 authoringServerManager = AuthoringServerManager.GetAuthoringServerManagerInstance;
                 // On-the-fly is reset to none first. Only the disc-copy branch below turns it on
                 // again.
-                authoringServerManager.SetOnTheFly(discOnTheFlyType.DCONTF_NONE);
+                authoringServerManager.SetOnTheFly(discOnTheFlyType.DISC_ON_THE_FLY_NONE);
                 CtdeSetOptions.GetCtdeWorkFolder(ref ctdWorkFolder);
                 // string.IsNullOrEmpty already covers the empty-string comparison.
                 if (string.IsNullOrEmpty(ctdWorkFolder) || ctdWorkFolder == "")
@@ -325,8 +323,8 @@ namespace AutoMode
 
                 // The BD-J drive info timer is only created for BS and Blu-ray outputs. Its 4000
                 // ms interval means it polls every 4 seconds once started.
-                if (selectedMediaType == ExportType.eDVD_BS || selectedMediaType == ExportType.eBD_Compatible
-                    || selectedMediaType == ExportType.eBD_Advanced)
+                if (selectedMediaType == ExportType.BDJ || selectedMediaType == ExportType.BDAV
+                    || selectedMediaType == ExportType.BDMV)
                 {
                     getBDJDriveInfoTimer = new System.Timers.Timer();
                     getBDJDriveInfoTimer.Elapsed += new ElapsedEventHandler(OnGetBDJDriveInfoTimerEvent);
@@ -335,13 +333,13 @@ namespace AutoMode
 
                 switch (inputType)
                 {
-                    case ImportType.iTypeCapturing:
-                    case ImportType.iTypeCurrentlyConnected:
+                    case ImportType.iLink:
+                    case ImportType.Analog:
                         {
                             // If the authoring server is not usable, the user is told and the
                             // window is closed as an exception close, so no stop confirmation is
                             // asked.
-                            if (authoringServerManager.CheckAuthoringServerStatus() != ExporterWrapper.AuthoringServerResult.eAuthoring_Ok)
+                            if (authoringServerManager.CheckAuthoringServerStatus() != ExporterWrapper.AuthoringServerResult.ResultSucess)
                             {
                                 Activate();
                                 OnimushaUICommon.MessageBox.Show(MessageBoxManager.EXP_MES_ERROR_AUTHORING_SERVER_INITIALIZE_FAILED,
@@ -354,29 +352,29 @@ namespace AutoMode
                             // The output type decides the disc type and writing mode: BS uses the
                             // Avance BD directory type, BD compatible uses BDAV, BD advanced uses
                             // DVD-VR, and everything else uses MPEG.
-                            if (selectedMediaType == ExportType.eDVD_BS)
+                            if (selectedMediaType == ExportType.BDJ)
                             {
-                                authoringServerInitResult = authoringServerManager.Initialize(DvdType.eCtdAvanceBd_Dir, null, 0);
+                                authoringServerInitResult = authoringServerManager.Initialize(DvdType.DvdTypeAuthoringServerBdj, null, 0);
                             }
-                            else if (selectedMediaType == ExportType.eBD_Compatible)
+                            else if (selectedMediaType == ExportType.BDAV)
                             {
-                                authoringServerInitResult = authoringServerManager.InitializeWithWritingMode(DvdType.eCtdBD, null, 0, DvdWritingMode.eBDWrMd_BDAV);
+                                authoringServerInitResult = authoringServerManager.InitializeWithWritingMode(DvdType.DvdtTypeGenericVideoDvd, null, 0, DvdWritingMode.WritingModeBdBdav);
                             }
-                            else if (selectedMediaType == ExportType.eBD_Advanced)
+                            else if (selectedMediaType == ExportType.BDMV)
                             {
-                                authoringServerInitResult = authoringServerManager.InitializeWithWritingMode(DvdType.eCtdBD, null, 0, DvdWritingMode.eBDWrMd_DVDVR);
+                                authoringServerInitResult = authoringServerManager.InitializeWithWritingMode(DvdType.DvdtTypeGenericVideoDvd, null, 0, DvdWritingMode.WritingModeDvdDashVr);
                             }
                             else
                             {
-                                authoringServerInitResult = authoringServerManager.InitializeWithWritingMode(DvdType.eCtdBD, null, 0, DvdWritingMode.eBDWrMd_MPEG);
+                                authoringServerInitResult = authoringServerManager.InitializeWithWritingMode(DvdType.DvdtTypeGenericVideoDvd, null, 0, DvdWritingMode.WritingModeDvdVideo);
                             }
 
-                            if (authoringServerInitResult != ExporterWrapper.AuthoringServerResult.eAuthoring_Ok)
+                            if (authoringServerInitResult != ExporterWrapper.AuthoringServerResult.ResultSucess)
                             {
                                 Activate();
                                 // A missing Java/BD-J runtime gets its own message. Every other
                                 // failure shows the generic initialization error.
-                                if (authoringServerInitResult == AuthoringServerResult.eAuthoring_NotFoundTheJavaAndBDJ)
+                                if (authoringServerInitResult == AuthoringServerResult.RusultErrorJavaMoudleNotInstalled)
                                 {
                                     OnimushaUICommon.MessageBox.Show(MessageBoxManager.OMK_MES_NOTFOUND_JAVA_SOFTWARE_BDJ, MessageBoxManager.MES_OMK_TITLE,
                                         MessageBoxButton.OK, MessageBoxImage.Error);
@@ -395,19 +393,19 @@ namespace AutoMode
                             authoringServerManager.AttachNotify(this);
                             break;
                         }
-                    case ImportType.iTypeVer4:
-                    case ImportType.iTypeRemux:
-                    case ImportType.iTypeCopy:
+                    case ImportType.HDVFile:
+                    case ImportType.Disc:
+                    case ImportType.HDD:
                         {
                             if (outputType == discExportType.PS_WAIT_ON_THE_FLY)
                             {
-                                if (inputType == ImportType.iTypeCopy || inputType == ImportType.iTypeVer4)
+                                if (inputType == ImportType.HDD || inputType == ImportType.HDVFile)
                                 {
                                     // On the fly for disc copy is only used when both the source
                                     // disc and the server allow it.
                                     if (discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
                                     {
-                                        authoringServerManager.SetOnTheFly(discOnTheFlyType.DCONTRF_PS_ON_THE_FLY);
+                                        authoringServerManager.SetOnTheFly(discOnTheFlyType.OnTheFly);
                                     }
                                 }
                             }
@@ -428,7 +426,7 @@ namespace AutoMode
                             isCanGetDriverList = true;
                             authoringServerManager.AttachNotify(this);
 
-                            if (selectedMediaType == ExportType.eDVD_BS)
+                            if (selectedMediaType == ExportType.BDJ)
                             {
                                 // BS output needs the extended drive list.
                                 authoringServerManager.GetDriverListEx();
@@ -475,13 +473,13 @@ namespace AutoMode
                     // The same result mapping runs again after DoProgressUIClose below. Disc-copy
                     // inputs set DialogResult, true only at write completed. Other inputs shut the
                     // whole application down.
-                    if ((inputType == ImportType.iTypeCopy || inputType == ImportType.iTypeRemux || inputType == ImportType.iTypeVer4)
-                       && currentPage == AutoModeCurrentPage.amStep_WriteCompleted)
+                    if ((inputType == ImportType.HDD || inputType == ImportType.Disc || inputType == ImportType.HDVFile)
+                       && currentPage == AutoModeCurrentPage.AutoModeFinish)
                     {
                         DialogResult = true;
                     }
-                    else if ((inputType == ImportType.iTypeCopy || inputType == ImportType.iTypeRemux || inputType == ImportType.iTypeVer4)
-                        && currentPage != AutoModeCurrentPage.amStep_WriteCompleted)
+                    else if ((inputType == ImportType.HDD || inputType == ImportType.Disc || inputType == ImportType.HDVFile)
+                        && currentPage != AutoModeCurrentPage.AutoModeFinish)
                     {
                         // An exception close shuts the application down. A user close instead
                         // resets the importer and server power flags so they can be used again.
@@ -514,7 +512,7 @@ namespace AutoMode
                 // A close that did not come from the abort button, or any close on the valid-check
                 // page, goes through the confirmation. If that leaves isCanClose false, the close
                 // is cancelled.
-                if (isBtnAbortEvent == false || currentPage == AutoModeCurrentPage.amStep_ValidCheck)
+                if (isBtnAbortEvent == false || currentPage == AutoModeCurrentPage.CANCEL)
                 {
                     DoProgressUIClose();
                     if (!isCanClose)
@@ -525,13 +523,13 @@ namespace AutoMode
 
                 if (isCanClose)
                 {
-                    if ((inputType == ImportType.iTypeCopy || inputType == ImportType.iTypeRemux || inputType == ImportType.iTypeVer4)
-                        && currentPage == AutoModeCurrentPage.amStep_WriteCompleted)
+                    if ((inputType == ImportType.HDD || inputType == ImportType.Disc || inputType == ImportType.HDVFile)
+                        && currentPage == AutoModeCurrentPage.AutoModeFinish)
                     {
                         DialogResult = true;
                     }
-                    else if ((inputType == ImportType.iTypeCopy || inputType == ImportType.iTypeRemux || inputType == ImportType.iTypeVer4)
-                        && currentPage != AutoModeCurrentPage.amStep_WriteCompleted)
+                    else if ((inputType == ImportType.HDD || inputType == ImportType.Disc || inputType == ImportType.HDVFile)
+                        && currentPage != AutoModeCurrentPage.AutoModeFinish)
                     {
                         if (isExceptionClose)
                         {
@@ -577,7 +575,7 @@ namespace AutoMode
                     MessageBoxResult ret = MessageBoxResult.No;
                     switch (currentPage)
                     {
-                        case AutoModeCurrentPage.amStep_FinishOpCheckMedia:
+                        case AutoModeCurrentPage.TapeScanWindow:
                             Activate();
                             // The prompt depends on the disc: rewritable discs get one warning,
                             // write-once or append discs get another, and any other disc stops
@@ -603,14 +601,14 @@ namespace AutoMode
                                 return;
                             }
                             break;
-                        case AutoModeCurrentPage.amStep_CaptureFile:
+                        case AutoModeCurrentPage.CAPTURING:
                             // The copy is paused while the prompt is up and resumed if the user
                             // says No, so it cannot run on unnoticed during the question.
-                            if (inputType == ImportType.iTypeCopy || inputType == ImportType.iTypeRemux)
+                            if (inputType == ImportType.HDD || inputType == ImportType.Disc)
                             {
                                 discImporter.ContentsCopyPause();
                             }
-                            else if (inputType == ImportType.iTypeVer4)
+                            else if (inputType == ImportType.HDVFile)
                             {
                                 dcfImporter.PauseCopyContents(true);
                             }
@@ -631,32 +629,20 @@ namespace AutoMode
                             }
                             if (ret == MessageBoxResult.No)
                             {
-                                if (inputType == ImportType.iTypeCopy || inputType == ImportType.iTypeRemux)
+                                if (inputType == ImportType.HDD || inputType == ImportType.Disc)
                                 {
                                     discImporter.ContentsCopyContinue();
                                 }
-                                if (inputType == ImportType.iTypeVer4)
+                                if (inputType == ImportType.HDVFile)
                                 {
                                     dcfImporter.PauseCopyContents(false);
                                 }
                                 return;
                             }
                             break;
-                        case AutoModeCurrentPage.amStep_BeginReadMedia:
-                        case AutoModeCurrentPage.amStep_DisplayAutoModeParamSetting:
-                        case AutoModeCurrentPage.amStep_FinishCreateThumnail:
-                        case AutoModeCurrentPage.amStep_FinishReflectChapter:
-                        case AutoModeCurrentPage.amStep_BeginReflectChapter:
-                        case AutoModeCurrentPage.amStep_BeginCreateThumnail:
-                        case AutoModeCurrentPage.amStep_BeginAddContent:
-                        case AutoModeCurrentPage.amStep_DisplayEstimateScreen:
-                        case AutoModeCurrentPage.amStep_GeneratingMoiveFile:
-                        case AutoModeCurrentPage.amStep_VirtualImageCheck:
-                        case AutoModeCurrentPage.amStep_BeginCopyBanklrCpmplete:
-                        case AutoModeCurrentPage.amStep_MoiveCompleted:
-                        case AutoModeCurrentPage.amStep_CovOffCompleted:
-                        case AutoModeCurrentPage.amStep_DVModeCheckFailed:
-                        case AutoModeCurrentPage.amStep_DVModeCheckCompleted:
+                        case AutoModeCurrentPage.FileConvert:
+                        case AutoModeCurrentPage.PRO_BAR:
+                        case AutoModeCurrentPage.PLS_WAIT:
                             Activate();
                             if (isRewritableDisk)
                             {
@@ -679,7 +665,7 @@ namespace AutoMode
                             break;
                         // While writing, the user is always asked, with the burning-specific
                         // wording.
-                        case AutoModeCurrentPage.amStep_WriteProcess:
+                        case AutoModeCurrentPage.DiskBurning:
                             Activate();
                             if (isRewritableDisk)
                             {
@@ -702,31 +688,31 @@ namespace AutoMode
                     // has confirmed.
                     switch (currentPage)
                     {
-                        case AutoModeCurrentPage.amStep_FinishOpCheckMedia:
+                        case AutoModeCurrentPage.TapeScanWindow:
                             // Tape scanning stops before notifications are detached.
                             iLinkImporterWrapper.StopScanningTape();
                             iLinkImporterWrapper.DetachNotify();
                             AutoModeCancelStatus();
                             break;
-                        case AutoModeCurrentPage.amStep_CaptureFile:
+                        case AutoModeCurrentPage.CAPTURING:
                             switch (inputType)
                             {
-                                case ImportType.iTypeCurrentlyConnected:
+                                case ImportType.Analog:
                                     analogImporter.StopCapturing();
                                     break;
-                                case ImportType.iTypeCapturing:
+                                case ImportType.iLink:
                                     iLinkImporterWrapper.DetachNotify();
                                     iLinkImporterWrapper.StopCapturing();
                                     break;
-                                case ImportType.iTypeCopy:
-                                case ImportType.iTypeRemux:
+                                case ImportType.HDD:
+                                case ImportType.Disc:
                                     // Imported files are deleted before the copy is cancelled and
                                     // the observer detached.
                                     discImporter.DeleteImportedFile(true);
                                     discImporter.ContentsCopyCancel();
                                     discImporter.DetacheObserver(this);
                                     break;
-                                case ImportType.iTypeVer4:
+                                case ImportType.HDVFile:
                                     dcfImporter.StopCopyContents();
                                     dcfImporter.RemoveContentsFromDrive(true);
                                     // For this input, the contents are stopped and removed, then
@@ -741,7 +727,7 @@ namespace AutoMode
                             // In on-the-fly BS capture from a tape drive, a burn may already be
                             // running. The stream is stopped, and the authoring is cancelled if
                             // the server still exists.
-                            if (inputType == ImportType.iTypeCapturing && selectedMediaType == ExportType.eDVD_BS
+                            if (inputType == ImportType.iLink && selectedMediaType == ExportType.BDJ
                                 && iLinkImporterWrapper != null
                                 && iLinkImporterWrapper.GetVideoDeviceCapabilities() == (uint)ImporterWrapper.SonyCapabilities.OT_AVCHD
                                 && AuthoringServerManager.IsOnTheFly())
@@ -763,23 +749,11 @@ namespace AutoMode
                                 }
                             }
                             break;
-                        case AutoModeCurrentPage.amStep_BeginReadMedia:
-                        case AutoModeCurrentPage.amStep_DisplayAutoModeParamSetting:
-                        case AutoModeCurrentPage.amStep_FinishCreateThumnail:
-                        case AutoModeCurrentPage.amStep_FinishReflectChapter:
-                        case AutoModeCurrentPage.amStep_BeginReflectChapter:
-                        case AutoModeCurrentPage.amStep_BeginCreateThumnail:
-                        case AutoModeCurrentPage.amStep_BeginAddContent:
-                        case AutoModeCurrentPage.amStep_DisplayEstimateScreen:
-                        case AutoModeCurrentPage.amStep_GeneratingMoiveFile:
-                        case AutoModeCurrentPage.amStep_VirtualImageCheck:
-                        case AutoModeCurrentPage.amStep_BeginCopyBanklrCpmplete:
-                        case AutoModeCurrentPage.amStep_MoiveCompleted:
-                        case AutoModeCurrentPage.amStep_CovOffCompleted:
-                        case AutoModeCurrentPage.amStep_DVModeCheckFailed:
-                        case AutoModeCurrentPage.amStep_DVModeCheckCompleted:
+                        case AutoModeCurrentPage.FileConvert:
+                        case AutoModeCurrentPage.PRO_BAR:
+                        case AutoModeCurrentPage.PLS_WAIT:
                             // Only the read-media stage has a running conversion to cancel.
-                            if (currentPage == AutoModeCurrentPage.amStep_BeginReadMedia)
+                            if (currentPage == AutoModeCurrentPage.FileConvert)
                             {
                                 authoringServerManager.CancelConvert();
                             }
@@ -787,7 +761,7 @@ namespace AutoMode
                             authoringServerManager.DetachNotify(this);
                             AutoModeCancelStatus();
                             break;
-                        case AutoModeCurrentPage.amStep_WriteProcess:
+                        case AutoModeCurrentPage.DiskBurning:
                             // If there is no authoring server, there is nothing to cancel, so the
                             // cancel state is reset at once.
                             if (AuthoringServerExist() == false)
@@ -801,7 +775,7 @@ namespace AutoMode
                             isCancellingBurn = true;
                             // A BS burn with zero progress is broken off and the server is rebuilt
                             // at once, instead of waiting for the cancel to finish.
-                            if (selectedMediaType == ExportType.eDVD_BS && diskBurningPage.proDiskDone.Value == 0)
+                            if (selectedMediaType == ExportType.BDJ && diskBurningPage.proDiskDone.Value == 0)
                             {
                                 isCancellingBurn = true;
                                 authoringServerManager.DetachNotify(this);
@@ -811,19 +785,20 @@ namespace AutoMode
                                 authoringServerManager.Destroy();//Release all 本地常设burning对象 ; Delete all 本地常设burning状态变量.
                                 // The server is reinitialized as the BS disc type right after
                                 // Destroy, so it is usable again.
-                                authoringServerInitResult = authoringServerManager.Initialize(DvdType.eCtdAvanceBd_Dir, null, 0);
+                                authoringServerInitResult = authoringServerManager.Initialize(DvdType.DvdTypeAuthoringServerBdj, null, 0);
                                 AutoModeCancelStatus();
                             }
                             break;
-                        case AutoModeCurrentPage.amStep_FinishCheckDriveEject:
-                        case AutoModeCurrentPage.amStep_AbortInsertNewMedia:
-                        case AutoModeCurrentPage.amStep_ValidCheck:
+                        case AutoModeCurrentPage.DiskIdentifyWindow:
+                        case AutoModeCurrentPage.SingleDriveWaitDisk:
+                        case AutoModeCurrentPage.CANCEL:
+                        default:
                             authoringServerManager.DetachNotify(this);
                             // These pages have no work running, so closing is allowed straight
                             // away.
                             isCanClose = true;
                             break;
-                        case AutoModeCurrentPage.amStep_WriteCompleted:
+                        case AutoModeCurrentPage.AutoModeFinish:
                             // Burn again keeps the window open. The progress and completion flags
                             // are reset, disc detection restarts, and the watcher starts again for
                             // a new disc.
@@ -870,7 +845,7 @@ namespace AutoMode
                 ReleaseResource();
                 // Disc-copy inputs close through DialogResult. Other inputs call Close, which
                 // enters OnClosing again.
-                if (inputType == ImportType.iTypeCopy || inputType == ImportType.iTypeRemux || inputType == ImportType.iTypeVer4)
+                if (inputType == ImportType.HDD || inputType == ImportType.Disc || inputType == ImportType.HDVFile)
                 {
                     DialogResult = true;
                 }

@@ -12,7 +12,7 @@ using System.Windows.Threading;
 using System.Timers;
 using System.Threading;
 using System.Runtime.CompilerServices;
-using DiscToDiscUI;
+using static AutoMode.DiscToDiscUI;
 
 namespace AutoMode
 {
@@ -54,7 +54,7 @@ namespace AutoMode
                     }
 
                     // This media type is quick-erased before writing.
-                    if (selectedMediaType == OnimushaUICommon.ExportType.BD_CREATE_FROM_HD)
+                    if (selectedMediaType == OnimushaUICommon.ExportType.BDMV)
                     {
                         //format
                         authoringServerManager.EraseMediaQuickly();
@@ -372,7 +372,7 @@ namespace AutoMode
                         selectedDriverIndex = 0;
                         selectedDriver = (char)((DriverInfoWrapper)driverInfoList[selectedDriverIndex]).driver;
 
-                        if (inputType == OnimushaUICommon.ImportType.iLink || inputType == OnimushaUICommon.ImportType.Files)
+                        if (inputType == OnimushaUICommon.ImportType.iLink || inputType == OnimushaUICommon.ImportType.HDVFile)
                         {
                             string tempDriveName = discImportInfo.sourceDriveName;
                             tempDriveName = tempDriveName.Substring(0, 1);
@@ -388,7 +388,7 @@ namespace AutoMode
 
                         }
 
-                        if (selectedMediaType == OnimushaUICommon.ExportType.BDMV || selectedMediaType == OnimushaUICommon.ExportType.BD_CREATE_FROM_HD || selectedMediaType == OnimushaUICommon.ExportType.BD_RE_CREATE_FROM_HD)
+                        if (selectedMediaType == OnimushaUICommon.ExportType.BDAV || selectedMediaType == OnimushaUICommon.ExportType.BDMV || selectedMediaType == OnimushaUICommon.ExportType.BDJ)
                         {
                             // For BD output, the BDJ drive-info polling is paused while the drive
                             // is selected and queried, then restarted afterwards.
@@ -402,13 +402,13 @@ namespace AutoMode
                         getMediaStatusResult = authoringServerManager.GetMediaStatus(ref mediaStatus, ref capability);
 
                         getMediaTypeResult = authoringServerManager.GetMediaType(ref mediaType);
-                        if (selectedMediaType == OnimushaUICommon.ExportType.BDMV || selectedMediaType == OnimushaUICommon.ExportType.BD_CREATE_FROM_HD || selectedMediaType == OnimushaUICommon.ExportType.BD_RE_CREATE_FROM_HD)
+                        if (selectedMediaType == OnimushaUICommon.ExportType.BDAV || selectedMediaType == OnimushaUICommon.ExportType.BDMV || selectedMediaType == OnimushaUICommon.ExportType.BDJ)
                         {
                             getBDJDriveInfoTimer.Start();
                         }
                         // With no disc inserted, the window waits for one. Otherwise the inserted
                         // disc is checked.
-                        if (mediaType == MediaType.mtNone)
+                        if (mediaType == MediaType.MT_NONE)
                         {
                             SingleDriveWaitDiskStatus();
                         }
@@ -443,9 +443,9 @@ namespace AutoMode
                 // two.
                 if (method == ExporterWrapper.stopProgram.spLater)
                 {
-                    if (currentPage == AutoModeCurrentPage.FILE_CONVERT_PAGE || currentPage == AutoModeCurrentPage.DISK_BURNING_PAGE)
+                    if (currentPage == AutoModeCurrentPage.FileConvert || currentPage == AutoModeCurrentPage.DiskBurning)
                     {
-                        if (currentPage == AutoModeCurrentPage.FILE_CONVERT_PAGE)
+                        if (currentPage == AutoModeCurrentPage.FileConvert)
                         {
                             // Moving to the not-recordable page first stops
                             // CallShowFileConvertCompleted from starting a burn afterwards.
@@ -455,7 +455,7 @@ namespace AutoMode
                             isExceptionClose = false;
                             authoringServerManager.CancelConvert();
                         }
-                        else if (currentPage == AutoModeCurrentPage.DISK_BURNING_PAGE)
+                        else if (currentPage == AutoModeCurrentPage.DiskBurning)
                         {
                             currentPage = AutoModeCurrentPage.SELECTED_DISK_NOT_RECORDABLE_PAGE_STATUS;
                             isExceptionClose = false;
@@ -470,13 +470,13 @@ namespace AutoMode
                 }
                 else if (method == ExporterWrapper.stopProgram.spNow)
                 {
-                    if (currentPage == AutoModeCurrentPage.FILE_CONVERT_PAGE)
+                    if (currentPage == AutoModeCurrentPage.FileConvert)
                     {
                         currentPage = AutoModeCurrentPage.SELECTED_DISK_NOT_RECORDABLE_PAGE_STATUS;
                         isExceptionClose = false;
                         authoringServerManager.CancelConvert();
                     }
-                    else if (currentPage == AutoModeCurrentPage.DISK_BURNING_PAGE)
+                    else if (currentPage == AutoModeCurrentPage.DiskBurning)
                     {
                         currentPage = AutoModeCurrentPage.SELECTED_DISK_NOT_RECORDABLE_PAGE_STATUS;
                         isExceptionClose = false;

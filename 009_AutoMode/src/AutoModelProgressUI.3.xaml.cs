@@ -27,8 +27,8 @@ namespace AutoMode
                 // For camera-HDD and disc imports the source drive cannot also be the target. Only
                 // the first character of sourceDriveName (the drive letter) is compared with the
                 // selected drive letter.
-                if (inputType == ImportType.CAMERA_HDD ||
-                    inputType == ImportType.DISC)
+                if (inputType == ImportType.HDVFile ||
+                    inputType == ImportType.Disc)
                 {
                     string driver = discImportInfo.sourceDriveName;
                     driver = driver.Substring(0, 1);
@@ -37,7 +37,7 @@ namespace AutoMode
                     {
                         // On the disc-import page the error status is not shown again, so that
                         // page is not replaced while it is up.
-                        if (currentPage != AutoModeCurrentPage.DISC_IMPORT)
+                        if (currentPage != AutoModeCurrentPage.CAPTURING)
                         {
                             MultDriveDiskErrorStatus();
                         }
@@ -49,7 +49,7 @@ namespace AutoMode
                 // The BD drive-info timer is stopped while the drive is selected and queried, so
                 // its polling does not run at the same time as these calls. It is restarted below
                 // once the queries are done.
-                if (selectedMediaType == ExportType.DVDAVCHD ||
+                if (selectedMediaType == ExportType.BDJ ||
                     selectedMediaType == ExportType.BDMV ||
                     selectedMediaType == ExportType.BDAV)
                 {
@@ -66,7 +66,7 @@ namespace AutoMode
                 getMediaStatusResult = authoringServerManager.GetMediaStatus(ref mediaStatus, ref capability);
                 getMediaTypeResult = authoringServerManager.GetMediaType(ref mediaType);
 
-                if (selectedMediaType == ExportType.DVDAVCHD ||
+                if (selectedMediaType == ExportType.BDJ ||
                     selectedMediaType == ExportType.BDMV ||
                     selectedMediaType == ExportType.BDAV)
                 {
@@ -97,8 +97,8 @@ namespace AutoMode
                     default:
                         // The wait status is not shown while the no-space-for-append or
                         // write-protect page is up, so those messages stay visible.
-                        if (currentPage != AutoModeCurrentPage.NO_SPACE_FOR_APPEND &&
-                            currentPage != AutoModeCurrentPage.IS_WRITE_PROTECT)
+                        if (currentPage != AutoModeCurrentPage.DV_MODE_COV_OFF &&
+                            currentPage != AutoModeCurrentPage.DISK_ERR)
                         {
                             MultDriveWaitDiskStatus();
                         }

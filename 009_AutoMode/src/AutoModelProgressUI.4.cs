@@ -38,7 +38,7 @@ namespace AutoMode
                 {
                     // compare the camera file with size 2048 bytes.
                     // the file is son file mov file,it will be deleted after capturing completed
-                    if (selectedMediaType == ExportType.MP4 &&
+                    if (selectedMediaType == ExportType.DVD_VR &&
                         GetFileSize(iLinkAllFileList[iLinkFileCount - 1].ToString()) < 2048)
                     {
                         // This flag records that an MP4 capture produced a file under 2048 bytes.
@@ -55,9 +55,9 @@ namespace AutoMode
                     materialAddFileError addFileError = materialAccessorWrapper.GetVideoInfo(ref videoInfo);
 
                     // use ifVideoExceptionHappen to set the value 
-                    if (addFileError != materialAddFileError.MATERIAL_SUCCEED)
+                    if (addFileError != materialAddFileError.MA_ERROR_NONE)
                     {
-                        if (addFileError == materialAddFileError.MATERIAL_ERROR_NODURATION)
+                        if (addFileError == materialAddFileError.MA_ERROR_SHORT_DURATION)
                         {
                             this.iLinkShortFileDuration += 500;
                             // Each file with no duration adds a flat 500 to the short-file total,
@@ -161,7 +161,7 @@ namespace AutoMode
             {
                 // No completion work is done once the device is gone, the user has cancelled,
                 // another process holds the capture, or an analog error has already been reported.
-                if (currentPage == AutoModeCurrentPage.AUTO_DEVICE_NOT_CONNECTED_LESS_PART3 || this.currentPage == AutoModeCurrentPage.AUTO_PROCESS_CANCELLED_BY_USER || currentPage == AutoModeCurrentPage.AUTO_OTHER_PRO_EXISTING ||
+                if (currentPage == AutoModeCurrentPage.AUTO_USER_POWER_OFF || this.currentPage == AutoModeCurrentPage.CANCEL || currentPage == AutoModeCurrentPage.DeviceCheckWarningWindown ||
                     this.isAnalogNotifyErrorInfo)
                 {
                     return;
@@ -193,7 +193,7 @@ namespace AutoMode
             {
                 // Ticks that arrive after a cancel, disconnect or analog error are dropped, so the
                 // bars freeze instead of moving on.
-                if (currentPage == AutoModeCurrentPage.AUTO_DEVICE_NOT_CONNECTED_LESS_PART3 || this.currentPage == AutoModeCurrentPage.AUTO_PROCESS_CANCELLED_BY_USER || currentPage == AutoModeCurrentPage.AUTO_OTHER_PRO_EXISTING ||
+                if (currentPage == AutoModeCurrentPage.AUTO_USER_POWER_OFF || this.currentPage == AutoModeCurrentPage.CANCEL || currentPage == AutoModeCurrentPage.DeviceCheckWarningWindown ||
                     this.isAnalogNotifyErrorInfo)
                 {
                     return;
@@ -597,7 +597,7 @@ namespace AutoMode
         {
             try
             {
-                if (currentPage == AutoModeCurrentPage.AUTO_DEVICE_NOT_CONNECTED_LESS_PART3 || this.currentPage == AutoModeCurrentPage.AUTO_PROCESS_CANCELLED_BY_USER)
+                if (currentPage == AutoModeCurrentPage.AUTO_USER_POWER_OFF || this.currentPage == AutoModeCurrentPage.CANCEL)
                 {
                     return;
                 }
@@ -686,7 +686,7 @@ namespace AutoMode
         private void CallNotifyDiskDoCopyError()
         {
             // copy error occur,now on disc to disc import page
-            if (inputType == ImportType.IMPORT_DISC)
+            if (inputType == ImportType.Disc)
             {
                 try
                 {
@@ -776,18 +776,18 @@ namespace AutoMode
                     DiscToDiscUI.ReLoadUI = true;
                     // The copy is cancelled and aborted only during the copy page. At other
                     // points, removing the disc only marks the UI for reload.
-                    if (currentPage == AutoModeCurrentPage.AUTO_COPY_PROCESS_PART2)
+                    if (currentPage == AutoModeCurrentPage.CAPTURING)
                     {
                         discImporter.ContentsCopyCancel();
                         // The message depends on the import source. Other input types abort
                         // without a message.
-                        if (inputType == ImportType.IMPORT_DEVICE || ImportType.IMPORT_DIS == inputType)
+                        if (inputType == ImportType.HDD || ImportType.HDVFile == inputType)
                         {
                             Activate();
                             MessageBox.Show(MessageBoxManager.OMK_STOP_DEVICE_NOT_FOUND, MessageBoxManager.MES_TITLE,
                                 MessageBoxButton.OK, MessageBoxImage.Exclamation);
                         }
-                        else if (inputType == ImportType.IMPORT_DISC)
+                        else if (inputType == ImportType.Disc)
                         {
                             Activate();
                             MessageBox.Show(MessageBoxManager.OMK_STOP_DISC_NOT_FOUND, MessageBoxManager.MES_TITLE,
@@ -923,8 +923,8 @@ namespace AutoMode
             if (this.Dispatcher.CheckAccess())
             {
                 outHandle.Set();
-                if (currentPage == AutoModeCurrentPage.AUTO_DEVICE_NOT_CONNECTED_LESS_PART3 || 
-                this.currentPage == AutoModeCurrentPage.AUTO_PROCESS_CANCELLED_BY_USER)
+                if (currentPage == AutoModeCurrentPage.AUTO_USER_POWER_OFF || 
+                this.currentPage == AutoModeCurrentPage.CANCEL)
                 {
                     return;
                 }

@@ -63,8 +63,8 @@ namespace AutoMode
         /// </summary>
         private void SetDiskInitStatus(object sender, DiskInitEventArgs e)
         {
-            bool isFormatOnlyPage = currentPage == AutoModeCurrentPage.SINGLE_DRIVE_SELECT_FORMAT_PAGE
-                                 || currentPage == AutoModeCurrentPage.MULT_DRIVE_SELECT_FORMAT_PAGE;
+            bool isFormatOnlyPage = currentPage == AutoModeCurrentPage.TOP_SCR
+                                 || currentPage == AutoModeCurrentPage.TIMECODE_ERR;
 
             if (e.isDiskInit)
             {
@@ -104,7 +104,7 @@ namespace AutoMode
             string sizeText;
             // Tape-style inputs (analog and iLink) show both size and duration; other inputs show
             // size only, so the HDD format string takes one argument.
-            if (inputType == OnimushaUICommon.ImportType.ANALOG || inputType == OnimushaUICommon.ImportType.ILINK)
+            if (inputType == OnimushaUICommon.ImportType.Analog || inputType == OnimushaUICommon.ImportType.iLink)
             {
                 sizeText = string.Format(tapeFormat, mediaVisiableSpaceGB.ToString(), appendableDuration.ToString());
             }
@@ -115,11 +115,11 @@ namespace AutoMode
 
             // Only the add-or-format pages have a size label; on any other page the text is built
             // and dropped.
-            if (currentPage == AutoModeCurrentPage.SINGLE_DRIVE_SELECT_ADD_OR_FORMAT_PAGE)
+            if (currentPage == AutoModeCurrentPage.SINGLE_SEL_ADD_OR_FORMAT)
             {
                 singleDriveSelectAddOrFormatPage.txtAppendSize.Text = sizeText;
             }
-            else if (currentPage == AutoModeCurrentPage.MULT_DRIVE_SELECT_ADD_OR_FORMAT_PAGE)
+            else if (currentPage == AutoModeCurrentPage.SEL_ADD_OR_FORMAT)
             {
                 multDriveSelectAddOrFormatPage.txtAppendSize.Text = sizeText;
             }
@@ -153,13 +153,13 @@ namespace AutoMode
                 {
                     switch (inputType)
                     {
-                        case OnimushaUICommon.ImportType.ILINK:
-                        case OnimushaUICommon.ImportType.ANALOG:
+                        case OnimushaUICommon.ImportType.iLink:
+                        case OnimushaUICommon.ImportType.Analog:
                             videoDirectory = new DirectoryInfo(sonyTempPath);
                             break;
-                        case OnimushaUICommon.ImportType.DISC_DVD:
-                        case OnimushaUICommon.ImportType.DISC_BD:
-                        case OnimushaUICommon.ImportType.DISC_MEMORY:
+                        case OnimushaUICommon.ImportType.Disc:
+                        case OnimushaUICommon.ImportType.HDD:
+                        case OnimushaUICommon.ImportType.HDVFile:
                             // Disc and memory imports keep video and photos in separate subfolders
                             // of the temp path, while tape captures write straight into it.
                             if (Directory.Exists(sonyTempPath + VIDEO))
@@ -213,7 +213,7 @@ namespace AutoMode
                 // This call runs before the input type is checked, so a null iLink importer throws
                 // here and the method returns false even for non-iLink input.
                 deviceCapabilities = iLinkImporterWrapper.GetVideoDeviceCapabilities();
-                if (inputType != OnimushaUICommon.ImportType.ILINK)
+                if (inputType != OnimushaUICommon.ImportType.iLink)
                 {
                     return true;
                 }
@@ -494,7 +494,7 @@ namespace AutoMode
                 // For these formats the periodic drive-info timer is paused while media
                 // information is refreshed, and it restarts afterwards.
                 bool pauseDriveInfoTimer = selectedMediaType == OnimushaUICommon.ExportType.BDJ
-                                        || selectedMediaType == OnimushaUICommon.ExportType.DVD_VR
+                                        || selectedMediaType == OnimushaUICommon.ExportType.BDMV
                                         || selectedMediaType == OnimushaUICommon.ExportType.BDAV;
                 if (pauseDriveInfoTimer)
                 {
@@ -750,12 +750,12 @@ namespace AutoMode
         private void RefreshNumberOfPrograms(DvdWritingMode writingMode)
         {
             isUpdateMediaInformationAsync = true;
-            getBDJDriveInfoTimer.Stop();
+            getBDJDriveInfoTimer?.Stop();
             IsBDJGetDriveInfo = true;
             eventHandle.Reset();
             authoringServerManager.UpdateMediaInformationAsync(writingMode);
             eventHandle.WaitOne();
-            getBDJDriveInfoTimer.Start();
+            getBDJDriveInfoTimer?.Start();
             authoringServerManager.GetNumberOfPrograms(ref videoNumExist, ref videoNumRest);
         }
 
@@ -763,9 +763,9 @@ namespace AutoMode
         {
             // Disc and memory sources count entries in the import list; tape and HDD sources count
             // the video file list.
-            if (inputType == OnimushaUICommon.ImportType.DISC_BD
-                || inputType == OnimushaUICommon.ImportType.DISC_MEMORY
-                || inputType == OnimushaUICommon.ImportType.DISC_DVD)
+            if (inputType == OnimushaUICommon.ImportType.HDD
+                || inputType == OnimushaUICommon.ImportType.HDVFile
+                || inputType == OnimushaUICommon.ImportType.Disc)
             {
                 return discImportInfo.importList.Count;
             }

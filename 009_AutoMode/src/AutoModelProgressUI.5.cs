@@ -30,7 +30,7 @@ namespace AutoMode
                     return result;
                 }
 
-                if (inputType == ImportType.DISC)
+                if (inputType == ImportType.Disc)
                 {
                     if (discImportInfo.discType == ImporterWrapper.dvdDiscType.DVDRAM ||
                         discImportInfo.discType == ImporterWrapper.dvdDiscType.DiscTypeMRW)
@@ -183,8 +183,8 @@ namespace AutoMode
                 {
                     switch (inputType)
                     {
-                        case ImportType.CAMERA_ILINK:
-                        case ImportType.CAMERA_ANALOG:
+                        case ImportType.iLink:
+                        case ImportType.Analog:
                             {
                                 // Tape captures (i.LINK and analog) write video and photos
                                 // straight into the temp root. File-based imports use VIDEO and
@@ -193,8 +193,8 @@ namespace AutoMode
                                 photoFileFolder = new DirectoryInfo(sonyTempPath);
                             }
                             break;
-                        case ImportType.CAMERA_HDD:
-                        case ImportType.DISC:
+                        case ImportType.HDVFile:
+                        case ImportType.Disc:
                         case ImportType.HDD:
                             {
                                 videoFileFolder = new DirectoryInfo(sonyTempPath + VIDEO);
@@ -217,7 +217,7 @@ namespace AutoMode
                 }
 
                 #region Get Video File
-                if (inputType == ImportType.CAMERA_ILINK)
+                if (inputType == ImportType.iLink)
                 {
                     // For i.LINK the video list comes from iLinkEffFileList and not from listing
                     // the folder.
@@ -233,8 +233,8 @@ namespace AutoMode
                     videoFileInfoList = videoFileFolder.GetFiles();
                 }
 
-                if (inputType == ImportType.CAMERA_ANALOG ||
-                    inputType == ImportType.CAMERA_ILINK)
+                if (inputType == ImportType.Analog ||
+                    inputType == ImportType.iLink)
                 {
                     // On a burn-again pass the disc-content check is skipped, since the content
                     // was already accepted.
@@ -250,7 +250,7 @@ namespace AutoMode
 
                         return result;
                     }
-                    else if (videoFileInfoList.Length > 300 && selectedMediaType == ExportType.DVDVIDEO)
+                    else if (videoFileInfoList.Length > 300 && selectedMediaType == ExportType.DVD_VIDEO)
                     {
                         Activate();
 
@@ -270,8 +270,8 @@ namespace AutoMode
                 if ((photoFileFolder != null) && photoFileFolder.Exists)
                 {
                     if (inputType == ImportType.HDD || 
-                        inputType == ImportType.DISC ||
-                        inputType == ImportType.CAMERA_HDD)
+                        inputType == ImportType.Disc ||
+                        inputType == ImportType.HDVFile)
                     {
                         FileInfo[] photoFiles = photoFileFolder.GetFiles();
 
@@ -295,7 +295,7 @@ namespace AutoMode
                             {
                                 materialAddFileError result1 = metaLib.GetImageInfo(photoInfo.fileName, ref photoInfo);
                                     
-                                if (result1 == materialAddFileError.kFileAdder_OK)
+                                if (result1 == materialAddFileError.MA_ERROR_NONE)
                                 {
                                     // When the image has no record date, the file's last write
                                     // time is used for both the date and the caption.
@@ -461,7 +461,7 @@ namespace AutoMode
                         videoInfo.cutInfo = arrOffsetTimeStamps;
                         materialAddFileError result = metaLib.GetVideoInfo(ref videoInfo);
 
-                        if (result == materialAddFileError.kFileAdder_OK)
+                        if (result == materialAddFileError.MA_ERROR_NONE)
                         {
 
                             if (string.IsNullOrEmpty(videoInfo.title) || videoInfo.title == "")
@@ -535,16 +535,16 @@ namespace AutoMode
                             ExporterWrapper.materialAddFileError temp = result;
                             switch (temp)
                             {
-                                case materialAddFileError.kFileAdder_FileAccessFailed:
+                                case materialAddFileError.MA_ERROR_FILE_ACCESS_DENIED:
                                     fileConvertErrorInfo = new FileConvertErrorInfo(videoFileInfoList[i].Name, StringLoaderManager.EXP_MES_CANT_ACCESS_A_SPECIFIED_FILE_S);
                                     break;
-                                case materialAddFileError.kFileAdder_FileNotFound:
+                                case materialAddFileError.MA_ERROR_FILE_NOT_FOUND:
                                     fileConvertErrorInfo = new FileConvertErrorInfo(videoFileInfoList[i].Name, StringLoaderManager.EXP_MES_SPECIFIED_FILE_NOT_FOUND_S);
                                     break;
-                                case materialAddFileError.kFileAdder_InternalError:
+                                case materialAddFileError.MA_ERROR_UNEXPECTED:
                                     fileConvertErrorInfo = new FileConvertErrorInfo(videoFileInfoList[i].Name, StringLoaderManager.EXP_MES_UNEXPECTED_ERROR_S);
                                     break;
-                                case materialAddFileError.kFileAdder_UnsupportedFile:
+                                case materialAddFileError.MA_ERROR_FILE_NOT_SUPPORTED:
                                     fileConvertErrorInfo = new FileConvertErrorInfo(videoFileInfoList[i].Name, StringLoaderManager.EXP_MES_UNSUPPORTED_FILE_S);
                                     break;
                             }
@@ -588,16 +588,16 @@ namespace AutoMode
                 {
                     switch (inputType)
                     {
-                        case ImportType.CAMERA_ANALOG:
+                        case ImportType.Analog:
                             typeTempPath = Path.GetTempPath() + "PELVOVAN VP Utilities\\ClicktoDisc\\Analog";
                             break;
-                        case ImportType.CAMERA_ILINK:
+                        case ImportType.iLink:
                             typeTempPath = Path.GetTempPath() + "PELVOVAN VP Utilities\\ClicktoDisc\\iLINK";
                             break;
-                        case ImportType.DISC:
+                        case ImportType.Disc:
                             typeTempPath = Path.GetTempPath() + "PELVOVAN VP Utilities\\ClicktoDisc\\Disc\\Video";
                             break;
-                        case ImportType.CAMERA_HDD:
+                        case ImportType.HDVFile:
                         case ImportType.HDD:
                             typeTempPath = Path.GetTempPath() + "PELVOVAN VP Utilities\\ClicktoDisc\\HDD\\Video";
                             break;
@@ -633,16 +633,16 @@ namespace AutoMode
 
                     // On-the-fly mode applies only to appending AVCHD on DVD, from an AVCHD i.LINK
                     // camera or an HDD source that allows it.
-                    if (selectedMediaType == ExportType.DVDAVCHD &&
+                    if (selectedMediaType == ExportType.BDJ &&
                         AuthoringServerManager.IsOnTheFly())
                     {
-                        if (inputType == ImportType.CAMERA_ILINK &&
+                        if (inputType == ImportType.iLink &&
                             iLinkImporterWrapper != null &&
                             iLinkImporterWrapper.GetVideoDeviceCapabilities() == (uint)ImporterWrapper.SonyCapabilities.OT_AVCHD)
                         {
                             isSupportOnTheFly = true;
                         }
-                        else if ((inputType == ImportType.CAMERA_HDD || inputType == ImportType.HDD) && discImportInfo.isCanOnTheFly == true)
+                        else if ((inputType == ImportType.HDVFile || inputType == ImportType.HDD) && discImportInfo.isCanOnTheFly == true)
                         {
                             isSupportOnTheFly = true;
                         }
@@ -672,7 +672,7 @@ namespace AutoMode
                     VideoSystem sysType = default(VideoSystem);
                     authoringServerManager.GetVideoSystem(ref sysType);
 
-                    if (sysType == VideoSystem.VIDEO_SYSTEM_NTSC)
+                    if (sysType == VideoSystem.NTSC)
                     {
                         disInfo.systemInformation = SYSTEM_INFORMATION_NTSC;
                     }

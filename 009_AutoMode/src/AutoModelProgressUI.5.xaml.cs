@@ -4,22 +4,10 @@ using System.Windows.Media;
 using ImporterWrapper;
 using ExporterWrapper;
 using System.IO;
-using ErrorDetailDialog;
 using OnimushaUICommon;
-using AuthoringServerManager;
-using ARBFileManager;
-using VideoStreamUpdate;
 using System.Windows.Threading;
 using System.Windows.Forms;
-using ARBUICommon;
 using Microsoft.Win32;
-using IGCommon;
-using ManagerWrapper;
-using EditorWrapper;
-using ARBUIDataContainer;
-using AudioConvertFileManager;
-using VideoInstManager;
-using IGDiscFolderLayout;
 
 namespace AutoMode
 {
@@ -74,12 +62,12 @@ namespace AutoMode
                             // three-way choice is repeated in every step case up to STEP7, and the
                             // copies must keep the same conditions, or stages would appear and
                             // vanish as the steps advance.
-                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.AuthoringServerManager.Instance().IsOnTheFly())
+                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.IsOnTheFly())
                             {
                                 // File or folder input hides both the image import and the file
                                 // conversion stages, but only when discImportInfo.isCanOnTheFly is
                                 // set.
-                                if((this.inputType == ImportType.Directory ) || (this.inputType == ImportType.File))
+                                if((this.inputType == ImportType.HDD ) || (this.inputType == ImportType.HDVFile))
                                 {
                                     if( discImportInfo.isCanOnTheFly )
                                     {
@@ -194,7 +182,7 @@ namespace AutoMode
                             this.txtFinish.Visibility = Visibility.Visible;
                             // The button reads abort text from STEP1 through STEP5; STEP7 gives it
                             // finish text and STEP8 close text.
-                            this.btnAbort.Content = StringLoaderManager.GetInstance().BUTTON_TEXT_ABORT;
+                            this.btnAbort.Content = StringLoaderManager.BUTTON_TEXT_ABORT;
                             
                             // The stop row is hidden in every step except STEP8.
                             this.imageStart7.Visibility = Visibility.Collapsed;
@@ -215,9 +203,9 @@ namespace AutoMode
                             this.imageEnd2.Visibility = Visibility.Collapsed;
                             this.txtInputReady.Foreground = Brushes.Black;
                             this.txtInputReady.Visibility = Visibility.Visible;
-                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.AuthoringServerManager.Instance().IsOnTheFly())
+                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.IsOnTheFly())
                             {
-                                if ((this.inputType == ImportType.Directory) || (this.inputType == ImportType.File))
+                                if ((this.inputType == ImportType.HDD) || (this.inputType == ImportType.HDVFile))
                                 {
                                     if (discImportInfo.isCanOnTheFly)
                                     {
@@ -312,7 +300,7 @@ namespace AutoMode
                             this.imageEnd6.Visibility = Visibility.Collapsed;
                             this.txtFinish.Foreground = Brushes.Black;
                             this.txtFinish.Visibility = Visibility.Visible;
-                            this.btnAbort.Content = StringLoaderManager.GetInstance().BUTTON_TEXT_ABORT; ;
+                            this.btnAbort.Content = StringLoaderManager.BUTTON_TEXT_ABORT; ;
 
                             this.imageStart7.Visibility = Visibility.Collapsed;
                             this.imageEnd7.Visibility = Visibility.Collapsed;
@@ -333,9 +321,9 @@ namespace AutoMode
                             this.imageEnd2.Visibility = Visibility.Visible;
                             this.txtInputReady.Foreground = Brushes.Gray;
                             this.txtInputReady.Visibility = Visibility.Visible;
-                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.AuthoringServerManager.Instance().IsOnTheFly())
+                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.IsOnTheFly())
                             {
-                                if ((this.inputType == ImportType.Directory) || (this.inputType == ImportType.File))
+                                if ((this.inputType == ImportType.HDD) || (this.inputType == ImportType.HDVFile))
                                 {
                                     if (discImportInfo.isCanOnTheFly)
                                     {
@@ -436,7 +424,7 @@ namespace AutoMode
                             this.imageEnd6.Visibility = Visibility.Collapsed;
                             this.txtFinish.Foreground = Brushes.Black;
                             this.txtFinish.Visibility = Visibility.Visible;
-                            this.btnAbort.Content = StringLoaderManager.GetInstance().BUTTON_TEXT_ABORT;
+                            this.btnAbort.Content = StringLoaderManager.BUTTON_TEXT_ABORT;
 
                             this.imageStart7.Visibility = Visibility.Collapsed;
                             this.imageEnd7.Visibility = Visibility.Collapsed;
@@ -457,9 +445,9 @@ namespace AutoMode
                             this.imageEnd2.Visibility = Visibility.Visible;
                             this.txtInputReady.Foreground = Brushes.Gray;
                             this.txtInputReady.Visibility = Visibility.Visible;
-                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.AuthoringServerManager.Instance().IsOnTheFly())
+                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.IsOnTheFly())
                             {
-                                if ((this.inputType == ImportType.Directory) || (this.inputType == ImportType.File))
+                                if ((this.inputType == ImportType.HDD) || (this.inputType == ImportType.HDVFile))
                                 {
                                     if (discImportInfo.isCanOnTheFly)
                                     {
@@ -561,7 +549,7 @@ namespace AutoMode
                             this.imageEnd6.Visibility = Visibility.Collapsed;
                             this.txtFinish.Foreground = Brushes.Black;
                             this.txtFinish.Visibility = Visibility.Visible;
-                            this.btnAbort.Content = StringLoaderManager.GetInstance().BUTTON_TEXT_ABORT;
+                            this.btnAbort.Content = StringLoaderManager.BUTTON_TEXT_ABORT;
 
                             this.imageStart7.Visibility = Visibility.Collapsed;
                             this.imageEnd7.Visibility = Visibility.Collapsed;
@@ -581,9 +569,9 @@ namespace AutoMode
                             this.imageEnd2.Visibility = Visibility.Visible;
                             this.txtInputReady.Foreground = Brushes.Gray;
                             this.txtInputReady.Visibility = Visibility.Visible;
-                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.AuthoringServerManager.Instance().IsOnTheFly())
+                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.IsOnTheFly())
                             {
-                                if ((this.inputType == ImportType.Directory) || (this.inputType == ImportType.File))
+                                if ((this.inputType == ImportType.HDD) || (this.inputType == ImportType.HDVFile))
                                 {
                                     if (discImportInfo.isCanOnTheFly)
                                     {
@@ -681,7 +669,7 @@ namespace AutoMode
                             this.imageEnd6.Visibility = Visibility.Collapsed;
                             this.txtFinish.Foreground = Brushes.Black;
                             this.txtFinish.Visibility = Visibility.Visible;
-                            this.btnAbort.Content = StringLoaderManager.GetInstance().BUTTON_TEXT_ABORT;
+                            this.btnAbort.Content = StringLoaderManager.BUTTON_TEXT_ABORT;
 
                             this.imageStart7.Visibility = Visibility.Collapsed;
                             this.imageEnd7.Visibility = Visibility.Collapsed;
@@ -701,9 +689,9 @@ namespace AutoMode
                             this.imageEnd2.Visibility = Visibility.Visible;
                             this.txtInputReady.Foreground = Brushes.Gray;
                             this.txtInputReady.Visibility = Visibility.Visible;
-                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.AuthoringServerManager.Instance().IsOnTheFly())
+                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.IsOnTheFly())
                             {
-                                if ((this.inputType == ImportType.Directory) || (this.inputType == ImportType.File))
+                                if ((this.inputType == ImportType.HDD) || (this.inputType == ImportType.HDVFile))
                                 {
                                     if (discImportInfo.isCanOnTheFly)
                                     {
@@ -800,7 +788,7 @@ namespace AutoMode
                             this.txtFinish.Visibility = Visibility.Visible;
                             // From this step on, the button carries the finish text instead of the
                             // abort text.
-                            this.btnAbort.Content = StringLoaderManager.GetInstance().BUTTON_TEXT_FINISH;
+                            this.btnAbort.Content = StringLoaderManager.BUTTON_TEXT_FINISH;
 
                             this.imageStart7.Visibility = Visibility.Collapsed;
                             this.imageEnd7.Visibility = Visibility.Collapsed;
@@ -843,7 +831,7 @@ namespace AutoMode
                             this.txtFinish.Foreground = Brushes.Black;
                             this.txtFinish.Visibility = Visibility.Collapsed;
                             // The button carries the close text in this step.
-                            this.btnAbort.Content = StringLoaderManager.GetInstance().BUTTON_TEXT_CLOSE;
+                            this.btnAbort.Content = StringLoaderManager.BUTTON_TEXT_CLOSE;
 
                             // The stop row's start marker is shown; its end marker stays
                             // collapsed.

@@ -6,8 +6,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Forms;
 using System.Windows.Threading;
-using VC8ErrorHandling;
-using VC8UIComponents;
 
 namespace AutoMode
 {

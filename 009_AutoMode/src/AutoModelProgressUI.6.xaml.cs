@@ -16,7 +16,7 @@ namespace AutoMode
     using ImporterWrapper;
 
     using OnimushaUICommon;
-    using DiscToDiscUI;
+    using static AutoMode.DiscToDiscUI;
     using CommonWrapper;
 
     public partial class AutoModelProgressUI : System.Windows.Window, ILinkCallbackRef, IAnalogCallbackRef, IManagerCallback, IPageExchangeCallback, DiscEventObserverRef, IDeviceObserverRef, IDCFCallback, System.Windows.Forms.IWin32Window, System.Windows.Markup.IComponentConnector
@@ -86,16 +86,16 @@ namespace AutoMode
         }
 
         /// <summary>
-        /// The flag only counts for BD, H264BD and UBD. For any other media type the getter always
+        /// The flag only counts for BDJ, BDAV and BDMV. For any other media type the getter always
         /// returns false and the setter stores false, so switching to another type turns it off.
         /// </summary>
         public bool IsBDJGetDriveInfo
         {
             get
             {
-                if (selectedMediaType == ExportType.BD
-                  || selectedMediaType == ExportType.H264BD
-                  || selectedMediaType == ExportType.UBD)
+                if (selectedMediaType == ExportType.BDJ
+                  || selectedMediaType == ExportType.BDAV
+                  || selectedMediaType == ExportType.BDMV)
                 {
                     return isBDJGetDriveInfo;
                 }
@@ -106,9 +106,9 @@ namespace AutoMode
             }
             set
             {
-                if (selectedMediaType == ExportType.BD
-                    || selectedMediaType == ExportType.H264BD
-                    || selectedMediaType == ExportType.UBD)
+                if (selectedMediaType == ExportType.BDJ
+                    || selectedMediaType == ExportType.BDAV
+                    || selectedMediaType == ExportType.BDMV)
                 {
                     isBDJGetDriveInfo = value;
                 }
@@ -246,9 +246,9 @@ namespace AutoMode
             // The drive list is not refreshed while capturing or executing. In that case
             // isCanGetDriverList also stays false, so later disc and device events will not start
             // a refresh either.
-            if (currentPage == AutoModeCurrentPage.VTR_CONTROL_CAPTURE ||
-                currentPage == AutoModeCurrentPage.AUTO_MODE_EXECUTE ||
-                currentPage == AutoModeCurrentPage.COV_MODE_EXECUTE)
+            if (currentPage == AutoModeCurrentPage.CAPTURING ||
+                currentPage == AutoModeCurrentPage.DiskBurning ||
+                currentPage == AutoModeCurrentPage.FileConvert)
             {
                 return;
             }
@@ -294,15 +294,15 @@ namespace AutoMode
 
         public void GetDriverListFinish(ref ArrayList driverInfoList, ref AuthoringServerResult result)
         {
-            if (currentPage == AutoModeCurrentPage.AUTO_MODE_EXECUTE ||
-                currentPage == AutoModeCurrentPage.COV_MODE_EXECUTE)
+            if (currentPage == AutoModeCurrentPage.DiskBurning ||
+                currentPage == AutoModeCurrentPage.FileConvert)
             {
                 return;
             }
 
-            if (this.selectedMediaType == ExportType.BD
-                || this.selectedMediaType == ExportType.H264BD
-                || this.selectedMediaType == ExportType.UBD)
+            if (this.selectedMediaType == ExportType.BDJ
+                || this.selectedMediaType == ExportType.BDAV
+                || this.selectedMediaType == ExportType.BDMV)
             {
                 // For non-BD types the flag is already false, because the setter forces it.
                 this.IsBDJGetDriveInfo = false; ;
@@ -326,12 +326,12 @@ namespace AutoMode
                     return;
                 }
 
-                if (currentPage == AutoModeCurrentPage.AUTO_MODE_EXECUTE
+                if (currentPage == AutoModeCurrentPage.DiskBurning
                     && !this.isBurnDiscAgain)
                 {
                     // During execution, an eject tears down the authoring server, but only for
                     // plain BD and only when this is not a burn-again run.
-                    if (selectedMediaType == ExportType.BD)
+                    if (selectedMediaType == ExportType.BDJ)
                     {
                         DestroyAuthoringServer();
                     }
@@ -353,9 +353,9 @@ namespace AutoMode
                 DiscToDiscUI.DestinationDriveChanged = true;
                 changedDriver = (char)driver;
 
-                if (currentPage == AutoModeCurrentPage.VTR_CONTROL_CAPTURE ||
-                    currentPage == AutoModeCurrentPage.AUTO_MODE_EXECUTE ||
-                    currentPage == AutoModeCurrentPage.COV_MODE_EXECUTE)
+                if (currentPage == AutoModeCurrentPage.CAPTURING ||
+                    currentPage == AutoModeCurrentPage.DiskBurning ||
+                    currentPage == AutoModeCurrentPage.FileConvert)
                 {
                     return;
                 }
@@ -399,9 +399,9 @@ namespace AutoMode
 
                 DiscToDiscUI.DestinationDriveChanged = true;
                 changedDriver = (char)driver;
-                if (currentPage == AutoModeCurrentPage.VTR_CONTROL_CAPTURE ||
-                    currentPage == AutoModeCurrentPage.AUTO_MODE_EXECUTE ||
-                    currentPage == AutoModeCurrentPage.COV_MODE_EXECUTE)
+                if (currentPage == AutoModeCurrentPage.CAPTURING ||
+                    currentPage == AutoModeCurrentPage.DiskBurning ||
+                    currentPage == AutoModeCurrentPage.FileConvert)
                 {
                     return;
                 }
@@ -439,7 +439,7 @@ namespace AutoMode
 
         public void BdjOnTheFlyRecordingReady()
         {
-            if (inputType == ImportType.DVFILE
+            if (inputType == ImportType.iLink
                 && outputType == ExporterWrapper.discExportType.USING_BD_ENCODER)
             {
                 ILinkMediaImporting();
@@ -477,9 +477,9 @@ namespace AutoMode
                 DiscToDiscUI.DestinationDriveChanged = true;
                 changedDriver = (char)driver;
 
-                if (currentPage == AutoModeCurrentPage.VTR_CONTROL_CAPTURE ||
-                    currentPage == AutoModeCurrentPage.AUTO_MODE_EXECUTE ||
-                    currentPage == AutoModeCurrentPage.COV_MODE_EXECUTE)
+                if (currentPage == AutoModeCurrentPage.CAPTURING ||
+                    currentPage == AutoModeCurrentPage.DiskBurning ||
+                    currentPage == AutoModeCurrentPage.FileConvert)
                 {
                     return;
                 }
@@ -510,9 +510,9 @@ namespace AutoMode
                 DiscToDiscUI.DestinationDriveChanged = true;
                 changedDriver = (char)driver;
 
-                if (currentPage == AutoModeCurrentPage.VTR_CONTROL_CAPTURE ||
-                    currentPage == AutoModeCurrentPage.AUTO_MODE_EXECUTE ||
-                    currentPage == AutoModeCurrentPage.COV_MODE_EXECUTE)
+                if (currentPage == AutoModeCurrentPage.CAPTURING ||
+                    currentPage == AutoModeCurrentPage.DiskBurning ||
+                    currentPage == AutoModeCurrentPage.FileConvert)
                 {
                     return;
                 }
@@ -561,12 +561,12 @@ namespace AutoMode
             {
                 // On the format page, choosing a drive resets the choice to initializing the disc
                 // rather than appending to it.
-                if (currentPage == AutoModeCurrentPage.MD_FORMATIDENTIFY)
+                if (currentPage == AutoModeCurrentPage.TIMECODE_ERR)
                 {
                     this.multDriveDiskFormatIdentifyPage.chkInitDisk.IsChecked = true;
                     isAppendDisk = false;
                 }
-                if (currentPage != AutoModeCurrentPage.BR_FORMATIDENTIFY_2)
+                if (currentPage != AutoModeCurrentPage.DV_MODE_COV_OFF)
                 {
                     isVirtualImageSizeSuited = true;
                 }
@@ -581,7 +581,7 @@ namespace AutoMode
                 // For disc-to-disc input, the writer must not be the source drive. Only the first
                 // character of sourceDriveName (the drive letter) is compared, so an empty name
                 // throws into the catch.
-                if (inputType == ImportType.DVMEDIA || inputType == ImportType.MPMEDIA)
+                if (inputType == ImportType.Disc || inputType == ImportType.HDD)
                 {
                     string discDriver = discImportInfo.sourceDriveName;
                     discDriver = discDriver.Substring(0, 1);
@@ -589,7 +589,7 @@ namespace AutoMode
 
                     if (writerDriver.Equals(discDriver))
                     {
-                        if (currentPage != AutoModeCurrentPage.MD_ERROR) //第二次错误页面，不要再显示一遍错误页面（画面闪烁）
+                        if (currentPage != AutoModeCurrentPage.DISK_ERR) //第二次错误页面，不要再显示一遍错误页面（画面闪烁）
                         {
                             MultDriveDiskErrorStatus();
                         }
@@ -598,9 +598,9 @@ namespace AutoMode
                     }
                 }
 
-                 if (this.selectedMediaType == ExportType.BD
-                    || this.selectedMediaType == ExportType.H264BD
-                    || this.selectedMediaType == ExportType.UBD)
+                 if (this.selectedMediaType == ExportType.BDJ
+                    || this.selectedMediaType == ExportType.BDAV
+                    || this.selectedMediaType == ExportType.BDMV)
                 {
                     // While the drive is being selected and queried, the timer is stopped and the
                     // flag is set. This makes device and disc events ignored until the timer
@@ -617,9 +617,9 @@ namespace AutoMode
                 this.getMediaStatusResult = authoringServerManager.GetMediaStatus(ref mediaStatus, ref capability);
                 this.getMediaTypeResult = this.authoringServerManager.GetMediaType(ref mediaType);
 
-                if (this.selectedMediaType == ExportType.BD
-                    || this.selectedMediaType == ExportType.H264BD
-                    || this.selectedMediaType == ExportType.UBD)
+                if (this.selectedMediaType == ExportType.BDJ
+                    || this.selectedMediaType == ExportType.BDAV
+                    || this.selectedMediaType == ExportType.BDMV)
                 {
                     this.getBDJDriveInfoTimer.Start();
                 }    
@@ -628,9 +628,9 @@ namespace AutoMode
 
                 // With no media, the user can only wait or abort: Next is disabled and focus moves
                 // to Abort.
-                if (mediaType == MediaType.MEDIA_NONE)
+                if (mediaType == MediaType.MT_NONE)
                 {
-                    if (currentPage != AutoModeCurrentPage.SONY_CD_ERR)
+                    if (currentPage != AutoModeCurrentPage.DISK_INS_CONFIRM)
                     {
                         MultDriveWaitDiskStatus();
                     }
@@ -642,7 +642,7 @@ namespace AutoMode
                 discError = DiskErrorCheck();
                 if (discError == true)
                 {
-                    if (currentPage != AutoModeCurrentPage.MD_ERROR) //第二次错误页面，不要再显示一遍错误页面（画面闪烁）
+                    if (currentPage != AutoModeCurrentPage.DISK_ERR) //第二次错误页面，不要再显示一遍错误页面（画面闪烁）
                     {
                         MultDriveDiskErrorStatus();
                     }
@@ -651,15 +651,15 @@ namespace AutoMode
                 {
                     // Of the known statuses, a full disc is treated as an error. Blank,
                     // appendable, sequential and closed discs count as usable.
-                    if (mediaStatus == MediaStatus.BLANK_MEDIA
-                        || mediaStatus == MediaStatus.APPENDABLE_MEDIA
-                        || mediaStatus == MediaStatus.MEDIA_FULL
+                    if (mediaStatus == MediaStatus.MS_BLANK
+                        || mediaStatus == MediaStatus.MS_APPENDABLE
+                        || mediaStatus == MediaStatus.MS_COMPLETE
                         || mediaStatus == MediaStatus.SEQUENTIAL_MEDIA
-                        || mediaStatus == MediaStatus.CLOSED_MEDIA)
+                        || mediaStatus == MediaStatus.MS_COMPLETE)
                     {
-                        if (mediaStatus == MediaStatus.MEDIA_FULL)
+                        if (mediaStatus == MediaStatus.MS_COMPLETE)
                         {
-                            if (currentPage != AutoModeCurrentPage.MD_ERROR) //第二次错误页面，不要再显示一遍错误页面（画面闪烁）
+                            if (currentPage != AutoModeCurrentPage.DISK_ERR) //第二次错误页面，不要再显示一遍错误页面（画面闪烁）
                             {
                                 MultDriveDiskErrorStatus();
                             }
@@ -669,19 +669,19 @@ namespace AutoMode
                         {
                             // Refreshing the drive list does not switch to the wait page.
                             if (!isGetDriverList && isVirtualImageSizeSuited //!getDriverList是刷新光盘信息的时候，multDriveWaitDiskPage会符合原来的状态
-                                && currentPage != AutoModeCurrentPage.SONY_CD_ERR
-                                && currentPage != AutoModeCurrentPage.USEEQUIP
-                                && currentPage != AutoModeCurrentPage.MD_FORMATIDENTIFY)
+                                && currentPage != AutoModeCurrentPage.DISK_INS_CONFIRM
+                                && currentPage != AutoModeCurrentPage.SEL_ADD_OR_FORMAT
+                                && currentPage != AutoModeCurrentPage.TIMECODE_ERR)
                             {
                                 MultDriveWaitDiskStatus();
                             }
                         }
                     }
-                    else if (mediaStatus == MediaStatus.NO_MEDIA)
+                    else if (mediaStatus == MediaStatus.MS_NOMEDIA)
                     {
                         // Any status not covered above leaves the page and the Next button as they
                         // are.
-                        if (currentPage != AutoModeCurrentPage.SONY_CD_ERR)
+                        if (currentPage != AutoModeCurrentPage.DISK_INS_CONFIRM)
                         {
                             MultDriveWaitDiskStatus();
                         }
@@ -975,6 +975,8 @@ namespace AutoMode
         #endregion
 
         #region Component Connector
+
+        private bool _contentLoaded;
 
         /// <summary>
         /// InitializeComponent

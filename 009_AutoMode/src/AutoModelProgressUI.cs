@@ -8,7 +8,6 @@ using CommonWrapper;
 
 using OnimushaUICommon;
 using System.Threading;
-using OnimushaLib;
 using MessageBox = OnimushaUICommon.MessageBox;
 
 namespace AutoMode {
@@ -254,7 +253,6 @@ namespace AutoMode {
         bool isCanClose = false;
         bool isExceptionClose = false;
         bool isCancellingBurn = false;
-        bool isBurnDiscAgain = false;
         bool isAppendDiscLast = false;
         bool isContinueAuthoring = false;
         bool isEstimateVirtualImageSizeOk;
@@ -389,12 +387,6 @@ namespace AutoMode {
         internal System.Windows.Controls.Image imageEnd1;
         internal System.Windows.Controls.TextBlock txtDiskReady;
         internal System.Windows.Controls.Border borderPlayerWindow;
-        
-        ArrayList iLinkAllFileList;
-
-        ExportType selectedMediaType;
-
-        AutoModeProStep progressStep;
         #region Method
 
         /// <summary>
@@ -406,7 +398,7 @@ namespace AutoMode {
             try{
                 SetDiscBrunStatus(false);
                 currentPage = AutoModeCurrentPage.DiskIdentifyWindow; //Ver.4.3
-                progressStep = AutoModeProStep.MediaSetting;
+                progressStep = AutoModeProStep.STEP1;
                 // progressStep must be set before this call, which redraws the step list from it.
                 UpdateAutoModeProgressStep();
                 diskIdentifyPage = new DiskIdentifyPage();
@@ -420,7 +412,7 @@ namespace AutoMode {
         {
             try{
                 currentPage = AutoModeCurrentPage.ILinkIdentifyWindow;
-                progressStep = AutoModeProStep.InputSetting;
+                progressStep = AutoModeProStep.STEP2;
                 UpdateAutoModeProgressStep();
                 iLinkIdentifyPage = new ILinkIdentifyPage();
                 this.FrameConvert.Navigate(iLinkIdentifyPage);
@@ -432,7 +424,7 @@ namespace AutoMode {
         {
             try{
                 currentPage = AutoModeCurrentPage.DeviceCheckWarningWindown;
-                progressStep = AutoModeProStep.InputSetting;
+                progressStep = AutoModeProStep.STEP2;
                 UpdateAutoModeProgressStep();
                 deviceCheckWarningPage = new DeviceCheckWarningPage();
                 deviceCheckWarningPage.txtComment.Text = deviceCheckWarningInfo;
@@ -456,7 +448,7 @@ namespace AutoMode {
                 estimateVirtualImageSizeBitrate = GetVirtualImageSizeBitrate();
 
                 currentPage = AutoModeCurrentPage.TapeScanWindow;
-                progressStep = AutoModeProStep.InputSetting;
+                progressStep = AutoModeProStep.STEP2;
                 UpdateAutoModeProgressStep();
                 iLinkTapeScanPage = new ILinkTapeScanPage();
                 this.FrameConvert.Navigate(iLinkTapeScanPage);
@@ -499,7 +491,7 @@ namespace AutoMode {
         {
             try{
                 currentPage = AutoModeCurrentPage.FileConvert;
-                progressStep = AutoModeProStep.FileCapture;
+                progressStep = AutoModeProStep.STEP4;
                 UpdateAutoModeProgressStep();
                 fileConvertPage = new FileConvertPage();
                 this.FrameConvert.Navigate(fileConvertPage);
@@ -547,14 +539,14 @@ namespace AutoMode {
                         analogImporter.UninitializeAnalogDevice();
                         break;
                     case ImportType.HDD:
-                    case ImportType.DVD:
+                    case ImportType.Disc:
                         discImporter.DetacheObserver(this);
                         break;
-                    case ImportType.Disc:
+                    case ImportType.HDVFile:
                         dcfImporter.CopyDetatchObserver(this);
                         dcfImporter.DetachPowerObserver(this);
                         break;
-                    case ImportType.Ilink: //DV
+                    case ImportType.iLink: //DV
                         if (iLinkImporterWrapper != null)
                         {
                             iLinkImporterWrapper.DetachNotify();
@@ -570,7 +562,7 @@ namespace AutoMode {
         {
             try{
                 currentPage = AutoModeCurrentPage.AutoModeFinish;
-                progressStep = AutoModeProStep.AutoModeFinish;
+                progressStep = AutoModeProStep.STEP7;
                 UpdateAutoModeProgressStep();
                 // These flags are cleared so that a later Abort or Next on the finish page is not
                 // taken as a cancel or a continue from the run that just ended.
@@ -580,8 +572,8 @@ namespace AutoMode {
                 autoModeFinishPage = new AutoModeFinishPage(this);
                 // These output types never offer another disc from the finish page. Other types
                 // offer it, but greyed out when the last disc was an append.
-                if (selectedMediaType == ExportType.DVDAV || selectedMediaType == ExportType.DVAVIBD
-                    || selectedMediaType == ExportType.DLNAVIDEO)
+                if (selectedMediaType == ExportType.DVDAVCHD || selectedMediaType == ExportType.BD_CREATE_FROM_HD
+                    || selectedMediaType == ExportType.BD_RE_CREATE_FROM_HD)
                 {
                     autoModeFinishPage.chkDiscAgain.Visibility = System.Windows.Visibility.Hidden;
                 }
@@ -602,7 +594,7 @@ namespace AutoMode {
                 this.FrameConvert.Navigate(autoModeFinishPage);
                 switch (inputType)
                 {
-                    case ImportType.Ilink:
+                    case ImportType.iLink:
                         if (isDroppedFrames)
                         {
                             // Brings the window to the front so the message box is not hidden
@@ -635,16 +627,16 @@ namespace AutoMode {
                         }
                         // Small iLINK files are skipped only for DVD-VR output, so only that case
                         // gets this warning.
-                        if (selectedMediaType == ExportType.DVDVR && hasIlinkSmallFile)
+                        if (selectedMediaType == ExportType.DVD_VR && hasIlinkSmallFile)
                         {
                             this.Activate();
                             MessageBox.Show(MessageBoxManager.OMK_SKIP_BURNING_LESS_THAN_TWO_MB, MessageBoxManager.MES_TITLE,
                                MessageBoxButton.OK, MessageBoxImage.Warning);
                         }
                         break;
-                    case ImportType.Disc:
+                    case ImportType.HDVFile:
                     case ImportType.HDD:
-                    case ImportType.DVD:
+                    case ImportType.Disc:
                         if (discImportInfo.isShowTwoMBMessage)
                         {
                             this.Activate();
@@ -686,7 +678,7 @@ namespace AutoMode {
                 // The disc watcher is stopped before burning so disc events during the burn do not
                 // start the wait or identify pages.
                 authoringServerManager.StopDiscWatcher();
-                progressStep = AutoModeProStep.DiscBurning;
+                progressStep = AutoModeProStep.STEP5;
                 UpdateAutoModeProgressStep();
                 diskBurningPage = new DiskBurningPage();
                 diskBurningPage.proDiskDone.Minimum = 0;
@@ -725,7 +717,7 @@ namespace AutoMode {
         {
             try{
                 currentPage = AutoModeCurrentPage.DiskDriveNone;
-                progressStep = AutoModeProStep.MediaSetting;
+                progressStep = AutoModeProStep.STEP1;
                 UpdateAutoModeProgressStep();
                 // No further step is possible without a drive, so Abort becomes Close.
                 btnAbort.Content = StringLoaderManager.BUTTON_TEXT_CLOSE;
@@ -739,7 +731,7 @@ namespace AutoMode {
             try
             {
                 currentPage = AutoModeCurrentPage.DiskDriveNone;
-                progressStep = AutoModeProStep.MediaSetting;
+                progressStep = AutoModeProStep.STEP1;
                 UpdateAutoModeProgressStep();
                 btnAbort.Content = StringLoaderManager.BUTTON_TEXT_CLOSE;
                 // Uses the same no-drive page and state as DiskDriveNoneStatus. The true argument
@@ -757,7 +749,7 @@ namespace AutoMode {
                 // into the single drive.
                 authoringServerManager.Eject();
                 currentPage = AutoModeCurrentPage.SingleDriveWaitDisk;
-                progressStep = AutoModeProStep.MediaSetting;
+                progressStep = AutoModeProStep.STEP1;
                 UpdateAutoModeProgressStep();
                 singleDriveWaitDiskPage = new SingleDriveWaitDiskPage();
                 // Analog input gets its own wait message. Every other input type shares one text.

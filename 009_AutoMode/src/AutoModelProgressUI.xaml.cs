@@ -7,7 +7,6 @@ using ImporterWrapper;
 using OnimushaUICommon;
 using System.Threading;
 using System.Collections;
-using AutoMode.AuthoringServer;
 using System.Runtime.CompilerServices;
 using System.Linq;
 namespace AutoMode
@@ -87,7 +86,7 @@ namespace AutoMode
 					case 263:
 						isRemoved = true;
 						capturingProgressTimer.Stop();
-						if (currentPage == OnimushaUICommon.AutoModeCurrentPage.TAPE_SCANNING)
+						if (currentPage == OnimushaUICommon.AutoModeCurrentPage.TapeScanWindow)
 						{
 							iLinkImporterWrapper.StopScanningTape();
 						}
@@ -130,11 +129,9 @@ namespace AutoMode
 											break;
 										}
 										DoIlinkCaptureSuccessed();
-										// Block until the capture-finished handle is set, then
-										// close it. A second wait on the same handle after this
-										// would throw, and the empty catch would swallow that.
+										// Block until the capture-finished handle is set. The
+										// handle stays open for the next capture of this window.
 										capturingFinishedEWH.WaitOne();
-										capturingFinishedEWH.Close();
 										// Outcome checks run in order: a file-add error first,
 										// then a too-short duration, then total duration validity.
 										// Only a valid capture sets standby and completes.
@@ -239,7 +236,7 @@ namespace AutoMode
 						{
 							break;
 						}
-						if (currentPage == OnimushaUICommon.AutoModeCurrentPage.TAPE_SCANNING)
+						if (currentPage == OnimushaUICommon.AutoModeCurrentPage.TapeScanWindow)
 						{
 							iLinkImporterWrapper.StopScanningTape();
 						}
@@ -371,7 +368,6 @@ namespace AutoMode
 							}
 							DoIlinkCaptureSuccessed();
 							capturingFinishedEWH.WaitOne();
-							capturingFinishedEWH.Close();
 							if (isMaterialAddFileError)
 							{
 								Activate();
@@ -419,10 +415,10 @@ namespace AutoMode
 						MediaImportingStatus();
 						break;
 					case 769:
-						videoSystemModeFile = ImporterWrapper.videoSystem.VideoSystem_PAL;
+						videoSystemModeFile = ImporterWrapper.videoSystem.VideoSystem_NTSC;
 						break;
 					case 770:
-						videoSystemModeFile = ImporterWrapper.videoSystem.VideoSystem_NTSC;
+						videoSystemModeFile = ImporterWrapper.videoSystem.VideoSystem_PAL;
 						break;
 					case 513:
 					case 515:
@@ -577,7 +573,7 @@ namespace AutoMode
 				// Transcode on capture is used only for DVD output from devices other than those
 				// reporting 66 or 50. A bitrate setting of 9 is lowered to 8 before it is
 				// converted to bits per second, e.g. 8 becomes 8000000.
-				if (videoDeviceCapabilities != 66u && videoDeviceCapabilities != 50u && useTranscodeOnCapture == 1u && (selectedMediaType == ExportType.DVD || selectedMediaType == ExportType.DLNA_DVD))
+				if (videoDeviceCapabilities != 66u && videoDeviceCapabilities != 50u && useTranscodeOnCapture == 1u && (selectedMediaType == ExportType.DVD_VIDEO || selectedMediaType == ExportType.DVD_VR))
 				{
 					if (estimateVirtualImageSizeBitrate == 9u)
 					{
@@ -604,7 +600,7 @@ namespace AutoMode
 				// On-the-fly capture is turned on only for i.LINK input with on-the-fly output and
 				// a device reporting 50. It is set explicitly either way, so a value left from an
 				// earlier run never carries over.
-				if (inputType == ImportType.ILINK && outputType == ExporterWrapper.discExportType.ON_THE_FLY && AuthoringServerManager.IsOnTheFly() && iLinkImporterWrapper != null && iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50u)
+				if (inputType == ImportType.iLink && outputType == ExporterWrapper.discExportType.ON_THE_FLY && AuthoringServerManager.IsOnTheFly() && iLinkImporterWrapper != null && iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50u)
 				{
 					iLinkImporterWrapper.SetOnTheFly(true);
 				}

@@ -137,11 +137,11 @@ namespace AutoMode
 						this.DeviceCheckWarningStatus();
 					}
 				}
-				else if (this.inputType == ImportType.DiscFolder || this.inputType == ImportType.VirtualImage)
+				else if (this.inputType == ImportType.Disc || this.inputType == ImportType.HDD)
 				{
 					// This is the same video-system check as the iLink path. Here it applies only
 					// to virtual-image input that allows on-the-fly authoring.
-					if (this.outputType == discExportType.Server && this.inputType == ImportType.VirtualImage && this.discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
+					if (this.outputType == discExportType.Server && this.inputType == ImportType.HDD && this.discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
 					{
 						if (this.isAppendDisk)
 						{
@@ -187,14 +187,14 @@ namespace AutoMode
 					this.totalTimeForDisc = this.remainsTime;
 					// The inserted disc is judged only when a folder on disc is the source and a
 					// disc is the target.
-					if (this.selectedMediaType == ExportType.Disc && this.inputType == ImportType.DiscFolder)
+					if (this.selectedMediaType == ExportType.BDJ && this.inputType == ImportType.Disc)
 					{
 						this.JudgeDiscStatus();
 					}
 					// When on-the-fly authoring applies, the import is replaced entirely by
 					// streaming straight to the server. Otherwise the contents are copied to the
 					// temporary folder first.
-					if (this.selectedMediaType == ExportType.Disc && this.inputType == ImportType.VirtualImage && this.discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
+					if (this.selectedMediaType == ExportType.BDJ && this.inputType == ImportType.HDD && this.discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
 					{
 						this.StartOnTheFlyForHddCam();
 					}
@@ -211,9 +211,9 @@ namespace AutoMode
 						this.MediaImportingStatus();
 					}
 				}
-				else if (this.inputType == ImportType.HDCam)
+				else if (this.inputType == ImportType.HDVFile)
 				{
-					if (this.outputType == discExportType.Server && this.inputType == ImportType.HDCam && this.discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
+					if (this.outputType == discExportType.Server && this.inputType == ImportType.HDVFile && this.discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
 					{
 						if (this.isAppendDisk)
 						{
@@ -252,7 +252,7 @@ namespace AutoMode
 					this.remainsTime /= thousand;
 					this.totalTime = this.remainsTime;
 					this.totalTimeForDisc = this.remainsTime;
-					if (this.selectedMediaType == ExportType.Disc && this.inputType == ImportType.HDCam && this.discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
+					if (this.selectedMediaType == ExportType.BDJ && this.inputType == ImportType.HDVFile && this.discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
 					{
 						this.StartOnTheFlyForHddCam();
 					}
@@ -303,12 +303,12 @@ namespace AutoMode
 				case ImportType.iLink:
 					this.iLinkImporterWrapper = new CILinkImporterWrapper();
 					break;
-				case ImportType.DiscFolder:
-				case ImportType.VirtualImage:
+				case ImportType.Disc:
+				case ImportType.HDD:
 					this.virtualWnd = new CVirtualWndWrapper();
 					this.virtualWnd.AttachObserver(this);
 					break;
-				case ImportType.HDCam:
+				case ImportType.HDVFile:
 					this.dcfImporter = new CIUnKnownImporterWrapper();
 					break;
 				}
@@ -334,7 +334,7 @@ namespace AutoMode
 					break;
 				case ImportType.iLink:
 					this.iLinkImporterWrapper.GetVideoDeviceCapabilities();
-					if (this.selectedMediaType == ExportType.DvdVr || this.selectedMediaType == ExportType.DvdVideo)
+					if (this.selectedMediaType == ExportType.DVD_VR || this.selectedMediaType == ExportType.DVD_VIDEO)
 					{
 						this.estimateVirtualImageSizeBitrate = 9u;
 					}
@@ -343,9 +343,9 @@ namespace AutoMode
 						this.estimateVirtualImageSizeBitrate = 12u;
 					}
 					break;
-				case ImportType.DiscFolder:
-				case ImportType.HDCam:
-				case ImportType.VirtualImage:
+				case ImportType.Disc:
+				case ImportType.HDVFile:
+				case ImportType.HDD:
 					this.estimateVirtualImageSizeBitrate = 9u;
 					break;
 				}
@@ -541,7 +541,7 @@ namespace AutoMode
 					return false;
 				}
 				this.SetDiscInfoForWrapper();
-				if ((this.inputType == ImportType.VirtualImage || this.inputType == ImportType.HDCam) && this.selectedMediaType == ExportType.Disc && this.discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
+				if ((this.inputType == ImportType.HDD || this.inputType == ImportType.HDVFile) && this.selectedMediaType == ExportType.BDJ && this.discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
 				{
 					this.EstimateOnTheFlyHddCamVirtualImageSize(this.estimateType, ref estimatedSize, ref this.adjustBitrate);
 				}
@@ -588,15 +588,15 @@ namespace AutoMode
 			{
 				if (AuthoringServerManager.IsOnTheFly())
 				{
-					if (this.inputType == ImportType.VirtualImage || this.inputType == ImportType.HDCam)
+					if (this.inputType == ImportType.HDD || this.inputType == ImportType.HDVFile)
 					{
-						if (this.selectedMediaType == ExportType.Disc && this.discImportInfo.isCanOnTheFly)
+						if (this.selectedMediaType == ExportType.BDJ && this.discImportInfo.isCanOnTheFly)
 						{
 							result = true;
 							return result;
 						}
 					}
-					if (this.inputType == ImportType.iLink && this.selectedMediaType == ExportType.Disc && this.iLinkImporterWrapper != null && this.iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50u)
+					if (this.inputType == ImportType.iLink && this.selectedMediaType == ExportType.BDJ && this.iLinkImporterWrapper != null && this.iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50u)
 					{
 						result = true;
 						return result;
@@ -769,20 +769,20 @@ namespace AutoMode
 				this.isRewritableDisk = false;
 				switch (this.selectedMediaType)
 				{
-				case ExportType.DvdVideo:
-					if (this.mediaType == MediaType.DVDRW || this.mediaType == MediaType.DVDRWDL || (this.mediaType == MediaType.DVDR && this.mediaStatus == MediaStatus.Blank) || (this.mediaType == MediaType.DVDRDL && this.mediaStatus == MediaStatus.Blank))
+				case ExportType.DVD_VIDEO:
+					if (this.mediaType == MediaType.MT_DVDRW || this.mediaType == MediaType.MT_DVDRWDL || (this.mediaType == MediaType.MT_DVDR && this.mediaStatus == MediaStatus.MS_BLANK) || (this.mediaType == MediaType.MT_DVDRDL && this.mediaStatus == MediaStatus.MS_BLANK))
 					{
 						result = false;
 					}
 					break;
-				case ExportType.DvdVr:
-					if (this.mediaType == MediaType.DVDRW || this.mediaType == MediaType.DVDRAM)
+				case ExportType.DVD_VR:
+					if (this.mediaType == MediaType.MT_DVDRW || this.mediaType == MediaType.MT_DVDRAM)
 					{
 						result = false;
 					}
 					break;
-				case ExportType.DvdVrCPRM:
-					if (this.mediaType == MediaType.BDRE || this.mediaType == MediaType.BDR)
+				case ExportType.BDAV:
+					if (this.mediaType == MediaType.MT_BDRE || this.mediaType == MediaType.MT_BDR)
 					{
 						// For this format on a Blu-ray disc, an existing BDAV folder means the
 						// disc is appended to.
@@ -795,7 +795,7 @@ namespace AutoMode
 						}
 						else
 						{
-							if (this.mediaType == MediaType.BDRE || this.mediaStatus == MediaStatus.Blank)
+							if (this.mediaType == MediaType.MT_BDRE || this.mediaStatus == MediaStatus.MS_BLANK)
 							{
 								result = false;
 							}
@@ -803,19 +803,19 @@ namespace AutoMode
 						}
 					}
 					break;
-				case ExportType.BdAvchd:
-					if (this.mediaType == MediaType.BDRE || (this.mediaType == MediaType.BDR && this.mediaStatus == MediaStatus.Blank))
+				case ExportType.BDMV:
+					if (this.mediaType == MediaType.MT_BDRE || (this.mediaType == MediaType.MT_BDR && this.mediaStatus == MediaStatus.MS_BLANK))
 					{
 						result = false;
 					}
 					break;
-				case ExportType.Disc:
-					if (this.mediaType == MediaType.BDRE || this.mediaType == MediaType.BDR)
+				case ExportType.BDJ:
+					if (this.mediaType == MediaType.MT_BDRE || this.mediaType == MediaType.MT_BDR)
 					{
 						// A Blu-ray disc is treated as appendable when the server can append to it
 						// or when its session is still open. Otherwise only a rewritable or blank
 						// disc sets result to false.
-						if (this.authoringServerManager.IsCanAppendBdJava() || this.mediaStatus == MediaStatus.AppendableNotClosed || this.mediaStatus == MediaStatus.SessionNotClosed)
+						if (this.authoringServerManager.IsCanAppendBdJava() || this.mediaStatus == MediaStatus.MS_APPENDABLE || this.mediaStatus == MediaStatus.MS_INCOMPLETE)
 						{
 							this.isAppendDisk = true;
 							result = false;
@@ -823,7 +823,7 @@ namespace AutoMode
 						else
 						{
 							this.isAppendDisk = false;
-							if (this.mediaType == MediaType.BDRE || this.mediaStatus == MediaStatus.Blank)
+							if (this.mediaType == MediaType.MT_BDRE || this.mediaStatus == MediaStatus.MS_BLANK)
 							{
 								result = false;
 							}
@@ -833,7 +833,7 @@ namespace AutoMode
 				}
 				// This is set independently of the chosen format. The rewritable types are DVD-RW,
 				// DVD-RW DL, DVD-RAM and BD-RE.
-				if (this.mediaType == MediaType.DVDRW || this.mediaType == MediaType.DVDRWDL || this.mediaType == MediaType.DVDRAM || this.mediaType == MediaType.BDRE)
+				if (this.mediaType == MediaType.MT_DVDRW || this.mediaType == MediaType.MT_DVDRWDL || this.mediaType == MediaType.MT_DVDRAM || this.mediaType == MediaType.MT_BDRE)
 				{
 					this.isRewritableDisk = true;
 				}

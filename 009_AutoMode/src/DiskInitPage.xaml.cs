@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using OnimushaModule = OnimushaUICommon.ModuleManager;
 
 namespace AutoMode
 {

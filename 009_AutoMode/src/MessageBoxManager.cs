@@ -1,11 +1,8 @@
 using System;
-using Sony.VODT;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using System.Windows.Resources;
-using Sony.VCAutoMode.Controls;
-using Sony.VCAutoMode.ExporterAutoMode;
 
 namespace AutoMode
 {

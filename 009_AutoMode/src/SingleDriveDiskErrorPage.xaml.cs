@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using VC8UIComponents;
 
 namespace AutoMode
 {

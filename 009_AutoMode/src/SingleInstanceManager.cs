@@ -57,7 +57,7 @@ namespace AutoMode
                 {
                     case Disc:
                     {
-                        DiscToDiscUI objApp = new DiscToDiscUI(ModuleManager.Disc, outputType);
+                        DiscToDiscUI objApp = new DiscToDiscUI(OnimushaModule.Disc, outputType);
                         CurrentApp.MainWindow = objApp;
                         CurrentApp.Run(objApp);
 
@@ -65,7 +65,7 @@ namespace AutoMode
                     }
                     case HDD:
                         {
-                            DiscToDiscUI objApp = new DiscToDiscUI(ModuleManager.HDD, outputType);
+                            DiscToDiscUI objApp = new DiscToDiscUI(OnimushaModule.HDD, outputType);
                             CurrentApp.MainWindow = objApp;
                             CurrentApp.Run(objApp);
 
