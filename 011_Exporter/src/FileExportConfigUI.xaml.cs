@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.ComponentModel;
 using System.Windows.Media.Animation;
 using System.Text.RegularExpressions;
-using Editor;
 using FolderSelector;
 using OnimushaUICommon;
 
@@ -440,7 +439,7 @@ namespace Exporter
         {
             try
             {
-                string outputFolder = Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "OutputFolder");
+                string outputFolder = RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "OutputFolder");
                 // If the setting is missing, the user's video folder is used and written back.
                 // m_outputPath serves in this dialog only for the path length check.
                 if (outputFolder == null)
@@ -451,12 +450,12 @@ namespace Exporter
                     fetchSpecialFolder.FetchSpecialFolderInfo();
                     m_outputPath = fetchSpecialFolder.VIDEOFOLDERPATH;
 
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "OutputFolder", m_outputPath);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "OutputFolder", m_outputPath);
                 }
                 else
                 {
                     //フォルダの存在しなかった場合
-                    if (System.IO.Directory.Exists(Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "OutputFolder")) == false)
+                    if (System.IO.Directory.Exists(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "OutputFolder")) == false)
                     {
                         //get current user select Movie Folder 
                         FolderSelector.FetchSpecialFolder fetchSpecialFolder = new FolderSelector.FetchSpecialFolder();
@@ -464,18 +463,18 @@ namespace Exporter
                         fetchSpecialFolder.FetchSpecialFolderInfo();
                         m_outputPath = fetchSpecialFolder.VIDEOFOLDERPATH;
 
-                        Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "OutputFolder", m_outputPath);
+                        RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "OutputFolder", m_outputPath);
 
                     }
                     else
                     {
-                        m_outputPath = Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "OutputFolder");
+                        m_outputPath = RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "OutputFolder");
                     }
 
                 }
 
                 //ファイルプレフィックスを取得する
-                string filePrefix = Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "FileNamePrefix");
+                string filePrefix = RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "FileNamePrefix");
 
                 //デフォルト日付を設定する
                 if (string.IsNullOrEmpty(filePrefix))
@@ -488,13 +487,13 @@ namespace Exporter
 
 
                 //ファイル開始番号を取得する
-                this.m_startNumber = Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "FileNameStartNumber");
+                this.m_startNumber = RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "FileNameStartNumber");
                 // Assigning Text raises On_TextChanged, which checks the stored number against
                 // characterRegex.
                 this.txtFileNameStartNumber.Text = this.m_startNumber;
 
                 //アセンブル　ファイルを取得する
-                string assembledFileName = Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AssembledFileName");
+                string assembledFileName = RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "AssembledFileName");
 
                 //デフォルト日付を設定する
                 if (string.IsNullOrEmpty(assembledFileName))
@@ -513,12 +512,12 @@ namespace Exporter
                 }
 
                 //ファイルは個別化するか、アセンブルするかは判別する
-                if (Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AssembleFile") == "0")
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "AssembleFile") == "0")
                 {
                     this.rdoIndividual.IsChecked = true;
 
                     //オリジナルのイベントのファイルは使われます
-                    if (Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "FileNameEnabled") == "0")
+                    if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "FileNameEnabled") == "0")
                     {
                         rdoUseTitle.IsChecked = true;
                     }
@@ -535,7 +534,7 @@ namespace Exporter
 
                     // The use-title or same-name choice is restored even in combine mode, where
                     // its radio buttons are disabled by binding.
-                    if (Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "FileNameEnabled") == "0")
+                    if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "FileNameEnabled") == "0")
                     {
                         rdoUseTitle.IsChecked = true;
                     }
@@ -619,11 +618,11 @@ namespace Exporter
                 cboRadioStyle.Items.Add(this.stringLoader.GetString("EXP_DI-EXP04_RES_17_1"));
                 // The list has one entry, and the stored number becomes SelectedIndex directly. A
                 // missing value converts to 0, the only row.
-                cboRadioStyle.SelectedIndex = Convert.ToInt32(Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MPEG1AudioType"));
+                cboRadioStyle.SelectedIndex = Convert.ToInt32(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "MPEG1AudioType"));
 
 
                 //ファイルのアスペクト比を格納する
-                if (Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MPEG1AspectRatio") == "0")
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "MPEG1AspectRatio") == "0")
                 {
                     // For MPEG1, only the stored ratio can be chosen; the other radio button is
                     // disabled.
@@ -658,16 +657,16 @@ namespace Exporter
             try
             {
                 //AudioTypeを書き込む
-                Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MPEG1AudioType", cboRadioStyle.SelectedIndex);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "MPEG1AudioType", cboRadioStyle.SelectedIndex);
                 // Anything other than a checked 16:9 button, including null, stores 1 (4:3). 0
                 // means 16:9, matching the load, which treats only "0" as 16:9.
                 if (rdo1.IsChecked == false || rdo1.IsChecked == null)
                 {
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MPEG1AspectRatio", 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "MPEG1AspectRatio", 1);
                 }
                 else
                 {
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MPEG1AspectRatio", 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "MPEG1AspectRatio", 0);
                 }
             }
             catch
@@ -696,7 +695,7 @@ namespace Exporter
                 // converts to 0 and so shows row 1. Text that is not a number throws here, and the
                 // catch then skips the aspect and field order steps below. SaveMpeg2Setting writes
                 // the inverse, so the two switches must change together.
-                index = Convert.ToInt32(Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MPEG2AudioType"));
+                index = Convert.ToInt32(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "MPEG2AudioType"));
                 switch (index)
                 {
                     case 0:
@@ -722,7 +721,7 @@ namespace Exporter
 
 
                 //ファイルのアスペクト比を格納する
-                if (Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MPEG2AspectRatio") == "0")
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "MPEG2AspectRatio") == "0")
                 {
                     rdo1.IsChecked = true;
                 }
@@ -737,7 +736,7 @@ namespace Exporter
                 cboFileOrder.Items.Add(this.stringLoader.GetString("EXP_DI-EXP00_FILE_RES_7-25-2"));
                 cboFileOrder.Items.Add(this.stringLoader.GetString("EXP_DI-EXP00_FILE_RES_7-25-3"));
                 // Field order is stored as the list index itself, with no remapping.
-                cboFileOrder.SelectedIndex = Convert.ToInt32(Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MPEG2FieldOrder"));
+                cboFileOrder.SelectedIndex = Convert.ToInt32(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "MPEG2FieldOrder"));
             }
             catch
             {
@@ -776,20 +775,20 @@ namespace Exporter
 
                 }
                 //オーディオ
-                Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MPEG2AudioType",index);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "MPEG2AudioType",index);
 
                 //ファイルオーダーを書き込む
-                Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MPEG2FieldOrder", cboFileOrder.SelectedIndex);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "MPEG2FieldOrder", cboFileOrder.SelectedIndex);
 
 
                 //アスペクト比を書き込む
                 if (rdo1.IsChecked == false || rdo1.IsChecked == null)
                 {
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MPEG2AspectRatio", 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "MPEG2AspectRatio", 1);
                 }
                 else
                 {
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MPEG2AspectRatio", 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "MPEG2AspectRatio", 0);
                 }
             }
             catch
@@ -806,11 +805,11 @@ namespace Exporter
             {
                 cboRadioStyle.Items.Clear();
                 cboRadioStyle.Items.Add(this.stringLoader.GetString("EXP_DI-EXP04_RES_17_5"));
-                cboRadioStyle.SelectedIndex = Convert.ToInt32(Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MP4AudioType"));
+                cboRadioStyle.SelectedIndex = Convert.ToInt32(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "MP4AudioType"));
 
                 //ファイルのアスペクト比を格納する
-                if (Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MP4Bitrate") == "5" ||
-                    Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MP4Bitrate") == "6")
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "MP4Bitrate") == "5" ||
+                    RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "MP4Bitrate") == "6")
                 {
                     rdo2.IsEnabled = false;
                     rdo1.IsChecked = true;
@@ -818,7 +817,7 @@ namespace Exporter
                 }
                 else
                 {
-                    if (Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MP4AspectRatio") == "0")
+                    if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "MP4AspectRatio") == "0")
                     {
                         rdo1.IsChecked = true;
                     }
@@ -848,14 +847,14 @@ namespace Exporter
             try
             {
                 //AudioTypeを書き込む
-                Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MP4AudioType", cboRadioStyle.SelectedIndex);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "MP4AudioType", cboRadioStyle.SelectedIndex);
                 if (rdo1.IsChecked == false || rdo1.IsChecked == null)
                 {
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MP4AspectRatio", 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "MP4AspectRatio", 1);
                 }
                 else
                 {
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MP4AspectRatio", 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "MP4AspectRatio", 0);
                 }
             }
             catch
@@ -880,7 +879,7 @@ namespace Exporter
                 // AVIAudioType has its own order. Stored 0 shows row 1, 1 shows row 2 and 2 shows
                 // row 0. Any other number shows row 1, the same as 0. SaveDVAVISetting must stay
                 // the inverse of this switch.
-                index = Convert.ToInt32(Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AVIAudioType"));
+                index = Convert.ToInt32(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "AVIAudioType"));
                 switch (index)
                 {
                     case 0:
@@ -901,7 +900,7 @@ namespace Exporter
                 }
 
                 //ファイルのアスペクト比を格納する
-                if (Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AVIAspectRatio") == "0")
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "AVIAspectRatio") == "0")
                 {
                     rdo1.IsChecked = true;
                 }
@@ -944,17 +943,17 @@ namespace Exporter
                         index = 1;
                         break;
                 }
-                Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AVIAudioType",index);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "AVIAudioType",index);
 
 
                 //アスペクト比を書き込む
                 if (rdo1.IsChecked == false || rdo1.IsChecked == null)
                 {
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AVIAspectRatio", 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "AVIAspectRatio", 1);
                 }
                 else
                 {
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AVIAspectRatio", 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "AVIAspectRatio", 0);
                 }
             }
             catch
@@ -971,12 +970,12 @@ namespace Exporter
             {
                 cboRadioStyle.Items.Clear();
                 cboRadioStyle.Items.Add(this.stringLoader.GetString("EXP_DI-EXP04_RES_17_8"));
-                cboRadioStyle.SelectedIndex = Convert.ToInt32(Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MICROMVAudioType"));
+                cboRadioStyle.SelectedIndex = Convert.ToInt32(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "MICROMVAudioType"));
 
 
 
                 //ファイルのアスペクト比を格納する
-                if (Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MICROMVAspectRatio") == "0")
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "MICROMVAspectRatio") == "0")
                 {
                     rdo1.IsChecked = true;
                 }
@@ -1004,14 +1003,14 @@ namespace Exporter
         {
             try
             {
-                Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MICROMVAudioType", cboRadioStyle.SelectedIndex);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "MICROMVAudioType", cboRadioStyle.SelectedIndex);
                 if (rdo1.IsChecked == false || rdo1.IsChecked == null)
                 {
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MICROMVAspectRatio", 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "MICROMVAspectRatio", 1);
                 }
                 else
                 {
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "MICROMVAspectRatio", 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "MICROMVAspectRatio", 0);
                 }
             }
             catch
@@ -1030,11 +1029,11 @@ namespace Exporter
             {
                 cboRadioStyle.Items.Clear();
                 cboRadioStyle.Items.Add(this.stringLoader.GetString("EXP_DI-EXP04_RES_17_9"));
-                cboRadioStyle.SelectedIndex = Convert.ToInt32(Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "HDVAudioType"));
+                cboRadioStyle.SelectedIndex = Convert.ToInt32(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "HDVAudioType"));
 
 
                 //ファイルのアスペクト比を格納する
-                if (Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "HDVAspectRatio") == "0")
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "HDVAspectRatio") == "0")
                 {
                     rdo1.IsChecked = true;
                     // For HDV, the unstored ratio is disabled as well, so the saved ratio never
@@ -1066,14 +1065,14 @@ namespace Exporter
             try
             {
                 //AudioTypeを書き込む
-                Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "HDVAudioType", cboRadioStyle.SelectedIndex);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "HDVAudioType", cboRadioStyle.SelectedIndex);
                 if (rdo1.IsChecked == false || rdo1.IsChecked == null)
                 {
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "HDVAspectRatio", 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "HDVAspectRatio", 1);
                 }
                 else
                 {
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "HDVAspectRatio", 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "HDVAspectRatio", 0);
                 }
             }
             catch
@@ -1097,7 +1096,7 @@ namespace Exporter
                 cboRadioStyle.Items.Add(this.stringLoader.GetString("EXP_DI-EXP04_RES_17_11"));
 
 
-                avchdType = Convert.ToInt32(Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AVCHDAudioType"));
+                avchdType = Convert.ToInt32(RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "AVCHDAudioType"));
 
                 // AVCHD rows run opposite to the stored values: stored 0 shows row 2, 1 shows row
                 // 1 and 2 shows row 0. Unknown numbers fall back to row 2, as for 0.
@@ -1120,7 +1119,7 @@ namespace Exporter
 
 
                 //ファイルのアスペクト比を格納する
-                if (Editor.RegisterEditor.Read(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AVCHDAspectRatio") == "0")
+                if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "AVCHDAspectRatio") == "0")
                 {
                     rdo1.IsChecked = true;
                     // For AVCHD, the unstored ratio is disabled in the same way.
@@ -1168,17 +1167,17 @@ namespace Exporter
                         break;
 
                 }
-                Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AVCHDAudioType", avchdType);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "AVCHDAudioType", avchdType);
 
 
                 //アスペクト比を書き込む
                 if (rdo1.IsChecked == false || rdo1.IsChecked == null)
                 {
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AVCHDAspectRatio", 1);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "AVCHDAspectRatio", 1);
                 }
                 else
                 {
-                    Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AVCHDAspectRatio", 0);
+                    RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "AVCHDAspectRatio", 0);
                 }
             }
             catch
@@ -1249,17 +1248,17 @@ namespace Exporter
             if (Regex.IsMatch(outPutName, dateStr) && outPutName == DateTime.Now.ToString("yyyy-MM-dd"))
             {
                 //今日の日付の時、レジストリから削除する
-                Editor.RegisterEditor.Delete(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "FileNamePrefix");
+                RegisterEditor.Delete(OnimushaType.EXPORTER, OnimushaModule.File, "FileNamePrefix");
 
             }
             else
             {
-                Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "FileNamePrefix", outPutName);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "FileNamePrefix", outPutName);
             }
 
 
             //ファイル開始番号を格拾う
-            Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "FileNameStartNumber", Convert.ToInt32(this.txtFileNameStartNumber.Text.Trim()));
+            RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "FileNameStartNumber", Convert.ToInt32(this.txtFileNameStartNumber.Text.Trim()));
 
             //アセンブルファイル
             string strassembledFileName = this.txtAssembledFileName.Text.Trim();
@@ -1269,12 +1268,12 @@ namespace Exporter
             if (Regex.IsMatch(strassembledFileName, dateStr) && strassembledFileName == DateTime.Now.ToString("yyyy-MM-dd"))
             {
                 //今日の日付の時、レジストリから削除する
-                Editor.RegisterEditor.Delete(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AssembledFileName");
+                RegisterEditor.Delete(OnimushaType.EXPORTER, OnimushaModule.File, "AssembledFileName");
 
             }
             else
             {
-                Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AssembledFileName", strassembledFileName);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "AssembledFileName", strassembledFileName);
             }
 
             //アセンブルする　ファイル 	   
@@ -1282,7 +1281,7 @@ namespace Exporter
             //AssembleFile == 1：クリップをアセンブルして単一のファイルに保存する
             if (rdoIndividual.IsChecked == true)
             {
-                Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AssembleFile", 0);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "AssembleFile", 0);
                 // destinationBaseName is set only for the same-name and combine choices. In
                 // use-title mode it keeps whatever value it held before.
                 if (rdoUseSame.IsChecked.Value)
@@ -1292,7 +1291,7 @@ namespace Exporter
             }
             else
             {
-                Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "AssembleFile", 1);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "AssembleFile", 1);
                 destinationBaseName = this.txtAssembledFileName.Text.Trim();
             }
 
@@ -1303,11 +1302,11 @@ namespace Exporter
                 // FileNameEnabled 0 means use the clip title and 1 means use the same name. It is
                 // written in combine mode too, so the sub-choice comes back when the user returns
                 // to individual files.
-                Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "FileNameEnabled", 0);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "FileNameEnabled", 0);
             }
             else
             {
-                Editor.RegisterEditor.Write(Editor.OnimushaType.EXPORTER, Editor.OnimushaModule.File, "FileNameEnabled", 1);
+                RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.File, "FileNameEnabled", 1);
             }
 
         }

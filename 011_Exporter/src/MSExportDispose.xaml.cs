@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Editor;
 using MessageBox = System.Windows.MessageBox;
 
 namespace Exporter
@@ -16,15 +15,16 @@ namespace Exporter
         {
             // The string loader must exist in application resources under this key before the page
             // is built, or the casts fail.
-            this.stringLoader = (StringLoader)((ObjectDataProvider)App.Current.Resources["StringLoaderKey"]).Data;
+            this.stringLoader = (StringLoader)((ObjectDataProvider)Application.Current.Resources["StringLoaderKey"]).Data;
             InitializeComponent();
         }
 
         /// <summary>
-        /// Hooked by the page's Loaded event in markup; currently does nothing.
+        /// The finish page of a device export: tells that the files were exported.
         /// </summary>
         private void On_Loaded(object sender, RoutedEventArgs e)
         {
+            this.txtFinish.Text = stringLoader.GetString("EXP_DI-EXP11_STR_11-1");
         }
 
         private void On_StartCheck(object sender, RoutedEventArgs e)

@@ -1,6 +1,5 @@
 namespace Exporter
 {
-    using Editor;
     using System.Collections.Generic;
     using System.Windows;
     using System.Windows.Controls;

@@ -33,7 +33,7 @@ namespace Exporter
         Reverse,
     }
 
-    public struct AddMessageOfVideo
+    public class AddMessageOfVideo
     {
         public float PlayRate;
         public UInt64 TimeOfSelected;

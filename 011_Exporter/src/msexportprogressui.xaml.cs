@@ -11,7 +11,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using OnimushaUICommon;
 using ExporterWrapper;
-using RenteZo;
 using Exporter.MainUICollection;
 using Exporter.FileExportCollections;
 using System.Timers;

@@ -394,6 +394,8 @@ internal class MaterialAccessorEngine
         info.bDvrms = Path.GetExtension(info.fileName).ToLowerInvariant() == ".dvr-ms";
         info.mediaType = info.bDvrms ? ExDrpMediaTypeRef.DrpMediaTypeDvrms : ExDrpMediaTypeRef.DrpMediaTypeMpeg2SD;
         info.bDecodeSuccess = values.Count > 0;
+        // The thumbnail: a black 192x108 Bgr24 picture (no video is decoded).
+        info.thumbnailsPtr = new byte[192 * 3 * 108];
         return materialAddFileError.MA_ERROR_NONE;
     }
 

@@ -155,10 +155,10 @@ namespace ExporterWrapper
         {
         }
 
-        unsafe public void GetPictureByFrame(int frame, uint width, uint height, uint[] bgraValues)
+        unsafe public void GetPictureByFrame(int frame, uint width, uint height, Array bgraValues)
         {
             editor->Engine.SetPosition((uint)frame);
-            editor->Engine.GetPicture(width, height, bgraValues);
+            editor->Engine.GetPicture(width, height, (uint[])bgraValues);
         }
 
         unsafe public bool SavePictureByFrame(uint frame, String fileName)

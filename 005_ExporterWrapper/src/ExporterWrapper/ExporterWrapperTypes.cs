@@ -74,7 +74,7 @@ namespace ExporterWrapper
         public uint totalProgress;
         public uint currentItemProgress;
         public uint remainTime;
-        public uint createTime;
+        public DateTime createTime;
         public uint errorCode;
     }
 
@@ -112,7 +112,7 @@ namespace ExporterWrapper
         public ExDrpAvcLevel avcLevel;
         public ExDrpAvcProfile avcProfile;
         public ArrayList cutInfo;
-        public IntPtr thumbnailsPtr;
+        public byte[] thumbnailsPtr;
         public String title;
         public String ChannelName;
         public String ProgramInformation;
@@ -248,10 +248,10 @@ namespace ExporterWrapper
     {
         public uint inPoint;
         public uint outPoint;
-        public uint state;
+        public bool state;
     }
 
-    public struct tagPlayVideoInfo
+    public class tagPlayVideoInfo
     {
         public String filePath;
         public ArrayList cutInfo;
