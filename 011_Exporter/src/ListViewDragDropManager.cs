@@ -1,5 +1,5 @@
+using System;
 using System.Collections;
-using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -10,7 +10,7 @@ namespace Exporter
     /// <summary>
     /// Reorders the items of a ListView by dragging them inside it. The drag carries an ArrayList
     /// of the dragged ListViewItems, which is how the list's own Drop handler tells a reorder from
-    /// files dropped from outside. The items move within the list's ItemsSource.
+    /// files dropped from outside. The items move within the list's ItemsSource, an ObservableCollection.
     /// </summary>
     public class ListViewDragDropManager
     {
@@ -78,10 +78,8 @@ namespace Exporter
                 {
                     continue;
                 }
-                object data = source[oldIndex];
-                source.RemoveAt(oldIndex);
-                source.Insert(newIndex, data);
-                m_listView.SelectedItems.Add(data);
+                // ObservableCollection.Move keeps the item (no remove/insert of the collection).
+                source.GetType().GetMethod("Move", new Type[] { typeof(int), typeof(int) }).Invoke(source, new object[] { oldIndex, newIndex });
             }
         }
 
