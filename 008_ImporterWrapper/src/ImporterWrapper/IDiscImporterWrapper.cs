@@ -144,7 +144,7 @@ namespace ImporterWrapper
 					hddStillInfo still = default(hddStillInfo);
 					still.source = file;
 					still.caption_title = Path.GetFileNameWithoutExtension(file);
-					still.photo_date_time = File.GetLastWriteTime(file);
+					still.photo_date_time = File.GetLastWriteTime(file).ToString();
 					stills.Add(still);
 				}
 				else

@@ -155,7 +155,7 @@ namespace ImporterWrapper
 	{
 		public string source;
 		public string caption_title;
-		public DateTime photo_date_time;
+		public String photo_date_time;
 	}
 
 	public struct videoInput
