@@ -539,13 +539,13 @@ namespace AutoMode
                                 break;
 
                             // Can do Append or Format
-                            case ExporterWrapper.MediaStatus.kMediaDiskPlusR:
+                            case ExporterWrapper.MediaStatus.MS_APPENDABLE:
                             // A writable disc that already holds data can be appended to or
                             // formatted. The append-or-format choice is offered only when
                             // appending applies to BDAV or BDJ. All other cases go to the
                             // format/identify status.
-                            case ExporterWrapper.MediaStatus.kMediaDiskPlusRW:
-                            case ExporterWrapper.MediaStatus.kMediaRW_Overwrite_Format:
+                            case ExporterWrapper.MediaStatus.MS_INCOMPLETE:
+                            case ExporterWrapper.MediaStatus.MS_COMPLETE:
 
                                 // had appended or has not been identified format
                                 if (this.isAppendDisk &&

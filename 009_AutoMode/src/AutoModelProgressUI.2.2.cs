@@ -255,7 +255,7 @@ namespace AutoMode
 
                                     // An AVCHD camera writing BDAV, with on-the-fly enabled, uses
                                     // direct copy. Every other case turns on-the-fly off.
-                                    if (outputType == discExportType.burnBDAVonRETag && AuthoringServerManager.IsOnTheFly())
+                                    if (outputType == discExportType.BDJ_ON_THE_FLY && AuthoringServerManager.IsOnTheFly())
                                     {
                                         authoringServerManager.SetOnTheFly(discOnTheFlyType.DISC_ON_THE_FLY_DIRECT_COPY);
                                     }

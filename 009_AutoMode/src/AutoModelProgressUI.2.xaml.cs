@@ -44,7 +44,7 @@ namespace AutoMode
                     // On-the-fly output from a tape-drive camera bypasses the file conversion.
                     // Capture is handed straight to the authoring server, and device notifications
                     // are detached first.
-                    if (outputType == discExportType.PS_WAIT_ON_THE_FLY && AuthoringServerManager.IsOnTheFly()
+                    if (outputType == discExportType.BDJ_ON_THE_FLY && AuthoringServerManager.IsOnTheFly()
                         && iLinkImporterWrapper != null && iLinkImporterWrapper.GetVideoDeviceCapabilities() == (uint)ImporterWrapper.SonyCapabilities.OT_AVCHD)
                     {
                         iLinkImporterWrapper.DetachNotify();
@@ -258,7 +258,7 @@ namespace AutoMode
                     // output image.
                     estimateVirtualImageSizeBitrate = GetVirtualImageSizeBitrate(); //获取视频码率，用于计算Output大小
                 }
-                else if (outputType == discExportType.PS_WAIT_ON_THE_FLY && AuthoringServerManager.IsOnTheFly()
+                else if (outputType == discExportType.BDJ_ON_THE_FLY && AuthoringServerManager.IsOnTheFly()
                     && iLinkImporterWrapper != null)
                 {
                     SetPreviewWidows();
@@ -321,7 +321,7 @@ namespace AutoMode
                     ctdWorkFolder = "C:\\Click to DVD 2";
                 }
 
-                // The BD-J drive info timer is only created for BS and Blu-ray outputs. Its 4000
+                // The BD-J drive info timer is only created for the Blu-ray outputs. Its 4000
                 // ms interval means it polls every 4 seconds once started.
                 if (selectedMediaType == ExportType.BDJ || selectedMediaType == ExportType.BDAV
                     || selectedMediaType == ExportType.BDMV)
@@ -349,9 +349,9 @@ namespace AutoMode
                                 return;
                             }
 
-                            // The output type decides the disc type and writing mode: BS uses the
-                            // Avance BD directory type, BD compatible uses BDAV, BD advanced uses
-                            // DVD-VR, and everything else uses MPEG.
+                            // The output type decides the disc type and writing mode: BD-J uses the
+                            // Avance BD directory type, BDAV (BD compatible) uses BDAV, BDMV (BD
+                            // advanced) uses the VR writing mode, and everything else uses MPEG.
                             if (selectedMediaType == ExportType.BDJ)
                             {
                                 authoringServerInitResult = authoringServerManager.Initialize(DvdType.DvdTypeAuthoringServerBdj, null, 0);
@@ -397,7 +397,7 @@ namespace AutoMode
                     case ImportType.Disc:
                     case ImportType.HDD:
                         {
-                            if (outputType == discExportType.PS_WAIT_ON_THE_FLY)
+                            if (outputType == discExportType.BDJ_ON_THE_FLY)
                             {
                                 if (inputType == ImportType.HDD || inputType == ImportType.HDVFile)
                                 {

@@ -33,7 +33,7 @@ namespace AutoMode
                     // The burning page is skipped only for an on-the-fly Video CD-R from a device
                     // that reports only video capability. In every other case the page is shown
                     // before writing.
-                    if (outputType != discExportType.dtVideoCDR || !AuthoringServerManager.IsOnTheFly() || iLinkImporterWrapper == null || iLinkImporterWrapper.GetVideoDeviceCapabilities() != (uint)SonyCapabilities.OT_AVCHD)
+                    if (outputType != discExportType.BDJ_ON_THE_FLY || !AuthoringServerManager.IsOnTheFly() || iLinkImporterWrapper == null || iLinkImporterWrapper.GetVideoDeviceCapabilities() != (uint)SonyCapabilities.OT_AVCHD)
                     {
                         DiskBurningStatus();
                     }
@@ -372,7 +372,7 @@ namespace AutoMode
                         selectedDriverIndex = 0;
                         selectedDriver = (char)((DriverInfoWrapper)driverInfoList[selectedDriverIndex]).driver;
 
-                        if (inputType == OnimushaUICommon.ImportType.iLink || inputType == OnimushaUICommon.ImportType.HDVFile)
+                        if (inputType == OnimushaUICommon.ImportType.Disc || inputType == OnimushaUICommon.ImportType.HDD)
                         {
                             string tempDriveName = discImportInfo.sourceDriveName;
                             tempDriveName = tempDriveName.Substring(0, 1);

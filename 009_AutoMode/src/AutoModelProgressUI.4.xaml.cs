@@ -205,7 +205,7 @@ namespace AutoMode
             {
                 // With on-the-fly DVD-Video authoring and a device reporting capability 50, no
                 // capture files are checked, so the duration test is skipped and passes.
-                if (outputType == ExporterWrapper.discExportType.DVD_VIDEO_ONTHEFLY && AuthoringServerManager.IsOnTheFly()
+                if (outputType == ExporterWrapper.discExportType.BDJ_ON_THE_FLY && AuthoringServerManager.IsOnTheFly()
                     && iLinkImporterWrapper != null && iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50)
                 {
                     return true;
@@ -348,7 +348,7 @@ namespace AutoMode
                 // so waiters block until the scan is done.
                 mutex.WaitOne();
                 capturingFinishedEWH.Reset();
-                if (outputType == ExporterWrapper.discExportType.DVD_VIDEO_ONTHEFLY && AuthoringServerManager.IsOnTheFly()
+                if (outputType == ExporterWrapper.discExportType.BDJ_ON_THE_FLY && AuthoringServerManager.IsOnTheFly()
                     && iLinkImporterWrapper != null && iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50)
                 {
                     return;

@@ -46,7 +46,7 @@ namespace AutoMode
                 uint converBitrate = (uint)estimateVirtualImageSizeBitrate * 1000000;
                 switch (fileConvertWorkType)
                 {
-                    case fileConvertType.MainToWide:
+                    case fileConvertType.FCT_TS_EXPORT_DVD:
                         // When working on another disc the files are already converted, so the
                         // disc watcher is stopped and authoring continues instead of converting
                         // again.
@@ -70,7 +70,7 @@ namespace AutoMode
                         }
 
                         break;
-                    case fileConvertType.SLWToMain:
+                    case fileConvertType.FCT_TS_EXPORT_DVDRW:
                         if (isWorkingForAnotherDisc == false)
                         {
                             if (isSetBitrate)
@@ -89,7 +89,7 @@ namespace AutoMode
                         }
 
                         break;
-                    case fileConvertType.WideToMain:
+                    case fileConvertType.FCT_TS_EXPORT_AVCHD:
                         if (isWorkingForAnotherDisc == false)
                         {
                             if (isSetBitrate)
@@ -110,7 +110,7 @@ namespace AutoMode
                         break;
                     // Analog, DV and transcode conversions always convert. The
                     // isWorkingForAnotherDisc branch is not applied to them.
-                    case fileConvertType.dvConvert_Analog:
+                    case fileConvertType.FCT_TS_EXPORT_BDAV:
                         {
                             if (isSetBitrate)
                             {
@@ -122,7 +122,7 @@ namespace AutoMode
                             }
                         }
                         break;
-                    case fileConvertType.dvConvert_DV:
+                    case fileConvertType.FCT_PS_EXPORT_BDAV:
                         {
                             if (isSetBitrate)
                             {
@@ -134,7 +134,7 @@ namespace AutoMode
                             }
                         }
                         break;
-                    case fileConvertType.TransCode_CompatibleOrDolby:
+                    case fileConvertType.DVD_VIDEO_REENCODE:
                         {
                             if (isSetBitrate)
                             {

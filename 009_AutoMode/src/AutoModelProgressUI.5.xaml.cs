@@ -62,7 +62,7 @@ namespace AutoMode
                             // three-way choice is repeated in every step case up to STEP7, and the
                             // copies must keep the same conditions, or stages would appear and
                             // vanish as the steps advance.
-                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.IsOnTheFly())
+                            if ((this.outputType == discExportType.BDJ_ON_THE_FLY) && AuthoringServerManager.IsOnTheFly())
                             {
                                 // File or folder input hides both the image import and the file
                                 // conversion stages, but only when discImportInfo.isCanOnTheFly is
@@ -203,7 +203,7 @@ namespace AutoMode
                             this.imageEnd2.Visibility = Visibility.Collapsed;
                             this.txtInputReady.Foreground = Brushes.Black;
                             this.txtInputReady.Visibility = Visibility.Visible;
-                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.IsOnTheFly())
+                            if ((this.outputType == discExportType.BDJ_ON_THE_FLY) && AuthoringServerManager.IsOnTheFly())
                             {
                                 if ((this.inputType == ImportType.HDD) || (this.inputType == ImportType.HDVFile))
                                 {
@@ -321,7 +321,7 @@ namespace AutoMode
                             this.imageEnd2.Visibility = Visibility.Visible;
                             this.txtInputReady.Foreground = Brushes.Gray;
                             this.txtInputReady.Visibility = Visibility.Visible;
-                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.IsOnTheFly())
+                            if ((this.outputType == discExportType.BDJ_ON_THE_FLY) && AuthoringServerManager.IsOnTheFly())
                             {
                                 if ((this.inputType == ImportType.HDD) || (this.inputType == ImportType.HDVFile))
                                 {
@@ -445,7 +445,7 @@ namespace AutoMode
                             this.imageEnd2.Visibility = Visibility.Visible;
                             this.txtInputReady.Foreground = Brushes.Gray;
                             this.txtInputReady.Visibility = Visibility.Visible;
-                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.IsOnTheFly())
+                            if ((this.outputType == discExportType.BDJ_ON_THE_FLY) && AuthoringServerManager.IsOnTheFly())
                             {
                                 if ((this.inputType == ImportType.HDD) || (this.inputType == ImportType.HDVFile))
                                 {
@@ -569,7 +569,7 @@ namespace AutoMode
                             this.imageEnd2.Visibility = Visibility.Visible;
                             this.txtInputReady.Foreground = Brushes.Gray;
                             this.txtInputReady.Visibility = Visibility.Visible;
-                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.IsOnTheFly())
+                            if ((this.outputType == discExportType.BDJ_ON_THE_FLY) && AuthoringServerManager.IsOnTheFly())
                             {
                                 if ((this.inputType == ImportType.HDD) || (this.inputType == ImportType.HDVFile))
                                 {
@@ -689,7 +689,7 @@ namespace AutoMode
                             this.imageEnd2.Visibility = Visibility.Visible;
                             this.txtInputReady.Foreground = Brushes.Gray;
                             this.txtInputReady.Visibility = Visibility.Visible;
-                            if ((this.outputType == discExportType.BDVideoFolder) && AuthoringServerManager.IsOnTheFly())
+                            if ((this.outputType == discExportType.BDJ_ON_THE_FLY) && AuthoringServerManager.IsOnTheFly())
                             {
                                 if ((this.inputType == ImportType.HDD) || (this.inputType == ImportType.HDVFile))
                                 {

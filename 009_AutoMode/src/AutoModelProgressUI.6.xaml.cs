@@ -440,7 +440,7 @@ namespace AutoMode
         public void BdjOnTheFlyRecordingReady()
         {
             if (inputType == ImportType.iLink
-                && outputType == ExporterWrapper.discExportType.USING_BD_ENCODER)
+                && outputType == ExporterWrapper.discExportType.BDJ_ON_THE_FLY)
             {
                 ILinkMediaImporting();
             }
@@ -654,7 +654,7 @@ namespace AutoMode
                     if (mediaStatus == MediaStatus.MS_BLANK
                         || mediaStatus == MediaStatus.MS_APPENDABLE
                         || mediaStatus == MediaStatus.MS_COMPLETE
-                        || mediaStatus == MediaStatus.SEQUENTIAL_MEDIA
+                        || mediaStatus == MediaStatus.MS_INCOMPLETE
                         || mediaStatus == MediaStatus.MS_COMPLETE)
                     {
                         if (mediaStatus == MediaStatus.MS_COMPLETE)

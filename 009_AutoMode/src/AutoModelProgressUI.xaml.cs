@@ -37,7 +37,7 @@ namespace AutoMode
 							// With on-the-fly output the camcorder's video system must match the
 							// disc: the existing disc when appending, otherwise the burning mode.
 							// A mismatch aborts before notifications are attached again.
-							if (outputType == ExporterWrapper.discExportType.ON_THE_FLY && AuthoringServerManager.IsOnTheFly() && iLinkImporterWrapper != null && iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50u)
+							if (outputType == ExporterWrapper.discExportType.BDJ_ON_THE_FLY && AuthoringServerManager.IsOnTheFly() && iLinkImporterWrapper != null && iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50u)
 							{
 								if (isAppendDisk)
 								{
@@ -528,7 +528,7 @@ namespace AutoMode
 							// With on-the-fly output, the scanned sections are copied into
 							// exporter records and handed to the authoring server, and the import
 							// step is skipped. Otherwise capture to files starts.
-							if (outputType == ExporterWrapper.discExportType.ON_THE_FLY && AuthoringServerManager.IsOnTheFly() && iLinkImporterWrapper != null && iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50u)
+							if (outputType == ExporterWrapper.discExportType.BDJ_ON_THE_FLY && AuthoringServerManager.IsOnTheFly() && iLinkImporterWrapper != null && iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50u)
 							{
 								System.Collections.ArrayList arrayList2 = new System.Collections.ArrayList();
 								for (int i = 0; i < arrayList.Count; i++)
@@ -600,7 +600,7 @@ namespace AutoMode
 				// On-the-fly capture is turned on only for i.LINK input with on-the-fly output and
 				// a device reporting 50. It is set explicitly either way, so a value left from an
 				// earlier run never carries over.
-				if (inputType == ImportType.iLink && outputType == ExporterWrapper.discExportType.ON_THE_FLY && AuthoringServerManager.IsOnTheFly() && iLinkImporterWrapper != null && iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50u)
+				if (inputType == ImportType.iLink && outputType == ExporterWrapper.discExportType.BDJ_ON_THE_FLY && AuthoringServerManager.IsOnTheFly() && iLinkImporterWrapper != null && iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50u)
 				{
 					iLinkImporterWrapper.SetOnTheFly(true);
 				}

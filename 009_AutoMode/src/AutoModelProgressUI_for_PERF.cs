@@ -100,7 +100,7 @@ namespace AutoMode
 						// match the target. If the disc is being appended to, the target is the
 						// server's current video system. Otherwise it is the video system chosen
 						// for burning. A mismatch aborts the whole run.
-						if (this.outputType == discExportType.Server && AuthoringServerManager.IsOnTheFly() && this.iLinkImporterWrapper != null && this.iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50u)
+						if (this.outputType == discExportType.BDJ_ON_THE_FLY && AuthoringServerManager.IsOnTheFly() && this.iLinkImporterWrapper != null && this.iLinkImporterWrapper.GetVideoDeviceCapabilities() == 50u)
 						{
 							if (this.isAppendDisk)
 							{
@@ -141,7 +141,7 @@ namespace AutoMode
 				{
 					// This is the same video-system check as the iLink path. Here it applies only
 					// to virtual-image input that allows on-the-fly authoring.
-					if (this.outputType == discExportType.Server && this.inputType == ImportType.HDD && this.discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
+					if (this.outputType == discExportType.BDJ_ON_THE_FLY && this.inputType == ImportType.HDD && this.discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
 					{
 						if (this.isAppendDisk)
 						{
@@ -213,7 +213,7 @@ namespace AutoMode
 				}
 				else if (this.inputType == ImportType.HDVFile)
 				{
-					if (this.outputType == discExportType.Server && this.inputType == ImportType.HDVFile && this.discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
+					if (this.outputType == discExportType.BDJ_ON_THE_FLY && this.inputType == ImportType.HDVFile && this.discImportInfo.isCanOnTheFly && AuthoringServerManager.IsOnTheFly())
 					{
 						if (this.isAppendDisk)
 						{
