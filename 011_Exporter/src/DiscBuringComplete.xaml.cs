@@ -36,7 +36,7 @@ namespace Exporter
         {
             // Only these three burning work types read the saved choice; for any other type the
             // checkbox keeps its XAML default and StartClickIsChecked is left as it was.
-            if (m_BurningProgressUI.WorkType == fileConvertType.IMG_SEP_ISO_BurningDisc || m_BurningProgressUI.WorkType == fileConvertType.DISC_DBL_BurningDisc || m_BurningProgressUI.WorkType == fileConvertType.IMG_DBL_BurningDisc)
+            if (m_BurningProgressUI.WorkType == fileConvertType.FCT_MGT_COPY_XML_CONVERT || m_BurningProgressUI.WorkType == fileConvertType.FCT_MGT_COPY_XML_UPDATE || m_BurningProgressUI.WorkType == fileConvertType.FCT_MGT_VIDEO_MK)
             {
                 // Only the stored string "0" turns the option off; any other result checks the
                 // box.

@@ -31,7 +31,7 @@ namespace Exporter
             // Ticks about every 20 ms, so 401 to 500 takes roughly two seconds.
             m_AnimationTimer.Interval = 20;
             // 跟踪timer 事件
-            m_AnimationTimer.Tick += new EventHandler(OnTimer);
+            m_AnimationTimer.Tick += new System.EventHandler(OnTimer);
             m_AnimationTimer.Start();
             // The bar's Maximum is 500, so the animation runs the last fifth of the bar, from 401
             // to full.

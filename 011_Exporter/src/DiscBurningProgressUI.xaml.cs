@@ -126,11 +126,11 @@ namespace Exporter
             m_ApplicationTitle = stringLoader.GetString("EXP_DI-EXP21_RES_1");
             m_WaitTimer = new System.Windows.Forms.Timer();
             m_WaitTimer.Interval = 100;
-            m_WaitTimer.Tick += new EventHandler(OnTimer);
+            m_WaitTimer.Tick += new System.EventHandler(OnTimer);
             //Create Progress Timer
             m_ProgressTimer = new System.Windows.Forms.Timer();
             m_ProgressTimer.Interval = 100;
-            m_ProgressTimer.Tick += new EventHandler(OnTimeToUpdate);
+            m_ProgressTimer.Tick += new System.EventHandler(OnTimeToUpdate);
 
         }
 
@@ -410,7 +410,7 @@ namespace Exporter
                         {
                             // Non-zero means the authoring tool could not be launched. The window
                             // closes anyway.
-                            int retValue = m_DiscExporterWrapper.StartClickToDvd();
+                            long retValue = m_DiscExporterWrapper.StartClickToDvd();
                             if (retValue != 0)
                             {
                                 msg = stringLoader.GetString("EXP_MES_CANT_LAUNCH_CTD");
@@ -1633,7 +1633,7 @@ namespace Exporter
 						// replaces it. A new timer is created for each completed write.
 						m_showCompletedTimer = new System.Windows.Forms.Timer();
                         m_showCompletedTimer.Interval = 2000;
-                        m_showCompletedTimer.Tick += new EventHandler(OnShowCompletedTimer);
+                        m_showCompletedTimer.Tick += new System.EventHandler(OnShowCompletedTimer);
                         m_showCompletedTimer.Start();
                         m_MainUI.SetMetadata();
                     }

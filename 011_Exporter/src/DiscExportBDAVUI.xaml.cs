@@ -8,15 +8,17 @@ using OnimushaUICommon;
 using System.Collections.ObjectModel;
 using System.Collections;
 using Exporter.MainUIUitility;
-using VCInfosleeper;
 using ExporterWrapper;
 using Exporter.MainUICollection;
-using OnimushaFolderSelector;
 
 namespace Exporter
 {
     public partial class DiscExportBDAVUI : Page
     {
+        // The red bar brushes are keyed resources in the page markup, which makes no field for them.
+        private System.Windows.Media.Brush Bar_Stroke_Red { get { return (System.Windows.Media.Brush)btnStart.FindResource("Bar_Stroke_Red"); } }
+        private System.Windows.Media.Brush Bar_Fill_Red { get { return (System.Windows.Media.Brush)btnStart.FindResource("Bar_Fill_Red"); } }
+
         private const string INSERTDATAHANDLE = "insertdatahandlebdav";
         private const string LEAVEADDTHREADD = "VDleaveaddthreaddbdav";
         private const uint MAPMAXCOUNT = 495;
@@ -269,7 +271,7 @@ namespace Exporter
                         m_BurningWindow = m_MainWindow.BurningWindow;
                         m_DiscSpaceCheckingWindow = m_MainWindow.DiscSpaceCheckingWindow;
                         m_DiscExporterWrapper = m_MainWindow.DiscExporterWrapper;
-                        m_BurningWindow.WorkType = fileConvertType.fileConvertVidCap;
+                        m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_BDAV;
                         SetDiskInfoForWrapper();
                         m_UIInitialCompleted = true;
                         InsertDataHandle.Set();
@@ -817,7 +819,7 @@ namespace Exporter
                 // waiting. The finally block always sets it again, even after an early return.
                 EventWaitHandleHelper.GetDriverEventWaitHandle.WaitOne(-1, false);
                 EventWaitHandleHelper.GetDriverEventWaitHandle.Reset();
-                if (!m_DiscExporterWrapper.EstimateVirtualImageSize(ExporterWrapper.discEstimateType.disc_estimate_measure, ref m_MediaRequireSpace, ref m_UseOneDisc))
+                if (!m_DiscExporterWrapper.EstimateVirtualImageSize(ExporterWrapper.discEstimateType.BDAV, ref m_MediaRequireSpace, ref m_UseOneDisc))
                 {
                     m_MediaRequireSpace = 0;
                 }
@@ -856,8 +858,6 @@ namespace Exporter
                     return "DVD-Ram";
                 case ExporterWrapper.MediaType.MT_DVDROM:
                     return "DVD-Rom";
-                case ExporterWrapper.MediaType.MT_DVDRW:
-                    return "DVD-RW";
                 case ExporterWrapper.MediaType.MT_UNKNOWN:
                     return "Unknown";
                 default:
@@ -875,7 +875,7 @@ namespace Exporter
                 discInfo discInfo = new discInfo();
                 discInfo.mediaForat = "Add";
                 m_BurningWindow.WrittingMode = "Add";
-                m_BurningWindow.WorkType = fileConvertType.fileConvertVidCap;
+                m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_BDAV;
                 discInfo.adjustBitrate = "CBR";
                 string videoMode = RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, "VideoMode");
                 if (videoMode == "1")
@@ -913,13 +913,13 @@ namespace Exporter
                 {
                     discInfo.mediaForat = "Add";
                     m_BurningWindow.WrittingMode = "Add";
-                    m_BurningWindow.WorkType = fileConvertType.fileConvertVidCap;
+                    m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_BDAV;
                 }
                 else if (m_WriteMode == 0)
                 {
                     discInfo.mediaForat = "Format";
                     m_BurningWindow.WrittingMode = "Format";
-                    m_BurningWindow.WorkType = fileConvertType.fileConvertVidCap;
+                    m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_BDAV;
                 }
                 else
                 {
@@ -1021,7 +1021,7 @@ namespace Exporter
             if (rdoAdd.Dispatcher.CheckAccess())
             {
                 m_isMustAdd = false;
-                if (MediaStatus == MediaStatus.MEDIA_STATUS_EXIST)
+                if (MediaStatus == MediaStatus.MS_COMPLETE)
                 {
                     string folderpath = (char)((DriverInfoWrapper)driverList[m_SelectedIndexOfCombox]).driver + FOLDER_DVDVR;
                     DirectoryInfo DvdVrDirectory = new DirectoryInfo(folderpath);
@@ -1075,7 +1075,7 @@ namespace Exporter
             try
             {
                 m_WriteMode = 1;
-                m_BurningWindow.WorkType = fileConvertType.fileConvertVidCap;
+                m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_BDAV;
                 InsertDataHandle.Set();
             }
             catch
@@ -1088,7 +1088,7 @@ namespace Exporter
             try
             {
                 m_WriteMode = 0;
-                m_BurningWindow.WorkType = fileConvertType.fileConvertVidCap;
+                m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_BDAV;
                 InsertDataHandle.Set();
             }
             catch

@@ -11,7 +11,6 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using PoolBarDll;
-using Onimusha;
 using OnimushaUICommon;
 using System.Collections.ObjectModel;
 namespace Exporter
@@ -21,6 +20,10 @@ namespace Exporter
     /// </summary>
     public partial class DiscExportBDJUI : Page
     {
+        // The red bar brushes are keyed resources in the page markup, which makes no field for them.
+        private System.Windows.Media.Brush Bar_Stroke_Red { get { return (System.Windows.Media.Brush)btnStart.FindResource("Bar_Stroke_Red"); } }
+        private System.Windows.Media.Brush Bar_Fill_Red { get { return (System.Windows.Media.Brush)btnStart.FindResource("Bar_Fill_Red"); } }
+
         private const string TYPE_BDJ = "BD-J";
         private const string MEDIA_FORMAT = "Format";
 
@@ -342,7 +345,7 @@ namespace Exporter
      
                 // The selected drive is handed to MainUI before any media query. Every later
                 // GetMediaType and GetMediaStatus reads this drive.
-                if (m_MainWindow.SelectDrive((uint)cboDrive.SelectedIndex) == (uint)onimusha_result.ONIMUSHA_RESULT_DOP_DRIVE_NOT_FOUND)
+                if (m_MainWindow.SelectDrive((uint)cboDrive.SelectedIndex) == AuthoringServerResult.ResultErrorDriveNotFound)
                 {
                     //无法找到导出驱动器
                     OnimushaUICommon.MessageBox.Show(stringLoader.GetString("EXP_MES_SPECIFIED_DRIVE_NOT_FOUND"),
@@ -814,7 +817,7 @@ namespace Exporter
                     m_DiscSpaceCheckingWindow = m_MainWindow.DiscSpaceCheckingWindow;
                     m_DiscExporterWrapper = m_MainWindow.DiscExporterWrapper;
 
-                    m_BurningWindow.WorkType = fileConvertType.FILE_CONVERT_OUTPUT;
+                    m_BurningWindow.WorkType = fileConvertType.FCT_PS_EXPORT_BDAV;
                     m_BurningWindow.WrittingMode = MEDIA_FORMAT;
                     SetDiscInfoForWrapper();
                     m_UIInitialCompleted = true;
@@ -1000,7 +1003,7 @@ namespace Exporter
                         if (m_OnOneDiscIsSelected)
                         {
                             if (!m_DiscExporterWrapper.EstimateVirtualImageSize(
-                             discEstimateType.DISCESTIMATE_NOMAL, ref m_MediaRequireSpace, ref m_RoomIsEnough))
+                             discEstimateType.BDJ_ON_THE_FLY, ref m_MediaRequireSpace, ref m_RoomIsEnough))
                             {
                                 //重置为估算失败的状态
                                 m_MediaRequireSpace = 0;
@@ -1117,7 +1120,7 @@ namespace Exporter
             {
                 m_WriteMode = 1;
 
-                m_BurningWindow.WorkType = fileConvertType.FILE_CONVERT_OUTPUT;
+                m_BurningWindow.WorkType = fileConvertType.FCT_PS_EXPORT_BDAV;
                 InsertDataHandle.Set();
             }
             catch
@@ -1129,7 +1132,7 @@ namespace Exporter
             try
             {
                 m_WriteMode = 0;
-                m_BurningWindow.WorkType = fileConvertType.FILE_CONVERT_OUTPUT;
+                m_BurningWindow.WorkType = fileConvertType.FCT_PS_EXPORT_BDAV;
                 InsertDataHandle.Set();
             }
             catch
@@ -1721,7 +1724,7 @@ namespace Exporter
 
                 diskInfo.mediaForat = "Add";
                 m_BurningWindow.WrittingMode = "Add";
-                m_BurningWindow.WorkType = fileConvertType.FILE_CONVERT_OUTPUT;
+                m_BurningWindow.WorkType = fileConvertType.FCT_PS_EXPORT_BDAV;
 
                 diskInfo.adjustBitrate = "CBR";
 
@@ -1761,13 +1764,13 @@ namespace Exporter
                 {
                     diskInfo.mediaForat = "Add";
                     m_BurningWindow.WrittingMode = "Add";
-                    m_BurningWindow.WorkType = fileConvertType.FILE_CONVERT_OUTPUT;
+                    m_BurningWindow.WorkType = fileConvertType.FCT_PS_EXPORT_BDAV;
                 }
                 else if (m_WriteMode == 0)
                 {
                     diskInfo.mediaForat = MEDIA_FORMAT;
                     m_BurningWindow.WrittingMode = MEDIA_FORMAT;
-                    m_BurningWindow.WorkType = fileConvertType.FILE_CONVERT_OUTPUT;
+                    m_BurningWindow.WorkType = fileConvertType.FCT_PS_EXPORT_BDAV;
                 }
                 else
                 {

@@ -19,6 +19,10 @@ namespace Exporter
     /// </summary>
     public partial class DiscExportBDMVUI : Page
     {
+        // The red bar brushes are keyed resources in the page markup, which makes no field for them.
+        private System.Windows.Media.Brush Bar_Stroke_Red { get { return (System.Windows.Media.Brush)btnStart.FindResource("Bar_Stroke_Red"); } }
+        private System.Windows.Media.Brush Bar_Fill_Red { get { return (System.Windows.Media.Brush)btnStart.FindResource("Bar_Fill_Red"); } }
+
         #region Define
         private const string INSERTDATAHANDLE = "insertdatahandlebdmv";
         private const string LEAVEADDTHREADD = "VDleaveaddthreaddbdmv";
@@ -311,7 +315,7 @@ namespace Exporter
                     this.m_DiscSpaceCheckingWindow = this.m_MainWindow.DiscSpaceCheckingWindow;
                     this.m_DiscExporterWrapper = this.m_MainWindow.DiscExporterWrapper;
 
-                    this.m_BurningWindow.WorkType = fileConvertType.AUTHORING_TO_DISC;
+                    this.m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_BDMV;
                 this.m_BurningWindow.WrittingMode = MEDIA_FORMAT;
                     this.SetDiscInfoForWrapper();
 
@@ -465,7 +469,7 @@ namespace Exporter
                     for (int n = 0; n < driverList.Count; n++)
                     {
                         string strDispName = "";
-                        m_MainWindow.GetDirveDisplayName(((DriverInfoWrapper)driverList[n]).driver, out strDispName);
+                        m_MainWindow.GetDirveDisplayName(((DriverInfoWrapper)driverList[n]).driver, ref strDispName);
                         this.cboDrive.Items.Add(strDispName);
                         // The saved drive is stored as the drive letter character. If it is not
                         // found, the first drive is selected.
@@ -748,12 +752,12 @@ namespace Exporter
                 if (m_OnOneDiscIsSelected)
                 {
                     dicInfoData.adjustBitrate = "CBR";
-                    this.m_BurningWindow.WorkType = fileConvertType.AUTHORING_TO_DISC_ONTO_ONE_DISC;
+                    this.m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_BDMV;
                 }
                 else
                 {
                     dicInfoData.adjustBitrate = "No";
-                    this.m_BurningWindow.WorkType = fileConvertType.AUTHORING_TO_DISC;
+                    this.m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_BDMV;
                 }
                 string type = RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, "VideoMode");
                 // A registry value of "1" means PAL. Any other value, including a missing one,
@@ -887,7 +891,7 @@ namespace Exporter
 
                         if (this.m_OnOneDiscIsSelected)
                     {
-                            if (!this.m_DiscExporterWrapper.EstimateVirtualImageSize(discEstimateType.ESTIMATE_DISC_ONTO_ONE_DISC,
+                            if (!this.m_DiscExporterWrapper.EstimateVirtualImageSize(discEstimateType.BDMV,
                                 ref this.m_MediaRequireSpace,
                                 ref this.m_RoomIsEnough))
                         {
@@ -914,7 +918,7 @@ namespace Exporter
                         }
                         else
                         {
-                            if (!this.m_DiscExporterWrapper.EstimateVirtualImageSize(discEstimateType.ESTIMATE_DISC,
+                            if (!this.m_DiscExporterWrapper.EstimateVirtualImageSize(discEstimateType.BDMV,
                                 ref this.m_MediaRequireSpace,
                                 ref this.m_RoomIsEnough))
                             {
@@ -1284,7 +1288,7 @@ namespace Exporter
                 }
                 // The drive is re-selected right before burning, because it may have become
                 // inaccessible since the last estimate.
-                if ((int)MainUI.Ret_Code.RET_DRIVE_INACCESSIBLE == (int)this.m_MainWindow.SelectDrive((uint)this.cboDrive.SelectedIndex))
+                if ((int)AuthoringServerResult.ResultErrorDriveNotFound == (int)this.m_MainWindow.SelectDrive((uint)this.cboDrive.SelectedIndex))
                 {
                     OnimushaUICommon.MessageBox.Show(this.stringLoader.GetString("EXP_MES_SPECIFIED_DRIVE_NOT_FOUND"),
                                 this.m_ApplicationTitle,
@@ -1304,7 +1308,7 @@ namespace Exporter
                 ulong totalTime = 0;
                 string warningMessage;
 
-                if (!DiscExporterHelper.CheckTotalVideoTime(this.m_VideoList, out totalTime))
+                if (!DiscExporterHelper.CheckTotalVideoTime(this.m_VideoList, ref totalTime))
                     {
                     warningMessage = string.Format(this.stringLoader.GetString("EXP_MES_CANT_EXPORT_SO_LONG_FILE"), totalTime);
                     OnimushaUICommon.MessageBox.Show(warningMessage,
@@ -1388,7 +1392,7 @@ namespace Exporter
 
                         //驱动器状态改变后，刷新进度条
                         string strDispName = "";
-                        m_MainWindow.GetDirveDisplayName(driver, out strDispName);
+                        m_MainWindow.GetDirveDisplayName(driver, ref strDispName);
                         this.cboDrive.Items[n] = strDispName;
 
                         this.cboDrive.SelectedIndex = nSelectItem;
@@ -1418,7 +1422,7 @@ namespace Exporter
 
                         //驱动器状态改变后，刷新进度条
                         string strDispName = "";
-                        m_MainWindow.GetDirveDisplayName(driver, out strDispName);
+                        m_MainWindow.GetDirveDisplayName(driver, ref strDispName);
                         this.cboDrive.Items[n] = strDispName;
 
                         this.cboDrive.SelectedIndex = nSelectItem;

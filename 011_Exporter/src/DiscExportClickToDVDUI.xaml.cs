@@ -13,7 +13,6 @@ using ExporterWrapper;
 using System.Diagnostics;
 
 using OnimushaUICommon;
-using LorralixUtil;
 using Exporter.MainUIUitility;
 using Exporter.MainUICollection;
 
@@ -21,6 +20,10 @@ namespace Exporter
 {
     public partial class DiscExportClickToDVDUI : System.Windows.Controls.Page
     {
+        // The red bar brushes are keyed resources in the page markup, which makes no field for them.
+        private System.Windows.Media.Brush Bar_Stroke_Red { get { return (System.Windows.Media.Brush)btnStart.FindResource("Bar_Stroke_Red"); } }
+        private System.Windows.Media.Brush Bar_Fill_Red { get { return (System.Windows.Media.Brush)btnStart.FindResource("Bar_Fill_Red"); } }
+
         private const uint MAPMAXCOUNT        = 495;
 
         // 1024 * 1024 * 1024
@@ -375,7 +378,7 @@ namespace Exporter
                     FileInfo fileInfo = new FileInfo((m_VideoList[i] as videoData).fileName);
                     if (fileInfo.Exists)
                     {
-                        m_MediaRequireSpace = m_MediaRequireSpace + (fileInfo.Length * m_listSelectedTime[i]) / (m_VideoList[i] as videoData).ulDurationMilliSec;
+                        m_MediaRequireSpace = m_MediaRequireSpace + (fileInfo.Length * m_listSelectedTime[i]) / (long)(m_VideoList[i] as videoData).ulDurationMilliSec;
                     }
                 }
 
@@ -1079,15 +1082,15 @@ namespace Exporter
 						switch( iSelectedIndex )
 						{
 							case 0:
-                                m_BurningWindow.WorkType = fileConvertType.MPEG2;
+                                m_BurningWindow.WorkType = fileConvertType.FCT_MGT_COPY_XML_CONVERT;
                                 break;
 
                             case 1:
-                                m_BurningWindow.WorkType = fileConvertType.MPEG2Chap_PS;
+                                m_BurningWindow.WorkType = fileConvertType.FCT_MGT_VIDEO_MK;
                                 break;
 
                             default:
-								m_BurningWindow.WorkType = fileConvertType.MPEG2;
+								m_BurningWindow.WorkType = fileConvertType.FCT_MGT_COPY_XML_CONVERT;
                                 break;
                         }
                     }
@@ -1096,15 +1099,15 @@ namespace Exporter
 						switch( cboDriverType.SelectedIndex )
                         {
 							case 0:
-								m_BurningWindow.WorkType = fileConvertType.MPEG2;
+								m_BurningWindow.WorkType = fileConvertType.FCT_MGT_COPY_XML_CONVERT;
 								break;
 
 							case 1:
-								m_BurningWindow.WorkType = fileConvertType.MPEG2Chap;
+								m_BurningWindow.WorkType = fileConvertType.FCT_MGT_COPY_XML_UPDATE;
 								break;
 
 							default:
-								m_BurningWindow.WorkType = fileConvertType.MPEG2;
+								m_BurningWindow.WorkType = fileConvertType.FCT_MGT_COPY_XML_CONVERT;
 								break;
 						}
 					}

@@ -18,6 +18,10 @@ namespace Exporter
 {
     public partial class DiscExportVRUI : Page
     {
+        // The red bar brushes are keyed resources in the page markup, which makes no field for them.
+        private System.Windows.Media.Brush Bar_Stroke_Red { get { return (System.Windows.Media.Brush)btnStart.FindResource("Bar_Stroke_Red"); } }
+        private System.Windows.Media.Brush Bar_Fill_Red { get { return (System.Windows.Media.Brush)btnStart.FindResource("Bar_Fill_Red"); } }
+
         private delegate void UpdateSetGridCover();
 
         private delegate void UpdatecboDriveItemsInitailCompleted();
@@ -294,7 +298,7 @@ namespace Exporter
                     this.m_DiscExporterWrapper = this.m_MainWindow.DiscExporterWrapper;
                     // References are taken from the main window only after the drive list was read
                     // successfully. Otherwise the page is covered.
-                    this.m_BurningWindow.WorkType = fileConvertType.FileConvertTypeVideo_DVDOut;
+                    this.m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_DVDRW;
                     this.driverList = this.m_MainWindow.DiscDriverList;
                     this.SetDiskInfoForWrapper();
                     // This flag lets the worker thread and the export-button handler begin their
@@ -460,8 +464,6 @@ namespace Exporter
                     return "DVD-Ram";
                 case MediaType.MT_DVDROM:
                     return "DVD-Rom";
-                case MediaType.MT_DVDRW:
-                    return "DVD-RW";
                 case MediaType.MT_UNKNOWN:
                     return "Unknown";
                 default:
@@ -717,7 +719,7 @@ namespace Exporter
                             // Manual reset right after the wait, so the handle stays closed for
                             // the size estimate until the finally block releases it.
                             Exporter.MainUIUitility.EventWaitHandleHelper.GetDriverEventWaitHandle.Reset();
-                            if (!this.m_DiscExporterWrapper.EstimateVirtualImageSize(discEstimateType.discEstimateTypeDVDMedia, ref this.m_MediaRequireSpace, ref this.m_UseOneDisc))
+                            if (!this.m_DiscExporterWrapper.EstimateVirtualImageSize(discEstimateType.DVD_RW, ref this.m_MediaRequireSpace, ref this.m_UseOneDisc))
                             {
                                 this.m_MediaRequireSpace = 0uL;
                             }
@@ -774,13 +776,13 @@ namespace Exporter
                 {
                     info.mediaForat = "Add";
                     this.m_BurningWindow.WrittingMode = "Add";
-                    this.m_BurningWindow.WorkType = fileConvertType.FileConvertTypeVideo_DVDOut;
+                    this.m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_DVDRW;
                 }
                 else if (this.m_WriteMode == 0)
                 {
                     info.mediaForat = "Format";
                     this.m_BurningWindow.WrittingMode = "Format";
-                    this.m_BurningWindow.WorkType = fileConvertType.FileConvertTypeVideo_DVDOut;
+                    this.m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_DVDRW;
                 }
                 else
                 {
@@ -854,10 +856,10 @@ namespace Exporter
         {
             try
             {
-                // Append is offered only for AVCRec media that already has the drive-letter
+                // Append is offered only for recorded (complete) media that already has the drive-letter
                 // DVD_RTAV folder. In every other case the mode goes back to Format (0) and both
                 // radio buttons are hidden.
-                if (MediaStatus == MediaStatus.MEDIA_std_AVCRec)
+                if (MediaStatus == MediaStatus.MS_COMPLETE)
                 {
                     string path = (char)((DriverInfoWrapper)this.driverList[this.m_SelectedIndexOfCombox]).driver + FOLDER_DVDVR;
                     DirectoryInfo directoryInfo = new DirectoryInfo(path);
@@ -912,7 +914,7 @@ namespace Exporter
             try
             {
                 this.m_WriteMode = 1;
-                this.m_BurningWindow.WorkType = fileConvertType.FileConvertTypeVideo_DVDOut;
+                this.m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_DVDRW;
                 this.InsertDataHandle.Set();
             }
             catch
@@ -925,7 +927,7 @@ namespace Exporter
             try
             {
                 this.m_WriteMode = 0;
-                this.m_BurningWindow.WorkType = fileConvertType.FileConvertTypeVideo_DVDOut;
+                this.m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_DVDRW;
                 this.InsertDataHandle.Set();
             }
             catch
@@ -1389,7 +1391,7 @@ namespace Exporter
                         }
                     }
                 }
-                this.m_DiscSpaceCheckingWindow.DiscExportType = discExportType.DISC_VIDEO_EXPORT;
+                this.m_DiscSpaceCheckingWindow.DiscExportType = discExportType.DVD_RW;
                 this.m_DiscSpaceCheckingWindow.Owner = this.m_MainWindow;
                 this.m_DiscSpaceCheckingWindow.ShowDialog();
                 this.m_DiscSpaceCheckingWindow.Owner = null;

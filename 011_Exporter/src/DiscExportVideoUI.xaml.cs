@@ -392,7 +392,7 @@ namespace Exporter
 				m_DiscSpaceCheckingWindow = m_MainWindow.DiscSpaceCheckingWindow;
 				m_DiscExporterWrapper = m_MainWindow.DiscExporterWrapper;
 
-				m_BurningWindow.WorkType = fileConvertType.FILE_CONVERT_COPY;
+				m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_DVD;
 				m_BurningWindow.WrittingMode = MEDIA_FORMAT;
 
 				SetDiscInfoForWrapper();
@@ -859,14 +859,14 @@ namespace Exporter
 				if (m_OnOneDiscIsSelected)
 				{
 					diScInfo.adjustBitrate = "CBR";
-					m_BurningWindow.WorkType = fileConvertType.FILE_CONVERT_ADJUST_BITRATE;
+					m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_DVDMINUS;
 
 					strValue = "1";
 				}
 				else
 				{
 					diScInfo.adjustBitrate = "No";
-					m_BurningWindow.WorkType = fileConvertType.FILE_CONVERT_COPY;
+					m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_DVD;
 
 					strValue = "0";
 				}
@@ -995,7 +995,7 @@ namespace Exporter
 
 						if (m_OnOneDiscIsSelected)
 						{
-							if (!m_DiscExporterWrapper.EstimateVirtualImageSize(discEstimateType.DISC_ESTIMATE_SHRINK_CONVERT_ONEDISC, ref m_MediaRequireSpace, ref m_RoomIsEnough))
+							if (!m_DiscExporterWrapper.EstimateVirtualImageSize(discEstimateType.DVD_MINUS_R, ref m_MediaRequireSpace, ref m_RoomIsEnough))
 							{
 								m_MediaRequireSpace = 0;
 								m_IsJustOneDisc = false;
@@ -1020,7 +1020,7 @@ namespace Exporter
 						}
 						else
 						{
-							if (!m_DiscExporterWrapper.EstimateVirtualImageSize(discEstimateType.DISC_ESTIMATE_NON_CONVERT, ref m_MediaRequireSpace, ref m_RoomIsEnough))
+							if (!m_DiscExporterWrapper.EstimateVirtualImageSize(discEstimateType.DVD, ref m_MediaRequireSpace, ref m_RoomIsEnough))
 							{
 								m_MediaRequireSpace = 0;
 							}
@@ -1546,12 +1546,12 @@ namespace Exporter
 				// are shrunk to fit one disc.
 				if (m_IsJustOneDisc == false)
 				{
-					m_DiscSpaceCheckingWindow.DiscExportType = discExportType.DISC_EXPORT_ADJUST;
-					m_BurningWindow.WorkType = fileConvertType.FILE_CONVERT_COPY;
+					m_DiscSpaceCheckingWindow.DiscExportType = discExportType.DVD;
+					m_BurningWindow.WorkType = fileConvertType.FCT_TS_EXPORT_DVD;
 				}
 				else
 				{
-					m_DiscSpaceCheckingWindow.DiscExportType = discExportType.DISC_EXPORT_SHRINK;
+					m_DiscSpaceCheckingWindow.DiscExportType = discExportType.DVD;
 				}
 
 				m_DiscSpaceCheckingWindow.Owner = m_MainWindow;

@@ -18,13 +18,13 @@ namespace Exporter
         private System.Windows.Forms.Timer m_WaitTimer = null;
         private ExporterWrapper.CIDiscExporterWrapper m_DiscExporterWrapper = null;
 
-        private ExporterWrapper.fileConvertType m_fileConvertType = ExporterWrapper.fileConvertType.fileConvertTypeNormal;
+        private ExporterWrapper.fileConvertType m_fileConvertType = ExporterWrapper.fileConvertType.FCT_TS_EXPORT_DVD;
         private bool m_bFinished = false;
         private bool m_bCancelled = false;
         private int m_nDiscSpaceEnough = 0;
         private bool m_bNeedDeleteDvrMsTempFile = false;
         private string m_ApplicationTitle = "";
-        private ExporterWrapper.discExportType m_discExportType = ExporterWrapper.discExportType.discExportTypeDvdBurn;
+        private ExporterWrapper.discExportType m_discExportType = ExporterWrapper.discExportType.DVD;
         bool AllowShowMessage = true;
         public bool IsCancelled
         {
@@ -63,7 +63,7 @@ namespace Exporter
             // The timer polls every 300 ms, which bounds the delay between the check finishing and
             // the prompt appearing.
             m_WaitTimer.Interval = 300;
-            m_WaitTimer.Tick += new EventHandler(OnTimer);
+            m_WaitTimer.Tick += new System.EventHandler(OnTimer);
 
             m_ApplicationTitle = stringLoader.GetString("EXP_DI-EXP21_RES_1");
 

@@ -37,9 +37,7 @@ namespace ExporterWrapper
         MS_UNFORMATTED,
         MS_ERROR,
         MEDIASTATUS_REWRITABLE,
-        MEDIA_STATUS_EXIST,
         SEQUENTIAL_MEDIA,
-        MEDIA_std_AVCRec,
         AS_MEDIA_STATUS_FORMATTEDMEDIAINSERTED,
         BD_Unformatted_SRMPlus_Rewritable,
         BD_Unformatted_SRMPlus_WriteOnce,
@@ -71,32 +69,18 @@ namespace ExporterWrapper
         FCT_MGT_COPY_XML_CONVERT,
         FCT_MGT_COPY_XML_UPDATE,
         FCT_MGT_VIDEO_MK,
-        AUTHORING_TO_DISC,
-        AUTHORING_TO_DISC_ONTO_ONE_DISC,
-        DISC_DBL_BurningDisc,
-        IMG_DBL_BurningDisc,
-        IMG_SEP_ISO_BurningDisc,
         DVD_VIDEO_ANALOG,
         DVD_VIDEO_ONTHEFLY,
         DVD_VIDEO_REENCODE,
         FILECONVERT_TYPE_DISCVIDEO,
-        FILE_CONVERT_ADJUST_BITRATE,
-        FILE_CONVERT_COPY,
-        FILE_CONVERT_OUTPUT,
         FILE_CONVERT_SET_MENU_PARAMETER,
-        FileConvertTypeVideo_DVDOut,
-        MPEG2,
-        MPEG2Chap,
-        MPEG2Chap_PS,
         MainToWide,
         SLWToMain,
         WideToMain,
         TransCode_CompatibleOrDolby,
         dvConvert_Analog,
         dvConvert_DV,
-        fileConvertDataCap,
-        fileConvertVidCap,
-        fileConvertTypeNormal
+        fileConvertDataCap
     }
 
     public enum discExportType
@@ -111,9 +95,6 @@ namespace ExporterWrapper
         COPY_XML_UPDATE,
         VIDEO_MK,
         BDVideoFolder,
-        DISC_EXPORT_ADJUST,
-        DISC_EXPORT_SHRINK,
-        DISC_VIDEO_EXPORT,
         DVD_VIDEO_ANALOG,
         DVD_VIDEO_ONTHEFLY,
         DVD_VIDEO_WIDE,
@@ -122,8 +103,7 @@ namespace ExporterWrapper
         Server,
         USING_BD_ENCODER,
         burnBDAVonRETag,
-        dtVideoCDR,
-        discExportTypeDvdBurn
+        dtVideoCDR
     }
 
     public enum discEstimateType
@@ -134,14 +114,7 @@ namespace ExporterWrapper
         BDAV,
         BDMV,
         BDJ_ON_THE_FLY,
-        AVCHD,
-        DISCESTIMATE_NOMAL,
-        DISC_ESTIMATE_NON_CONVERT,
-        DISC_ESTIMATE_SHRINK_CONVERT_ONEDISC,
-        ESTIMATE_DISC,
-        ESTIMATE_DISC_ONTO_ONE_DISC,
-        discEstimateTypeDVDMedia,
-        disc_estimate_measure
+        AVCHD
     }
 
     public enum discOnTheFlyType
