@@ -325,7 +325,7 @@ namespace Exporter
                     break;
                 case "2":
                     cboHowToUse.SelectedIndex = 2;
-                    string readMICROMVAudio = RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "AVIAudioType");
+                    string readMICROMVAudio = RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "MICROMVAudioType");
                     if (readMICROMVAudio != null && readMICROMVAudio == "0")
                     {
                         m_MICROMVAudioFormat = MainUIUitility.MICROMVAudioFormat.STANDER;

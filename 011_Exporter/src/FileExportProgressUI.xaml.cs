@@ -111,6 +111,8 @@ namespace Exporter
             m_singleFilePercent = this.stringLoader.GetString("EXP_DI-EXP11_STR_9-1");
             m_totalFilePercent = this.stringLoader.GetString("EXP_DI-EXP11_STR_5-1");
             this.btnStop.Content = this.stringLoader.GetString("EXP_DI-EXP11-COM_STR_9-1");
+            this.txtFileConvert.Text = this.stringLoader.GetString("EXP_DI-EXP11-COM_STR_5-1");
+            this.txtFileOutPut.Text = this.stringLoader.GetString("EXP_DI-EXP11-COM_STR_6-1");
             // Marks this window as the active UI. Every close path clears it, except a cancelled
             // abort, which leaves the window open.
             MainUI.m_WhichUI = "fileexportprogressui";

@@ -2565,9 +2565,8 @@ namespace Exporter
                 }
 
                 FileExportCollections.FileExporterInfo fileExporterInfo2;
-                // The MicroMV list reads its audio from the AVI audio setting. Both of its
-                // branches set the standard format.
-                switch (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "AVIAudioType"))
+                // Both branches set the standard format.
+                switch (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.File, "MICROMVAudioType"))
                 {
                     case "0":
                         fileExporterInfo2 = new FileExportCollections.FileExporterInfo

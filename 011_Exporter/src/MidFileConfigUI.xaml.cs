@@ -25,7 +25,7 @@ namespace Exporter
         public static RoutedCommand txtMaxSpaceGotFocusCommand = new RoutedCommand("txtMaxSpace", typeof(MidFileConfigUI));
         public static RoutedCommand lvwFileGotFocusCommand = new RoutedCommand("lvwFile", typeof(MidFileConfigUI));
 
-        private const double MAXSPACE = 1099511627776;
+        private const double MAXSPACE = 1073741824;
         private StringLoader stringLoader;
         private const string TEMPFOLDER = "Temp";
         private const string XP_ENVIROMENT_VARIALBLE_PUBLIC = "ALLUSERSPROFILE";
@@ -356,10 +356,8 @@ namespace Exporter
                         sums += FileCollection[i].FileLength;
                     }
 
-                    // The cap entered is a whole number from 5 to 80, multiplied by MAXSPACE
-                    // (1099511627776, which is 2^40 bytes). For example, 10 gives 10995116277760
-                    // bytes, ten times the TB threshold used by InitFileCollection, not ten
-                    // gigabytes as the registry key name ConvertedFileFolderLimitGBytes suggests.
+                    // The cap entered is a whole number of gigabytes from 5 to 80 (stored as
+                    // ConvertedFileFolderLimitGBytes), multiplied by MAXSPACE (2^30 bytes, one GB).
                     if (sums > double.Parse(txtMaxSpace.Text) * MAXSPACE)
                     {
                         // Sorting the default view by CreateDate ascending reorders lvwFile.Items,

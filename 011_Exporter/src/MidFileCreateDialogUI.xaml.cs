@@ -165,6 +165,9 @@ namespace Exporter
                 m_MidFileConvert.AttachNotify(this);
                 m_WorkState = WorkState.Prepare;
                 strCreatUITitle = stringLoader.GetString("EXP_DI-EXP05_RES_14");
+                txtConfirm.Text = stringLoader.GetString("EXP_DI-EXP05_RES_STEP_CONFIRM");
+                txtCreate.Text = stringLoader.GetString("EXP_DI-EXP05_RES_STEP_CREATE");
+                txtComplete.Text = stringLoader.GetString("EXP_DI-EXP05_RES_22_2");
 
                 // The timer is recreated on each load, and its one-second tick closes the window
                 // after a cancel.
@@ -361,6 +364,7 @@ namespace Exporter
                     // for the next file.
                     m_MidFileCreating.txtTitle.Text = string.Format(strCreatUITitle, m_FileIndexIsConverting++, m_FileCountNeedToConvert);
                     m_MidFileCreating.txtRemainTime.Text = "";
+                    m_MidFileCreating.txtAll.Text = stringLoader.GetString("EXP_DI-EXP05_RES_TOTAL");
                     // The progress page is sized to the frame's current height before navigation.
                     m_MidFileCreating.Height = fraConvert.ActualHeight;
                     m_MidFileCreating.proMain.Maximum = 100;
@@ -778,8 +782,9 @@ namespace Exporter
                 progressArg = arg;
                 if (fraConvert.Dispatcher.CheckAccess())
                 {
-                    m_MidFileCreating.proMain.Value = arg.ulWholePercent;
-                    m_MidFileCreating.proMini.Value = arg.ulSinglePercent;
+                    // Percents arrive in tenths, as in the other export dialogs.
+                    m_MidFileCreating.proMain.Value = arg.ulWholePercent / 10d;
+                    m_MidFileCreating.proMini.Value = arg.ulSinglePercent / 10d;
                     if (arg.ulStatus == MS_EXPORTER_STATUS_FINISHED)
                     {
                         isMSExporterStatusFinished = true;
@@ -852,8 +857,8 @@ namespace Exporter
                         m_MidFileCreating.txtFileName.Text = arg.fileConverting;
                     }
 
-                    m_MidFileCreating.txtFinishedPercent.Text = string.Format("{0:D}%", arg.ulWholePercent);
-                    m_MidFileCreating.txtSinglePercent.Text = string.Format("{0:D}%", arg.ulSinglePercent);
+                    m_MidFileCreating.txtFinishedPercent.Text = string.Format("{0:D}%", arg.ulWholePercent / 10);
+                    m_MidFileCreating.txtSinglePercent.Text = string.Format("{0:D}%", arg.ulSinglePercent / 10);
                     // The remaining-time text is only overwritten with a positive value. A zero
                     // value leaves the previous text, except on FINISHED_ALL, which sets it
                     // explicitly.

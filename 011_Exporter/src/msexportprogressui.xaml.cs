@@ -173,6 +173,8 @@ namespace Exporter
         private void On_Loaded(object sender, RoutedEventArgs e)
         {
             this.btnStop.Content = this.stringLoader.GetString("EXP_DI-EXP05_RES_22_1");
+            this.txtFileConvert.Text = this.stringLoader.GetString("EXP_DI-EXP11-COM_STR_5-1");
+            this.txtFileOutPut.Text = this.stringLoader.GetString("EXP_DI-EXP11-COM_STR_6-1");
 
             MainUI.m_WhichUI = "msexportprogressui";
 

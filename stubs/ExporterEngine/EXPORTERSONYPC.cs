@@ -8,8 +8,10 @@
 //                                  to <letter>\disc\
 //   <root>\MemoryStick\<letter>\   one folder per Memory Stick / device drive; label.txt = its label
 //   <root>\Themes\DVD, BD, BDJ     installed disc menu themes (folders present = installed)
-//   <root>\Output                  where file exports are written
-//   <root>\Work                    the engine's work folder (intermediate files)
+//   <root>\Output                  where file exports are written when the pages stored no folder
+//                                  (the folder, format, naming and quality come from the registry:
+//                                  ExportSettings.cs; so do the device drive and intermediate-file folder)
+//   <root>\Work                    the engine's work folder (intermediate files when none is set)
 //   <root>\Programs\<name>          a separate program counted as installed; version.txt holds its version
 // A video file's properties come from "<file>.info" next to it (key=value lines: width, height,
 // frames, rate, scale, duration, aspectNum, aspectDen), since the stand-in decodes no video.

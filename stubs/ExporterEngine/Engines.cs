@@ -46,11 +46,11 @@ internal class EngineJob
     /// <summary>
     /// Copies a file in chunks, calling progress(percent) as it goes; false when cancelled.
     /// </summary>
-    public bool Copy(string source, string target, Action<uint> progress)
+    public bool Copy(string source, string target, Action<uint> progress, bool append = false)
     {
         Directory.CreateDirectory(Path.GetDirectoryName(target));
         using (FileStream input = File.OpenRead(source))
-        using (FileStream output = File.Create(target))
+        using (FileStream output = append ? new FileStream(target, FileMode.Append) : File.Create(target))
         {
             byte[] buffer = new byte[1 << 16];
             long length = Math.Max(1, input.Length);
@@ -703,15 +703,19 @@ internal class DiscExporterEngine
 }
 
 /// <summary>
-/// The file exporter behind CFileExporterWrapper: writes each input file into the Output folder,
-/// reporting START, progress and COMPLETE per file.
+/// The file exporter behind CFileExporterWrapper: writes the input files into the folder, format and
+/// names the exporter's pages stored in the registry (ExportSettings), reporting START (the writing
+/// step, SECTION_END) with progress in tenths of a percent, then COMPLETE or ERROR per file. The
+/// format's quality values go into "<file>.info" beside each file written, with the source's own.
 /// </summary>
 internal class FileExporterEngine
 {
     public FileExporterCallbackRef Callback;
     EngineJob m_job = new EngineJob();
 
-    public static string OutputFolder { get { return EXPORTERSONYPC.Folder("Output"); } }
+    public const uint ERROR_FILE_NOTEXIST = 2, ERROR_CREATEFILE = 4;
+
+    public static string OutputFolder { get { return ExportSettings.OutputFolder(ExportSettings.FileType); } }
 
     public fileExporterInitErrorCode Initialize(ArrayList inputs)
     {
@@ -720,28 +724,94 @@ internal class FileExporterEngine
 
     public void Execute(ArrayList inputs)
     {
+        int fileType = ExportSettings.FileType;
+        string folder = ExportSettings.OutputFolder(fileType);
+        string extension = ExportSettings.Extension(fileType);
+        List<string> sources = new List<string>();
+        foreach (ONI_INPUT_WRAPPER input in inputs)
+        {
+            sources.Add(input.fileName);
+        }
+        List<string> names = ExportSettings.Names(sources);
+        string project = null;
+        if (fileType == 7)
+        {
+            // The DV project: "<name>.clf" listing its clips, the clips in "<name>.files".
+            project = Path.GetFileNameWithoutExtension(ExportSettings.Read("File", "DVPProjectFileOutputFile") ?? "");
+            if (project.Length == 0)
+            {
+                project = DateTime.Today.ToString("yyyy-MM-dd");
+            }
+        }
+        DateTime started = DateTime.Now;
         m_job.Start(delegate
         {
-            for (int i = 0; i < inputs.Count; i++)
+            List<string> written = new List<string>();
+            for (int i = 0; i < sources.Count; i++)
             {
-                string source = ((ONI_INPUT_WRAPPER)inputs[i]).fileName;
-                string name = Path.GetFileName(source);
+                string source = sources[i];
+                bool assembled = names.Count < sources.Count;
+                string name = names[assembled ? 0 : i] + extension;
+                if (project != null)
+                {
+                    name = Path.Combine(project + ".files", name);
+                }
+                string target = Path.Combine(folder, name);
                 fileOutputProgressState state = new fileOutputProgressState();
                 state.filename = name;
                 state.state = fileExporterStatusCode.START;
+                state.flag = sectionFlag.SECTION_END;
+                state.totalProgress = (uint)(i * 1000 / sources.Count);
                 Notify(state);
                 int index = i;
-                bool done = File.Exists(source) && m_job.Copy(source, Path.Combine(OutputFolder, name), p =>
+                bool found = File.Exists(source);
+                bool done = false;
+                try
                 {
-                    state.currentItemProgress = p;
-                    state.totalProgress = (uint)((index * 100 + p) / inputs.Count);
-                });
+                    done = found && m_job.Copy(source, target, p =>
+                    {
+                        state.currentItemProgress = p * 10;
+                        state.totalProgress = (uint)((index * 100 + p) * 10 / sources.Count);
+                        double seconds = (DateTime.Now - started).TotalSeconds;
+                        state.remainTime = state.totalProgress == 0 ? 0 : (uint)(seconds * (1000 - state.totalProgress) / state.totalProgress);
+                        Notify(state);
+                    }, assembled && i > 0);
+                }
+                catch (IOException)
+                {
+                }
                 if (m_job.Cancelled)
                 {
                     return;
                 }
-                state.state = done ? fileExporterStatusCode.COMPLETE : fileExporterStatusCode.ERROR;
+                if (!done)
+                {
+                    state.state = fileExporterStatusCode.ERROR;
+                    state.errorCode = found ? ERROR_CREATEFILE : ERROR_FILE_NOTEXIST;
+                    Notify(state);
+                    return;
+                }
+                List<string> info = new List<string>(ExportSettings.QualityLines(fileType));
+                if (File.Exists(source + ".info"))
+                {
+                    info.InsertRange(0, File.ReadAllLines(source + ".info"));
+                }
+                File.WriteAllLines(target + ".info", info.ToArray());
+                if (!written.Contains(target))
+                {
+                    written.Add(target);
+                }
+                if (assembled && i < sources.Count - 1)
+                {
+                    continue;
+                }
+                state.state = fileExporterStatusCode.COMPLETE;
+                state.remainTime = 0;
                 Notify(state);
+            }
+            if (project != null)
+            {
+                File.WriteAllLines(Path.Combine(folder, project + ".clf"), written.ToArray());
             }
         });
     }
@@ -767,9 +837,12 @@ internal class FileExporterEngine
 }
 
 /// <summary>
-/// The Memory Stick exporter behind CMSExporterWrapper: copies the videos and images to the
-/// MemoryStick folder, reporting the MS export status codes (1 converting, 7 one file written,
-/// 8 all written).
+/// The Memory Stick exporter behind CMSExporterWrapper: copies the videos and images onto the device
+/// the page chose (its module's Drive value in the registry; ExportSettings.DeviceRoot), in the
+/// device layout the content page reads: videos MP_ROOT\100MNV01\M4V_nnnn.mp4, images
+/// DCIM\100MSDCF\DSC_nnnn (PICTURE\ on a Mylo). The module's VideoType, VideoAspect and PhotoType go
+/// into "<video>.info" beside each video. Status codes: 11 transferring, 7 one file written, 2 failed,
+/// 8 all written; percents in tenths.
 /// </summary>
 internal class MSExporterEngine
 {
@@ -777,27 +850,40 @@ internal class MSExporterEngine
     public CExporterCallback Callback;
     public ArrayList Sources = new ArrayList();
     public ArrayList ErrorFiles = new ArrayList();
+    public uint DeviceType;
     EngineJob m_job = new EngineJob();
 
     public void Start()
     {
+        string root = ExportSettings.DeviceRoot(DeviceType);
+        string module = ExportSettings.DeviceModule(DeviceType);
         m_job.Start(delegate
         {
-            string target = EXPORTERSONYPC.Folder("MemoryStick");
             ErrorFiles.Clear();
             for (int i = 0; i < Sources.Count; i++)
             {
-                string source = Sources[i] is ONI_INPUT_WRAPPER ? ((ONI_INPUT_WRAPPER)Sources[i]).fileName : (string)Sources[i];
+                bool video = Sources[i] is ONI_INPUT_WRAPPER;
+                string source = video ? ((ONI_INPUT_WRAPPER)Sources[i]).fileName : (string)Sources[i];
+                string target = video
+                    ? ExportSettings.NextFree(Path.Combine(Path.Combine(root, "MP_ROOT"), "100MNV01"), "M4V_", ".mp4")
+                    : ExportSettings.NextFree(Path.Combine(Path.Combine(root, DeviceType == 2 ? "PICTURE" : "DCIM"), "100MSDCF"), "DSC_", Path.GetExtension(source));
                 msNotifyArg arg = new msNotifyArg();
                 arg.fileConverting = source;
                 arg.ulStatus = STATUS_TRANSFERING;
                 int index = i;
-                bool done = File.Exists(source) && m_job.Copy(source, Path.Combine(target, Path.GetFileName(source)), p =>
+                bool done = false;
+                try
                 {
-                    arg.ulSinglePercent = p * 10;
-                    arg.ulWholePercent = (uint)((index * 100 + p) * 10 / Sources.Count);
-                    Callback.OnNotifyStatus(arg);
-                });
+                    done = File.Exists(source) && m_job.Copy(source, target, p =>
+                    {
+                        arg.ulSinglePercent = p * 10;
+                        arg.ulWholePercent = (uint)((index * 100 + p) * 10 / Sources.Count);
+                        Callback.OnNotifyStatus(arg);
+                    });
+                }
+                catch (IOException)
+                {
+                }
                 if (m_job.Cancelled)
                 {
                     return;
@@ -805,6 +891,22 @@ internal class MSExporterEngine
                 if (!done)
                 {
                     ErrorFiles.Add(source);
+                    arg.ulStatus = STATUS_FAILED;
+                    Callback.OnNotifyStatus(arg);
+                    continue;
+                }
+                if (video)
+                {
+                    File.WriteAllLines(target + ".info", new string[]
+                    {
+                        "videoType=" + ExportSettings.Read(module, "VideoType"),
+                        "videoAspect=" + ExportSettings.Read(module, "VideoAspect"),
+                        "combineSegments=" + ExportSettings.Read(module, "CombineSegments"),
+                    });
+                }
+                else
+                {
+                    File.WriteAllLines(target + ".info", new string[] { "photoType=" + ExportSettings.Read(module, "PhotoType") });
                 }
                 arg.ulStatus = STATUS_TRANSFER_FINISHED;
                 Callback.OnNotifyStatus(arg);
@@ -824,7 +926,10 @@ internal class MSExporterEngine
 
 /// <summary>
 /// The intermediate-file manager behind CMidFileMgrWrapper: converting a file copies it into the
-/// MidFiles folder and records the pair in midfiles.txt (source|intermediate per line).
+/// intermediate-file folder and records the pair in midfiles.txt there (source|intermediate per line).
+/// The folder and its size limit are the ones the exporter's intermediate-file settings store
+/// (Exporter\Common ConvertedFileFolder, ConvertedFileFolderLimitEnabled, ConvertedFileFolderLimitGBytes).
+/// Percents in tenths.
 /// </summary>
 internal class MidFileMgrEngine
 {
@@ -832,19 +937,37 @@ internal class MidFileMgrEngine
     public ArrayList Sources = new ArrayList();
     EngineJob m_job = new EngineJob();
 
-    public const string SIZE_LIMIT_VARIABLE = "EXPORTER_ENGINE_MIDFILE_LIMIT_MB";
-
-    public static string Folder { get { return EXPORTERSONYPC.Folder(Path.Combine("Work", "MidFiles")); } }
+    /// <summary>
+    /// Common\ConvertedFileFolder; the engine's Work\MidFiles when none is set.
+    /// </summary>
+    public static string Folder
+    {
+        get
+        {
+            string folder = ExportSettings.Read("Common", "ConvertedFileFolder");
+            if (String.IsNullOrEmpty(folder))
+            {
+                return EXPORTERSONYPC.Folder(Path.Combine("Work", "MidFiles"));
+            }
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+    }
 
     /// <summary>
-    /// Bytes the intermediate files may take: setting EXPORTER_ENGINE_MIDFILE_LIMIT_MB, 10 GB if unset.
+    /// Bytes the intermediate files may take: ConvertedFileFolderLimitGBytes gigabytes when the limit
+    /// is enabled, else no limit.
     /// </summary>
     public static long SizeLimit
     {
         get
         {
-            long megabytes;
-            return (Int64.TryParse(Environment.GetEnvironmentVariable(SIZE_LIMIT_VARIABLE), out megabytes) ? megabytes : 10240) * 1024 * 1024;
+            long gigabytes;
+            if (ExportSettings.Read("Common", "ConvertedFileFolderLimitEnabled") == "1" && Int64.TryParse(ExportSettings.Read("Common", "ConvertedFileFolderLimitGBytes"), out gigabytes))
+            {
+                return gigabytes * 1024 * 1024 * 1024;
+            }
+            return Int64.MaxValue;
         }
     }
     static string IndexFile { get { return Path.Combine(Folder, "midfiles.txt"); } }
@@ -900,8 +1023,8 @@ internal class MidFileMgrEngine
                 int index = i;
                 bool done = File.Exists(source) && m_job.Copy(source, target, p =>
                 {
-                    arg.ulSinglePercent = p;
-                    arg.ulWholePercent = (uint)((index * 100 + p) / Sources.Count);
+                    arg.ulSinglePercent = p * 10;
+                    arg.ulWholePercent = (uint)((index * 100 + p) * 10 / Sources.Count);
                     notify(arg);
                 });
                 if (m_job.Cancelled)
@@ -922,7 +1045,7 @@ internal class MidFileMgrEngine
             }
             msNotifyArg all = new msNotifyArg();
             all.ulStatus = STATUS_FINISHED_ALL;
-            all.ulWholePercent = 100;
+            all.ulWholePercent = 1000;
             notify(all);
         });
     }

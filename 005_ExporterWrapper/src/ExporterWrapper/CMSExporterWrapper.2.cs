@@ -17,12 +17,12 @@ namespace ExporterWrapper
         }
 
         /// <summary>
-        /// Starts a new output for the device type given (1 Memory Stick, 2 PSP); the stand-in
-        /// writes both to its MemoryStick folder.
+        /// Starts a new output for the device type given (0 Memory Stick, 1 PSP, 2 Mylo).
         /// </summary>
         public void Init(uint deviceType)
         {
             m_engine.Sources.Clear();
+            m_engine.DeviceType = deviceType;
         }
 
         public void SetVideoSource(ArrayList videoSource)
