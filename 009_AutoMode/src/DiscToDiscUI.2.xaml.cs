@@ -17,7 +17,6 @@ namespace AutoMode
     using ImporterWrapper;
     using ExporterWrapper;
     using System.Collections.Generic;
-    using CanvasDesigner;
     using System.Windows.Forms;
     using MenuTemplateDll;
     using System.Windows.Threading;
@@ -27,7 +26,6 @@ namespace AutoMode
     using OnimushaUICommon;
     using System.Linq;
     using System.Windows.Forms.Design;
-    using AutoMode.FolderSelector;
     #endregion
 
     public partial class DiscToDiscUI : Window,
@@ -36,21 +34,6 @@ namespace AutoMode
                                         ExporterWrapper.IVolumeCallback,
                                         IManagerCallback
     {
-        enum DiskRegisterItem
-        {
-            Muting,                         //消音
-            Volume,                         //サウンド
-            ATImportAllPictures,            //全写真を取込み
-            ATSourceDrive,                  //Sourceドライプ
-            ReservedDiskSize,                   //ディスク予約領域
-            DefaultThemeId,                 //TemplateシートID
-            DefaultThumbnailFilePath,       //Thumbnailのパス
-            DefaultThemeName,                //TemplateシートName
-            ThemeId,                 //TemplateシートID
-            ThumbnailFilePath,       //Thumbnailのパス
-            name,
-            UseHardwareTranscoder,          //ハードウェアエンコード
-        }
 
         #region Private Functions
         
@@ -101,23 +84,23 @@ namespace AutoMode
 
                 // Each output format reads its own theme id, name and thumbnail path, keyed by the
                 // BurnFormat name.
-                string strDVDThemeId = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.DVDVideo.ToString(), DiskRegisterItem.DefaultThemeId.ToString(), DiskRegisterItem.ThemeId.ToString());
-                string strDVDThemeName = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.DVDVideo.ToString(), DiskRegisterItem.DefaultThemeName.ToString(), DiskRegisterItem.name.ToString());
-                string strDVDThumbnailPath = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.DVDVideo.ToString(), DiskRegisterItem.DefaultThumbnailFilePath.ToString(), DiskRegisterItem.ThumbnailFilePath.ToString());
+                string strDVDThemeId = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.DVD_Video.ToString(), DiskRegisterItem.DefaultThemeId.ToString(), DiskRegisterItem.ThemeId.ToString());
+                string strDVDThemeName = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.DVD_Video.ToString(), DiskRegisterItem.DefaultThemeName.ToString(), DiskRegisterItem.name.ToString());
+                string strDVDThumbnailPath = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.DVD_Video.ToString(), DiskRegisterItem.DefaultThumbnailFilePath.ToString(), DiskRegisterItem.ThumbnailFilePath.ToString());
                 GetStringRegisterValue(strDVDThemeId, ref DVDVideoThemeID);
                 GetStringRegisterValue(strDVDThemeName, ref DVDVideoThemeName);
                 GetStringRegisterValue(strDVDThumbnailPath, ref DVDVideoThumbnailPath);
 
-                string strBDMVThemeId = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.BDMV.ToString(), DiskRegisterItem.DefaultThemeId.ToString(), DiskRegisterItem.ThemeId.ToString());
-                string strBDMVThemeName = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.BDMV.ToString(), DiskRegisterItem.DefaultThemeName.ToString(), DiskRegisterItem.name.ToString());
-                string strBDMVThumbnailPath = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.BDMV.ToString(), DiskRegisterItem.DefaultThumbnailFilePath.ToString(), DiskRegisterItem.ThumbnailFilePath.ToString());
+                string strBDMVThemeId = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.HDMV.ToString(), DiskRegisterItem.DefaultThemeId.ToString(), DiskRegisterItem.ThemeId.ToString());
+                string strBDMVThemeName = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.HDMV.ToString(), DiskRegisterItem.DefaultThemeName.ToString(), DiskRegisterItem.name.ToString());
+                string strBDMVThumbnailPath = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.HDMV.ToString(), DiskRegisterItem.DefaultThumbnailFilePath.ToString(), DiskRegisterItem.ThumbnailFilePath.ToString());
                 GetStringRegisterValue(strBDMVThemeId, ref BDMVThemeID);
                 GetStringRegisterValue(strBDMVThemeName, ref BDMVThemeName);
                 GetStringRegisterValue(strBDMVThumbnailPath, ref BDMVThumbnailPath);
 
-                string strBDJThemeId = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.BDJava.ToString(), DiskRegisterItem.DefaultThemeId.ToString(), DiskRegisterItem.ThemeId.ToString());
-                string strBDJThemeName = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.BDJava.ToString(), DiskRegisterItem.DefaultThemeName.ToString(), DiskRegisterItem.name.ToString());
-                string strBDJThumbnailPath = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.BDJava.ToString(), DiskRegisterItem.DefaultThumbnailFilePath.ToString(), DiskRegisterItem.ThumbnailFilePath.ToString());
+                string strBDJThemeId = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.BD_J.ToString(), DiskRegisterItem.DefaultThemeId.ToString(), DiskRegisterItem.ThemeId.ToString());
+                string strBDJThemeName = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.BD_J.ToString(), DiskRegisterItem.DefaultThemeName.ToString(), DiskRegisterItem.name.ToString());
+                string strBDJThumbnailPath = RegisterEditor.Read(OnimushaType.TEMUJIN, BurnFormat.BD_J.ToString(), DiskRegisterItem.DefaultThumbnailFilePath.ToString(), DiskRegisterItem.ThumbnailFilePath.ToString());
                 GetStringRegisterValue(strBDJThemeId, ref BDJThemeID);
                 GetStringRegisterValue(strBDJThemeName, ref BDJThemeName);
                 GetStringRegisterValue(strBDJThumbnailPath, ref BDJThumbnailPath);
@@ -344,7 +327,7 @@ namespace AutoMode
                     // DvdType.DvdtTypeGenericVideoDvd, and only the writing mode tells them apart.
                     case DVDVideo:
                     case HDMV:
-                        curBurnFormat = BurnFormat.DVDVideo;
+                        curBurnFormat = BurnFormat.DVD_Video;
                         enInitialize = instance.InitializeWithWritingMode(ExporterWrapper.DvdType.DvdtTypeGenericVideoDvd, null, 0, ExporterWrapper.DvdWritingMode.WritingModeDvdVideo);
                         this.BDJAuthoringServer = false;
                         break;
@@ -354,7 +337,7 @@ namespace AutoMode
                     #region DVDVR
 
                     case DVDVR:
-                        curBurnFormat = BurnFormat.DVDVR;
+                        curBurnFormat = BurnFormat.DVD_VR;
                         enInitialize = instance.InitializeWithWritingMode(ExporterWrapper.DvdType.DvdtTypeGenericVideoDvd, null, 0, ExporterWrapper.DvdWritingMode.WritingModeDvdDashVr);
                         this.BDJAuthoringServer = false;
                         break;
@@ -376,7 +359,7 @@ namespace AutoMode
                     // result in asInitResult. It is also the only branch that sets
                     // BDJAuthoringServer to true.
                     case BDJ:
-                        curBurnFormat = BurnFormat.BDJava;
+                        curBurnFormat = BurnFormat.BD_J;
                         enInitialize = instance.Initialize(ExporterWrapper.DvdType.DvdTypeAuthoringServerBdj, null, 0);
                         asInitResult = enInitialize;
                         this.BDJAuthoringServer = true;
@@ -479,6 +462,15 @@ namespace AutoMode
             catch
             { 
             }
+        }
+
+        /// <summary>
+        /// A burner's drive letter as the drive lists write drives ("E:\\"), so it compares with a
+        /// source drive.
+        /// </summary>
+        private string ChangeDestDriveName(sbyte driver)
+        {
+            return ((char)driver).ToString() + ":\\";
         }
 
         /// <summary>
@@ -791,6 +783,98 @@ namespace AutoMode
             catch
             {
 
+            }
+        }
+
+        /// <summary>
+        /// IDeviceObserverRef: a drive came or went (from the device window, the hard-disk poll or
+        /// a disc that cannot be read). The list is changed on the UI thread.
+        /// </summary>
+        public void UpdateDeviceInfo(ImporterWrapper.deviceEvent devent, string drive, string driveWithLabel)
+        {
+            if (devent == ImporterWrapper.deviceEvent.deviceAdded)
+            {
+                this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new UpdateDeviceWhenDeviceArrival(cllOccurDeviceArrival), drive, driveWithLabel);
+            }
+            else if (devent == ImporterWrapper.deviceEvent.deviceRemoved)
+            {
+                this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new UpdateDeviceWhenDeviceDeleted(cllOccurDeviceDeleted), drive, driveWithLabel);
+            }
+        }
+
+        /// <summary>
+        /// Takes the drive out of the source list. When it was the chosen source its titles and
+        /// preview are cleared; an empty list gets the "cannot find drive" entry.
+        /// </summary>
+        private void cllOccurDeviceDeleted(string drive, string driveWithLabel)
+        {
+            try
+            {
+                int index = -1;
+                for (int i = 0; i < sourceDrives.Count; i++)
+                {
+                    if (drive.Equals(sourceDrives[i].Drive))
+                    {
+                        index = i;
+                        break;
+                    }
+                }
+                if (index < 0)
+                {
+                    return;
+                }
+
+                if (cboSourceDrive.SelectedIndex == index)
+                {
+                    discImporter.Stop();
+                    isPlay = false;
+                    playStatus = PlayStatus.STOP;
+                    imgPausedStatus.Visibility = Visibility.Collapsed;
+                    imgPlayingStatus.Visibility = Visibility.Collapsed;
+                    seekBarPlay.Value = 0;
+                    imageItems.Clear();
+                    m_FileNameList.Clear();
+                    isGetListComplete = false;
+                    txtDiscType.Text = string.Empty;
+                    borderNoneWindow.Visibility = Visibility.Visible;
+                    borderPlayWindow.Visibility = Visibility.Collapsed;
+                }
+                sourceDrives.RemoveAt(index);
+
+                if (sourceDrives.Count < 1)
+                {
+                    SourceDrive noDrive = new SourceDrive();
+                    noDrive.Drive = stringLoader.GetString(CANNOT_FIND_DRIVE);
+                    noDrive.DriveVolumn = stringLoader.GetString(CANNOT_FIND_DRIVE);
+                    sourceDrives.Add(noDrive);
+                }
+                if (cboSourceDrive.SelectedIndex < 0)
+                {
+                    cboSourceDrive.SelectedIndex = 0;
+                }
+                UpdateSelectItemsInfo();
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// A new drive is looked for by the drive scan, which adds it when it holds a source of
+        /// this window's kind; the "cannot find drive" entry goes first.
+        /// </summary>
+        private void cllOccurDeviceArrival(string drive, string driveWithLabel)
+        {
+            try
+            {
+                if (sourceDrives.Count == 1 && sourceDrives[0].Drive.Equals(stringLoader.GetString(CANNOT_FIND_DRIVE)))
+                {
+                    sourceDrives.Clear();
+                }
+                LoadedDrives();
+            }
+            catch
+            {
             }
         }
 

@@ -1,11 +1,5 @@
-using AudioInterface;
-
-using AuthoringServerDependency;
-using CommonUI;
 using CommonWrapper;
-using DirectX.Capture;
 using ExporterWrapper;
-using Helper;
 using ImporterWrapper;
 using OnimushaUICommon;
 
@@ -67,9 +61,9 @@ namespace AutoMode
                     {
                         // These formats have a menu, so the work name field and the menu theme
                         // controls are shown. The work name is reset to strDate.
-                        case BurnFormat.BD_VIDEO:
-                        case BurnFormat.BDMV:
-                        case BurnFormat.DATA:
+                        case BurnFormat.DVD_Video:
+                        case BurnFormat.BD_J:
+                        case BurnFormat.HDMV:
                             this.txtWorksName.Visibility = Visibility.Visible;
                             this.txtboxWorksName.Visibility = Visibility.Visible;
                             this.txtboxWorksName.IsEnabled = true;
@@ -83,8 +77,8 @@ namespace AutoMode
                         // These formats have no menu, so the work name and theme controls are
                         // hidden. The work name is cleared, which keeps a stale name from carrying
                         // over.
-                        case BurnFormat.BD_DATA:
-                        case BurnFormat.AVCHD:
+                        case BurnFormat.BDAV:
+                        case BurnFormat.DVD_VR:
                             this.txtWorksName.Visibility = Visibility.Collapsed;
                             this.txtboxWorksName.Visibility = Visibility.Collapsed;
                             this.txtboxWorksName.IsEnabled = false;
@@ -105,9 +99,9 @@ namespace AutoMode
                 {
                     switch (burnFormat)
                     {
-                        case BurnFormat.BD_VIDEO:
-                        case BurnFormat.BDMV:
-                        case BurnFormat.DATA:
+                        case BurnFormat.DVD_Video:
+                        case BurnFormat.BD_J:
+                        case BurnFormat.HDMV:
                             this.txtWorksName.Visibility = Visibility.Visible;
                             this.txtboxWorksName.Visibility = Visibility.Visible;
                             this.txtboxWorksName.IsEnabled = true;
@@ -141,8 +135,8 @@ namespace AutoMode
                             }
 
                             break;
-                        case BurnFormat.BD_DATA:
-                        case BurnFormat.AVCHD:
+                        case BurnFormat.BDAV:
+                        case BurnFormat.DVD_VR:
                             this.txtWorksName.Visibility = Visibility.Collapsed;
                             this.txtboxWorksName.Visibility = Visibility.Collapsed;
                             this.txtboxWorksName.IsEnabled = false;
@@ -168,11 +162,11 @@ namespace AutoMode
                     //' DVDデータ初期化
                     switch (burnFormat)
                     {
-                        case BurnFormat.BD_VIDEO:
-                        case BurnFormat.DATA:
-                            // BD_VIDEO and DATA share one server mode. Both set curBurnFormat to
-                            // BD_VIDEO, so moving between them does not rebuild the server.
-                            if (curBurnFormat != BurnFormat.BD_VIDEO)
+                        case BurnFormat.DVD_Video:
+                        case BurnFormat.HDMV:
+                            // DVD_Video and HDMV share one server mode. Both set curBurnFormat to
+                            // DVD_Video, so moving between them does not rebuild the server.
+                            if (curBurnFormat != BurnFormat.DVD_Video)
                             {
                                 // Each branch flags that the server changed, destroys the current
                                 // instance, and checks the status before initializing again in the
@@ -183,83 +177,83 @@ namespace AutoMode
                                 // If the status check fails, the method returns early. In that
                                 // case curBurnFormat keeps its old value, and the WaitOne below is
                                 // never reached.
-                                if (AuthoringServerManager.GetAuthoringServerManagerInstance.CheckAuthoringServerStatus() != ServerStatus.STATUS_OK)
+                                if (AuthoringServerManager.GetAuthoringServerManagerInstance.CheckAuthoringServerStatus() != AuthoringServerResult.ResultSucess)
                                 {
 									Activate();
 									OnimushaUICommon.MessageBox.Show(MessageBoxManager.EXP_MES_ERROR_AUTHORING_SERVER_INITIALIZE_FAILED, MessageBoxManager.MES_OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
                                     return;
                                 }
-                                AuthoringServerManager.GetAuthoringServerManagerInstance.InitializeWithWritingMode(DvdType.DvdtTypeGenericVideoDvd, null, 0, DvdWritingMode.WritingModeBdBdav);                                
-                                curBurnFormat = BurnFormat.BD_VIDEO;     //' BD
+                                AuthoringServerManager.GetAuthoringServerManagerInstance.InitializeWithWritingMode(DvdType.DvdtTypeGenericVideoDvd, null, 0, DvdWritingMode.WritingModeDvdVideo);                                
+                                curBurnFormat = BurnFormat.DVD_Video;     //' BD
                                 this.BDJAuthoringServer = false;
                             }
                             break;
-                        case BurnFormat.AVCHD:
-                            if (curBurnFormat != BurnFormat.AVCHD)
+                        case BurnFormat.DVD_VR:
+                            if (curBurnFormat != BurnFormat.DVD_VR)
                             {
                                 bAuthoringSeverChanged = true;
                                 WaitAuthoringServerInitFinish.Reset();
                                 AuthoringServerManager.GetAuthoringServerManagerInstance.Destroy();
-                                if (AuthoringServerManager.GetAuthoringServerManagerInstance.CheckAuthoringServerStatus() != ServerStatus.STATUS_OK)
+                                if (AuthoringServerManager.GetAuthoringServerManagerInstance.CheckAuthoringServerStatus() != AuthoringServerResult.ResultSucess)
                                 {
 									Activate();
 									OnimushaUICommon.MessageBox.Show(MessageBoxManager.EXP_MES_ERROR_AUTHORING_SERVER_INITIALIZE_FAILED, MessageBoxManager.MES_OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
                                     return;
                                 }
-                                AuthoringServerManager.GetAuthoringServerManagerInstance.InitializeWithWritingMode(DvdType.DvdtTypeGenericVideoDvd, null, 0, DvdWritingMode.WritingModeAvchd);
-                                curBurnFormat = BurnFormat.AVCHD;     //' BD
+                                AuthoringServerManager.GetAuthoringServerManagerInstance.InitializeWithWritingMode(DvdType.DvdtTypeGenericVideoDvd, null, 0, DvdWritingMode.WritingModeDvdDashVr);
+                                curBurnFormat = BurnFormat.DVD_VR;     //' BD
                                 this.BDJAuthoringServer = false;
                             }
                             break;
-                        case BurnFormat.BD_DATA:
-                            if (curBurnFormat != BurnFormat.BD_DATA)
+                        case BurnFormat.BDAV:
+                            if (curBurnFormat != BurnFormat.BDAV)
                             {
                                 bAuthoringSeverChanged = true;
                                 WaitAuthoringServerInitFinish.Reset();
                                 AuthoringServerManager.GetAuthoringServerManagerInstance.Destroy();
-                                if (AuthoringServerManager.GetAuthoringServerManagerInstance.CheckAuthoringServerStatus() != ServerStatus.STATUS_OK)
+                                if (AuthoringServerManager.GetAuthoringServerManagerInstance.CheckAuthoringServerStatus() != AuthoringServerResult.ResultSucess)
                                 {
 									Activate();
 									OnimushaUICommon.MessageBox.Show(MessageBoxManager.EXP_MES_ERROR_AUTHORING_SERVER_INITIALIZE_FAILED, MessageBoxManager.MES_OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
                                     return;
                                 }
-                                AuthoringServerManager.GetAuthoringServerManagerInstance.InitializeWithWritingMode(DvdType.DvdtTypeGenericVideoDvd, null, 0, DvdWritingMode.WritingModeData);
-                                curBurnFormat = BurnFormat.BD_DATA;     //' BD
+                                AuthoringServerManager.GetAuthoringServerManagerInstance.InitializeWithWritingMode(DvdType.DvdtTypeGenericVideoDvd, null, 0, DvdWritingMode.WritingModeBdBdav);
+                                curBurnFormat = BurnFormat.BDAV;     //' BD
                                 this.BDJAuthoringServer = false;
                             }
                             break;
-                        case BurnFormat.BDMV:
-                            if (curBurnFormat != BurnFormat.BDMV)
+                        case BurnFormat.BD_J:
+                            if (curBurnFormat != BurnFormat.BD_J)
                             {
                                 bAuthoringSeverChanged = true;
                                 WaitAuthoringServerInitFinish.Reset();
                                 AuthoringServerManager.GetAuthoringServerManagerInstance.Destroy();
-                                if (AuthoringServerManager.GetAuthoringServerManagerInstance.CheckAuthoringServerStatus() != ServerStatus.STATUS_OK)
+                                if (AuthoringServerManager.GetAuthoringServerManagerInstance.CheckAuthoringServerStatus() != AuthoringServerResult.ResultSucess)
                                 {
 									Activate();
 									OnimushaUICommon.MessageBox.Show(MessageBoxManager.EXP_MES_ERROR_AUTHORING_SERVER_INITIALIZE_FAILED, MessageBoxManager.MES_OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
                                     return;
                                 }
-                                // Only BDMV starts the server in BDJ mode through Initialize
+                                // Only BD_J starts the server in BDJ mode through Initialize
                                 // rather than InitializeWithWritingMode. It is also the only
                                 // branch that sets BDJAuthoringServer to true.
                                 AuthoringServerManager.GetAuthoringServerManagerInstance.Initialize(DvdType.DvdTypeAuthoringServerBdj, null, 0);
-                                curBurnFormat = BurnFormat.BDMV;     //' BD
+                                curBurnFormat = BurnFormat.BD_J;     //' BD
                                 this.BDJAuthoringServer = true;
                             }
                             break;
                     }
                     // Blocks the UI thread until WaitAuthoringServerInitFinish is signalled. When
-                    // the server was rebuilt, this depends on the event being set elsewhere once
-                    // initialization finishes.
+                    // the server was rebuilt, InitAuthoringCompleted or AuthoringFailed sets it from
+                    // the engine's thread once initialization ends.
                     WaitAuthoringServerInitFinish.WaitOne();
                 }
 
                 //' DVD～に応じた容量表示
                 switch (burnFormat)
                 {
-                    case BurnFormat.BD_VIDEO:
-                    case BurnFormat.AVCHD:
+                    case BurnFormat.DVD_Video:
+                    case BurnFormat.DVD_VR:
 						// The hard-encode checkbox is only touched when the hardware is present.
 						// Otherwise it keeps whatever visibility it already has.
 						if (m_isExistHardEncode == true)
@@ -268,9 +262,9 @@ namespace AutoMode
 						}
                         this.txtDiscSize.Text = string.Format(this.stringLoader.GetString(DISC_SIZE_DVD));
                         break;
-                    case BurnFormat.BDMV:
-                    case BurnFormat.BD_DATA:
-                    case BurnFormat.DATA:
+                    case BurnFormat.BD_J:
+                    case BurnFormat.BDAV:
+                    case BurnFormat.HDMV:
 						if (m_isExistHardEncode == true)
 						{
 							this.chkHardEncode.Visibility = Visibility.Collapsed;
@@ -284,15 +278,15 @@ namespace AutoMode
                 //Menu ImagePath
                 switch (burnFormat)
                 {
-                    // BD_VIDEO uses the DVDVideo theme and DATA uses the BDMV theme. BD_DATA and
-                    // AVCHD have no menu, so the last thumbnail shown is left as it was.
-                    case BurnFormat.BD_VIDEO:
+                    // DVD_Video uses the DVDVideo theme and HDMV uses the BDMV theme. BDAV and
+                    // DVD_VR have no menu, so the last thumbnail shown is left as it was.
+                    case BurnFormat.DVD_Video:
                         this.DisplayMenuTemplate(this.DVDVideoThemeName, this.DVDVideoThumbnailPath);
                         break;
-                    case BurnFormat.BDMV:
+                    case BurnFormat.BD_J:
                         this.DisplayMenuTemplate(this.BDJThemeName, this.BDJThumbnailPath);
                         break;
-                    case BurnFormat.DATA:
+                    case BurnFormat.HDMV:
                         this.DisplayMenuTemplate(this.BDMVThemeName, this.BDMVThumbnailPath);
                         break;
                 }
@@ -342,20 +336,20 @@ namespace AutoMode
                     objMenuTemplateGenerator.ProcessExitHandler += new MenuTemplateDll.MenuTemplateInfoGenerator.delegateProcessExit(menuTemplateProcessExithandler);
 
 					// strMenuType is saved here because menuTemplateProcessExithandler reads it
-					// later to decide which theme fields to fill. BD_DATA and AVCHD launch
+					// later to decide which theme fields to fill. BDAV and DVD_VR launch
 					// nothing.
 					BurnFormat eFormatType = (BurnFormat)this.cboDVDFormat.SelectedIndex;
 					switch (eFormatType)
 					{
-						case BurnFormat.BD_VIDEO:
+						case BurnFormat.DVD_Video:
 							this.strMenuType = MenuTemplateDll.MenuType.MeunType_VIDEO;
 							objMenuTemplateGenerator.InvokeMenuTemplateExcute(strMenuTemplatePath, this.strMenuType);
 							break;
-						case BurnFormat.DATA:
+						case BurnFormat.HDMV:
 							this.strMenuType = MenuTemplateDll.MenuType.MeunType_HDMV;
 							objMenuTemplateGenerator.InvokeMenuTemplateExcute(strMenuTemplatePath, this.strMenuType);
 							break;
-						case BurnFormat.BDMV:
+						case BurnFormat.BD_J:
 							this.strMenuType = MenuTemplateDll.MenuType.MeunType_BDJAVA;
 							objMenuTemplateGenerator.InvokeMenuTemplateExcute(strMenuTemplatePath, this.strMenuType);
 							break;
@@ -432,7 +426,7 @@ namespace AutoMode
         {
             // SLIDER_LARGE_CHANGE is cast to a DispatcherPriority, so its numeric value sets the
             // priority of this update.
-            this.Dispatcher.BeginInvoke((DispatcherPriority)this.SLIDER_LARGE_CHANGE, new dlgtNotifyDisplayMenuTemplate(this.callNotifyDisplayMenuTemplate), menuTemplateName, menuTemplateThumnaiPath);
+            this.Dispatcher.BeginInvoke((DispatcherPriority)SLIDER_LARGE_CHANGE, new dlgtNotifyDisplayMenuTemplate(this.callNotifyDisplayMenuTemplate), menuTemplateName, menuTemplateThumnaiPath);
         }
 
         private void callNotifyDisplayMenuTemplate(string menuTemplateName, string menuTemplateThumnaiPath)
@@ -581,14 +575,14 @@ namespace AutoMode
             switch (imgMode)
             {
                 #region Thumbnail List
-                case DirectX.Capture.BDJDataCollection.SpecialFeatures.Thumbnail:
-                case DirectX.Capture.BDJDataCollection.SpecialFeatures.List:
+                case BDJDataCollection.SpecialFeatures.Thumbnail:
+                case BDJDataCollection.SpecialFeatures.List:
                     //width fix
                     gridView.Columns[0].Width = 100;
                     break;
                 #endregion
                 #region Detail
-                case DirectX.Capture.BDJDataCollection.SpecialFeatures.Detail:
+                case BDJDataCollection.SpecialFeatures.Detail:
                     //width size
                     minWidth = ((sender as GridViewColumnHeader).Content as TextBlock).ActualWidth + 4;
                     // Estimates the list content height as item count × ItemHeight. If the window
@@ -636,14 +630,14 @@ namespace AutoMode
             switch (imgMode)
             {
                 #region Thumbnail List
-                case DirectX.Capture.BDJDataCollection.SpecialFeatures.Thumbnail:
-                case DirectX.Capture.BDJDataCollection.SpecialFeatures.List:
+                case BDJDataCollection.SpecialFeatures.Thumbnail:
+                case BDJDataCollection.SpecialFeatures.List:
                     //width fix
                     gridView.Columns[1].Width = 80;
                     break;
                 #endregion
                 #region Detail
-                case DirectX.Capture.BDJDataCollection.SpecialFeatures.Detail:
+                case BDJDataCollection.SpecialFeatures.Detail:
                     //width size
                     minWidth = ((sender as GridViewColumnHeader).Content as TextBlock).ActualWidth + 4;
                     double items = this.lstImageView.Items.Count * ItemHeight;
@@ -687,14 +681,14 @@ namespace AutoMode
             switch (imgMode)
             {
                 #region Thumbnail List
-                case DirectX.Capture.BDJDataCollection.SpecialFeatures.Thumbnail:
-                case DirectX.Capture.BDJDataCollection.SpecialFeatures.List:
+                case BDJDataCollection.SpecialFeatures.Thumbnail:
+                case BDJDataCollection.SpecialFeatures.List:
                     //width fix
                     gridView.Columns[2].Width = 100;
                     break;
                 #endregion
                 #region Detail
-                case DirectX.Capture.BDJDataCollection.SpecialFeatures.Detail:
+                case BDJDataCollection.SpecialFeatures.Detail:
                     //width size
                     minWidth = ((sender as GridViewColumnHeader).Content as TextBlock).ActualWidth + 4;
                     double items = this.lstImageView.Items.Count * ItemHeight;
@@ -737,14 +731,14 @@ namespace AutoMode
             switch (imgMode)
             {
                 #region Thumbnail list
-                case DirectX.Capture.BDJDataCollection.SpecialFeatures.Thumbnail:
-                case DirectX.Capture.BDJDataCollection.SpecialFeatures.List:
+                case BDJDataCollection.SpecialFeatures.Thumbnail:
+                case BDJDataCollection.SpecialFeatures.List:
                     //width fix
                     gridView.Columns[3].Width = 150;
                     break;
                 #endregion
                 #region Detail
-                case DirectX.Capture.BDJDataCollection.SpecialFeatures.Detail:
+                case BDJDataCollection.SpecialFeatures.Detail:
                     //width size
                     minWidth = ((sender as GridViewColumnHeader).Content as TextBlock).ActualWidth + 4;
                     double items = this.lstImageView.Items.Count * ItemHeight;
@@ -802,7 +796,7 @@ namespace AutoMode
             ThumbnailMode();
             // imgMode is set only after ThumbnailMode runs, and the resize handlers read it. If
             // ThumbnailMode throws, its catch swallows the error and imgMode still changes.
-            imgMode = DirectX.Capture.BDJDataCollection.SpecialFeatures.Thumbnail;
+            imgMode = BDJDataCollection.SpecialFeatures.Thumbnail;
         }
 
         private void ThumbnailMode()
@@ -820,7 +814,7 @@ namespace AutoMode
 
                 foreach (var item in imageItems)
                 {
-                    item.SpecialFeatures = DirectX.Capture.BDJDataCollection.SpecialFeatures.Thumbnail;
+                    item.SpecialFeatures = BDJDataCollection.SpecialFeatures.Thumbnail;
                 }
                 // Refresh is needed because the items' SpecialFeatures change does not re-template
                 // the view by itself.
@@ -853,7 +847,7 @@ namespace AutoMode
             gridView.Columns[2].Width = 100;
             gridView.Columns[3].Width = 150;
             ListMode();
-            imgMode = DirectX.Capture.BDJDataCollection.SpecialFeatures.List;
+            imgMode = BDJDataCollection.SpecialFeatures.List;
         }
 
         private void ListMode()
@@ -869,7 +863,7 @@ namespace AutoMode
 
                 foreach (var item in imageItems)
                 {
-                    item.SpecialFeatures = DirectX.Capture.BDJDataCollection.SpecialFeatures.List;
+                    item.SpecialFeatures = BDJDataCollection.SpecialFeatures.List;
                 }
                 ICollectionView dataView = CollectionViewSource.GetDefaultView(this.lstImageView.ItemsSource);
                 dataView.Refresh();
@@ -900,7 +894,7 @@ namespace AutoMode
             gridView.Columns[2].Width = 100;
             gridView.Columns[3].Width = 150;
             DetailMode();
-            imgMode = DirectX.Capture.BDJDataCollection.SpecialFeatures.Detail;
+            imgMode = BDJDataCollection.SpecialFeatures.Detail;
         }
 
         private void DetailMode()
@@ -915,7 +909,7 @@ namespace AutoMode
 
                 foreach (var item in imageItems)
                 {
-                    item.SpecialFeatures = DirectX.Capture.BDJDataCollection.SpecialFeatures.Detail;
+                    item.SpecialFeatures = BDJDataCollection.SpecialFeatures.Detail;
                 }
                 ICollectionView dataView = CollectionViewSource.GetDefaultView(this.lstImageView.ItemsSource);
                 dataView.Refresh();
@@ -943,7 +937,7 @@ namespace AutoMode
                 BDJDataCollection.ImageItem imageItem = new BDJDataCollection.ImageItem();
                 imageItem.Title = this.stringLoader.GetString(messageId);
                 imageItem.CurrentIndex = 0;
-                imageItem.SpecialFeatures = DirectX.Capture.BDJDataCollection.SpecialFeatures.Disk;
+                imageItem.SpecialFeatures = BDJDataCollection.SpecialFeatures.Disk;
                 ImageItems.Add(imageItem);
                 listView = this.lstImageView.Style;
                 gridView = this.lstImageView.View as GridView;
@@ -952,7 +946,7 @@ namespace AutoMode
 
                 foreach (var item in imageItems)
                 {
-                    item.SpecialFeatures = DirectX.Capture.BDJDataCollection.SpecialFeatures.Disk;
+                    item.SpecialFeatures = BDJDataCollection.SpecialFeatures.Disk;
                 }
                 ICollectionView dataView = CollectionViewSource.GetDefaultView(this.lstImageView.ItemsSource);
                 dataView.Refresh();
@@ -986,6 +980,25 @@ namespace AutoMode
             // update the information on the selected items
             UpdateSelectItemsInfo();
 		}
+
+        /// <summary>
+        /// A title's check box in the thumbnail, list or detail view: its Status is bound, so only
+        /// the totals are updated.
+        /// </summary>
+        private void chkThumbnail_Click(object sender, RoutedEventArgs e)
+        {
+            UpdateSelectItemsInfo();
+        }
+
+        private void chkListView_Click(object sender, RoutedEventArgs e)
+        {
+            UpdateSelectItemsInfo();
+        }
+
+        private void chkDetailView_Click(object sender, RoutedEventArgs e)
+        {
+            UpdateSelectItemsInfo();
+        }
         #endregion
 		#endregion
 

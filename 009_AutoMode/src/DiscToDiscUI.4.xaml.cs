@@ -5,22 +5,15 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Microsoft.Win32;
-using ImageLibraryUICommon;
-using ExportViewUICommon;
 using BDJDataCollection;
 using AutoMode.Properties;
 using DiscDetailSettingDLL;
-using AutoMode.Common;
-using ImageLibraryUICommon.CustomControl;
 using OnimushaUICommon;
-using OnimushaUICommon.Common;
-using OnimushaUICommon.CustomControl;
-using AutoMode.CustomControl;
 using System.Windows.Threading;
 
 namespace AutoMode
 {
-    public partial class DiscToDiscUI : Window, ImporterWrapper.DiscEventObserverRef, ImporterWrapper.IDeviceObserverRef, ExporterWrapper.IVolumeCallback, OnimushaUICommon.IManagerCallback
+    public partial class DiscToDiscUI : Window, ImporterWrapper.DiscEventObserverRef, ImporterWrapper.IDeviceObserverRef, ExporterWrapper.IVolumeCallback, IManagerCallback
     {
         /// <summary>
         /// タイトルの文字数をチェックします
@@ -43,10 +36,10 @@ namespace AutoMode
 
                     switch (dvdFormat)
                     {
-                        case OnimushaUICommon.BurnFormat.AVCHD:
+                        case OnimushaUICommon.BurnFormat.DVD_VR:
                         case OnimushaUICommon.BurnFormat.BDAV:
-                        case OnimushaUICommon.BurnFormat.BluRay_ROM:
-                            // The length limit applies only to AVCHD, BDAV and BluRay_ROM. Other
+                        case OnimushaUICommon.BurnFormat.HDMV:
+                            // The length limit applies only to DVD_VR, BDAV and HDMV. Other
                             // formats accept any length.
                             if (workName.Length > (int)nWorkNameNumCount)
                             {
@@ -97,9 +90,9 @@ namespace AutoMode
 
                     switch (dvdFormat)
                     {
-                        case OnimushaUICommon.BurnFormat.AVCHD:
+                        case OnimushaUICommon.BurnFormat.DVD_VR:
                         case OnimushaUICommon.BurnFormat.BDAV:
-                        case OnimushaUICommon.BurnFormat.BluRay_ROM:
+                        case OnimushaUICommon.BurnFormat.HDMV:
                             // Same rule as WorkNameCheck; the two copies have to be kept in step.
                             if (workName.Length > (int)nWorkNameNumCount)
                             {
@@ -142,14 +135,15 @@ namespace AutoMode
                 {
                     isImportAllPictures = false;
                 }
+                isDontImportTwice = chkDontImportTwice.IsChecked == true;
 
 
                 OnimushaUICommon.BurnFormat dvdFormat = (OnimushaUICommon.BurnFormat)cboDVDFormat.SelectedIndex;
 
                 //容量オーバー
-                if (dvdFormat == OnimushaUICommon.BurnFormat.AVCHD || dvdFormat == OnimushaUICommon.BurnFormat.DVDVideo_PLUS_R)     //DVDターゲット
+                if (dvdFormat == OnimushaUICommon.BurnFormat.DVD_VR || dvdFormat == OnimushaUICommon.BurnFormat.DVD_Video)     //DVDターゲット
                 {
-                    // AVCHD is measured against the DVD capacity, not the BD capacity.
+                    // DVD_VR is measured against the DVD capacity, not the BD capacity.
                     if (nTotalCapacity > DVDCapacity)
                     {
                         this.Activate();
@@ -159,7 +153,7 @@ namespace AutoMode
                     }
                 }
 
-                if (dvdFormat == OnimushaUICommon.BurnFormat.BDAV || dvdFormat == OnimushaUICommon.BurnFormat.BKTSUBASA || dvdFormat == OnimushaUICommon.BurnFormat.BluRay_ROM)      //BDターゲット
+                if (dvdFormat == OnimushaUICommon.BurnFormat.BDAV || dvdFormat == OnimushaUICommon.BurnFormat.BD_J || dvdFormat == OnimushaUICommon.BurnFormat.HDMV)      //BDターゲット
                 {
                     if (nTotalCapacity > BDCapacity)
                     {
@@ -170,7 +164,7 @@ namespace AutoMode
                     }
                 }
 
-                if (dvdFormat == OnimushaUICommon.BurnFormat.AVCHD || dvdFormat == OnimushaUICommon.BurnFormat.BDAV)     //AVCHD BD AVターゲット
+                if (dvdFormat == OnimushaUICommon.BurnFormat.DVD_VR || dvdFormat == OnimushaUICommon.BurnFormat.BDAV)     //AVCHD BD AVターゲット
                 {
                     if (chkImportAllPictures.IsChecked == true)
                     {
@@ -178,9 +172,8 @@ namespace AutoMode
                         int nPrepareImportCount = 0;
                         // The count is requested with double import allowed, so items already
                         // imported count again toward the limit.
-                        isDontImportTwice = false;//2度取りなし
-                        discImporter.GetPrepareImportCount(ref nPrepareImportCount, isDontImportTwice);
-                        // Only the import-all case is limited by count, and only for AVCHD and
+                        discImporter.GetPrepareImportCount(ref nPrepareImportCount, false);//2度取りなし
+                        // Only the import-all case is limited by count, and only for DVD_VR and
                         // BDAV.
                         if (nPrepareImportCount > nMaxImportPictureCount)
                         {
@@ -203,7 +196,7 @@ namespace AutoMode
                 }
 
                 //ディスク単位でリムーバブルメディアの最小容量チェック
-                if (dvdFormat == OnimushaUICommon.BurnFormat.DVDVideo_PLUS_R)
+                if (dvdFormat == OnimushaUICommon.BurnFormat.DVD_Video)
                 {
                     switch (discType)
                     {
@@ -225,7 +218,7 @@ namespace AutoMode
                             }
                             break;
                         // These disc types are checked here only when the format is
-                        // DVDVideo_PLUS_R. For them the rule is on running length, not on size.
+                        // DVD_Video. For them the rule is on running length, not on size.
                         case ImporterWrapper.dvdDiscType.BDR:
                         case ImporterWrapper.dvdDiscType.BDRE:
                         case ImporterWrapper.dvdDiscType.dvdM_DiscType_BD_R_DL:

@@ -788,8 +788,8 @@ namespace AutoMode
 
                 isCancelClicked = true;
 
-                // Blocks the UI thread until another thread signals the handle; if it is never
-                // signalled, the window hangs here.
+                // Waits for a running drive scan to finish; the handle is signalled whenever no
+                // scan runs.
                 cloingEventWaitHandle.WaitOne();
 
                 #region revoke reg
@@ -838,12 +838,12 @@ namespace AutoMode
                 // enum order.
                 BurnFormat index = (BurnFormat)cboDVDFormat.SelectedIndex;
                 m_IsImportAllPictures = chkImportAllPictures.IsChecked.Value ? 1 : 0;
-                // Hardware encoding is stored as enabled only for Blu-ray formats, and is forced
-                // to 0 for all other formats.
+                // Hardware encoding is stored as enabled only for the DVD formats, where the box
+                // is shown, and is forced to 0 for all other formats.
                 switch (index)
                 {
-                    case BurnFormat.BluRaySingleLayer:
-                    case BurnFormat.BluRayDoubleLayer:
+                    case BurnFormat.DVD_Video:
+                    case BurnFormat.DVD_VR:
                         m_IsUseHardEncode = chkHardEncode.IsChecked.Value ? 1 : 0;
                         break;
 
@@ -855,9 +855,9 @@ namespace AutoMode
                 strSourceDrive = ((cboSourceDrive.SelectedItem as SourceDrive).Drive);
                 m_Volume = (int)sliderVolume.Value;
 
-                // Memory-card sources are stored under the HDD module and discs under the Disc
-                // module. For an unknown disc type nothing is written.
-                if (discType == ImporterWrapper.dvdDiscType.DVD_TYPE_MICARD || discType == ImporterWrapper.dvdDiscType.DVD_TYPE_MICARD_EX)
+                // Stored under the module this window was opened for (HDD or Disc), the one
+                // InitPrivateVariable reads them back from.
+                if (DiscHDDType == OnimushaModule.HDD)
                 {
                     RegisterEditor.Write(OnimushaType.IMPORTER, OnimushaModule.HDD,
                         DiskRegisterItem.ATSourceDrive.ToString(), strSourceDrive);
@@ -870,7 +870,7 @@ namespace AutoMode
                     RegisterEditor.Write(OnimushaType.IMPORTER, OnimushaModule.Common,
                         DiskRegisterItem.UseHardwareTranscoder.ToString(), m_IsUseHardEncode);
                 }
-                else if (discType != ImporterWrapper.dvdDiscType.Unknown)
+                else if (DiscHDDType == OnimushaModule.Disc)
                 {
                     RegisterEditor.Write(OnimushaType.IMPORTER, OnimushaModule.Disc,
                         DiskRegisterItem.ATSourceDrive.ToString(), strSourceDrive);
@@ -907,6 +907,7 @@ namespace AutoMode
 
                 case discEventCode.DiscUpdateCreateThumb:
 
+                    m_strImagePath = ThumbName;
                     UpdateVideoImage(dwValue);
                     break;
 
@@ -923,7 +924,7 @@ namespace AutoMode
 
                     // For AVCHD discs, completion goes through LoadImageInfo with a marker name,
                     // and other disc types finish the list directly.
-                    if (bdType==DiscType.AVCHD)
+                    if (discType == dvdDiscType.AVCHD)
                     {
                         LoadImageInfo(GET_LIST_COMPLETE, dwValue);
                     }
@@ -1089,6 +1090,186 @@ namespace AutoMode
             Thread.Sleep(MAX_VOLUME_VALUE);
             
             this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new DlgtUpdateImageListIndex(CallSelectImageListIndex));
+        }
+
+        /// <summary>
+        /// The list is complete: the chosen format's controls are applied, the view mode is
+        /// restored and the first title is selected for preview.
+        /// </summary>
+        private void CallSelectImageListIndex()
+        {
+            try
+            {
+                isGetListComplete = true;
+                UpdateSelectItemsInfo();
+                cboDVDFormat_SelectionChanged(null, null);
+                if (imageItems.Count < 1)
+                {
+                    txtImageView.Text = stringLoader.GetString(IMP_DI_01_RES_40_4);
+                    txtImageView.Visibility = Visibility.Visible;
+                    lstImageView.Visibility = Visibility.Collapsed;
+                    return;
+                }
+                switch (imgMode)
+                {
+                    case SpecialFeatures.List:
+                        ListMode();
+                        break;
+                    case SpecialFeatures.Thumbnail:
+                        ThumbnailMode();
+                        break;
+                    case SpecialFeatures.Detail:
+                        DetailMode();
+                        break;
+                }
+                lstImageView.SelectedIndex = 0;
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// One title reported by the importer while it reads the disc (its file and the percent
+        /// read) becomes a checked row; GET_LIST_COMPLETE ends the list. A BD-J disc shows its play
+        /// units from its index instead, so its streams are only counted.
+        /// </summary>
+        private bool LoadImageInfo(string fileName, int progress)
+        {
+            try
+            {
+                if (fileName == GET_LIST_COMPLETE)
+                {
+                    UpdateGetListComplete();
+                    SelectImageListIndex();
+                    return true;
+                }
+                if (!this.Dispatcher.CheckAccess())
+                {
+                    this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new DlgtThreadUpdateImageInfo(LoadImageInfo), fileName, progress);
+                    return true;
+                }
+
+                m_FileNameList.Add(fileName);
+                m_ProgressIndex = m_FileNameList.Count - 1;
+                if (bdType == DiscType.BDJava)
+                {
+                    return true;
+                }
+
+                ImageItem item = new ImageItem();
+                item.CurrentIndex = m_ProgressIndex;
+                item.Title = System.IO.Path.GetFileNameWithoutExtension(fileName);
+                item.Duration = "0";
+                item.SpecialFeatures = imgMode;
+                System.IO.FileInfo info = new System.IO.FileInfo(fileName);
+                if (info.Exists)
+                {
+                    item.Size = info.Length;
+                    item.CreateDate = info.LastWriteTime.ToString();
+                }
+                item.Status = true;
+                imageItems.Add(item);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The importer made the thumbnail of title progress (the file named in its event).
+        /// </summary>
+        private void UpdateVideoImage(int progress)
+        {
+            this.Dispatcher.Invoke(DispatcherPriority.Send, new UpdateImage(CallUpdateVideoImage), progress);
+        }
+
+        private void CallUpdateVideoImage(int progress)
+        {
+            if (progress >= 0 && progress < imageItems.Count)
+            {
+                imageItems[progress].ImagePath = m_strImagePath;
+            }
+        }
+
+        /// <summary>
+        /// Totals of the listed and checked titles, the size lines, and the controls that need a
+        /// complete list (the enabling step that follows reading a disc). Import needs a checked
+        /// title, or all pictures when there are pictures.
+        /// </summary>
+        private void UpdateSelectItemsInfo()
+        {
+            if (!this.Dispatcher.CheckAccess())
+            {
+                this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new DlgtThreadUpdateSelectItemsInfo(UpdateSelectItemsInfo));
+                return;
+            }
+            try
+            {
+                lock (lockUpdateSelectItemsInfo)
+                {
+                    m_TotalItemsSum = imageItems.Count;
+                    m_TotalItemsSize = 0;
+                    m_SelectItemsSum = 0;
+                    m_SelectItemsSize = 0;
+                    nAllSelectedItemDuration = 0;
+                    foreach (ImageItem item in imageItems)
+                    {
+                        m_TotalItemsSize += item.Size;
+                        if (item.Status)
+                        {
+                            ulong duration = 0;
+                            GetItemDuration(item.Duration, ref duration);
+                            m_SelectItemsSum++;
+                            m_SelectItemsSize += item.Size;
+                            nAllSelectedItemDuration += duration;
+                        }
+                    }
+
+                    int pictureCount = 0;
+                    long pictureSize = 0;
+                    long freeSize = 0;
+                    if (isGetListComplete)
+                    {
+                        discImporter.GetPhotoInfo(ref pictureCount, ref pictureSize, ref freeSize);
+                    }
+                    isNoPicture = pictureCount == 0;
+                    bool withPictures = chkImportAllPictures.IsChecked == true && !isNoPicture;
+
+                    // What goes to the disc: the titles at the format's bit rate (Mbit/s, duration
+                    // in ms) plus the pictures as they are.
+                    BurnFormat burnFormat = (BurnFormat)cboDVDFormat.SelectedIndex;
+                    bool isDVD = burnFormat == BurnFormat.DVD_Video || burnFormat == BurnFormat.DVD_VR;
+                    nEstimateVideoSize = nAllSelectedItemDuration / 1000 * (isDVD ? DVDBitrate : BDBitrate) * 1000000 / 8;
+                    nTotalSize = (ulong)m_SelectItemsSize + (withPictures ? (ulong)pictureSize : 0);
+                    nTotalCapacity = nEstimateVideoSize + (withPictures ? (ulong)pictureSize : 0);
+
+                    string strSelected = (bdType == DiscType.BDJava) ? IMP_DI_01A_RES_7_2 : SELECTED_FILE_SUM;
+                    txtSelectedVideosSize.Text = string.Format(stringLoader.GetString(strSelected),
+                        m_SelectItemsSum, m_TotalItemsSum, DiskInfoGetter.DiskSpaceFormatConvert_Truncate(m_SelectItemsSize));
+                    txtAllFileSize.Text = string.Format(stringLoader.GetString(ALL_FILE_SIZE),
+                        DiskInfoGetter.DiskSpaceFormatConvert_Truncate(nTotalSize),
+                        DiskInfoGetter.DiskSpaceFormatConvert_Truncate(freeSize),
+                        DiskInfoGetter.DiskSpaceFormatConvert_Truncate(isDVD ? DVDCapacity : BDCapacity));
+
+                    bool isListReady = isGetListComplete && imageItems.Count > 0;
+                    btnSelectAllContent.IsEnabled = isListReady;
+                    btnSelectNoneContent.IsEnabled = isListReady;
+                    btnThumbnailView.IsEnabled = isListReady;
+                    btnListView.IsEnabled = isListReady;
+                    btnDetailsView.IsEnabled = isListReady;
+                    btnPlay.IsEnabled = isListReady;
+                    btnPrevious.IsEnabled = isListReady;
+                    btnNext.IsEnabled = isListReady;
+                    btnMenuChanged.IsEnabled = isGetListComplete;
+                    btnBeginImport.IsEnabled = isGetListComplete && (m_SelectItemsSum > 0 || withPictures);
+                }
+            }
+            catch
+            {
+            }
         }
     }//end of class
 }//end of namespace

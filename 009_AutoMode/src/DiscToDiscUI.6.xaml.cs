@@ -12,13 +12,10 @@ namespace AutoMode
     using ExporterWrapper;
     using OnimushaUICommon;
     using System.Windows.Interop;
-    using ImportHeaderSetting;
     using System.Resources;
     using System.Text;
     using System.Collections.ObjectModel;
     using MenuTemplateDll;
-    using PrerecordSetting;
-    using DiscDetailSetting;
     using System.Windows.Media.Animation;
     using System.Windows.Shapes;
     using System.Diagnostics;
@@ -220,6 +217,222 @@ namespace AutoMode
             //Not use here
         }
 
+        public void AuthoringAborted()
+        {
+            //Not use here
+        }
+
+        public void AuthoringCompleted()
+        {
+            //Not use here
+        }
+
+        public void WritingProgress(uint progress, uint remainTime, AuthoringProgressInfo progressInfo)
+        {
+            //Not use here
+        }
+
+        #endregion
+
+        #region IManagerCallback メンバ
+
+        /// <summary>
+        /// Called on the engine's thread. The handle is set here, not on the UI thread, because a
+        /// format change may be holding the UI thread in WaitOne until the server is up.
+        /// </summary>
+        public void InitAuthoringCompleted()
+        {
+            WaitAuthoringServerInitFinish.Set();
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new dlgtNotifyInitAuthoringCompleted(callNotifyInitAuthoringCompleted));
+        }
+
+        /// <summary>
+        /// The burners are listed once the server is up; GetDriverListFinish brings them back.
+        /// </summary>
+        private void callNotifyInitAuthoringCompleted()
+        {
+            if (BDJAuthoringServer)
+            {
+                AuthoringServerManager.GetAuthoringServerManagerInstance.GetDriverListEx();
+            }
+            else
+            {
+                AuthoringServerManager.GetAuthoringServerManagerInstance.GetDriverListGen();
+            }
+        }
+
+        /// <summary>
+        /// The server could not start: a waiting format change is released, and at start-up the
+        /// window closes as it does when the first initialization fails.
+        /// </summary>
+        public void AuthoringFailed(ExporterWrapper.AuthoringServerResult result)
+        {
+            WaitAuthoringServerInitFinish.Set();
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new delegateAuthoringFailed(callAuthoringFailed), result);
+        }
+
+        private void callAuthoringFailed(ExporterWrapper.AuthoringServerResult result)
+        {
+            try
+            {
+                this.Activate();
+                OnimushaUICommon.MessageBox.Show(
+                    MessageBoxManager.EXP_MES_ERROR_AUTHORING_SERVER_INITIALIZE_FAILED,
+                    MessageBoxManager.MES_OMK_TITLE,
+                    MessageBoxButton.OK,
+                    MessageBoxImage.Error);
+                bAuthoringServerIsInitialling = false;
+                bAuthoringServerInitialFailed = true;
+                if (isStartupCheck)
+                {
+                    OnClosing(null);
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// The manager refills its list on the next listing, so a copy is handed to the UI thread.
+        /// </summary>
+        public void GetDriverListFinish(ref ArrayList driverInfoList, ref ExporterWrapper.AuthoringServerResult result)
+        {
+            ArrayList driverInfos = new ArrayList(driverInfoList);
+            ExporterWrapper.AuthoringServerResult listResult = result;
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new dlgtNotifyGetDriverListFinish(callNotifyGetDriverListFinish), driverInfos, listResult);
+        }
+
+        /// <summary>
+        /// The first list ends the start-up check and fills the window. Later lists follow a
+        /// burner that came or went, or a server rebuilt for another format.
+        /// </summary>
+        private void callNotifyGetDriverListFinish(ref ArrayList driverInfoList, ref ExporterWrapper.AuthoringServerResult result)
+        {
+            try
+            {
+                driverList = driverInfoList;
+                if (isStartupCheck)
+                {
+                    isStartupCheck = false;
+                    DiscToDiscUI_Loaded();
+                }
+                else if (bDeviceAdded)
+                {
+                    SortedList<string, string> updateDestionationDrivelist = new SortedList<string, string>();
+                    foreach (DriverInfoWrapper driver in driverList)
+                    {
+                        string volumnName = string.Empty;
+                        discExporter.GetDirveDisplayName(driver.driver, ref volumnName);
+                        updateDestionationDrivelist[ChangeDestDriveName(driver.driver)] = volumnName;
+                    }
+                    UpdateDestinationDeviceAdded(updateDestionationDrivelist);
+                }
+                else if (bDeviceRomoved || bDeviceChanged || bAuthoringSeverChanged)
+                {
+                    bDeviceRomoved = false;
+                    bDeviceChanged = false;
+                    bAuthoringSeverChanged = false;
+                    destinationDrives.Clear();
+                    LoadDestinationDrive();
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        public void DeviceAdded(sbyte driver)
+        {
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new dlgtNotifyDeviceAdded(callNotifyDeviceAdded), driver);
+        }
+
+        public void DeviceRemoved(sbyte driver)
+        {
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new dlgtNotifyDeviceRemoved(callNotifyDeviceRemoved), driver);
+        }
+
+        /// <summary>
+        /// A burner went away: the burner list is asked for again and rebuilt when it comes back.
+        /// </summary>
+        private void callNotifyDeviceRemoved(sbyte sDrive)
+        {
+            try
+            {
+                if (!isStartupCheck)
+                {
+                    bDeviceRomoved = true;
+                    removedDriveLetter = sDrive;
+                    if (BDJAuthoringServer)
+                    {
+                        AuthoringServerManager.GetAuthoringServerManagerInstance.GetDriverListEx();
+                    }
+                    else
+                    {
+                        AuthoringServerManager.GetAuthoringServerManagerInstance.GetDriverListGen();
+                    }
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        public void DiskInsert(sbyte driver)
+        {
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new dlgtNotifyDiskInsert(callNotifyDiskInsert), driver);
+        }
+
+        public void DiskEject(sbyte driver)
+        {
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new dlgtNotifyDiskEject(callNotifyDiskEject), driver);
+        }
+
+        /// <summary>
+        /// A disc put into the chosen source drive is read; in another drive it is offered as a
+        /// source.
+        /// </summary>
+        private void callNotifyDiskInsert(sbyte sDrive)
+        {
+            try
+            {
+                if (isStartupCheck)
+                {
+                    return;
+                }
+                string drive = ChangeDestDriveName(sDrive);
+                SourceDrive selected = cboSourceDrive.SelectedItem as SourceDrive;
+                if (selected != null && drive.Equals(selected.Drive))
+                {
+                    cboSourceDrive_SelectionChanged(null, null);
+                }
+                else
+                {
+                    cllOccurDeviceArrival(drive, string.Empty);
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// A disc taken out of a source drive takes that source out of the list.
+        /// </summary>
+        private void callNotifyDiskEject(sbyte sDrive)
+        {
+            try
+            {
+                if (!isStartupCheck)
+                {
+                    cllOccurDeviceDeleted(ChangeDestDriveName(sDrive), string.Empty);
+                }
+            }
+            catch
+            {
+            }
+        }
+
         #endregion
 
         #region Delegate
@@ -312,6 +525,33 @@ namespace AutoMode
         // Static for Drive Changed flag
         private static bool destinationDriveChanged = false;
 
+        /// <summary>
+        /// Set by the progress dialog while it owns the devices; read when this window comes back.
+        /// </summary>
+        public static String DeviceDeletedName
+        {
+            get { return deviceDeletedName; }
+            set { deviceDeletedName = value; }
+        }
+
+        public static String DeviceInsertName
+        {
+            get { return deviceInsertName; }
+            set { deviceInsertName = value; }
+        }
+
+        public static bool ReLoadUI
+        {
+            get { return bReLoadUI; }
+            set { bReLoadUI = value; }
+        }
+
+        public static bool DestinationDriveChanged
+        {
+            get { return destinationDriveChanged; }
+            set { destinationDriveChanged = value; }
+        }
+
         public struct DiscImportInitInfo
         {
             public int dvdFormat;
@@ -391,6 +631,50 @@ namespace AutoMode
         void IVolumeCallback.OnNotifyVolumeChange(int e)
         {
             OnNotifyVolumeChange(e);
+        }
+
+        /// <summary>
+        /// The system volume moved: the slider follows without sending the value back.
+        /// </summary>
+        private void OnNotifyVolumeChange(int volume)
+        {
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new dlgtNotifyVolumeChange(callNotifyVolumeChange), volume);
+        }
+
+        private void callNotifyVolumeChange(int volume)
+        {
+            isInitSlider = true;
+            sliderVolume.Value = volume;
+            isInitSlider = false;
+            m_Volume = volume;
+        }
+
+        /// <summary>
+        /// The system mute changed: the mute state, icons and preview volume follow it.
+        /// </summary>
+        public void OnNotifyVolumeStatus(bool IsMute)
+        {
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new dlgtNotifyVolumeStatus(callNotifyVolumeStatus), IsMute);
+        }
+
+        private void callNotifyVolumeStatus(bool IsMute)
+        {
+            if (IsMute)
+            {
+                m_Muting = 1;
+                discImporter.SetAudioVolume(0);
+                imageMuting.Visibility = Visibility.Visible;
+                imageSpeaker.Visibility = Visibility.Hidden;
+                btnTrumpet.ToolTip = stringLoader.GetString(BUTTON_SOUND_TOOLTIP);
+            }
+            else
+            {
+                m_Muting = 0;
+                discImporter.SetAudioVolume((int)sliderVolume.Value);
+                imageMuting.Visibility = Visibility.Hidden;
+                imageSpeaker.Visibility = Visibility.Visible;
+                btnTrumpet.ToolTip = stringLoader.GetString(BUTTON_MUTING_TOOLTIP);
+            }
         }
 
         #endregion
@@ -1080,6 +1364,63 @@ namespace AutoMode
 
             }
         }
+        #endregion
+
+        #region Elements of DiscToDiscUI.xaml (connection ids 10-62)
+        internal System.Windows.Controls.TextBlock txtImportingPresentation;
+        internal System.Windows.Controls.Button btnHelp;
+        internal System.Windows.Controls.Label lblDrive;
+        internal System.Windows.Controls.ComboBox cboSourceDrive;
+        internal System.Windows.Controls.Label lblWaitingMode;
+        internal System.Windows.Controls.TextBlock txtDiscType;
+        internal System.Windows.Controls.ListView lstImageView;
+        internal System.Windows.Controls.TextBlock txtImageView;
+        internal System.Windows.Shapes.Rectangle Dark_Line2;
+        internal System.Windows.Controls.Button btnSelectAllContent;
+        internal System.Windows.Controls.Button btnSelectNoneContent;
+        internal System.Windows.Controls.TextBlock txtSelectedVideosSize;
+        internal System.Windows.Controls.Primitives.ToggleButton btnThumbnailView;
+        internal System.Windows.Controls.Primitives.ToggleButton btnListView;
+        internal System.Windows.Controls.Primitives.ToggleButton btnDetailsView;
+        internal System.Windows.Shapes.Rectangle Rectangle;
+        internal System.Windows.Controls.Grid Movie_Grid;
+        internal System.Windows.Controls.Border borderPlayWindow;
+        internal System.Windows.Controls.Border borderNoneWindow;
+        internal System.Windows.Controls.Image imgPlayingStatus;
+        internal System.Windows.Controls.Image imgPausedStatus;
+        internal System.Windows.Controls.TextBlock txtPlayTimeInfo;
+        internal System.Windows.Controls.Slider seekBarPlay;
+        internal System.Windows.Controls.Button btnPlay;
+        internal System.Windows.Controls.Button btnStop;
+        internal System.Windows.Controls.Button btnPrevious;
+        internal System.Windows.Controls.Button btnNext;
+        internal System.Windows.Controls.Button btnTrumpet;
+        internal System.Windows.Controls.Image imageMuting;
+        internal System.Windows.Controls.Image imageSpeaker;
+        internal System.Windows.Controls.Slider sliderVolume;
+        internal System.Windows.Controls.CheckBox chkImportAllPictures;
+        internal System.Windows.Controls.TextBlock txtAllFileSize;
+        internal System.Windows.Controls.CheckBox chkDontImportTwice;
+        internal System.Windows.Controls.TextBlock txtDiscSize;
+        internal System.Windows.Controls.Grid Very_Bottom;
+        internal System.Windows.Controls.Grid Bottom;
+        internal System.Windows.Controls.ComboBox cboDestinationDrive;
+        internal System.Windows.Controls.ComboBox cboDVDFormat;
+        internal System.Windows.Shapes.Rectangle Dark_Line;
+        internal System.Windows.Controls.Grid Grid1;
+        internal System.Windows.Controls.Button btnMenuChanged;
+        internal System.Windows.Controls.TextBlock txtKids;
+        internal System.Windows.Controls.Grid Grid2;
+        internal System.Windows.Controls.TextBlock txtMenu;
+        internal System.Windows.Controls.TextBlock txtWorksName;
+        internal System.Windows.Controls.Border imgBorder;
+        internal System.Windows.Controls.Image imgMenuImage;
+        internal System.Windows.Controls.TextBox txtboxWorksName;
+        internal System.Windows.Shapes.Rectangle Dark_Line1;
+        internal System.Windows.Controls.Button btnBeginImport;
+        internal System.Windows.Controls.Button btnCancel;
+        internal System.Windows.Controls.CheckBox chkHardEncode;
+        private bool _contentLoaded;
         #endregion
 
         [System.Diagnostics.DebuggerNonUserCodeAttribute()]

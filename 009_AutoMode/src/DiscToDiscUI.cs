@@ -56,7 +56,7 @@ namespace AutoMode
                  * first:get the checked item
                  * second: remove the length <=2 secs
                  */
-                if (bdType == DiscType.BDROM)
+                if (bdType == DiscType.BDJava)
                 {
                     BDJDataCollection.ImageList temp = new BDJDataCollection.ImageList();
                     int Count = 0;
@@ -73,14 +73,14 @@ namespace AutoMode
                     // list, not in temp. A change to the numbering here would break the mapping
                     // back to imageItems.
                     contentList = bdjparser.GetMarkedContents(temp);
-                    if (bBurnType == BurnFormat.AVCHD)
+                    if (bBurnType == BurnFormat.DVD_VR)
                     {
 
                         List<Content> templist = new List<Content>();
                         foreach (Content ContentItem in contentList)
                         {
                             // Only items longer than 1504 (in the duration units of Content) are
-                            // kept for AVCHD. Shorter items are dropped from both the content list
+                            // kept for DVD_VR. Shorter items are dropped from both the content list
                             // and importList, and the flag is raised so the progress dialog can
                             // show its message about dropped items.
                             if (ContentItem.Duration > 1504)
@@ -139,7 +139,7 @@ namespace AutoMode
 
                 // The DVD-Video item limit is checked against importList after the filtering, so
                 // items dropped for being short do not count toward the limit.
-                if (bBurnType == BurnFormat.DVDVIDEO && importList.Count > BURN_DVD_VIDEOES_LIMIT)
+                if (bBurnType == BurnFormat.DVD_Video && importList.Count > BURN_DVD_VIDEOES_LIMIT)
                 {
                     Activate();
                     OnimushaUICommon.MessageBox.Show(MessageBoxManager.EXP_MES_DVD_VIDEO_CONTENT_LIMIT, MessageBoxManager.MES_OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Warning);
@@ -153,7 +153,7 @@ namespace AutoMode
                 // The HD output confirmation is only asked for formats that keep HD video. If the
                 // user answers No, or closes the box on its default of No, the whole import is
                 // cancelled.
-                if (bBurnType == BurnFormat.BDAV || bBurnType == BurnFormat.BDMV || bBurnType == BurnFormat.AVCHD_BIS)
+                if (bBurnType == BurnFormat.BD_J || bBurnType == BurnFormat.HDMV || bBurnType == BurnFormat.BDAV)
                 {
                     bool bConvertAVCHD = true;
                     switch (discType)
@@ -204,9 +204,9 @@ namespace AutoMode
                 if ((chkHardEncode.IsChecked ?? false) == true)
                 {
                     // The hardware encoder is used only when the box is checked, the format is
-                    // DVD-Video or AVCHD, and the board reports itself free. An estimated time of
+                    // DVD-Video or DVD-VR, and the board reports itself free. An estimated time of
                     // 0 means no file qualifies, so no confirmation is asked.
-                    if (bBurnType == BurnFormat.DVDVIDEO || bBurnType == BurnFormat.AVCHD)
+                    if (bBurnType == BurnFormat.DVD_Video || bBurnType == BurnFormat.DVD_VR)
                     {
                         bIsUseTSUBAKI = OnimushaOptions.IsTsubakiBoardFree();
                         if (bIsUseTSUBAKI)
@@ -268,14 +268,14 @@ namespace AutoMode
                 DiscImportInfo.totalImageList = imageItems;
                 DiscImportInfo.bdjparser = bdjparser;
                 DiscImportInfo.contentList = contentList;
-                DiscImportInfo.isBDJDisc = bdType == DiscType.BDROM;
+                DiscImportInfo.isBDJDisc = bdType == DiscType.BDJava;
                 DiscImportInfo.videoSystemMode = discImporter.GetVideoSystem();
                 if (DiscImportInfo.videoSystemMode == videoSystem.VideoSystem_Invalid)
                 {
                     // If the disc does not report a video system, it is worked out from the
                     // selected items. This also decides whether on-the-fly burning is possible. A
                     // known system always allows on-the-fly.
-                    DiscImportInfo.videoSystemMode = GetVideoSystem(DiscImportInfo.importList, DiscImportInfo.importAllPictures, out DiscImportInfo.isCanOnTheFly);
+                    DiscImportInfo.videoSystemMode = GetVideoSystem(DiscImportInfo.importList, DiscImportInfo.importAllPictures, ref DiscImportInfo.isCanOnTheFly);
                 }
                 else
                 {
@@ -287,28 +287,28 @@ namespace AutoMode
                 DiscImportInfo.discType = discType;
                 // isUseHardEncode repeats the format and checkbox tests. This keeps bIsUseTSUBAKI
                 // from carrying over a value for a format that does not support it.
-                DiscImportInfo.isUseHardEncode = (((BurnFormat)cboDVDFormat.SelectedIndex == BurnFormat.AVCHD) || ((BurnFormat)cboDVDFormat.SelectedIndex == BurnFormat.DVDVIDEO)) && (chkHardEncode.IsChecked == true) && bIsUseTSUBAKI;
+                DiscImportInfo.isUseHardEncode = (((BurnFormat)cboDVDFormat.SelectedIndex == BurnFormat.DVD_VR) || ((BurnFormat)cboDVDFormat.SelectedIndex == BurnFormat.DVD_Video)) && (chkHardEncode.IsChecked == true) && bIsUseTSUBAKI;
 
                 switch ((BurnFormat)cboDVDFormat.SelectedIndex)
                 {
-                    case BurnFormat.DVDVIDEO:
+                    case BurnFormat.DVD_Video:
                         DiscImportInfo.menuTemplateID = DVDVideoThemeID;
                         DiscImportInfo.CategoryID = strDVDCategoryID;
                         break;
-                    case BurnFormat.BDMV:
+                    case BurnFormat.HDMV:
                         DiscImportInfo.menuTemplateID = BDMVThemeID;
                         DiscImportInfo.CategoryID = strBDMVCategoryID;
                         break;
-                    case BurnFormat.BDAV:
+                    case BurnFormat.BD_J:
                         DiscImportInfo.menuTemplateID = BDJThemeID;
                         DiscImportInfo.CategoryID = strBDJCategoryID;
                         break;
-                    // AVCHD formats get no menu template. Their CategoryID is left unset, unlike
+                    // DVD_VR and BDAV get no menu template. Their CategoryID is left unset, unlike
                     // the other formats.
-                    case BurnFormat.AVCHD:
+                    case BurnFormat.DVD_VR:
                         DiscImportInfo.menuTemplateID = null;
                         break;
-                    case BurnFormat.AVCHD_BIS:
+                    case BurnFormat.BDAV:
                         DiscImportInfo.menuTemplateID = null;
                         break;
                 }
@@ -427,7 +427,7 @@ namespace AutoMode
                         if (deviceInsertName != null)
                         {
                             string driveDisName = string.Empty;
-                            discExporter.GetDirveDisplayName((sbyte)deviceInsertName[0], out driveDisName);
+                            discExporter.GetDirveDisplayName((sbyte)deviceInsertName[0], ref driveDisName);
                             cllOccurDeviceArrival(deviceInsertName, driveDisName);
                             deviceInsertName = null;
                         }
@@ -543,7 +543,7 @@ namespace AutoMode
         {
             BurnFormat bOutputDiscType = (OnimushaUICommon.BurnFormat)cboDVDFormat.SelectedIndex;
 
-            if (bOutputDiscType != BurnFormat.AVCHD && bOutputDiscType != BurnFormat.DVDVIDEO)
+            if (bOutputDiscType != BurnFormat.DVD_VR && bOutputDiscType != BurnFormat.DVD_Video)
             {
                 return false;
             }
@@ -591,7 +591,7 @@ namespace AutoMode
                 string filePath = string.Empty;
                 AuthoringServerManager readPath = AuthoringServerManager.GetAuthoringServerManagerInstance;
 
-                readPath.GetClickToDvdPath(out filePath);
+                readPath.GetClickToDvdPath(ref filePath);
                 if (!String.IsNullOrEmpty(filePath))
                 {
                     System.IO.FileInfo fileCheck = new System.IO.FileInfo(filePath);

@@ -5,7 +5,6 @@ using ImporterWrapper;
 using OnimushaUICommon;
 using System.Collections.Generic;
 using System.Collections;
-using AutoMode.BDJDataCollection;
 using System.IO;
 using System.Data;
 using System.Collections.ObjectModel;
@@ -14,10 +13,7 @@ using System.Windows.Data;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
-using FolderSelect;
 using BDJDataCollection;
-using AutoModeStaticObject;
-using AutoModeCtrlLib;
 using System.ComponentModel;
 
 namespace AutoMode
@@ -212,7 +208,7 @@ namespace AutoMode
         /// are reset.
         /// </summary>
         private EventWaitHandle WaitAuthoringServerInitFinish = new EventWaitHandle(false, EventResetMode.ManualReset);
-        private EventWaitHandle cloingEventWaitHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
+        private EventWaitHandle cloingEventWaitHandle = new EventWaitHandle(true, EventResetMode.ManualReset);
         private object lockUpdateSelectItemsInfo = new object();
         private string m_FileName = "";
         /// <summary>
@@ -236,7 +232,7 @@ namespace AutoMode
         /// </summary>
         private double m_ReservedDiskSize = 512d;
         private int nWorkNameNumCount = 40;
-        private BurnFormat curBurnFormat = BurnFormat.DVDVideo;
+        private BurnFormat curBurnFormat = BurnFormat.DVD_Video;
         private bool isAutomaticLast = true;
         private string m_StrSelectComboItem = "";
         private dvdDiscType discType = dvdDiscType.Unknown;
@@ -429,6 +425,8 @@ namespace AutoMode
         {
             // Scanning drives can be slow, so it runs on a separate thread to keep the window
             // responsive.
+            // Closing waits on this handle until the scan has finished.
+            cloingEventWaitHandle.Reset();
             Thread loadThread = new Thread(new ThreadStart(LoadDrivesThreadFunc));
             loadThread.Start();
         }
@@ -488,6 +486,7 @@ namespace AutoMode
             }
             catch
             {
+                cloingEventWaitHandle.Set();
             }
         }
 
@@ -559,7 +558,7 @@ namespace AutoMode
                         case SpecialFeatures.Thumbnail:
                             ThumbnailMode();
                             break;
-                        case SpecialFeatures.Details:
+                        case SpecialFeatures.Detail:
                             DetailMode();
                             break;
                     }
