@@ -177,7 +177,7 @@ namespace Exporter
                 }
                 m_AnimationTimer = new System.Windows.Forms.Timer();
                 m_AnimationTimer.Interval = 1000;
-                m_AnimationTimer.Tick += new EventHandler(OnTimer);
+                m_AnimationTimer.Tick += new System.EventHandler(OnTimer);
                 if (m_IsWorkAsEditor)
                 {
                     // In editor mode only the first entry is converted, and its duration becomes

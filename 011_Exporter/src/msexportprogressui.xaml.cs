@@ -511,6 +511,12 @@ namespace Exporter
                     #region 单个文件输出完成
                     if (!m_isPause)
                     {
+                        // As in the file export dialog, the output page is shown first if the
+                        // timer has not shown it yet.
+                        if (!this.isExportOutPutUIShow)
+                        {
+                            this.ShowMSExportOutPutUI();
+                        }
                         m_mSExportOutPut.txtSingleFilePercent.Text = string.Format(this.stringLoader.GetString("EXP_DI-EXP11_STR_9-1"), "100");
                         m_mSExportOutPut.proSingle.Value = 100;
                         this.isMSExporterStatusTransferFinished = true;
@@ -529,6 +535,10 @@ namespace Exporter
                     {
                         if (!m_isMSExportDisposeShow)
                         {
+                            if (!this.isExportOutPutUIShow)
+                            {
+                                this.ShowMSExportOutPutUI();
+                            }
                             m_mSExportOutPut.txtSingleFilePercent.Text = string.Format(this.stringLoader.GetString("EXP_DI-EXP11_STR_9-1"), "100");
                             m_mSExportOutPut.txtTotalPercent.Text = string.Format(this.stringLoader.GetString("EXP_DI-EXP11_STR_5-1"), "100");
                             

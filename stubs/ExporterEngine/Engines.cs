@@ -837,16 +837,19 @@ internal class FileExporterEngine
 }
 
 /// <summary>
-/// The Memory Stick exporter behind CMSExporterWrapper: copies the videos and images onto the device
-/// the page chose (its module's Drive value in the registry; ExportSettings.DeviceRoot), in the
-/// device layout the content page reads: videos MP_ROOT\100MNV01\M4V_nnnn.mp4, images
-/// DCIM\100MSDCF\DSC_nnnn (PICTURE\ on a Mylo). The module's VideoType, VideoAspect and PhotoType go
-/// into "<video>.info" beside each video. Status codes: 11 transferring, 7 one file written, 2 failed,
-/// 8 all written; percents in tenths.
+/// The Memory Stick exporter behind CMSExporterWrapper, in two steps as the device export dialog
+/// expects: converting (each video copied to Work\MemoryStick as its device file; status 1 with
+/// progress, 0 per file, 2 on a failed file, 4 when all are converted), then transferring onto the
+/// device the page chose (its module's Drive value in the registry; ExportSettings.DeviceRoot) in the
+/// layout the content page reads: videos MP_ROOT\100MNV01\M4V_nnnn.mp4, images DCIM\100MSDCF\DSC_nnnn
+/// (PICTURE\ on a Mylo); status 11 with progress, 7 per file, 8 when all are written; 3 once stopped. Percents in
+/// tenths; the whole percent runs over both steps. The module's VideoType, VideoAspect and
+/// CombineSegments go into "<video>.info" beside each video, PhotoType beside each image.
 /// </summary>
 internal class MSExporterEngine
 {
-    public const uint STATUS_FINISHED = 0, STATUS_CONVERTING = 1, STATUS_FAILED = 2, STATUS_TRANSFER_FINISHED = 7, STATUS_TRANSFER_FINISHED_ALL = 8, STATUS_TRANSFERING = 11;
+    public const uint STATUS_FINISHED = 0, STATUS_CONVERTING = 1, STATUS_FAILED = 2, STATUS_CANCEL = 3, STATUS_FINISHED_ALL = 4, STATUS_TRANSFER_FINISHED = 7, STATUS_TRANSFER_FINISHED_ALL = 8, STATUS_TRANSFERING = 11;
+    public const uint ERROR_NO_FILE = 0x10000010;
     public CExporterCallback Callback;
     public ArrayList Sources = new ArrayList();
     public ArrayList ErrorFiles = new ArrayList();
@@ -857,13 +860,66 @@ internal class MSExporterEngine
     {
         string root = ExportSettings.DeviceRoot(DeviceType);
         string module = ExportSettings.DeviceModule(DeviceType);
+        string work = EXPORTERSONYPC.Folder(Path.Combine("Work", "MemoryStick"));
         m_job.Start(delegate
         {
             ErrorFiles.Clear();
+            // Step 1: the videos become device files.
+            List<string[]> transfers = new List<string[]>();
             for (int i = 0; i < Sources.Count; i++)
             {
-                bool video = Sources[i] is ONI_INPUT_WRAPPER;
-                string source = video ? ((ONI_INPUT_WRAPPER)Sources[i]).fileName : (string)Sources[i];
+                if (!(Sources[i] is ONI_INPUT_WRAPPER))
+                {
+                    transfers.Add(new string[] { (string)Sources[i], (string)Sources[i] });
+                    continue;
+                }
+                string source = ((ONI_INPUT_WRAPPER)Sources[i]).fileName;
+                string converted = Path.Combine(work, i + ".mp4");
+                msNotifyArg arg = new msNotifyArg();
+                arg.fileConverting = source;
+                arg.ulStatus = STATUS_CONVERTING;
+                int index = i;
+                bool done = false;
+                try
+                {
+                    done = File.Exists(source) && m_job.Copy(source, converted, p =>
+                    {
+                        arg.ulSinglePercent = p * 10;
+                        arg.ulWholePercent = (uint)((index * 100 + p) * 5 / Sources.Count);
+                        Callback.OnNotifyStatus(arg);
+                    });
+                }
+                catch (IOException)
+                {
+                }
+                if (m_job.Cancelled)
+                {
+                    Cancelled();
+                    return;
+                }
+                if (!done)
+                {
+                    ErrorFiles.Add(source);
+                    arg.ulStatus = STATUS_FAILED;
+                    arg.ulErrorCode = ERROR_NO_FILE;
+                    Callback.OnNotifyStatus(arg);
+                    continue;
+                }
+                arg.ulStatus = STATUS_FINISHED;
+                Callback.OnNotifyStatus(arg);
+                transfers.Add(new string[] { source, converted });
+            }
+            msNotifyArg converting = new msNotifyArg();
+            converting.ulStatus = STATUS_FINISHED_ALL;
+            converting.ulWholePercent = 500;
+            Callback.OnNotifyStatus(converting);
+
+            // Step 2: the files go onto the device.
+            for (int i = 0; i < transfers.Count; i++)
+            {
+                string source = transfers[i][0];
+                string file = transfers[i][1];
+                bool video = file != source;
                 string target = video
                     ? ExportSettings.NextFree(Path.Combine(Path.Combine(root, "MP_ROOT"), "100MNV01"), "M4V_", ".mp4")
                     : ExportSettings.NextFree(Path.Combine(Path.Combine(root, DeviceType == 2 ? "PICTURE" : "DCIM"), "100MSDCF"), "DSC_", Path.GetExtension(source));
@@ -874,18 +930,23 @@ internal class MSExporterEngine
                 bool done = false;
                 try
                 {
-                    done = File.Exists(source) && m_job.Copy(source, target, p =>
+                    done = File.Exists(file) && m_job.Copy(file, target, p =>
                     {
                         arg.ulSinglePercent = p * 10;
-                        arg.ulWholePercent = (uint)((index * 100 + p) * 10 / Sources.Count);
+                        arg.ulWholePercent = (uint)(500 + (index * 100 + p) * 5 / transfers.Count);
                         Callback.OnNotifyStatus(arg);
                     });
                 }
                 catch (IOException)
                 {
                 }
+                if (video)
+                {
+                    File.Delete(file);
+                }
                 if (m_job.Cancelled)
                 {
+                    Cancelled();
                     return;
                 }
                 if (!done)
@@ -895,19 +956,14 @@ internal class MSExporterEngine
                     Callback.OnNotifyStatus(arg);
                     continue;
                 }
-                if (video)
-                {
-                    File.WriteAllLines(target + ".info", new string[]
+                File.WriteAllLines(target + ".info", video
+                    ? new string[]
                     {
                         "videoType=" + ExportSettings.Read(module, "VideoType"),
                         "videoAspect=" + ExportSettings.Read(module, "VideoAspect"),
                         "combineSegments=" + ExportSettings.Read(module, "CombineSegments"),
-                    });
-                }
-                else
-                {
-                    File.WriteAllLines(target + ".info", new string[] { "photoType=" + ExportSettings.Read(module, "PhotoType") });
-                }
+                    }
+                    : new string[] { "photoType=" + ExportSettings.Read(module, "PhotoType") });
                 arg.ulStatus = STATUS_TRANSFER_FINISHED;
                 Callback.OnNotifyStatus(arg);
             }
@@ -916,6 +972,16 @@ internal class MSExporterEngine
             all.ulWholePercent = 1000;
             Callback.OnNotifyStatus(all);
         });
+    }
+
+    /// <summary>
+    /// A stopped output ends with status 3, on which the dialog closes.
+    /// </summary>
+    void Cancelled()
+    {
+        msNotifyArg arg = new msNotifyArg();
+        arg.ulStatus = STATUS_CANCEL;
+        Callback.OnNotifyStatus(arg);
     }
 
     public void Stop()
