@@ -741,9 +741,9 @@ namespace AutoMode
 
                 _lastHeaderClicked = headerClicked;
                 _lastDirection = direction;
+                // The header's Tag names the title property the rows are sorted by.
+                Sort(header, direction);
             }
-            // The sort key is only computed here and no sort is applied, so only the arrow
-            // template changes.
             lstImageView.UpdateLayout();
         }
 

@@ -1495,6 +1495,8 @@ namespace AutoMode
                     this.lstImageView = ((System.Windows.Controls.ListView)(target));
 
                     this.lstImageView.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(this.lstImageView_SelectionChanged);
+
+                    this.lstImageView.AddHandler(System.Windows.Controls.Primitives.ButtonBase.ClickEvent, new System.Windows.RoutedEventHandler(this.GridViewColumnHeaderClickedHandler));
                     break;
                 case 17:
                     this.txtImageView = ((System.Windows.Controls.TextBlock)(target));
