@@ -25,13 +25,17 @@ using MessageBox = OnimushaUICommon.MessageBox;
 
 namespace Exporter
 {
-	public partial class DiscExportVideoUI : System.Windows.Controls.Page, IComponentConnector
+	public class DiscExportVideoUI : System.Windows.Controls.Page, IComponentConnector
 	{
 		#region Constructors
 
 		public DiscExportVideoUI(MainUI mainWindow)
 		{
 			InitializeComponent();
+			// The red bar brushes are keyed resources of the page markup; the markup gives them no
+			// connection (ids 30 and 31), so they are read from the resources.
+			Bar_Stroke_Red = (LinearGradientBrush)DocumentRoot.Resources["Bar_Stroke_Red"];
+			Bar_Fill_Red = (LinearGradientBrush)DocumentRoot.Resources["Bar_Fill_Red"];
 			m_MainWindow = mainWindow;
 			Active();
 			stringLoader = new StringLoader();
@@ -121,10 +125,38 @@ namespace Exporter
 
 		private bool m_AuthoringServerIsCanBeAccessed = true;
 
-		// The page markup (DiscExportVideoUI.xaml) declares the named elements and wires the handlers;
-		// the red bar brushes are keyed resources there, which makes no field for them.
-		private Brush Bar_Stroke_Red { get { return (Brush)btnStart.FindResource("Bar_Stroke_Red"); } }
-		private Brush Bar_Fill_Red { get { return (Brush)btnStart.FindResource("Bar_Fill_Red"); } }
+		internal System.Windows.Media.Animation.BeginStoryboard OnLoaded_BeginStoryboard;
+		internal System.Windows.Controls.Grid DocumentRoot;
+		internal System.Windows.Controls.StackPanel Bottom_Stack;
+		internal System.Windows.Controls.Grid Title_1;
+		internal System.Windows.Controls.StackPanel Title_Stack;
+		internal System.Windows.Controls.TextBox txtTitle;
+		internal System.Windows.Controls.TextBlock Title_tex;
+		internal System.Windows.Controls.Grid Drive;
+		internal System.Windows.Controls.TextBlock TextBlock;
+		internal System.Windows.Controls.StackPanel Drive_Selection;
+		internal System.Windows.Controls.ComboBox cboDrive;
+		internal System.Windows.Controls.Grid grdUsedSpace;
+		internal System.Windows.Shapes.Rectangle Bar_Base2;
+		internal System.Windows.Shapes.Rectangle Bar_Base_Inside2;
+		internal System.Windows.Shapes.Rectangle Bar_Base_Inside_Fill2;
+		internal System.Windows.Shapes.Rectangle Bar_Stroke;
+		internal System.Windows.Media.LinearGradientBrush brushborderyellow;
+		internal System.Windows.Shapes.Rectangle Bar_Fill;
+		internal System.Windows.Media.LinearGradientBrush brushmainyellow;
+		internal System.Windows.Controls.TextBlock txtUsedSpace;
+		internal System.Windows.Controls.CheckBox ckbOnOneDisk;
+		internal System.Windows.Controls.TextBlock txtTemujinComment;
+		internal System.Windows.Controls.StackPanel RavelPart;
+		internal System.Windows.Controls.Image btnPreview;
+		internal System.Windows.Controls.Button btnDiscDone;
+		internal System.Windows.Controls.Button btnStart;
+		internal System.Windows.Controls.Grid gridCover;
+		internal System.Windows.Controls.TextBlock txtErrorMessage;
+		internal System.Windows.Media.LinearGradientBrush Bar_Stroke_Red;
+		internal System.Windows.Media.LinearGradientBrush Bar_Fill_Red;
+
+		private bool _contentLoaded;
 
 		#endregion
 
@@ -1668,5 +1700,135 @@ namespace Exporter
 		}
 
         #endregion
+
+        #region for IComponentConnector
+        /// <summary>
+        /// InitializeComponent
+        /// </summary>
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void InitializeComponent()
+        {
+            if (_contentLoaded)
+            {
+                return;
+            }
+            _contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri("/VCExporter;component/discexportvideoui.xaml", System.UriKind.Relative);
+
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+        }
+
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+        {
+            // Connection ids follow the order of the named elements in the page markup.
+            switch (connectionId)
+            {
+                case 1:
+                    ((Exporter.DiscExportVideoUI)(target)).Loaded += new System.Windows.RoutedEventHandler(this.OnLoaded);
+                    ((Exporter.DiscExportVideoUI)(target)).Unloaded += new System.Windows.RoutedEventHandler(this.OnUnloaded);
+                    return;
+                case 2:
+                    this.OnLoaded_BeginStoryboard = ((System.Windows.Media.Animation.BeginStoryboard)(target));
+                    return;
+                case 3:
+                    this.DocumentRoot = ((System.Windows.Controls.Grid)(target));
+                    return;
+                case 4:
+                    this.Bottom_Stack = ((System.Windows.Controls.StackPanel)(target));
+                    return;
+                case 5:
+                    this.Title_1 = ((System.Windows.Controls.Grid)(target));
+                    return;
+                case 6:
+                    this.Title_Stack = ((System.Windows.Controls.StackPanel)(target));
+                    return;
+                case 7:
+                    this.txtTitle = ((System.Windows.Controls.TextBox)(target));
+                    this.txtTitle.TextChanged += new System.Windows.Controls.TextChangedEventHandler(this.OnTextChanged);
+                    return;
+                case 8:
+                    this.Title_tex = ((System.Windows.Controls.TextBlock)(target));
+                    return;
+                case 9:
+                    this.Drive = ((System.Windows.Controls.Grid)(target));
+                    return;
+                case 10:
+                    this.TextBlock = ((System.Windows.Controls.TextBlock)(target));
+                    return;
+                case 11:
+                    this.Drive_Selection = ((System.Windows.Controls.StackPanel)(target));
+                    return;
+                case 12:
+                    this.cboDrive = ((System.Windows.Controls.ComboBox)(target));
+                    this.cboDrive.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(this.On_SelectChanged);
+                    return;
+                case 13:
+                    this.grdUsedSpace = ((System.Windows.Controls.Grid)(target));
+                    return;
+                case 14:
+                    this.Bar_Base2 = ((System.Windows.Shapes.Rectangle)(target));
+                    return;
+                case 15:
+                    this.Bar_Base_Inside2 = ((System.Windows.Shapes.Rectangle)(target));
+                    return;
+                case 16:
+                    this.Bar_Base_Inside_Fill2 = ((System.Windows.Shapes.Rectangle)(target));
+                    return;
+                case 17:
+                    this.Bar_Stroke = ((System.Windows.Shapes.Rectangle)(target));
+                    return;
+                case 18:
+                    this.brushborderyellow = ((System.Windows.Media.LinearGradientBrush)(target));
+                    return;
+                case 19:
+                    this.Bar_Fill = ((System.Windows.Shapes.Rectangle)(target));
+                    return;
+                case 20:
+                    this.brushmainyellow = ((System.Windows.Media.LinearGradientBrush)(target));
+                    return;
+                case 21:
+                    this.txtUsedSpace = ((System.Windows.Controls.TextBlock)(target));
+                    return;
+                case 22:
+                    this.ckbOnOneDisk = ((System.Windows.Controls.CheckBox)(target));
+                    this.ckbOnOneDisk.Click += new System.Windows.RoutedEventHandler(this.OnClickOnOneDisk);
+                    return;
+                case 23:
+                    this.txtTemujinComment = ((System.Windows.Controls.TextBlock)(target));
+                    return;
+                case 24:
+                    this.RavelPart = ((System.Windows.Controls.StackPanel)(target));
+                    return;
+                case 25:
+                    this.btnPreview = ((System.Windows.Controls.Image)(target));
+                    this.btnPreview.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(this.On_StartTemjin);
+                    return;
+                case 26:
+                    this.btnDiscDone = ((System.Windows.Controls.Button)(target));
+                    this.btnDiscDone.Click += new System.Windows.RoutedEventHandler(this.On_StartTemjin);
+                    return;
+                case 27:
+                    this.btnStart = ((System.Windows.Controls.Button)(target));
+                    this.btnStart.Click += new System.Windows.RoutedEventHandler(this.ExportStart);
+                    return;
+                case 28:
+                    this.gridCover = ((System.Windows.Controls.Grid)(target));
+                    return;
+                case 29:
+                    this.txtErrorMessage = ((System.Windows.Controls.TextBlock)(target));
+                    return;
+                case 30:
+                    this.Bar_Stroke_Red = ((System.Windows.Media.LinearGradientBrush)(target));
+                    return;
+                case 31:
+                    this.Bar_Fill_Red = ((System.Windows.Media.LinearGradientBrush)(target));
+                    return;
+            }
+            // Reached only for ids that match no case.
+            this._contentLoaded = true;
+        }
+        #endregion    //
     }
 }
