@@ -380,8 +380,8 @@ internal class MaterialAccessorEngine
         }
         Dictionary<string, string> values = EXPORTERSONYPC.ReadVideoInfo(info.fileName);
         FileInfo file = new FileInfo(info.fileName);
-        info.createDate = file.CreationTime;
-        info.changeDate = file.LastWriteTime;
+        info.createDate = file.CreationTime.ToString();
+        info.changeDate = file.LastWriteTime.ToString();
         info.widthSize = EXPORTERSONYPC.InfoValue(values, "width");
         info.heightSize = EXPORTERSONYPC.InfoValue(values, "height");
         info.frameNum = EXPORTERSONYPC.InfoValue(values, "frames");
@@ -411,8 +411,8 @@ internal class MaterialAccessorEngine
         }
         FileInfo file = new FileInfo(fileName);
         info.fileName = fileName;
-        info.createDate = file.CreationTime;
-        info.changeDate = file.LastWriteTime;
+        info.createDate = file.CreationTime.ToString();
+        info.changeDate = file.LastWriteTime.ToString();
         try
         {
             using (System.Drawing.Image image = System.Drawing.Image.FromFile(fileName))

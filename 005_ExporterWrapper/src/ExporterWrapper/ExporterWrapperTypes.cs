@@ -81,7 +81,7 @@ namespace ExporterWrapper
     public struct MaterialVideoInfo
     {
         public String fileName;
-        public ulong duration;
+        public uint duration;
         public ulong frameNum;
         public float frameRate;
         public uint framerate;
@@ -101,10 +101,10 @@ namespace ExporterWrapper
         public ExDrpMpegAudioStreamType audioCodec;
         public uint audioStreamType;
         public uint audioBitrate;
-        public ArrayList audioIDs;
-        public ArrayList videoIDs;
-        public ArrayList pcrIDs;
-        public ArrayList pmtIDs;
+        public uint audioIDs;
+        public uint videoIDs;
+        public uint pcrIDs;
+        public uint pmtIDs;
         public uint packetSize;
         public uint channels;
         public uint samplingRate;
@@ -116,10 +116,10 @@ namespace ExporterWrapper
         public String title;
         public String ChannelName;
         public String ProgramInformation;
-        public DateTime RecordingDateTime;
-        public DateTime createDate;
-        public DateTime changeDate;
-        public uint fileType;
+        public String RecordingDateTime;
+        public String createDate;
+        public String changeDate;
+        public String fileType;
         public bool bDvrms;
         public bool bTvRecorded;
         public bool bHasClosedCaption;
@@ -131,10 +131,10 @@ namespace ExporterWrapper
         public String fileName;
         public uint width;
         public uint height;
-        public uint fileFormat;
-        public DateTime recordDate;
-        public DateTime createDate;
-        public DateTime changeDate;
+        public String fileFormat;
+        public String recordDate;
+        public String createDate;
+        public String changeDate;
     }
 
     public struct sceneInfo
@@ -148,13 +148,13 @@ namespace ExporterWrapper
         public uint state;
     }
 
-    public struct videoData
+    public class videoData
     {
         public String fileName;
         public String title;
         public ArrayList sceneInfoList;
         public ExDrpVideoFormatRef videoFormat;
-        public DateTime recordingDatetime;
+        public String recordingDatetime;
         public String channelName;
         public String programInformation;
         public ulong ulDurationMilliSec;
@@ -175,10 +175,10 @@ namespace ExporterWrapper
         public uint audioType;
         public uint dwAudioBitrate;
         public uint channels;
-        public ArrayList audioIDs;
-        public ArrayList videoIDs;
-        public ArrayList pcrIDs;
-        public ArrayList pmtIDs;
+        public uint audioIDs;
+        public uint videoIDs;
+        public uint pcrIDs;
+        public uint pmtIDs;
         public uint packetSize;
         public ExDrpAvcLevel avcLevel;
         public ExDrpAvcProfile avcProfile;
@@ -198,15 +198,15 @@ namespace ExporterWrapper
     {
         public String source;
         public String captionTitle;
-        public DateTime photoDateTime;
+        public String photoDateTime;
     }
 
     public struct discInfo
     {
         public String title;
-        public uint mediaForat;
-        public uint systemInformation;
-        public bool adjustBitrate;
+        public String mediaForat;
+        public String systemInformation;
+        public String adjustBitrate;
     }
 
     public struct menuInfo
@@ -221,8 +221,8 @@ namespace ExporterWrapper
     public struct dvdInformation
     {
         public String contentTitle;
-        public bool topMenuStart;
-        public uint systemInformation;
+        public String topMenuStart;
+        public String systemInformation;
         public String cutListName;
         public String stillListName;
     }
