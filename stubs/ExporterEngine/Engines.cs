@@ -205,6 +205,16 @@ internal class FileEditorEngine
         }
         m_file = fileName;
         m_info = EXPORTERSONYPC.ReadVideoInfo(fileName);
+        if (new MaterialAccessorEngine().IsSupportedImage(fileName))
+        {
+            // A still picture: its size is read for real (the device content page sizes its
+            // thumbnail from it).
+            using (System.Drawing.Image image = System.Drawing.Image.FromFile(fileName))
+            {
+                m_info["width"] = image.Width.ToString();
+                m_info["height"] = image.Height.ToString();
+            }
+        }
         m_position = 0;
         return true;
     }
