@@ -746,11 +746,17 @@ internal class FileExporterEngine
         string project = null;
         if (fileType == 7)
         {
-            // The DV project: "<name>.clf" listing its clips, the clips in "<name>.files".
-            project = Path.GetFileNameWithoutExtension(ExportSettings.Read("File", "DVPProjectFileOutputFile") ?? "");
-            if (project.Length == 0)
+            // The DV project: "<name>.clf" listing its clips, the clips in "<name>.files"; when the
+            // name is taken, the first free "<name>(n)", as the page looks for it.
+            project = ExportSettings.Read("File", "DVPProjectFileOutputFile");
+            if (String.IsNullOrEmpty(project))
             {
                 project = DateTime.Today.ToString("yyyy-MM-dd");
+            }
+            string name = project;
+            for (int n = 1; File.Exists(Path.Combine(folder, project + ".clf")); n++)
+            {
+                project = name + "(" + n + ")";
             }
         }
         DateTime started = DateTime.Now;
