@@ -128,6 +128,8 @@ namespace Suite.Tests
                 using (CIDiscExporterWrapper exporter = new CIDiscExporterWrapper(listener, listener))
                 {
                     Assert.Equal(AuthoringServerResult.ResultSucess, exporter.Initialize(DvdType.DvdtTypeGenericVideoDvd, null, 0));
+                    Assert.True(listener.Written.WaitOne(10000));   // the initialisation ends with AuthoringCompleted
+                    listener.Written.Reset();
                     Assert.Equal(AuthoringServerResult.ResultSucess, exporter.SelectDrive(0u));
                     exporter.SetVideoData(new ArrayList { video });
                     exporter.ConvertMediaFile(fileConvertType.FCT_TS_EXPORT_DVD);

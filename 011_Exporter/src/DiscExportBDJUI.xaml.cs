@@ -190,6 +190,7 @@ namespace Exporter
 
                 RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.DVD, "Adjustment");
                 m_OnOneDiscIsSelected = false;
+                ckbOnOneDisk.IsChecked = false;
                 txtTitle.Text = "";
                 m_Title = txtTitle.Text;
                 //初始化失败显示错误提示
@@ -307,6 +308,11 @@ namespace Exporter
 
         private void OnClickOnOneDisk(Object sender, RoutedEventArgs e)
         {
+            // Export waits until the worker has estimated again with the new choice.
+            m_OnOneDiscIsSelected = (ckbOnOneDisk.IsChecked == true);
+            btnStart.IsEnabled = false;
+            m_MainWindow.SetMenuEnable(false);
+            InsertDataHandle.Set();
         }
 
         public void ExportStart(Object sender, RoutedEventArgs e)

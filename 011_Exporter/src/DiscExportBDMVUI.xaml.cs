@@ -237,6 +237,7 @@ namespace Exporter
 
                 //Set all state
                 this.m_OnOneDiscIsSelected = false;
+                this.ckbOnOneDisk.IsChecked = false;
                 this.txtTitle.Text = "";
                 this.m_Title = this.txtTitle.Text;
                 if (this.m_MainWindow.DiscWrapperInitialFailed)
@@ -810,6 +811,17 @@ namespace Exporter
         }
 
         /// <summary>
+        /// "Onto one disc" changed: export waits until the worker has estimated again with it.
+        /// </summary>
+        private void OnClickOnOneDisk(object sender, RoutedEventArgs e)
+        {
+            this.m_OnOneDiscIsSelected = (this.ckbOnOneDisk.IsChecked == true);
+            this.btnStart.IsEnabled = false;
+            this.m_MainWindow.SetMenuEnable(false);
+            this.InsertDataHandle.Set();
+        }
+
+        /// <summary>
         /// (15)驱动器状态改变的事件处理函数
         /// </summary>
         /// <param name="sender"></param>
@@ -875,10 +887,10 @@ namespace Exporter
                     }
 
                     this.m_BurningWindow = this.m_MainWindow.BurningWindow;
-                    // The estimate runs only when the burning window is visible or another disc is
+                    // The estimate runs only when the burning window is hidden or another disc is
                     // being burned. In every other case the required space keeps its previous
                     // value.
-                    if (!((!this.m_BurningWindow.IsVisible) || (true == this.m_BurningWindow.BurnAnatherDisc)))
+                    if ((!this.m_BurningWindow.IsVisible) || (true == this.m_BurningWindow.BurnAnatherDisc))
                 {
                         this.SetDiscInfoForWrapper();
 

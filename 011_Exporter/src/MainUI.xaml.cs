@@ -405,6 +405,9 @@ namespace Exporter
                                 m_DiscExporterWrapper = new CIDiscExporterWrapper(m_BurningWindow, m_BurningWindow);
 
                                 m_BurningWindow.DiscExporterWrapper = m_DiscExporterWrapper;
+                                // The engine is not loaded here: a disc page chosen later loads and
+                                // initialises it from the start, as after a failed load.
+                                m_InitialFailedPosition = 1;
                             }
 
                             if (m_DiscExportClickToDVDUI == null)

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 
 namespace ExporterWrapper
 {
@@ -39,7 +40,23 @@ namespace ExporterWrapper
         public AuthoringServerResult Initialize(DvdType dvdType, String pLogFilePath, uint logFilePathLen)
         {
             m_engine.DvdType = dvdType;
-            return m_engine.Initialize();
+            AuthoringServerResult result = m_engine.Initialize();
+            if (result == AuthoringServerResult.ResultSucess)
+            {
+                CompleteAsync();
+            }
+            return result;
+        }
+
+        // The server reports the end of an asynchronous call (its initialisation, a media update)
+        // through AuthoringCompleted, from its own thread.
+        void CompleteAsync()
+        {
+            IAuthoringServerCallbackRef callback = m_engine.AuthoringCallback;
+            if (callback != null)
+            {
+                ThreadPool.QueueUserWorkItem(delegate { callback.AuthoringCompleted(); });
+            }
         }
 
         public AuthoringServerResult InitializeWithWritingMode(DvdType dvdType, String pLogFilePath, uint logFilePathLen, DvdWritingMode writingMode)
@@ -52,9 +69,13 @@ namespace ExporterWrapper
             return Initialize(dvdType, pLogFilePath, logFilePathLen);
         }
 
+        /// <summary>
+        /// Whether the authoring server can be reached: the callers ask before Initialize (and
+        /// after Destroy, to initialise again). The stand-in's server is always there.
+        /// </summary>
         public AuthoringServerResult CheckAuthoringServerStatus()
         {
-            return m_engine.Initialized ? AuthoringServerResult.ResultSucess : AuthoringServerResult.ResultErrorNotInitialized;
+            return AuthoringServerResult.ResultSucess;
         }
 
         public AuthoringServerResult Destroy()
@@ -159,18 +180,12 @@ namespace ExporterWrapper
         public AuthoringServerResult UpdateMediaInformation(uint timeout) { return m_engine.MediaCheck(); }
 
         /// <summary>
-        /// Reads the media again and tells the device listeners that a disc is in the drive.
+        /// Reads the media again; the end of the update is reported through AuthoringCompleted.
         /// </summary>
         public AuthoringServerResult UpdateMediaInformationAsync(DvdWritingMode writingMode)
         {
             AuthoringServerResult result = m_engine.MediaCheck();
-            if (result == AuthoringServerResult.ResultSucess)
-            {
-                foreach (IDeviceChangeNotifyRef notify in m_engine.DeviceCallbacks.ToArray())
-                {
-                    notify.DiskInsert(m_engine.CurrentDrive.Letter);
-                }
-            }
+            CompleteAsync();
             return result;
         }
 
