@@ -893,21 +893,7 @@ internal class MSExporterEngine
                 string converted = Path.Combine(work, i + ".mp4");
                 msNotifyArg arg = new msNotifyArg();
                 arg.fileConverting = source;
-                arg.ulStatus = STATUS_CONVERTING;
-                int index = i;
-                bool done = false;
-                try
-                {
-                    done = File.Exists(source) && m_job.Copy(source, converted, p =>
-                    {
-                        arg.ulSinglePercent = p * 10;
-                        arg.ulWholePercent = (uint)((index * 100 + p) * 5 / Sources.Count);
-                        Callback.OnNotifyStatus(arg);
-                    });
-                }
-                catch (IOException)
-                {
-                }
+                bool done = Copy(source, converted, arg, STATUS_CONVERTING, 0, i, Sources.Count);
                 if (m_job.Cancelled)
                 {
                     Cancelled();
@@ -922,6 +908,8 @@ internal class MSExporterEngine
                     continue;
                 }
                 arg.ulStatus = STATUS_FINISHED;
+                arg.ulSinglePercent = 1000;
+                arg.ulWholePercent = (uint)((i + 1) * 500 / Sources.Count);
                 Callback.OnNotifyStatus(arg);
                 transfers.Add(new string[] { source, converted });
             }
@@ -941,21 +929,7 @@ internal class MSExporterEngine
                     : ExportSettings.NextFree(Path.Combine(Path.Combine(root, DeviceType == 2 ? "PICTURE" : "DCIM"), "100MSDCF"), "DSC_", Path.GetExtension(source));
                 msNotifyArg arg = new msNotifyArg();
                 arg.fileConverting = source;
-                arg.ulStatus = STATUS_TRANSFERING;
-                int index = i;
-                bool done = false;
-                try
-                {
-                    done = File.Exists(file) && m_job.Copy(file, target, p =>
-                    {
-                        arg.ulSinglePercent = p * 10;
-                        arg.ulWholePercent = (uint)(500 + (index * 100 + p) * 5 / transfers.Count);
-                        Callback.OnNotifyStatus(arg);
-                    });
-                }
-                catch (IOException)
-                {
-                }
+                bool done = Copy(file, target, arg, STATUS_TRANSFERING, 500, i, transfers.Count);
                 if (video)
                 {
                     File.Delete(file);
@@ -981,6 +955,8 @@ internal class MSExporterEngine
                     }
                     : new string[] { "photoType=" + ExportSettings.Read(module, "PhotoType") });
                 arg.ulStatus = STATUS_TRANSFER_FINISHED;
+                arg.ulSinglePercent = 1000;
+                arg.ulWholePercent = (uint)(500 + (i + 1) * 500 / transfers.Count);
                 Callback.OnNotifyStatus(arg);
             }
             msNotifyArg all = new msNotifyArg();
@@ -988,6 +964,28 @@ internal class MSExporterEngine
             all.ulWholePercent = 1000;
             Callback.OnNotifyStatus(all);
         });
+    }
+
+    /// <summary>
+    /// Copies one file of a step, reporting the status with the file's percent and the whole
+    /// percent (the step's half, from start); false when it fails or is stopped.
+    /// </summary>
+    bool Copy(string from, string to, msNotifyArg arg, uint status, uint start, int index, int count)
+    {
+        arg.ulStatus = status;
+        try
+        {
+            return File.Exists(from) && m_job.Copy(from, to, p =>
+            {
+                arg.ulSinglePercent = p * 10;
+                arg.ulWholePercent = (uint)(start + (index * 100 + p) * 5 / count);
+                Callback.OnNotifyStatus(arg);
+            });
+        }
+        catch (IOException)
+        {
+            return false;
+        }
     }
 
     /// <summary>
