@@ -1,15 +1,83 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.PortableExecutable;
 using AutoMode;
+using OnimushaUICommon;
 using Xunit;
 
 namespace Suite.Tests
 {
     /// <summary>
     /// The AutoMode wizard's (009) rules that live outside its WPF windows. (AuthoringServerManager
-    /// is itself a WPF Window, so Mono cannot load it.)
+    /// is itself a WPF Window, so Mono cannot load it.) The hand-off file is read in WPF classes
+    /// (SingleInstanceManager holds the App, the wizard is a Window), so their words are read from
+    /// VCAutoMode.exe's metadata.
     /// </summary>
     public class AutoModeTests
     {
+        private static Dictionary<string, string> Constants(string assemblyName, string typeName)
+        {
+            Dictionary<string, string> constants = new Dictionary<string, string>();
+            using (FileStream stream = File.OpenRead(Assembly.Load(assemblyName).Location))
+            using (PEReader pe = new PEReader(stream))
+            {
+                MetadataReader md = pe.GetMetadataReader();
+                TypeDefinition type = md.TypeDefinitions.Select(md.GetTypeDefinition)
+                    .Single(t => md.GetString(t.Namespace) + "." + md.GetString(t.Name) == typeName);
+                foreach (FieldDefinition field in type.GetFields().Select(md.GetFieldDefinition))
+                {
+                    ConstantHandle value = field.GetDefaultValue();
+                    if (!value.IsNil && md.GetConstant(value).TypeCode == ConstantTypeCode.String)
+                    {
+                        BlobReader blob = md.GetBlobReader(md.GetConstant(value).Value);
+                        constants[md.GetString(field.Name)] = blob.ReadUTF16(blob.Length);
+                    }
+                }
+            }
+            return constants;
+        }
+
+        [Fact]
+        public void TheStartAndTheWizardReadTheJobTheEntranceWrites()
+        {
+            Dictionary<string, string> start = Constants("VCAutoMode", "AutoMode.SingleInstanceManager");
+            Dictionary<string, string> wizard = Constants("VCAutoMode", "AutoMode.AutoModelProgressUI");
+            Dictionary<string, string> entrance = Constants("VCAutoModeEntrance", "AutoModeEntrance.EntranceA");
+            string path = Path.GetTempFileName();
+            try
+            {
+                // Each job the entrance hands over names a window of 009: Disc and HDD the disc-copy
+                // window, iLINK and Analog the wizard, which reads the same words.
+                foreach (AutoModeEntrance.OnimushaModule job in new[] { AutoModeEntrance.OnimushaModule.Disc, AutoModeEntrance.OnimushaModule.HDD,
+                    AutoModeEntrance.OnimushaModule.iLINK, AutoModeEntrance.OnimushaModule.Analog })
+                {
+                    XmlOperator.XMLPath = path;
+                    XmlOperator.CreateXML("", entrance["XML_ROOT"], entrance["XML_AUTOMODE"], entrance["XML_TYPE"], job.ToString());
+                    XmlOperator.AddNode(entrance["XML_NODEPATH"], entrance["XML_EXPORTTYPE"], entrance["HDMV"]);
+
+                    XmlOperator.XMLPath = path;
+                    string type = XmlOperator.GetAttrivuteValue(start["xmlNodePath"], start["xmlAttributeName"]);
+                    Assert.Contains(type, new[] { start["Disc"], start["HDD"], start["Ilink"], start["Analog"] });
+                    Assert.Equal(type, XmlOperator.GetAttrivuteValue(wizard["xmlNodePath"], wizard["xmlAttributeName"]));
+                    Assert.Contains(type, new[] { wizard["Disc"], wizard["HDD"], wizard["Ilink"], wizard["Analog"] });
+                    Assert.Equal("HDMV", XmlOperator.GetNodeText(start["xmlNodePath"], start["xmlAttributeOutput"]));
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+            // The start looks for the file in the temp folder under the wizard's name.
+            Assert.Equal(start["xmlName"], wizard["xmlName"]);
+            // Every recording mode the entrance writes is one the wizard knows.
+            Assert.Equal(new[] { entrance["DVDVIDEO"], entrance["DVDVR"], entrance["BDAV"], entrance["HDMV"], entrance["BDJ"] },
+                new[] { wizard["DVDVideo"], wizard["DVDVR"], wizard["BDAV"], wizard["HDMV"], wizard["BDJ"] });
+        }
+
         [Fact]
         public void DiscSpaceIsShownInGigabytesRoundedUpToATenth()
         {
