@@ -727,6 +727,11 @@ internal class FileExporterEngine
 
     public static string OutputFolder { get { return ExportSettings.OutputFolder(ExportSettings.FileType); } }
 
+    /// <summary>
+    /// The DV project file the last export wrote (null when it wrote none).
+    /// </summary>
+    public string ProjectFile;
+
     public fileExporterInitErrorCode Initialize(ArrayList inputs)
     {
         return fileExporterInitErrorCode.FileExporterInitOK;
@@ -827,9 +832,24 @@ internal class FileExporterEngine
             }
             if (project != null)
             {
-                File.WriteAllLines(Path.Combine(folder, project + ".clf"), written.ToArray());
+                ProjectFile = Path.Combine(folder, project + ".clf");
+                File.WriteAllLines(ProjectFile, written.ToArray());
             }
         });
+    }
+
+    /// <summary>
+    /// Starts the DV editing program (<root>\Programs\DVgatePlus\DVgatePlus.exe) on the project file.
+    /// </summary>
+    public bool StartDVProjectProgram()
+    {
+        string program = Path.Combine(Path.Combine(Path.Combine(EXPORTERSONYPC.Root, "Programs"), "DVgatePlus"), "DVgatePlus.exe");
+        if (ProjectFile == null || !File.Exists(program))
+        {
+            return false;
+        }
+        System.Diagnostics.Process.Start(program, "\"" + ProjectFile + "\"");
+        return true;
     }
 
     void Notify(fileOutputProgressState state)

@@ -52,11 +52,12 @@ namespace ExporterWrapper
         }
 
         /// <summary>
-        /// Hands the output to the separate DV editing program; false when it is not installed.
+        /// Opens the exported DV project in the separate DV editing program; false when it is not
+        /// installed or there is no project.
         /// </summary>
         public bool StartDVgatePlus()
         {
-            return new IExporterUtilityToolWrapper().HasSetupDvgatePlus();
+            return m_engine.StartDVProjectProgram();
         }
 
         /// <summary>
