@@ -651,6 +651,7 @@ namespace Exporter
 
             Rows(Right_Grid, GridLength.Auto, new GridLength(1, GridUnitType.Star));
             Place(Dialogues_will_fit_here, 1, 0);
+            displayFrame.NavigationUIVisibility = System.Windows.Navigation.NavigationUIVisibility.Hidden;
             Place(Part_Line1, 1, 0);
             Part_Line1.Width = 1;
             Part_Line1.HorizontalAlignment = HorizontalAlignment.Left;
@@ -715,7 +716,8 @@ namespace Exporter
             Movie.VerticalAlignment = Image.VerticalAlignment = VerticalAlignment.Center;
             txtblkVideoAdd.Text = "Drag videos here, or use Add Files.";
             txtblkImageAdd.Text = "Drag photos here, or use Add Files.";
-            txtblkVideoAdd.Margin = txtblkImageAdd.Margin = new Thickness(6, 40, 6, 6);
+            txtblkVideoAdd.HorizontalAlignment = txtblkImageAdd.HorizontalAlignment = HorizontalAlignment.Center;
+            txtblkVideoAdd.VerticalAlignment = txtblkImageAdd.VerticalAlignment = VerticalAlignment.Center;
             Buttons_Stack.Orientation = Buttons_Stack2.Orientation = Orientation.Horizontal;
             Buttons_Stack.HorizontalAlignment = Buttons_Stack2.HorizontalAlignment = HorizontalAlignment.Right;
             Animation.Content = "Loading...";
