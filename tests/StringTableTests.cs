@@ -180,7 +180,7 @@ namespace Suite.Tests
             try
             {
                 domain.DoCallBack(ReadThroughTheLoaders);
-                Assert.Equal("Video Utilities|Log On to Network Folder|An unexpected error occurred.|Import and Burn Assistant|Video Exporter|Edit Video",
+                Assert.Equal("Video Utilities|Log On to Network Folder|An unexpected error occurred.|Next|Import and Burn Assistant|Video Exporter|Edit Video",
                     domain.GetData("texts"));
             }
             finally
@@ -199,7 +199,10 @@ namespace Suite.Tests
             // The shared loader reads Importer, then Exporter for a key only Exporter holds.
             PelrinixUICommon.StringLoader shared = new PelrinixUICommon.StringLoader();
 
-            // The entrance (010) reads Importer, then Exporter; the exporter (011) reads Exporter.
+            // The wizard (009) and the entrance (010) read Importer, then Exporter; the exporter
+            // (011) reads Exporter.
+            Type wizardLoader = Assembly.Load("VCAutoMode").GetType("AutoMode.StringLoader", true);
+            object wizard = Activator.CreateInstance(wizardLoader, true);
             Type entranceLoader = Assembly.Load("VCAutoModeEntrance").GetType("AutoModeEntrance.StringLoader", true);
             object entrance = Activator.CreateInstance(entranceLoader, true);
             Type exporterLoader = Assembly.Load("VCExporter").GetType("Exporter.StringLoader", true);
@@ -209,6 +212,7 @@ namespace Suite.Tests
                 folderText,
                 shared.GetString("IMP-Dialog-02_STR_11"),
                 shared.GetString("EXP_MES_UNEXPECTED_ERROR_S"),
+                (string)wizardLoader.GetMethod("GetString").Invoke(wizard, new object[] { "IMP-DP-COM_STR_12-1" }),
                 (string)entranceLoader.GetMethod("GetString").Invoke(entrance, new object[] { "IMP-ENT-00_STR_1-1" }),
                 (string)entranceLoader.GetMethod("GetString").Invoke(entrance, new object[] { "EXP_MW-EXP00_RES_1" }),
                 (string)exporterLoader.GetMethod("GetString").Invoke(exporter, new object[] { "EXP_DI-EXP07_RES_1" }) }));
