@@ -6,7 +6,8 @@
 //                                  medium (line 1 MediaType name, line 2 MediaStatus name, line 3
 //                                  capacity in bytes); no media.txt = no medium; what is burnt goes
 //                                  to <letter>\disc\
-//   <root>\MemoryStick\<letter>\   one folder per Memory Stick / device drive; label.txt = its label
+//   <root>\MemoryStick            the device a Memory Stick / PSP / Mylo export writes to when the page
+//                                  stored no drive (else the drive itself; drives are the real ones)
 //   <root>\Themes\DVD, BD, BDJ     installed disc menu themes (folders present = installed)
 //   <root>\Output                  where file exports are written when the pages stored no folder
 //                                  (the folder, format, naming and quality come from the registry:
