@@ -29,14 +29,14 @@ namespace AutoMode
                 {
                     switch (mediaStatus)
                     {
-                        case MediaStatus.MS_BLANK:
+                        case MediaStatus.MS_NOMEDIA:
                             SingleDriveWaitDiskStatus();
                             break;
                         case MediaStatus.MS_ERROR:
                             SingleDriveDiskErrorStatus();
                             break;
-                        case MediaStatus.MS_COMPLETE:
-                            // A finalized disc gets a size check first. If the data does not fit,
+                        case MediaStatus.MS_BLANK:
+                            // A blank disc gets a size check first. If the data does not fit,
                             // the space-error status is shown and nothing is burned.
                             isSuccess = VirtualImageSizeCheck();
 
@@ -82,7 +82,7 @@ namespace AutoMode
                             break;
                         case MediaStatus.MS_UNKNOWN:
                         case MediaStatus.MS_UNFORMATTED:
-                        case MediaStatus.MS_NOMEDIA:
+                        case MediaStatus.MS_COMPLETE:
                             // Appending to BDAV or AVCHD media lets the user choose between adding
                             // and formatting. Every other case goes to format identification.
                             if (isAppendDisk)
