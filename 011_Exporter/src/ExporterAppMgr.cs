@@ -227,7 +227,13 @@ namespace Exporter
                             {
                                 PlayListBuilder playListBuilder = new PlayListBuilder(e.CommandLine[1]);
                                 IPlayList playList = playListBuilder.Build();
-                                m_StartArrayList = playList.ReadFiles();
+                                // Build gives null for a missing file or a list of another kind, ReadFiles for a
+                                // list without files; then nothing is taken from it.
+                                ArrayList files = (playList == null) ? null : playList.ReadFiles();
+                                if (files != null)
+                                {
+                                    m_StartArrayList = files;
+                                }
 
                                 // The playlist file is deleted after reading, so each file is
                                 // consumed only once.
@@ -246,7 +252,13 @@ namespace Exporter
 
                                 PlayListBuilder playListBuilder = new PlayListBuilder(e.CommandLine[2]);
                                 IPlayList playList = playListBuilder.Build();
-                                m_StartArrayList = playList.ReadFiles();
+                                // Build gives null for a missing file or a list of another kind, ReadFiles for a
+                                // list without files; then nothing is taken from it.
+                                ArrayList files = (playList == null) ? null : playList.ReadFiles();
+                                if (files != null)
+                                {
+                                    m_StartArrayList = files;
+                                }
 
                                 xmlFile.Delete();
 
@@ -371,7 +383,13 @@ namespace Exporter
 
                                 PlayListBuilder playListBuilder = new PlayListBuilder(e.CommandLine[1]);
                                 IPlayList playList = playListBuilder.Build();
-                                m_NextInstance.Add(playList.ReadFiles());
+                                // Build gives null for a missing file or a list of another kind, ReadFiles for a
+                                // list without files; then nothing is taken from it.
+                                ArrayList files = (playList == null) ? null : playList.ReadFiles();
+                                if (files != null)
+                                {
+                                    m_NextInstance.Add(files);
+                                }
 
                                 xmlFile.Delete();
 
@@ -388,7 +406,13 @@ namespace Exporter
 
                                 PlayListBuilder playListBuilder = new PlayListBuilder(e.CommandLine[2]);
                                 IPlayList playList = playListBuilder.Build();
-                                m_NextInstance.Add(playList.ReadFiles());
+                                // Build gives null for a missing file or a list of another kind, ReadFiles for a
+                                // list without files; then nothing is taken from it.
+                                ArrayList files = (playList == null) ? null : playList.ReadFiles();
+                                if (files != null)
+                                {
+                                    m_NextInstance.Add(files);
+                                }
 
                                 xmlFile.Delete();
 
