@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml;
 using Exporter;
 using Exporter.MainUIUitility;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Suite.Tests
@@ -13,7 +14,11 @@ namespace Suite.Tests
     /// </summary>
     public class ExporterMainTests
     {
-        private const string VCM = "http://xmlns.sony.net/pelvovan/vcm";
+        /// <summary>The project file's XML namespace, as the reader holds it.</summary>
+        private class ProjectNamespace : XMLProvider
+        {
+            public const string Uri = XML_FILELIST_URI;
+        }
 
         private static string WriteTemp(string extension, string text)
         {
@@ -63,7 +68,7 @@ namespace Suite.Tests
         private static XmlDocument Project(string body)
         {
             XmlDocument doc = new XmlDocument();
-            doc.LoadXml("<vcmxml xmlns=\"" + VCM + "\">" + body + "</vcmxml>");
+            doc.LoadXml("<vcmxml xmlns=\"" + ProjectNamespace.Uri + "\">" + body + "</vcmxml>");
             return doc;
         }
 
@@ -137,6 +142,37 @@ namespace Suite.Tests
             Assert.Equal(10320000d, CaculateFileSize.ConvertToMpeg1(MPEG1Videoquality.STANDER, MPEG1AudioFormat.STANDER, 60000));
             Assert.Equal(10085000d, CaculateFileSize.ConvertToMpeg2(MPEG2Videoquality.EIGHTMBPS, MPEG2AudioFormat.FIVEDOTONE, 10000));
             Assert.Equal(0d, CaculateFileSize.ConvertToMpeg2(MPEG2Videoquality.EIGHTMBPS, MPEG2AudioFormat.AUTO, 10000));
+        }
+
+        // J10/J24: a setting not stored yet reads as null (so its default gets written); a number
+        // written for the video standard reads back as text.
+        [Fact]
+        public void SettingsReadBackAsTextAndMissingOnesAsNull()
+        {
+            string name = "Test" + Guid.NewGuid().ToString("N");
+            Assert.Null(Exporter.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, name));
+            try
+            {
+                Assert.True(Exporter.RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.Common, name, 1));
+                Assert.Equal("1", Exporter.RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, name));
+            }
+            finally
+            {
+                DeleteValue(Registry.CurrentUser.OpenSubKey("Software", true), name);
+            }
+        }
+
+        /// <summary>Removes the test's uniquely named value wherever under the key it was written.</summary>
+        private static void DeleteValue(RegistryKey key, string name)
+        {
+            using (key)
+            {
+                key.DeleteValue(name, false);
+                foreach (string sub in key.GetSubKeyNames())
+                {
+                    DeleteValue(key.OpenSubKey(sub, true), name);
+                }
+            }
         }
     }
 }
