@@ -144,7 +144,8 @@ namespace ExporterWrapper
                 return AuthoringServerResult.ResultErrorDriveNotFound;
             }
             info.strName = Path.GetFileName(drives[(int)index].Folder);
-            info.dwDriveLetter = (uint)drives[(int)index].Letter;
+            // Zero-based from A, as every caller reads it (dwDriveLetter + 'A').
+            info.dwDriveLetter = (uint)(drives[(int)index].Letter - 'A');
             return AuthoringServerResult.ResultSucess;
         }
 
@@ -282,11 +283,12 @@ namespace ExporterWrapper
         }
 
         /// <summary>
-        /// Returns the AuthoringServerResult as an int (0 when erased).
+        /// Returns the AuthoringServerResult as an int (0 when erased). driveLetter is the drive's
+        /// AuthoringDriveInfo.dwDriveLetter (0 = A).
         /// </summary>
         public int EraseMediaQuickly(int driveLetter)
         {
-            AuthoringServerResult result = m_engine.SelectDriveByLetter((sbyte)driveLetter);
+            AuthoringServerResult result = m_engine.SelectDriveByLetter((sbyte)(driveLetter + 'A'));
             return (int)(result == AuthoringServerResult.ResultSucess ? m_engine.Erase() : result);
         }
 
