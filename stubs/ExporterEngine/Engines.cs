@@ -839,11 +839,11 @@ internal class FileExporterEngine
     }
 
     /// <summary>
-    /// Starts the DV editing program (<root>\Programs\DVgatePlus\DVgatePlus.exe) on the project file.
+    /// Starts the DV editing program (<root>\Programs\DVgatePlus\DVProject.exe, stubs/DVProject) on the project file.
     /// </summary>
     public bool StartDVProjectProgram()
     {
-        string program = Path.Combine(Path.Combine(Path.Combine(EXPORTERSONYPC.Root, "Programs"), "DVgatePlus"), "DVgatePlus.exe");
+        string program = Path.Combine(Path.Combine(Path.Combine(EXPORTERSONYPC.Root, "Programs"), "DVgatePlus"), "DVProject.exe");
         if (ProjectFile == null || !File.Exists(program))
         {
             return false;
