@@ -471,7 +471,13 @@ namespace ExporterWrapper
         }
 
         public void BreakAuthoring() { m_engine.Cancel(); }
-        public AuthoringServerResult ContinueAuthoring() { return AuthoringServerResult.ResultSucess; }
+        /// <summary>
+        /// Writes the converted files once more, onto the disc now in the drive (another copy).
+        /// </summary>
+        public AuthoringServerResult ContinueAuthoring()
+        {
+            return m_engine.Record() == discExporterErrorCode.DER_NO_ERR ? AuthoringServerResult.ResultSucess : AuthoringServerResult.ResultErrorNoMedia;
+        }
         public AuthoringServerResult UpdateProgress() { return AuthoringServerResult.ResultSucess; }
         public AuthoringServerResult StopStream() { m_engine.Cancel(); return AuthoringServerResult.ResultSucess; }
         public void AutoCaptureCompleted() { }
