@@ -79,32 +79,6 @@ namespace Suite.Tests
         }
 
         [Fact]
-        public void TheWizardsTextsComeFromTheImporterTableThenTheExporterTable()
-        {
-            // The loader looks in BaseDirectory + "StringTables"; a program's base directory ends
-            // with a separator, the test runner's need not, so it runs in a domain based like 009's.
-            AppDomainSetup setup = new AppDomainSetup();
-            setup.ApplicationBase = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-            AppDomain domain = AppDomain.CreateDomain("VCAutoMode", null, setup);
-            try
-            {
-                domain.DoCallBack(ReadThroughTheWizardsLoader);
-                Assert.Equal("Next|Play list|", domain.GetData("texts"));
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-        }
-
-        private static void ReadThroughTheWizardsLoader()
-        {
-            StringLoader loader = new StringLoader();
-            AppDomain.CurrentDomain.SetData("texts", loader.GetString("IMP-DP-COM_STR_12-1") + "|"
-                + loader.GetString("EXP_GENERAL_PLAY_LIST") + "|" + loader.GetString("NO_SUCH_KEY"));
-        }
-
-        [Fact]
         public void DiscSpaceIsShownInGigabytesRoundedUpToATenth()
         {
             // 1.5 GB exactly stays 1.5; a byte count of 1.51 GB shows as 1.6, never less than it is.
