@@ -830,7 +830,7 @@ namespace Exporter
 							50, 50,
 							PixelFormats.Bgr24, BitmapPalettes.Halftone256, videoInfo.thumbnailsPtr, 576);
 				}
-				deviceInfo.Duration = (uint)videoInfo.duration;
+				deviceInfo.Duration = videoInfo.duration;
 				deviceInfo.Title = videoInfo.title;
 				m_deviceVideoCollection.Add(deviceInfo);
 
