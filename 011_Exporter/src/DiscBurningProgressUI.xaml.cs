@@ -47,6 +47,7 @@ namespace Exporter
 
         DiscBuringFileConvert m_FileConvertUI;
         DiscBuringDiskWritting m_DiskWrittingUI;
+        DiscBuringImageCreate m_ImageCreateUI;
         DiscBuringInitConfig m_InitConfig;
 
         private CIDiscExporterWrapper m_DiscExporterWrapper;
@@ -1767,7 +1768,32 @@ namespace Exporter
 
         public void ConvertingProgress(UInt32 progress, UInt32 remainTime, AuthoringProgressInfo progressInfo)
         {
-            this.WritingProgress(progress, remainTime, progressInfo);
+            try
+            {
+                // The authoring server creates the disc image before it writes (WorkState.ImageCreate):
+                // the image page shows that step from its first report until writing progress
+                // replaces it with the writing page.
+                if (this.fraConvert.Dispatcher.CheckAccess())
+                {
+                    if (progress == 0 || m_ImageCreateUI == null)
+                    {
+                        m_ImageCreateUI = new DiscBuringImageCreate();
+                        this.fraConvert.Navigate(m_ImageCreateUI);
+                    }
+                    if (!this.m_IsCancelling)
+                    {
+                        m_ImageCreateUI.UpdateProgress((int)progress, remainTime);
+                    }
+                    CancelAuthoring(progress);
+                }
+                else
+                {
+                    this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new UpdateConvertingProgress(ConvertingProgress), progress, remainTime, progressInfo);
+                }
+            }
+            catch
+            {
+            }
         }
 
         public void WritingProgress(UInt32 progress, UInt32 remainTime, AuthoringProgressInfo progressInfo)
@@ -1848,6 +1874,12 @@ namespace Exporter
 
         public void DirectRecordingFinalizingProgress(UInt32 progress, UInt32 remainTime)
         {
+            // The disc is finalised after a direct recording: the finishing page shows that step
+            // from its first report.
+            if (progress == 0)
+            {
+                this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new Action(ShowDisposeUI));
+            }
         }
 
         public void AuthoringStopped()
