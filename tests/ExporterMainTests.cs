@@ -144,6 +144,16 @@ namespace Suite.Tests
             Assert.Equal(0d, CaculateFileSize.ConvertToMpeg2(MPEG2Videoquality.EIGHTMBPS, MPEG2AudioFormat.AUTO, 10000));
         }
 
+        // J21 and the space bars: sizes in GB round up to a tenth (needed space) or down (free
+        // space), and to whole numbers above 100.
+        [Fact]
+        public void GigabytesRoundUpForNeedAndDownForFreeSpace()
+        {
+            Assert.Equal(1.1, JALNOTIADirectoryInfo.ConvertToGB(1.01 * JALNOTIADirectoryInfo.GB), 6);
+            Assert.Equal(101d, JALNOTIADirectoryInfo.ConvertToGB(100.01 * JALNOTIADirectoryInfo.GB), 6);
+            Assert.Equal(4.3, JALNOTIADirectoryInfo.ConvertToGBReduce(4.37 * JALNOTIADirectoryInfo.GB), 6);
+        }
+
         // J10/J24: a setting not stored yet reads as null (so its default gets written); a number
         // written for the video standard reads back as text.
         [Fact]
