@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
+using System.Xml;
 using ExporterWrapper;
 
 /// <summary>
@@ -641,6 +642,54 @@ internal class DiscExporterEngine
     public void Wait()
     {
         m_job.Wait();
+    }
+
+    /// <summary>
+    /// Writes a ClickToDVD project into the folder: the videos and stills (the converted copies
+    /// where there are any) go to "<title>.files", and "<title>.ctd" lists them with the title,
+    /// video system and list names. A taken name becomes "<title>(n)", as the exporter expects.
+    /// </summary>
+    public discExporterErrorCode WriteProject(string folder, dvdInformation info)
+    {
+        if (String.IsNullOrEmpty(folder) || !Directory.Exists(folder) || String.IsNullOrEmpty(info.contentTitle))
+        {
+            return discExporterErrorCode.UNKNOWN;
+        }
+        string name = info.contentTitle;
+        for (int n = 1; File.Exists(Path.Combine(folder, name + ".ctd")); n++)
+        {
+            name = info.contentTitle + "(" + n + ")";
+        }
+        string files = Path.Combine(folder, name + ".files");
+        Directory.CreateDirectory(files);
+        XmlWriterSettings settings = new XmlWriterSettings();
+        settings.Indent = true;
+        using (XmlWriter writer = XmlWriter.Create(Path.Combine(folder, name + ".ctd"), settings))
+        {
+            writer.WriteStartElement("project");
+            writer.WriteAttributeString("title", info.contentTitle);
+            writer.WriteAttributeString("system", info.systemInformation ?? "");
+            writer.WriteAttributeString("topMenu", info.topMenuStart ?? "");
+            WriteProjectList(writer, "cutList", info.cutListName, VideoData, files);
+            WriteProjectList(writer, "stillList", info.stillListName, StillData, files);
+            writer.WriteEndElement();
+        }
+        return discExporterErrorCode.DER_NO_ERR;
+    }
+
+    void WriteProjectList(XmlWriter writer, string element, string listName, ArrayList items, string files)
+    {
+        writer.WriteStartElement(element);
+        writer.WriteAttributeString("name", listName ?? "");
+        foreach (object item in items)
+        {
+            string source = item is videoData ? ((videoData)item).fileName : item is stillData ? ((stillData)item).source : item as string;
+            string converted = Path.Combine(WorkFolder ?? EXPORTERSONYPC.Folder("Work"), Path.GetFileName(source));
+            string copy = Path.Combine(files, Path.GetFileName(source));
+            File.Copy(File.Exists(converted) ? converted : source, copy, true);
+            writer.WriteElementString("file", copy);
+        }
+        writer.WriteEndElement();
     }
 
     public AuthoringServerResult Erase()

@@ -338,14 +338,22 @@ namespace ExporterWrapper
         public void SetVideoData(ArrayList data) { m_engine.VideoData = data; }
         public void SetStillData(ArrayList data) { m_engine.StillData = data; }
         public void SetVideoSystem(bool bNTSC) { m_engine.VideoSystem = bNTSC ? VideoSystem.NTSC : VideoSystem.PAL; }
-        public bool SetCTDFolderPath(String folderPath) { return Directory.Exists(folderPath); }
+        String m_ctdFolder;
+        dvdInformation m_dvdInformation;
+
+        public bool SetCTDFolderPath(String folderPath)
+        {
+            m_ctdFolder = folderPath;
+            return Directory.Exists(folderPath);
+        }
+
+        public void SetDVDInformation(ValueType info) { m_dvdInformation = (dvdInformation)info; }
 
         // Menus, titles, metadata, recording details, bitrate, the hardware transcoder and power
         // management shape the real engine's disc; the stand-in engine only copies the files, so it
         // takes these and ignores them.
         public void SetDiscInfo(discInfo info) { }
         public void SetMenuInfo(menuInfo info) { }
-        public void SetDVDInformation(ValueType info) { }
         public void SetHDDVideoContentInfoList(ArrayList videoList) { }
         public void SetRecordSectionList(ArrayList sections) { }
         public void SetRecordDateTime(String recordDateTime) { }
@@ -439,8 +447,17 @@ namespace ExporterWrapper
 
         public bool ResetEventCancel() { return true; }
 
+        /// <summary>
+        /// Writes the disc; the ClickToDVD export types write the project into the folder given to
+        /// SetCTDFolderPath instead, at once.
+        /// </summary>
         public discExporterErrorCode StartDVDRecord(discExportType exportType)
         {
+            if (exportType == discExportType.COPY_XML_CONVERT || exportType == discExportType.COPY_XML_UPDATE ||
+                exportType == discExportType.VIDEO_MK)
+            {
+                return m_engine.WriteProject(m_ctdFolder, m_dvdInformation);
+            }
             return m_engine.Record();
         }
 
@@ -459,9 +476,23 @@ namespace ExporterWrapper
             return result;
         }
 
+        /// <summary>
+        /// Starts the ClickToDVD program (a separate program) from the path GetClickToDvdPath
+        /// gives; non-zero when it cannot be started.
+        /// </summary>
         public long StartClickToDvd()
         {
-            return (long)StartDVDRecord(discExportType.DVD);
+            String path = "";
+            GetClickToDvdPath(ref path);
+            try
+            {
+                System.Diagnostics.Process.Start(path);
+                return 0;
+            }
+            catch
+            {
+                return 1;
+            }
         }
 
         public AuthoringServerResult CancelAuthoring()
@@ -522,9 +553,13 @@ namespace ExporterWrapper
             type = DiscExporterEngine.UsableThemes;
         }
 
+        /// <summary>
+        /// The ClickToDVD program's file, <root>\Programs\ClickToDVD\ClickToDVD.exe; the callers
+        /// count the program as installed when that file exists.
+        /// </summary>
         public static long GetClickToDvdPath(ref String path)
         {
-            path = EXPORTERSONYPC.Folder("ClickToDVD");
+            path = Path.Combine(Path.Combine(Path.Combine(EXPORTERSONYPC.Root, "Programs"), "ClickToDVD"), "ClickToDVD.exe");
             return 0;
         }
 
