@@ -111,8 +111,10 @@ namespace Exporter
         //自分のInstanceはロードできたかどうか
         public void Active()
         {
-            // Each call adds one more subscription. Calling it twice makes DataChanged run twice
-            // for each event.
+            // Each handler is removed before it is added, so choosing the page again never
+            // subscribes twice.
+            m_MainWindow.exporterMaterial -= new MainUI.ExproterMaterialHandler(DataChanged);
+            m_MainWindow.ExportButtonEnable -= new MainUI.ExportButtonEnableHandlder(m_MainWindow_ExportButtonEnable);
             m_MainWindow.exporterMaterial += new MainUI.ExproterMaterialHandler(DataChanged);
             m_MainWindow.ExportButtonEnable += new MainUI.ExportButtonEnableHandlder(m_MainWindow_ExportButtonEnable);
         }
