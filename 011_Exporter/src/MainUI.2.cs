@@ -70,12 +70,12 @@ namespace Exporter
         sbyte m_driver = -128;
 
         ArrayList m_MediaStatusArryList = new ArrayList();
-        MediaStatus newMediaStatus = MediaStatus.MediaFmt_BDRE_UF;
+        MediaStatus newMediaStatus = MediaStatus.MS_UNFORMATTED;
 
         AuthoringServerResult m_getMediaStatusResult = AuthoringServerResult.ResultDriveNotChange;
 
         //updateMediaInforAsync method 
-        MediaStatus m_newMediaStatus = MediaStatus.MediaFmt_CDRW_UF;
+        MediaStatus m_newMediaStatus = MediaStatus.MS_UNFORMATTED;
         AuthoringServerResult m_getMediaTypeResult = AuthoringServerResult.ResultDriveNotChange;
         MediaType m_newMediaType = MediaType.kMediaType_4;
         AuthoringServerResult m_selectDriveResult = AuthoringServerResult.ResultDriveNotChange;

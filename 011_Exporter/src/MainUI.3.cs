@@ -622,8 +622,8 @@ namespace Exporter
 				{
 					driverstatus.MediaMaxCapacity = mediamaxCapacity;
 					driverstatus.Scale = 1.0;
-					// Formatted media is treated as empty, so used space is not queried.
-					if (newMediaStatus == MediaStatus.AS_MEDIA_STATUS_FORMATTEDMEDIAINSERTED)
+					// Blank (formatted, empty) media holds nothing, so used space is not queried.
+					if (newMediaStatus == MediaStatus.MS_BLANK)
 					{
 						driverstatus.MediaUsedSpace = 0;
 					}

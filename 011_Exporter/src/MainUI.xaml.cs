@@ -722,15 +722,14 @@ namespace Exporter
                             break;
                     }
 
-                    // A blank DVD-R or DVD-RW in any drive gets its default capacity set from the
+                    // A blank disc in any drive gets its default capacity set from the
                     // format just chosen. DVD-Video and DVD-VR use SIZE_OF_NOMEDIA; every other
                     // selection, BD formats and non-disc ones alike, uses SIZE_OF_NOMEDIA_BD. This
                     // runs after the switch because the switch sets m_OutPutSelectedIndex.
                     for (int mediaStatusIndex = 0; mediaStatusIndex < m_MediaStatusArryList.Count; mediaStatusIndex++)
                     {
                         DiscDriverInfo discDriverInfo = (DiscDriverInfo)m_MediaStatusArryList[mediaStatusIndex];
-                        if ((discDriverInfo.NewMediaStatus == ExporterWrapper.MediaStatus.BlankDVDR)
-                            || (discDriverInfo.NewMediaStatus == ExporterWrapper.MediaStatus.BlankDVDRW))
+                        if (discDriverInfo.NewMediaStatus == ExporterWrapper.MediaStatus.MS_BLANK)
                         {
                             //DVD Blank
                             if ((m_OutPutSelectedIndex == VIDEOEXPORTISSELECTED)

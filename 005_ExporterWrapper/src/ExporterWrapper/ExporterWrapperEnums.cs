@@ -38,13 +38,8 @@ namespace ExporterWrapper
         MS_ERROR,
         MEDIASTATUS_REWRITABLE,
         SEQUENTIAL_MEDIA,
-        AS_MEDIA_STATUS_FORMATTEDMEDIAINSERTED,
         BD_Unformatted_SRMPlus_Rewritable,
         BD_Unformatted_SRMPlus_WriteOnce,
-        MediaFmt_BDRE_UF,
-        MediaFmt_CDRW_UF,
-        BlankDVDR,
-        BlankDVDRW,
         kMediaDiskPlusR,
         kMediaDiskPlusRW,
         kMediaRW_Overwrite_Format
