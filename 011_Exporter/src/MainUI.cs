@@ -56,7 +56,7 @@ namespace Exporter
         /// Must equal the xmlns value in EXPORTER_XML_HEADER and XML_ELEMENT_OPERATIONLIST; element
         /// lookups by namespace fail if these drift apart.
         /// </summary>
-        private const string USE_NAMESPACE = "http://xmlns.sony.net/pelvovan/vcm";
+        internal const string USE_NAMESPACE = "http://xmlns.sony.net/pelvovan/vcm";
 
         /// <summary>
         /// Indexes for the export selection. Values 0 to 17 are contiguous, and each names one

@@ -18,7 +18,7 @@ namespace Exporter.MainUIUitility
         protected const uint MAXDURATION = 900;//sec
         protected const uint CMMAXDURATION = MAXDURATION;
             
-        protected const string XML_FILELIST_URI = @"http://xmlns.sony.net/pelvovan/vcm";
+        protected const string XML_FILELIST_URI = MainUI.USE_NAMESPACE;
         protected const string XML_FILELIST_PREFIX = "vcmxml";
         protected const string XPATH_STRING = @"vcmxml://vcmxml/contents/";
         protected const string POINT_UNIT_MSEC = "msec";
@@ -67,7 +67,7 @@ namespace Exporter.MainUIUitility
         /// <summary>
         /// Must stay the same URI as XML_FILELIST_URI.
         /// </summary>
-        protected const string XML_NS_REPLACE = "xmlns=\"http://xmlns.sony.net/pelvovan/vcm\"";
+        protected const string XML_NS_REPLACE = "xmlns=\"" + MainUI.USE_NAMESPACE + "\"";
         #endregion
 
         #region PrivateVariable
