@@ -607,7 +607,7 @@ internal class DiscExporterEngine
                 if (!m_job.Copy(source, Path.Combine(drive.DiscFolder, Path.GetFileName(source)),
                     p => Authored(c => c.WritingProgress((uint)((index * 100 + p) / files.Count), 0, info))))
                 {
-                    Authored(c => c.AuthoringStopped());
+                    Authored(c => c.AuthoringAborted());   // a cancelled or failed write is aborted, as the callers wait for
                     return;
                 }
             }
