@@ -148,7 +148,7 @@ namespace Exporter
                 dolbyLogo.VerticalAlignment = VerticalAlignment.Top;
                 imageSource.BeginInit();
                 // Pack URIs load the logos from the application's own resources, not from disk.
-                imageSource.UriSource = new Uri("pack://application:,,/icons/DolbyDigitalLogo.bmp");
+                imageSource.UriSource = new Uri("pack://application:,,,/icons/DolbyDigitalLogo.bmp");
                 imageSource.EndInit();
                 dolbyLogo.Source = imageSource;
 
@@ -158,7 +158,7 @@ namespace Exporter
                 Image ExpLogo = new Image();
                 BitmapImage xvColorlogo = new BitmapImage();
                 xvColorlogo.BeginInit();
-                Uri xvColorUri = new Uri("pack://application:,,/icons/xvColor_logo.png");
+                Uri xvColorUri = new Uri("pack://application:,,,/icons/xvColor_logo.png");
                 xvColorlogo.UriSource = xvColorUri;
                 xvColorlogo.EndInit();
                 ExpLogo.Source = xvColorlogo;
