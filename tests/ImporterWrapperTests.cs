@@ -35,8 +35,14 @@ namespace Suite.Tests
         {
             public readonly List<string> Log = new List<string>();
             public readonly System.Threading.ManualResetEvent Ended = new System.Threading.ManualResetEvent(false);
+            public readonly System.Threading.ManualResetEvent InVtrMode = new System.Threading.ManualResetEvent(false);
 
-            public void DeviceStateChanged(int devicestate) { Log.Add("state " + devicestate); Ended.Set(); }
+            // 291 (tape in) and 293 (VTR mode) are the camcorder's state on attach; the others end a capture.
+            public void DeviceStateChanged(int devicestate)
+            {
+                Log.Add("state " + devicestate);
+                if (devicestate == 293) InVtrMode.Set(); else if (devicestate != 291) Ended.Set();
+            }
             public void ScanTapeComplete(bool IsComplete) { }
             public void PlaySiteChanged(string playsite) { }
             public void onCloseCaptureFileComplete(CopyFileInfo info) { Log.Add("closed " + Path.GetFileName(info.destPath)); }
@@ -133,12 +139,13 @@ namespace Suite.Tests
                 Assert.True(importer.InitializeVideoDevice());
                 Assert.Equal(2000u, importer.GetTapeRecordTime());
                 importer.AttachNotify(recorder);
+                Assert.True(recorder.InVtrMode.WaitOne(20000));
                 importer.SetCapturingFolder(target);
                 importer.StartAutoCapturing();
                 Assert.True(recorder.Ended.WaitOne(20000));
                 importer.Destroy();
 
-                Assert.Equal(new[] { "start", "create rec1.dv", "count 1", "closed rec1.dv", "state 260" }, recorder.Log);
+                Assert.Equal(new[] { "state 291", "state 293", "start", "create rec1.dv", "count 1", "closed rec1.dv", "state 260" }, recorder.Log);
                 Assert.True(File.Exists(Path.Combine(target, "rec1.dv")));
             }
             finally

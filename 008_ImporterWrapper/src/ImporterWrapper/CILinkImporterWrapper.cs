@@ -35,6 +35,7 @@ namespace ImporterWrapper
 		public bool InitializeVideoDevice()
 		{
 			this.m_tape = EngineSettings.TapeFolder;
+			this.m_stateToReport = this.m_tape != null;
 			return this.m_tape != null;
 		}
 
@@ -55,9 +56,24 @@ namespace ImporterWrapper
 			this.UninitializeVideoDevice();
 		}
 
+		/// <summary>
+		/// The first attach after InitializeVideoDevice found the tape reports the camcorder's state,
+		/// as a connected camcorder does: a tape is in (291), then VTR (playback) mode (293).
+		/// </summary>
 		public void AttachNotify(ILinkCallbackRef notify)
 		{
 			this.m_notify = notify;
+			if (this.m_stateToReport)
+			{
+				this.m_stateToReport = false;
+				Thread thread = new Thread(delegate()
+				{
+					notify.DeviceStateChanged(291);
+					notify.DeviceStateChanged(293);
+				});
+				thread.IsBackground = true;
+				thread.Start();
+			}
 		}
 
 		public void DetachNotify()
@@ -290,5 +306,7 @@ namespace ImporterWrapper
 		private CopyJob m_job;
 
 		private volatile bool m_scanning;
+
+		private bool m_stateToReport;
 	}
 }
