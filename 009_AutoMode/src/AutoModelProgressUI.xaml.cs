@@ -306,7 +306,7 @@ namespace AutoMode
 							}
 						}
 						break;
-					case 293:
+					case 288:
 						if (isiLinkTapeScaning)
 						{
 							break;
@@ -346,7 +346,7 @@ namespace AutoMode
 							}
 						}
 						break;
-					case 295:
+					case 289:
 						if (isRemoved)
 						{
 							break;

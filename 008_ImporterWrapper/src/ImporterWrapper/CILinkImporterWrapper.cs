@@ -58,7 +58,7 @@ namespace ImporterWrapper
 
 		/// <summary>
 		/// The first attach after InitializeVideoDevice found the tape reports the camcorder's state,
-		/// as a connected camcorder does: a tape is in (291), then VTR (playback) mode (293).
+		/// as a connected camcorder does: a tape is in (291), then VTR (playback) mode (288).
 		/// </summary>
 		public void AttachNotify(ILinkCallbackRef notify)
 		{
@@ -69,7 +69,7 @@ namespace ImporterWrapper
 				Thread thread = new Thread(delegate()
 				{
 					notify.DeviceStateChanged(291);
-					notify.DeviceStateChanged(293);
+					notify.DeviceStateChanged(288);
 				});
 				thread.IsBackground = true;
 				thread.Start();
