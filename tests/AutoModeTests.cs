@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Reflection.Metadata;
-using System.Reflection.PortableExecutable;
 using AutoMode;
 using OnimushaUICommon;
 using Xunit;
@@ -17,36 +14,15 @@ namespace Suite.Tests
     /// (SingleInstanceManager holds the App, the wizard is a Window), so their words are read from
     /// VCAutoMode.exe's metadata.
     /// </summary>
+    [Collection("hand-off file")]
     public class AutoModeTests
     {
-        private static Dictionary<string, string> Constants(string assemblyName, string typeName)
-        {
-            Dictionary<string, string> constants = new Dictionary<string, string>();
-            using (FileStream stream = File.OpenRead(Assembly.Load(assemblyName).Location))
-            using (PEReader pe = new PEReader(stream))
-            {
-                MetadataReader md = pe.GetMetadataReader();
-                TypeDefinition type = md.TypeDefinitions.Select(md.GetTypeDefinition)
-                    .Single(t => md.GetString(t.Namespace) + "." + md.GetString(t.Name) == typeName);
-                foreach (FieldDefinition field in type.GetFields().Select(md.GetFieldDefinition))
-                {
-                    ConstantHandle value = field.GetDefaultValue();
-                    if (!value.IsNil && md.GetConstant(value).TypeCode == ConstantTypeCode.String)
-                    {
-                        BlobReader blob = md.GetBlobReader(md.GetConstant(value).Value);
-                        constants[md.GetString(field.Name)] = blob.ReadUTF16(blob.Length);
-                    }
-                }
-            }
-            return constants;
-        }
-
         [Fact]
         public void TheStartAndTheWizardReadTheJobTheEntranceWrites()
         {
-            Dictionary<string, string> start = Constants("VCAutoMode", "AutoMode.SingleInstanceManager");
-            Dictionary<string, string> wizard = Constants("VCAutoMode", "AutoMode.AutoModelProgressUI");
-            Dictionary<string, string> entrance = Constants("VCAutoModeEntrance", "AutoModeEntrance.EntranceA");
+            Dictionary<string, string> start = EntranceTests.Constants("VCAutoMode", "AutoMode.SingleInstanceManager");
+            Dictionary<string, string> wizard = EntranceTests.Constants("VCAutoMode", "AutoMode.AutoModelProgressUI");
+            Dictionary<string, string> entrance = EntranceTests.Constants("VCAutoModeEntrance", "AutoModeEntrance.EntranceA");
             string path = Path.GetTempFileName();
             try
             {

@@ -15,6 +15,7 @@ namespace Suite.Tests
     /// read from VCAutoModeEntrance.exe's metadata, as EntranceA is a WPF window) and read it back with the calls and
     /// words of 009's SingleInstanceManager.OnStartup and AutoModelProgressUI.LoadCapturingParameter.
     /// </summary>
+    [Collection("hand-off file")]
     public class EntranceTests
     {
         private static readonly Dictionary<string, string> Entrance = Constants("VCAutoModeEntrance", "AutoModeEntrance.EntranceA");
@@ -24,7 +25,7 @@ namespace Suite.Tests
         private const string TypeAttribute = "type";
         private const string ExportTypeNode = "ExportType";
 
-        private static Dictionary<string, string> Constants(string assemblyName, string typeName)
+        internal static Dictionary<string, string> Constants(string assemblyName, string typeName)
         {
             Dictionary<string, string> constants = new Dictionary<string, string>();
             using (FileStream stream = File.OpenRead(Assembly.Load(assemblyName).Location))
