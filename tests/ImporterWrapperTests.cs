@@ -119,8 +119,10 @@ namespace Suite.Tests
             importer.StartCopyContents();
             importer.WaitForThreadOver();
 
-            Assert.Equal(new[] { "clip.mts", "photo.jpg" }, Array.ConvertAll(Directory.GetFiles(target), Path.GetFileName).OrderBy());
-            Assert.Equal(200000, new FileInfo(Path.Combine(target, "clip.mts")).Length);
+            // Videos land in the target's Video folder, stills in its Photo folder (where the wizard reads them).
+            Assert.Equal(new[] { "clip.mts" }, Array.ConvertAll(Directory.GetFiles(Path.Combine(target, "Video")), Path.GetFileName));
+            Assert.Equal(new[] { "photo.jpg" }, Array.ConvertAll(Directory.GetFiles(Path.Combine(target, "Photo")), Path.GetFileName));
+            Assert.Equal(200000, new FileInfo(Path.Combine(target, "Video", "clip.mts")).Length);
             Assert.Equal(1000u, recorder.Percentages[recorder.Percentages.Count - 1]);
             Assert.Equal(ERRORTYPE.COMPLETED, Assert.Single(recorder.Results));
         }

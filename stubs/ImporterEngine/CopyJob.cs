@@ -32,6 +32,9 @@ namespace ImporterEngine
 		private Thread m_thread;
 		private readonly List<string> m_written = new List<string>();
 
+		/// <summary>Videos go into the target's Video folder and stills into its Photo folder (the disc and card imports' layout).</summary>
+		public bool SortByKind;
+
 		public CopyJob(IEnumerable<string> files, string targetFolder, bool skipExisting)
 		{
 			m_files = new List<string>(files);
@@ -92,7 +95,8 @@ namespace ImporterEngine
 			for (int i = 0; i < m_files.Count; i++)
 			{
 				string source = m_files[i];
-				string dest = Path.Combine(m_target, Path.GetFileName(source));
+				string folder = SortByKind ? Path.Combine(m_target, DiscReader.IsStill(source) ? "Photo" : "Video") : m_target;
+				string dest = Path.Combine(folder, Path.GetFileName(source));
 				if (m_skipExisting && File.Exists(dest))
 				{
 					continue;
@@ -100,7 +104,7 @@ namespace ImporterEngine
 				FileStarted?.Invoke(i, m_files.Count, source, dest, Percent(done, total));
 				try
 				{
-					Directory.CreateDirectory(m_target);
+					Directory.CreateDirectory(folder);
 					using (FileStream input = File.OpenRead(source))
 					using (FileStream output = File.Create(dest))
 					{

@@ -49,13 +49,14 @@ namespace ExporterWrapper
         }
 
         // The server reports the end of an asynchronous call (its initialisation, a media update)
-        // through AuthoringCompleted, from its own thread.
+        // through AuthoringCompleted, from its own thread, once the call has taken its time: the
+        // callers attach their window only after Initialize returns (009 wizard, DiscToDiscUI).
         void CompleteAsync()
         {
             IAuthoringServerCallbackRef callback = m_engine.AuthoringCallback;
             if (callback != null)
             {
-                ThreadPool.QueueUserWorkItem(delegate { callback.AuthoringCompleted(); });
+                ThreadPool.QueueUserWorkItem(delegate { Thread.Sleep(200); callback.AuthoringCompleted(); });
             }
         }
 

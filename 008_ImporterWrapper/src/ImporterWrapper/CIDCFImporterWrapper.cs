@@ -113,6 +113,7 @@ namespace ImporterWrapper
 			}
 			string destDir = this.m_initInfo.destDir;
 			CopyJob job = new CopyJob(this.m_contents, destDir, this.m_initInfo.notduplicates);
+			job.SortByKind = true;
 			job.Progress += delegate(int index, int count, string source, string dest, int percent)
 			{
 				ProgressInTime progress = new ProgressInTime();

@@ -185,7 +185,7 @@ namespace ImporterWrapper
 			{
 				foreach (string file in this.m_contents)
 				{
-					if (File.Exists(Path.Combine(this.m_lastDestination, Path.GetFileName(file))))
+					if (File.Exists(Path.Combine(this.m_lastDestination, DiscReader.IsStill(file) ? "Photo" : "Video", Path.GetFileName(file))))
 					{
 						count--;
 					}
@@ -208,6 +208,7 @@ namespace ImporterWrapper
 		{
 			this.m_lastDestination = destination;
 			CopyJob job = new CopyJob(this.Selected(importList, importAllPictures), destination, dontImportTwice);
+			job.SortByKind = true;
 			DateTime start = DateTime.Now;
 			job.Progress += delegate(int index, int count, string source, string dest, int percent)
 			{
