@@ -128,6 +128,16 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void AutoPlayedDiscIsADiscPlayerForTheEntrance()
+        {
+            // The entrance (010 AutoPlayManager) preselects its disc-drive source for the player device types only.
+            string disc = NewFolder();
+            Directory.CreateDirectory(Path.Combine(disc, "VIDEO_TS"));
+
+            Assert.Equal(deviceType.DEVTYPE_DVD_PLAYER, new CDeviceChecker().CheckDeviceType(disc));
+        }
+
+        [Fact]
         public void TapeCaptureWritesEachRecordingAndEndsWithCaptureSucceeded()
         {
             string tape = NewFolder();

@@ -31,14 +31,12 @@ namespace ImporterWrapper
 				case MediaKind.Avchd:
 					return deviceType.HddCam;
 				case MediaKind.DvdVideo:
-					return deviceType.Dvd_Video;
 				case MediaKind.DvdVr:
-					return deviceType.DvdDashVr;
+					return deviceType.DEVTYPE_DVD_PLAYER;
 				case MediaKind.Bdmv:
 				case MediaKind.BdJava:
-					return deviceType.DvdBDMV;
 				case MediaKind.Bdav:
-					return deviceType.DvdBDAV;
+					return deviceType.DEVTYPE_BD_PLAYER;
 				default:
 					return deviceType.HddNoSupport;
 			}
