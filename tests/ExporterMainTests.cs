@@ -65,6 +65,19 @@ namespace Suite.Tests
             }
         }
 
+        // J11/J12: an added or dropped file goes by its extension (any case) to the photo list, the
+        // video list, the project reader or the play-list reader; anything else is refused.
+        [Fact]
+        public void AddedFilesAreSortedByTheirExtension()
+        {
+            Assert.Equal(FileCheckResult.MaterialFile, FileExtensionChecker.CheckFile("C:\\a\\photo.jpeg"));
+            Assert.Equal(FileCheckResult.VideoFile, FileExtensionChecker.CheckFile("C:\\a\\clip.Dvr-Ms"));
+            Assert.Equal(FileCheckResult.ProjectFile, FileExtensionChecker.CheckFile("C:\\a\\work.vce"));
+            Assert.Equal(FileCheckResult.PMBXML, FileExtensionChecker.CheckFile("C:\\a\\list.xml"));
+            Assert.Equal(FileCheckResult.Unknown, FileExtensionChecker.CheckFile("C:\\a\\song.mp3"));
+            Assert.Equal(FileCheckResult.Unknown, FileExtensionChecker.CheckFile(""));
+        }
+
         private static XmlDocument Project(string body)
         {
             XmlDocument doc = new XmlDocument();

@@ -210,6 +210,8 @@ namespace Exporter
         {
             try {
                 newLoader = new StringLoader();
+                // Full screen finds this window by this title (GetWindowHandle).
+                this.Title = newLoader.GetString("EXP_DI-EXP06_RES_1");
                 m_SoundDisable = newLoader.GetString("EXP_DI-EXP06_TOOLTIP_10_1");
                 m_SoundEnable = newLoader.GetString("EXP_DI-EXP06_TOOLTIP_10_2");
                 m_MediaObject = new CEditorWrapper();

@@ -69,7 +69,7 @@ namespace ExporterWrapper
         }
 
         /// <summary>
-        /// Puts the marked cuts of each video (tagPlayVideoInfo) on the timeline, in order.
+        /// Puts the marked cuts of each video (tagPlayVideoInfo) on the timeline, in order (the whole file when it has none).
         /// </summary>
         unsafe public void AddMovieList(ArrayList videoInfoList)
         {
@@ -77,6 +77,11 @@ namespace ExporterWrapper
             foreach (tagPlayVideoInfo video in videoInfoList)
             {
                 editor->Engine.OpenFile(video.filePath);
+                // A video without cuts plays whole.
+                if (video.cutInfo.Count == 0)
+                {
+                    AddSource();
+                }
                 foreach (tagPlayCutInfo cut in video.cutInfo)
                 {
                     editor->Engine.AddSource(cut.inPoint, cut.outPoint);

@@ -106,7 +106,7 @@ namespace ExporterWrapper
 
         // Drive detector
 
-        public void CreateDetector() { }
+        public void CreateDetector() { m_engine.StartWatcher(); }
         public void DestroyDetector() { m_engine.StopWatcher(); }
 
         public void AttachNotify(IDeviceChangeNotifyRef notify)
