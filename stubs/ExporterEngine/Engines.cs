@@ -400,6 +400,11 @@ internal class MaterialAccessorEngine
         info.framerateBase = EXPORTERSONYPC.InfoValue(values, "scale");
         info.frameRate = info.framerateBase == 0 ? 0 : (float)info.framerate / info.framerateBase;
         info.duration = EXPORTERSONYPC.InfoValue(values, "duration");
+        if (info.duration == 0 && Path.GetExtension(info.fileName).ToLowerInvariant() == ".dv")
+        {
+            // DV has a fixed data rate (3,600,000 bytes a second), so its length gives its duration.
+            info.duration = (uint)(file.Length * 1000 / 3600000);
+        }
         info.aspectNum = EXPORTERSONYPC.InfoValue(values, "aspectNum");
         info.aspectDen = EXPORTERSONYPC.InfoValue(values, "aspectDen");
         info.bDvrms = Path.GetExtension(info.fileName).ToLowerInvariant() == ".dvr-ms";
@@ -569,7 +574,7 @@ internal class DiscExporterEngine
                     return;
                 }
                 uint index = (uint)i;
-                if (!m_job.Copy(files[i], Path.Combine(WorkFolder, Path.GetFileName(files[i])),
+                if (!m_job.Copy(files[i], Path.Combine(WorkFolder ?? EXPORTERSONYPC.Folder("Work"), Path.GetFileName(files[i])),
                     p => Converted(c => c.FileConvertNotifyProcess(p, 0, index, (uint)files.Count, false, false))))
                 {
                     return;
