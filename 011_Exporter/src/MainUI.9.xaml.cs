@@ -638,6 +638,10 @@ namespace Exporter
             this.InputBindings.Add(new KeyBinding(VideoDelCommand, Key.Delete, ModifierKeys.None));
             this.InputBindings.Add(new KeyBinding(VideoSelecAllCommand, Key.A, ModifierKeys.Control));
             this.InputBindings.Add(new KeyBinding(HelpCommand, Key.F1, ModifierKeys.None));
+            // Several videos or photos are selected at once (Select All, delete, preview), and the
+            // photo properties read the list's current item.
+            VideoListView.SelectionMode = PhotoListView.SelectionMode = SelectionMode.Extended;
+            PhotoListView.IsSynchronizedWithCurrentItem = true;
             menuNTSC.IsCheckable = true;
             menuPAL.IsCheckable = true;
             hardEncode.IsCheckable = true;
@@ -834,6 +838,8 @@ namespace Exporter
             Style header = new Style(typeof(ComboBoxItem));
             header.Setters.Add(new Setter(Control.FontWeightProperty, FontWeights.Bold));
             header.Setters.Add(new Setter(Control.BackgroundProperty, SystemColors.ControlBrush));
+            // A header is no format: the mouse cannot pick it (OnSelectChanged steps over it only for keys).
+            header.Setters.Add(new Setter(UIElement.IsHitTestVisibleProperty, false));
             this.Resources["MenuHeaderDiscStyle"] = this.Resources["MenuHeaderFileStyle"] = header;
             Style item = new Style(typeof(ComboBoxItem));
             item.Setters.Add(new Setter(Control.PaddingProperty, new Thickness(16, 2, 2, 2)));
