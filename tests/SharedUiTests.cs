@@ -139,6 +139,35 @@ namespace Suite.Tests
             Assert.Equal("1", DiscDetailSettingGenerator.FirstPlayForDvdVideo);
         }
         [Fact]
+        public void CtdeIsInstalledWhenTheProgramItsCurrentVersionNamesExists()
+        {
+            const string ctde = @"Software\Sony Corporation\Click to DVD 2";
+            string program = Path.GetTempFileName();
+            try
+            {
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ctde))
+                {
+                    key.SetValue("CurrentVersion", "3.0");
+                }
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ctde + @"\3.0\General"))
+                {
+                    key.SetValue("AutoAppPath", program);
+                }
+                string path = string.Empty;
+
+                Assert.True(TemujinGenerator.GetAnGeneratorInstance().IsCanInvokeCtDEApplication(ref path));
+                Assert.Equal(program, path);
+                File.Delete(program);
+                Assert.False(TemujinGenerator.IsCanInvokeApplication());
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(ctde, false);
+                File.Delete(program);
+            }
+        }
+
+        [Fact]
         public void RegeditLooksUnderTheRootTheCallerNamesAndWritesForTheUser()
         {
             const string path = @"Software\Sony Corporation\PELVOVAN VP Utilities\1.0\Importer\iLINK";
