@@ -37,11 +37,11 @@ namespace Suite.Tests
             public readonly System.Threading.ManualResetEvent Ended = new System.Threading.ManualResetEvent(false);
             public readonly System.Threading.ManualResetEvent InVtrMode = new System.Threading.ManualResetEvent(false);
 
-            // 291 (tape in) and 288 (VTR mode) are the camcorder's state on attach; the others end a capture.
+            // 291 (tape in) and 288 (VTR mode) are the camcorder's state on attach, 296 the capture's start; the others end a capture.
             public void DeviceStateChanged(int devicestate)
             {
                 Log.Add("state " + devicestate);
-                if (devicestate == 288) InVtrMode.Set(); else if (devicestate != 291) Ended.Set();
+                if (devicestate == 288) InVtrMode.Set(); else if (devicestate != 291 && devicestate != 296) Ended.Set();
             }
             public void ScanTapeComplete(bool IsComplete) { }
             public void PlaySiteChanged(string playsite) { }
@@ -157,7 +157,7 @@ namespace Suite.Tests
                 Assert.True(recorder.Ended.WaitOne(20000));
                 importer.Destroy();
 
-                Assert.Equal(new[] { "state 291", "state 288", "start", "create rec1.dv", "count 1", "closed rec1.dv", "state 260" }, recorder.Log);
+                Assert.Equal(new[] { "state 291", "state 288", "state 296", "start", "create rec1.dv", "count 1", "closed rec1.dv", "state 260" }, recorder.Log);
                 Assert.True(File.Exists(Path.Combine(target, "rec1.dv")));
             }
             finally

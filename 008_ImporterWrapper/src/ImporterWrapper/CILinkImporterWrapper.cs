@@ -204,9 +204,9 @@ namespace ImporterWrapper
 		}
 
 		/// <summary>
-		/// Captures every recording of the tape into the capturing folder: the start time, each file as
-		/// it is created and closed, then CAPTURE_SUCCESSED (260), ERROR_DISK_FULL (264),
-		/// ERROR_USER_ABORTED (274) or CAPTURE_FAILED (259).
+		/// Captures every recording of the tape into the capturing folder: AUTOSTATESTART (296) and the
+		/// start time, each file as it is created and closed, then CAPTURE_SUCCESSED (260),
+		/// ERROR_DISK_FULL (264), ERROR_USER_ABORTED (274) or CAPTURE_FAILED (259).
 		/// </summary>
 		public void StartAutoCapturing()
 		{
@@ -219,6 +219,7 @@ namespace ImporterWrapper
 				{
 					if (index == 0)
 					{
+						notify.DeviceStateChanged(296);
 						notify.onNotifyCaptureStartTime();
 					}
 					notify.onNotifyCreateCaptureFile(dest);
