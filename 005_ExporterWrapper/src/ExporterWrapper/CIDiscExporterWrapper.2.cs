@@ -79,9 +79,14 @@ namespace ExporterWrapper
             return AuthoringServerResult.ResultSucess;
         }
 
+        /// <summary>
+        /// Ends the authoring server only: the drive detector and its listeners stay until
+        /// DestroyDetector (011's main window attaches once and initialises again after Destroy).
+        /// </summary>
         public AuthoringServerResult Destroy()
         {
-            Release();
+            m_engine.Cancel();
+            m_engine.Initialized = false;
             return AuthoringServerResult.ResultSucess;
         }
 
@@ -109,9 +114,15 @@ namespace ExporterWrapper
         public void CreateDetector() { m_engine.StartWatcher(); }
         public void DestroyDetector() { m_engine.StopWatcher(); }
 
+        /// <summary>
+        /// A listener is held once, however often it attaches (009 attaches after each Initialize).
+        /// </summary>
         public void AttachNotify(IDeviceChangeNotifyRef notify)
         {
-            m_engine.DeviceCallbacks.Add(notify);
+            if (!m_engine.DeviceCallbacks.Contains(notify))
+            {
+                m_engine.DeviceCallbacks.Add(notify);
+            }
         }
 
         public void DetachNotify(IDeviceChangeNotifyRef notify)
