@@ -55,6 +55,14 @@ namespace Suite.Tests
         }
 
         [Fact]
+        public void ATapeOrAnalogJobIsNotTakenForAnUnknownCamera()
+        {
+            // The wizard opened for iLINK/Analog holds an empty disc-copy info; its disc type must not
+            // read as Unknown, which LoadCapturingParameter turns into the unknown-camera (card) job.
+            Assert.NotEqual(ImporterWrapper.dvdDiscType.Unknown, default(ImporterWrapper.dvdDiscType));
+        }
+
+        [Fact]
         public void DiscSpaceIsShownInGigabytesRoundedUpToATenth()
         {
             // 1.5 GB exactly stays 1.5; a byte count of 1.51 GB shows as 1.6, never less than it is.

@@ -30,7 +30,9 @@ namespace ImporterWrapper
 
 	public enum dvdDiscType : int
 	{
-		Unknown = 0,
+		// Not 0: a 009 wizard opened for a tape or analog job holds no disc-copy info, and its
+		// empty disc type must not read as the unknown camera (LoadCapturingParameter).
+		Unknown = -1,
 		NoDisc,
 		Unformatted,
 		Recordable,
