@@ -199,7 +199,7 @@ namespace ExporterWrapper
         EDMTHD1080i5994,
         EDMTSTREAM,
         EX_DRP_MEDIATYPE_HD,
-        EX_MEDIA_TYPE_30_DRPCompliant,
+        EX_MEDIA_TYPE_30_DRPCompliant = 30,   // the media type the main window compares as PLAY_RATE_NTSC (30)
         EXDRP_MXF_HD_1080I,
         high,
         mediaAVI,
