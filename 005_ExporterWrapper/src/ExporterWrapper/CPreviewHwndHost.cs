@@ -26,6 +26,9 @@ namespace ExporterWrapper
         const int WS_CHILD = 0x40000000;
         const int WS_VISIBLE = 0x10000000;
         const int WS_CLIPCHILDREN = 0x02000000;
+        // Without it a static window lets clicks through to its parent; the preview's and the
+        // editor's MessageHook take clicks and double clicks (full screen) on this window.
+        const int SS_NOTIFY = 0x0100;
 
         [DllImport("user32.dll", EntryPoint = "CreateWindowExW", CharSet = CharSet.Unicode)]
         unsafe private static extern HWND__* CreateWindowEx(int dwExStyle, string lpClassName, string lpWindowName, int dwStyle, int x, int y, int nWidth, int nHeight, IntPtr hWndParent, IntPtr hMenu, IntPtr hInstance, IntPtr lpParam);
@@ -121,7 +124,7 @@ namespace ExporterWrapper
         unsafe protected override HandleRef BuildWindowCore(HandleRef hwndParent)
         {
             m_hWndParent = (HWND__*)hwndParent.Handle;
-            m_hWnd = CreateWindowEx(0, "static", "", WS_CHILD | WS_VISIBLE | WS_CLIPCHILDREN, m_topLeftX, m_topLeftY, m_width, m_height, hwndParent.Handle, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+            m_hWnd = CreateWindowEx(0, "static", "", WS_CHILD | WS_VISIBLE | WS_CLIPCHILDREN | SS_NOTIFY, m_topLeftX, m_topLeftY, m_width, m_height, hwndParent.Handle, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
             return new HandleRef(this, (IntPtr)m_hWnd);
         }
 
