@@ -348,6 +348,18 @@ namespace ExporterWrapper
         // What goes on the disc
 
         public void SetVideoData(ArrayList data) { m_engine.VideoData = data; }
+
+        // On the fly from an HDD camcorder: its video files are written straight onto the disc.
+        public void SetHDDVideoContentInfoList(ArrayList videoList)
+        {
+            ArrayList files = new ArrayList();
+            foreach (hddVideoContentInfo video in videoList)
+            {
+                files.AddRange(video.filePaths);
+            }
+            m_engine.VideoData = files;
+        }
+
         public void SetStillData(ArrayList data) { m_engine.StillData = data; }
         public void SetVideoSystem(bool bNTSC) { m_engine.VideoSystem = bNTSC ? VideoSystem.NTSC : VideoSystem.PAL; }
         String m_ctdFolder;
@@ -366,7 +378,6 @@ namespace ExporterWrapper
         // takes these and ignores them.
         public void SetDiscInfo(discInfo info) { }
         public void SetMenuInfo(menuInfo info) { }
-        public void SetHDDVideoContentInfoList(ArrayList videoList) { }
         public void SetRecordSectionList(ArrayList sections) { }
         public void SetRecordDateTime(String recordDateTime) { }
         public void SetRecordFolder(String folderPath) { }
