@@ -136,5 +136,26 @@ namespace Suite.Tests
                 }
             }
         }
+
+        [Fact]
+        public void ASettingSavedForOneSourceIsReadBackForItOnly()
+        {
+            // On close the window saves its settings under the module it was opened for (HDD or
+            // Disc) and reads them back from there the next time.
+            string name = "AuditVolume" + Guid.NewGuid().ToString("N");
+            Assert.True(RegisterEditor.Write(OnimushaType.IMPORTER, OnimushaModule.HDD, name, 7));
+            try
+            {
+                Assert.Equal("7", RegisterEditor.Read(OnimushaType.IMPORTER, OnimushaModule.HDD, name));
+                Assert.Null(RegisterEditor.Read(OnimushaType.IMPORTER, OnimushaModule.Disc, name));
+            }
+            finally
+            {
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Sony Corporation\PELVOVAN VP Utilities\1.0\Importer\HDD", true))
+                {
+                    key.DeleteValue(name);
+                }
+            }
+        }
     }
 }
