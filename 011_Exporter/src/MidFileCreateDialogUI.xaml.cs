@@ -207,7 +207,7 @@ namespace Exporter
                         // Only DRP-compliant videos flagged as needing conversion are queued.
                         // Every video, converted or not, is still added to videoInfoList for the
                         // preview.
-                        if (tempJALNOTIAVideoInfo1.OrientationType == ExDrpMediaTypeRef.EX_MEDIA_TYPE_30_DRPCompliant && tempJALNOTIAVideoInfo1.IsNeedConvert)
+                        if (tempJALNOTIAVideoInfo1.OrientationType == ExDrpMediaTypeRef.DrpMediaTypeDvrms && tempJALNOTIAVideoInfo1.IsNeedConvert)
                         {
                             for (int j = 0; j < m_FileNameList.Count; j++)
                             {
@@ -247,7 +247,7 @@ namespace Exporter
                         }
                         tagPlayVideoInfo tempPlayFileInfo = new tagPlayVideoInfo();
 
-                        if (tempJALNOTIAVideoInfo1.OrientationType == ExDrpMediaTypeRef.EX_MEDIA_TYPE_30_DRPCompliant)
+                        if (tempJALNOTIAVideoInfo1.OrientationType == ExDrpMediaTypeRef.DrpMediaTypeDvrms)
                         {
                             tempPlayFileInfo.isDVRMS = true;
                         }
@@ -260,7 +260,7 @@ namespace Exporter
                         ObservableCollection<JALNOTIADivision> tempDivisionCollection = tempJALNOTIAVideoInfo1.DivisionCellection;
                         if (tempDivisionCollection != null)
                         {
-                            if (tempJALNOTIAVideoInfo1.OrientationType == ExDrpMediaTypeRef.EX_MEDIA_TYPE_30_DRPCompliant)
+                            if (tempJALNOTIAVideoInfo1.OrientationType == ExDrpMediaTypeRef.DrpMediaTypeDvrms)
                             {
                                 for (int j = 0; j < tempDivisionCollection.Count; j++)
                                 {
@@ -492,7 +492,7 @@ namespace Exporter
                                         JALNOTIADivision tempDivision = new JALNOTIADivision(tempJALNOTIAVideoInfo);
                                         // DRP-compliant videos keep the editor's times as their
                                         // points. Other videos keep the editor's frame numbers.
-                                        if (tempJALNOTIAVideoInfo.OrientationType == ExDrpMediaTypeRef.EX_MEDIA_TYPE_30_DRPCompliant)
+                                        if (tempJALNOTIAVideoInfo.OrientationType == ExDrpMediaTypeRef.DrpMediaTypeDvrms)
                                         {
                                             tempDivision.IntPoint = (uint)tempMediaMessage.DivisionList[i].InTime;
                                             tempDivision.OutPoint = (uint)tempMediaMessage.DivisionList[i].OutTime;
@@ -519,7 +519,7 @@ namespace Exporter
                                     if (tempMediaMessage.DivisionList.Count > 0)
                                     {
                                         JALNOTIADivision tempDivision = new JALNOTIADivision(tempJALNOTIAVideoInfo);
-                                        if (tempJALNOTIAVideoInfo.OrientationType == ExDrpMediaTypeRef.EX_MEDIA_TYPE_30_DRPCompliant)
+                                        if (tempJALNOTIAVideoInfo.OrientationType == ExDrpMediaTypeRef.DrpMediaTypeDvrms)
                                         {
                                             tempDivision.IntPoint = (uint)tempMediaMessage.DivisionList[tempMediaMessage.DivisionList.Count - 1].InTime;
                                             tempDivision.OutPoint = (uint)tempMediaMessage.DivisionList[tempMediaMessage.DivisionList.Count - 1].OutTime;
@@ -533,7 +533,7 @@ namespace Exporter
                                             tempDivision.OutPoint = tempJALNOTIAVideoInfo.FrameNumber;
                                         }
                                         tempDivision.InTime = (uint)tempMediaMessage.DivisionList[tempMediaMessage.DivisionList.Count - 1].InTime;
-                                        if (tempJALNOTIAVideoInfo.OrientationType != ExDrpMediaTypeRef.EX_MEDIA_TYPE_30_DRPCompliant)
+                                        if (tempJALNOTIAVideoInfo.OrientationType != ExDrpMediaTypeRef.DrpMediaTypeDvrms)
                                         {
                                             tempDivision.OutTime = tempJALNOTIAVideoInfo.FileDuration;
                                         }

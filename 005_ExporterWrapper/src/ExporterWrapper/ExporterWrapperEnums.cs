@@ -194,12 +194,11 @@ namespace ExporterWrapper
         DrpMediaTypeAVI148,
         DrpMediaTypeWmv,
         DrpMediaTypeEx,
-        DrpMediaTypeDvrms,
+        DrpMediaTypeDvrms = 30,   // the media type the main window compares as PLAY_RATE_NTSC (30): the clips that take intermediate files
         EDMTHD1080i50DOT,
         EDMTHD1080i5994,
         EDMTSTREAM,
         EX_DRP_MEDIATYPE_HD,
-        EX_MEDIA_TYPE_30_DRPCompliant = 30,   // the media type the main window compares as PLAY_RATE_NTSC (30)
         EXDRP_MXF_HD_1080I,
         high,
         mediaAVI,
