@@ -435,7 +435,7 @@ namespace Exporter
             // NewMenuItem.
             CtoD = new Separator();
             menuDisc.Items.Add(CtoD);
-            CLICKTODVD = NewMenuItem(menuDisc, OnOutputFormat, "_{0} Click to DVD", "CLICKTODVD");
+            CLICKTODVD = NewMenuItem(menuDisc, OnOutputFormat, "_{0} Disc Authoring Project", "CLICKTODVD");
 
             menuFile = NewMenuItem(outputMenu, null, "_File", "menuFile");
             MPEG1 = NewMenuItem(menuFile, OnOutputFormat, "MPEG-_1", "MPEG1");
@@ -447,7 +447,7 @@ namespace Exporter
             AVCHD = NewMenuItem(menuFile, OnOutputFormat, "_AVCHD", "AVCHD");
             DVSEP = new Separator();
             menuFile.Items.Add(DVSEP);
-            DVGATE = NewMenuItem(menuFile, OnOutputFormat, "DV_gate Plus project", "DVGATE");
+            DVGATE = NewMenuItem(menuFile, OnOutputFormat, "D_V Project", "DVGATE");
 
             menuDevice = NewMenuItem(outputMenu, null, "De_vice", "menuDevice");
             PSP = NewMenuItem(menuDevice, OnOutputFormat, "_{0} PSP", "PSP");
