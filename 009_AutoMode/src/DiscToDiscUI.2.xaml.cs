@@ -959,11 +959,11 @@ namespace AutoMode
                 #region ディスクタイプ
                 switch (discType)
                 {
-                    // Unformatted and recordable discs both show the HARD_DISK_DRIVE string.
-                    case dvdDiscType.Unformatted:
+                    // Hard disks and removable disks (the types the HDD mode lists) both show the HARD_DISK_DRIVE string.
+                    case dvdDiscType.HardDisk:
                         strDiscType = stringLoader.GetString(HARD_DISK_DRIVE);
                         break;
-                    case dvdDiscType.Recordable:
+                    case dvdDiscType.RemovableDisk:
                         strDiscType = stringLoader.GetString(HARD_DISK_DRIVE);
                         break;
                     case dvdDiscType.DVDVideo:

@@ -371,6 +371,7 @@ namespace AutoMode
                         bReLoadUI = false;
                         sourceDrives.Clear();
                         imageItems.Clear();
+                        m_FileNameList.Clear();
                         this.txtDiscType.Text = string.Empty;
 
                         imgPausedStatus.Visibility = Visibility.Collapsed;
