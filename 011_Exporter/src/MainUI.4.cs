@@ -366,6 +366,12 @@ namespace Exporter
 						break;
 
 					case ( "2" ) :
+						// The device passed on launch is loaded; only "2" (none passed) reads it from the registry.
+						if (fileType != "2")
+						{
+							this.DeviceMenuItemLoad(fileType);
+							break;
+						}
 						// ƒŒƒWƒXƒgƒŠ‚©‚çŽæ“¾‚·‚é
 						this.LoadDeviceTypeFromReg();
 						break;

@@ -366,7 +366,7 @@ internal class FileEditorEngine
 /// </summary>
 internal class MaterialAccessorEngine
 {
-    static readonly string[] VideoExtensions = { ".mpg", ".mpeg", ".m2p", ".m2ts", ".mts", ".m2t", ".ts", ".avi", ".dv", ".mp4", ".mov", ".wmv", ".mod", ".vob", ".dvr-ms" };
+    static readonly string[] VideoExtensions = { ".mpg", ".mpeg", ".m2p", ".m2ts", ".mts", ".m2t", ".ts", ".avi", ".dv", ".mp4", ".mov", ".wmv", ".mod", ".vob", ".dvr-ms", ".mmv" };
     static readonly string[] ImageExtensions = { ".jpg", ".jpeg", ".bmp", ".png", ".gif", ".tif", ".tiff" };
 
     public static bool IsVideo(string fileName)
