@@ -3,6 +3,8 @@
 // to import from that source to the PC. The stand-in's "device" of each type is a folder set in VCImporter.exe.config
 // (appSettings "Source.<type>"); it copies every file found there into "Destination" (default: My Videos) under
 // <type>\<date>, printing progress, then the completion. Exit code 0 = done, 1 = bad command line, 2 = no source.
+// Started with no arguments (010 does so when an import is already running or the disc authoring editor is missing),
+// it opens as the import program does with no job chosen: it shows the configured sources and destination, and exits 0.
 using System;
 using System.Configuration;
 using System.IO;
@@ -15,6 +17,20 @@ namespace VCImporter
 
         private static int Main(string[] args)
         {
+            string destination = ConfigurationManager.AppSettings["Destination"];
+            if (string.IsNullOrEmpty(destination))
+            {
+                destination = Environment.GetFolderPath(Environment.SpecialFolder.MyVideos);
+            }
+            if (args.Length == 0)
+            {
+                foreach (string each in Types)
+                {
+                    Console.WriteLine(each + ": " + ConfigurationManager.AppSettings["Source." + each]);
+                }
+                Console.WriteLine("Destination: " + destination);
+                return 0;
+            }
             if (args.Length < 2 || args[0] != "/omakase" || Array.IndexOf(Types, args[1]) < 0)
             {
                 Console.Error.WriteLine("usage: VCImporter /omakase <" + string.Join("|", Types) + "> [ClickToDisc]");
@@ -29,11 +45,6 @@ namespace VCImporter
                 return 2;
             }
 
-            string destination = ConfigurationManager.AppSettings["Destination"];
-            if (string.IsNullOrEmpty(destination))
-            {
-                destination = Environment.GetFolderPath(Environment.SpecialFolder.MyVideos);
-            }
             destination = Path.Combine(Path.Combine(destination, type), DateTime.Now.ToString("yyyy-MM-dd"));
 
             string[] files = Directory.GetFiles(source, "*", SearchOption.AllDirectories);
