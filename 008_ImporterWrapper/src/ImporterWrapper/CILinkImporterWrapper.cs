@@ -95,16 +95,24 @@ namespace ImporterWrapper
 		}
 
 		/// <summary>
-		/// A DV tape: no HDV mode and none of the AVCHD/HDD capabilities.
+		/// The camcorder as its tape's first recording shows it: an HD MPEG-2 (HDV) stream is in the
+		/// HDV mode of its picture height (1080 lines 1080i, 720 lines 720p); DV and AVCHD are not HDV.
 		/// </summary>
 		public videoDeviceHdvMode GetHdvMode()
 		{
-			return videoDeviceHdvMode.kNotHdv;
+			List<string> files = EngineSettings.FilesOf(this.m_tape);
+			int height = (files.Count > 0) ? VideoProbe.Mpeg2Height(files[0]) : 0;
+			return (height == 1080) ? videoDeviceHdvMode.kHdv1080i : (height == 720) ? videoDeviceHdvMode.kHdv720p : videoDeviceHdvMode.kNotHdv;
 		}
 
+		/// <summary>
+		/// An AVCHD (H.264) recording is an AVCHD camcorder (OT_AVCHD); DV and HDV camcorders report none
+		/// of the AVCHD/HDD capabilities.
+		/// </summary>
 		public uint GetVideoDeviceCapabilities()
 		{
-			return 0u;
+			List<string> files = EngineSettings.FilesOf(this.m_tape);
+			return (files.Count > 0 && VideoProbe.IsAvc(files[0])) ? (uint)SonyCapabilities.OT_AVCHD : 0u;
 		}
 
 		public videoSystem GetVideoSystem()
@@ -141,7 +149,7 @@ namespace ImporterWrapper
 		}
 
 		/// <summary>
-		/// The stand-in captures the tape's DV as it is (from its start, one file per recording): it does
+		/// The stand-in captures the tape's recordings as they are (from its start, one file per recording): it does
 		/// not transcode, split, preview or manage power, so these settings change nothing it writes.
 		/// </summary>
 		public void SetCapturingFileType(VIDEO_CODEC codec, uint bitrate)
