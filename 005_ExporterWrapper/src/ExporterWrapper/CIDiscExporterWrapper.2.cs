@@ -375,14 +375,19 @@ namespace ExporterWrapper
 
         // Menus, titles, metadata, recording details, bitrate, the hardware transcoder and power
         // management shape the real engine's disc; the stand-in engine only copies the files, so it
-        // takes these and ignores them.
+        // takes these and ignores them. It keeps the on-the-fly type, the record section list and the
+        // record folder: on the fly from an i.LINK camcorder (OnTheFlyExtension) the camcorder's
+        // recordings, named in the section list, arrive in the record folder as it captures them.
+        discOnTheFlyType m_onTheFly;
+        ArrayList m_recordSections = new ArrayList();
+        String m_recordFolder;
         public void SetDiscInfo(discInfo info) { }
         public void SetMenuInfo(menuInfo info) { }
-        public void SetRecordSectionList(ArrayList sections) { }
+        public void SetRecordSectionList(ArrayList sections) { m_recordSections = sections; }
         public void SetRecordDateTime(String recordDateTime) { }
-        public void SetRecordFolder(String folderPath) { }
+        public void SetRecordFolder(String folderPath) { m_recordFolder = folderPath; }
         public void SetCategoryID(String id) { }
-        public void SetOnTheFly(discOnTheFlyType type) { }
+        public void SetOnTheFly(discOnTheFlyType type) { m_onTheFly = type; }
         public void SetIsConvertAgain(bool value) { }
         public void SetNeedDeleteDvrmsMidFile(bool value) { }
         public void SetTsubakiFlags(bool useTsubaki, bool afterUse) { }
@@ -476,6 +481,18 @@ namespace ExporterWrapper
         /// </summary>
         public discExporterErrorCode StartDVDRecord(discExportType exportType)
         {
+            // On the fly from an i.LINK camcorder the disc is made ready for the camcorder's stream
+            // (BdjOnTheFlyRecordingReady); the writing starts at AutoCaptureCompleted.
+            if (m_onTheFly == discOnTheFlyType.OnTheFlyExtension)
+            {
+                IAuthoringServerCallbackRef callback = m_engine.AuthoringCallback;
+                if (m_engine.MediaCheck() != AuthoringServerResult.ResultSucess || callback == null)
+                {
+                    return discExporterErrorCode.UNKNOWN;
+                }
+                ThreadPool.QueueUserWorkItem(delegate { callback.BdjOnTheFlyRecordingReady(); });
+                return discExporterErrorCode.DER_NO_ERR;
+            }
             if (exportType == discExportType.COPY_XML_CONVERT || exportType == discExportType.COPY_XML_UPDATE ||
                 exportType == discExportType.VIDEO_MK)
             {
@@ -534,7 +551,20 @@ namespace ExporterWrapper
         }
         public AuthoringServerResult UpdateProgress() { return AuthoringServerResult.ResultSucess; }
         public AuthoringServerResult StopStream() { m_engine.Cancel(); return AuthoringServerResult.ResultSucess; }
-        public void AutoCaptureCompleted() { }
+
+        /// <summary>
+        /// The end of an on-the-fly capture: the camcorder's recordings are written onto the disc.
+        /// </summary>
+        public void AutoCaptureCompleted()
+        {
+            ArrayList files = new ArrayList();
+            foreach (recordSection section in m_recordSections)
+            {
+                files.Add(Path.Combine(m_recordFolder, section.fileName));
+            }
+            m_engine.VideoData = files;
+            m_engine.Record();
+        }
 
         /// <summary>
         /// Removes the intermediate files of a conversion from the work folder.
