@@ -45,19 +45,20 @@ internal class EngineJob
     }
 
     /// <summary>
-    /// Copies a file in chunks, calling progress(percent) as it goes; false when cancelled.
+    /// Copies a file (its first limit bytes) in chunks, calling progress(percent) as it goes; false
+    /// when cancelled.
     /// </summary>
-    public bool Copy(string source, string target, Action<uint> progress, bool append = false)
+    public bool Copy(string source, string target, Action<uint> progress, bool append = false, long limit = long.MaxValue)
     {
         Directory.CreateDirectory(Path.GetDirectoryName(target));
         using (FileStream input = File.OpenRead(source))
         using (FileStream output = append ? new FileStream(target, FileMode.Append) : File.Create(target))
         {
             byte[] buffer = new byte[1 << 16];
-            long length = Math.Max(1, input.Length);
+            long length = Math.Max(1, Math.Min(input.Length, limit));
             long done = 0;
             int read;
-            while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
+            while (done < limit && (read = input.Read(buffer, 0, (int)Math.Min(buffer.Length, limit - done))) > 0)
             {
                 if (m_cancel)
                 {
@@ -460,6 +461,7 @@ internal class DiscExporterEngine
     public string WorkFolder;
     public DvdType DvdType = DvdType.DvdTypeUnknown;
     public VideoSystem VideoSystem = VideoSystem.Invalid;
+    public bool AdjustBitrate;
     int m_drive = -1;
     EngineJob m_job = new EngineJob();
     FileSystemWatcher m_watcher;
@@ -585,7 +587,10 @@ internal class DiscExporterEngine
     }
 
     /// <summary>
-    /// Writes the converted files (or the sources) onto the current drive's disc folder.
+    /// Writes the converted files (or the sources) onto the current drive's disc folder. More than
+    /// the disc's free space fails with nothing written, unless the disc info asked for the bitrate
+    /// to be adjusted: then, as a lower bitrate keeps fewer bytes, each file is written cut to its
+    /// share of the free space (the stand-in does not transcode).
     /// </summary>
     public discExporterErrorCode Record()
     {
@@ -596,21 +601,35 @@ internal class DiscExporterEngine
         }
         m_job.Start(delegate
         {
-            List<string> files = SourceFiles;
+            List<string> files = new List<string>();
+            ulong size = 0, free = drive.Capacity - Math.Min(drive.Capacity, drive.UsedSpace);
             AuthoringProgressInfo info = new AuthoringProgressInfo();
             info.curAuthoringPhase = AuthoringPhase.WritingDiscPhase;
-            for (int i = 0; i < files.Count; i++)
+            foreach (string file in SourceFiles)
             {
-                string converted = Path.Combine(WorkFolder, Path.GetFileName(files[i]));
-                string source = File.Exists(converted) ? converted : files[i];
+                string converted = Path.Combine(WorkFolder, Path.GetFileName(file));
+                string source = File.Exists(converted) ? converted : file;
                 if (!File.Exists(source))
                 {
                     Authored(c => c.AuthoringFailed(AuthoringServerResult.ResultErrorFailedConverting));
                     return;
                 }
+                files.Add(source);
+                size += (ulong)new FileInfo(source).Length;
+            }
+            if (size > free && !AdjustBitrate)
+            {
+                Authored(c => c.AuthoringFailed(AuthoringServerResult.ResultErrorCapacityOverUpperLimit));
+                return;
+            }
+            for (int i = 0; i < files.Count; i++)
+            {
+                string source = files[i];
                 int index = i;
+                long length = new FileInfo(source).Length;
                 if (!m_job.Copy(source, Path.Combine(drive.DiscFolder, Path.GetFileName(source)),
-                    p => Authored(c => c.WritingProgress((uint)((index * 100 + p) / files.Count), 0, info))))
+                    p => Authored(c => c.WritingProgress((uint)((index * 100 + p) / files.Count), 0, info)), false,
+                    size > free ? (long)((double)length * free / size) : length))
                 {
                     Authored(c => c.AuthoringAborted());   // a cancelled or failed write is aborted, as the callers wait for
                     return;

@@ -373,15 +373,18 @@ namespace ExporterWrapper
 
         public void SetDVDInformation(ValueType info) { m_dvdInformation = (dvdInformation)info; }
 
-        // Menus, titles, metadata, recording details, bitrate, the hardware transcoder and power
-        // management shape the real engine's disc; the stand-in engine only copies the files, so it
-        // takes these and ignores them. It keeps the on-the-fly type, the record section list and the
+        // Whether the bitrate may be lowered to fit the disc ("CBR"; "No" keeps it): the recording
+        // then fits the files into the free space.
+        public void SetDiscInfo(discInfo info) { m_engine.AdjustBitrate = info.adjustBitrate == "CBR"; }
+
+        // Menus, titles, metadata, recording details, the hardware transcoder and power management
+        // shape the real engine's disc; the stand-in engine only copies the files, so it takes these
+        // and ignores them. It keeps the on-the-fly type, the record section list and the
         // record folder: on the fly from an i.LINK camcorder (OnTheFlyExtension) the camcorder's
         // recordings, named in the section list, arrive in the record folder as it captures them.
         discOnTheFlyType m_onTheFly;
         ArrayList m_recordSections = new ArrayList();
         String m_recordFolder;
-        public void SetDiscInfo(discInfo info) { }
         public void SetMenuInfo(menuInfo info) { }
         public void SetRecordSectionList(ArrayList sections) { m_recordSections = sections; }
         public void SetRecordDateTime(String recordDateTime) { }
@@ -401,7 +404,7 @@ namespace ExporterWrapper
         public AuthoringServerResult EstimateImageSize(String authoringDefinitionFilePath, ref ulong estimatedSpace, ref bool writableIfAdjustBitrate)
         {
             estimatedSpace = m_engine.SourceSize;
-            writableIfAdjustBitrate = Fits(estimatedSpace);
+            writableIfAdjustBitrate = WritableIfAdjustBitrate();
             return AuthoringServerResult.ResultSucess;
         }
 
@@ -425,7 +428,7 @@ namespace ExporterWrapper
         public bool EstimateVirtualImageSize(discEstimateType type, ref ulong estimatedSpace, ref bool writableIfAdjustBitrate)
         {
             estimatedSpace = m_engine.SourceSize;
-            writableIfAdjustBitrate = Fits(estimatedSpace);
+            writableIfAdjustBitrate = WritableIfAdjustBitrate();
             return true;
         }
 
@@ -435,19 +438,24 @@ namespace ExporterWrapper
         }
 
         /// <summary>
-        /// The size of dwCount clips of dwDuration milliseconds at dwBitrate bits per second.
+        /// The size of dwCount clips lasting dwDuration milliseconds in all at dwBitrate megabits per
+        /// second (the callers pass 9, 12, 13 or 27): duration times bitrate.
         /// </summary>
         public bool EstimateVirtualImageSize(discEstimateType type, ulong dwDuration, uint dwBitrate, uint dwCount, ref ulong estimatedSpace, ref int writableIfAdjustBitrate)
         {
-            estimatedSpace = dwDuration / 1000 * dwBitrate / 8 * Math.Max(1, dwCount);
-            writableIfAdjustBitrate = Fits(estimatedSpace) ? 1 : 0;
+            estimatedSpace = dwDuration * dwBitrate * 1000000 / 8 / 1000;
+            writableIfAdjustBitrate = WritableIfAdjustBitrate() ? 1 : 0;
             return true;
         }
 
-        bool Fits(ulong size)
+        /// <summary>
+        /// Whether the disc can take the material once the bitrate is lowered: a disc with free
+        /// space is in the drive (a recording asked to adjust the bitrate fits the files into it).
+        /// </summary>
+        bool WritableIfAdjustBitrate()
         {
             StandInDrive drive = m_engine.CurrentDrive;
-            return drive != null && drive.Capacity >= drive.UsedSpace + size;
+            return drive != null && drive.HasMedia && drive.Capacity > drive.UsedSpace;
         }
 
         // Converting and writing
