@@ -108,6 +108,14 @@ internal class StandInDrive
 
     public bool HasMedia { get { return File.Exists(MediaFile); } }
 
+    /// <summary>
+    /// Takes the disc out: the drive reads no medium until a media.txt is written again.
+    /// </summary>
+    public void Eject()
+    {
+        File.Delete(MediaFile);
+    }
+
     public MediaType MediaType
     {
         get
@@ -661,6 +669,19 @@ internal class DiscExporterEngine
     public void Cancel()
     {
         m_job.Cancel();
+    }
+
+    /// <summary>
+    /// Ejects the current drive's disc; the drive watcher, when running, reports it as it does any
+    /// eject, else the listeners are told here.
+    /// </summary>
+    public void Eject()
+    {
+        CurrentDrive.Eject();
+        if (m_watcher == null)
+        {
+            NotifyDevices(Path.Combine(CurrentDrive.Folder, "media.txt"), false);
+        }
     }
 
     public void Wait()

@@ -286,10 +286,7 @@ namespace ExporterWrapper
             AuthoringServerResult result = m_engine.MediaCheck();
             if (result == AuthoringServerResult.ResultSucess)
             {
-                foreach (IDeviceChangeNotifyRef notify in m_engine.DeviceCallbacks.ToArray())
-                {
-                    notify.DiskEject(m_engine.CurrentDrive.Letter);
-                }
+                m_engine.Eject();
             }
             return result;
         }
