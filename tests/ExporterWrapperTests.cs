@@ -40,7 +40,7 @@ namespace Suite.Tests
             public void HDFileOverSize() { }
             public void FileConvertCompleted() { Converted.Set(); }
             public void FileConvertFailed(fileConvertErrorCode errorCode) { }
-            public void FileConvertNotifyProcess(uint totalPercent, uint currentPercent, uint currentFile, uint remainTime, bool isConverting, bool isLastFile) { }
+            public void FileConvertNotifyProcess(uint process, uint remainTime, uint index, uint totalCount, bool failed, bool useTsubaki) { }
             public void NotifyConvertAgain(uint bitrate) { }
             public void NotifyStopProgram(stopProgram method) { }
         }

@@ -569,13 +569,16 @@ internal class DiscExporterEngine
     }
 
     /// <summary>
-    /// Converts (copies) the sources into the work folder, reporting each file's progress.
+    /// Converts (copies) the sources into the work folder, reporting the whole job's percent and
+    /// the milliseconds left (the rest copied at 10 MB/s, as the time estimates take it).
     /// </summary>
     public void Convert()
     {
         m_job.Start(delegate
         {
             List<string> files = SourceFiles;
+            ulong total = SourceSize, before = 0;
+            Converted(c => c.FileConvertNotifyProcess(0, CopyTime(total), 0, (uint)files.Count, false, false));
             for (int i = 0; i < files.Count; i++)
             {
                 if (!File.Exists(files[i]))
@@ -584,14 +587,22 @@ internal class DiscExporterEngine
                     return;
                 }
                 uint index = (uint)i;
+                ulong length = (ulong)new FileInfo(files[i]).Length, done = before;
                 if (!m_job.Copy(files[i], Path.Combine(WorkFolder ?? EXPORTERSONYPC.Folder("Work"), Path.GetFileName(files[i])),
-                    p => Converted(c => c.FileConvertNotifyProcess(p, 0, index, (uint)files.Count, false, false))))
+                    p => Converted(c => c.FileConvertNotifyProcess((uint)((index * 100 + p) / files.Count),
+                        CopyTime(total - done - length * p / 100), index, (uint)files.Count, false, false))))
                 {
                     return;
                 }
+                before += length;
             }
             Converted(c => c.FileConvertCompleted());
         });
+    }
+
+    static uint CopyTime(ulong bytes)
+    {
+        return (uint)((bytes * 1000 + 10 * 1024 * 1024 - 1) / (10 * 1024 * 1024));
     }
 
     /// <summary>

@@ -32,7 +32,7 @@ namespace ExporterWrapper
     {
         void FileConvertCompleted();
         void FileConvertFailed(fileConvertErrorCode errorCode);
-        void FileConvertNotifyProcess(uint totalPercent, uint currentPercent, uint currentFile, uint remainTime, bool isConverting, bool isLastFile);
+        void FileConvertNotifyProcess(uint process, uint remainTime, uint index, uint totalCount, bool failed, bool useTsubaki);
         void NotifyConvertAgain(uint bitrate);
         void NotifyStopProgram(stopProgram method);
     }
