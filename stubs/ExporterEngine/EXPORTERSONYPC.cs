@@ -4,8 +4,9 @@
 //   setting EXPORTER_ENGINE_ROOT (environment variable; default <temp>\ExporterEngine) is the root;
 //   <root>\Drives\<letter>\        one folder per disc drive; <letter>\media.txt holds the inserted
 //                                  medium (line 1 MediaType name, line 2 MediaStatus name, line 3
-//                                  capacity in bytes); no media.txt = no medium; what is burnt goes
-//                                  to <letter>\disc\
+//                                  capacity in bytes); no media.txt = no medium (an eject deletes
+//                                  it); what is burnt goes to <letter>\disc\ (DVD-VR into
+//                                  disc\DVD_RTAV, BDAV into disc\BDAV\STREAM)
 //   <root>\MemoryStick            the device a Memory Stick / PSP / Mylo export writes to when the page
 //                                  stored no drive (else the drive itself; drives are the real ones)
 //   <root>\Themes\DVD, BD, BDJ     installed disc menu themes (folders present = installed)

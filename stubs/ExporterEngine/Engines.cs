@@ -456,7 +456,9 @@ internal class MaterialAccessorEngine
 
 /// <summary>
 /// The authoring server and drive detector behind CIDiscExporterWrapper. Converting copies the
-/// source videos into the work folder; recording copies them onto the selected drive's disc folder.
+/// source videos into the work folder; recording copies them onto the selected drive's disc folder
+/// (a DVD-VR recording into its DVD_RTAV folder, a BDAV one into BDAV\STREAM, each as the next
+/// numbered file, so a written disc shows the format's folder and can be added to).
 /// </summary>
 internal class DiscExporterEngine
 {
@@ -469,6 +471,7 @@ internal class DiscExporterEngine
     public string WorkFolder;
     public DvdType DvdType = DvdType.DvdTypeUnknown;
     public VideoSystem VideoSystem = VideoSystem.Invalid;
+    public discExportType ExportType = discExportType.DVD;
     public bool AdjustBitrate;
     int m_drive = -1;
     EngineJob m_job = new EngineJob();
@@ -641,12 +644,16 @@ internal class DiscExporterEngine
                 Authored(c => c.AuthoringFailed(AuthoringServerResult.ResultErrorCapacityOverUpperLimit));
                 return;
             }
+            string folder = Path.Combine(drive.DiscFolder, ExportType == discExportType.DVD_RW ? "DVD_RTAV" :
+                ExportType == discExportType.BDAV ? Path.Combine("BDAV", "STREAM") : "");
             for (int i = 0; i < files.Count; i++)
             {
                 string source = files[i];
                 int index = i;
+                string name = folder == drive.DiscFolder ? Path.GetFileName(source) :
+                    String.Format("{0:D5}{1}", (Directory.Exists(folder) ? Directory.GetFiles(folder).Length : 0) + 1, Path.GetExtension(source));
                 long length = new FileInfo(source).Length;
-                if (!m_job.Copy(source, Path.Combine(drive.DiscFolder, Path.GetFileName(source)),
+                if (!m_job.Copy(source, Path.Combine(folder, name),
                     p => Authored(c => c.WritingProgress((uint)((index * 100 + p) / files.Count), 0, info)), false,
                     size > free ? (long)((double)length * free / size) : length))
                 {

@@ -244,7 +244,7 @@ namespace ExporterWrapper
             dwExist = 0;
             if (result == AuthoringServerResult.ResultSucess && Directory.Exists(m_engine.CurrentDrive.DiscFolder))
             {
-                dwExist = (uint)Directory.GetFiles(m_engine.CurrentDrive.DiscFolder).Length;
+                dwExist = (uint)Directory.GetFiles(m_engine.CurrentDrive.DiscFolder, "*", SearchOption.AllDirectories).Length;
             }
             dwRest = 99 - Math.Min(99, dwExist);
             return result;
@@ -486,6 +486,7 @@ namespace ExporterWrapper
         /// </summary>
         public discExporterErrorCode StartDVDRecord(discExportType exportType)
         {
+            m_engine.ExportType = exportType;
             // On the fly from an i.LINK camcorder the disc is made ready for the camcorder's stream
             // (BdjOnTheFlyRecordingReady); the writing starts at AutoCaptureCompleted.
             if (m_onTheFly == discOnTheFlyType.OnTheFlyExtension)
