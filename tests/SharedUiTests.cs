@@ -204,5 +204,25 @@ namespace Suite.Tests
             Assert.Equal(4500000000UL, estimate.GetConvertSize(ref other));
             Assert.Equal(4000000000UL, estimate.GetEstSize(ref other));
         }
+
+        [Fact]
+        public void DefaultIntermediateFolderIsMadeUnderThePublicFolderNotADriveRoot()
+        {
+            string publicFolder = Path.Combine(Path.GetTempPath(), "Public" + System.Guid.NewGuid().ToString("N"));
+            System.Environment.SetEnvironmentVariable("PUBLIC", publicFolder);
+            try
+            {
+                string path = string.Empty;
+                DiskInfoManager.GetMiddleFilesFirstPath(ref path);
+
+                Assert.Equal(publicFolder + @"\Sony Corporation\PELVOVAN VP Common\ConvertedFiles", path);
+                Assert.True(Directory.Exists(path));
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("PUBLIC", null);
+                Directory.Delete(publicFolder, true);
+            }
+        }
     }
 }

@@ -718,7 +718,7 @@ namespace Exporter
             m_outfolder = string.Empty;
             try
             {
-                //通用当中没有保存过文件夹，则使用应用程序的中间ファイル格纳文件夹；若应用程序中间ファイル格纳文件夹不存在，则使用第一个固定磁碟
+                //通用当中没有保存过文件夹，则使用应用程序的中间ファイル格纳文件夹；若应用程序中间ファイル格纳文件夹不存在，则使用公用文件夹下的中间ファイル格纳文件夹（无法创建时用第一个固定磁碟）
                 if (RegisterEditor.ReadCommon("ConvertedFileFolder") == null)
                 {
                     if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.Common, "ConvertedFileFolder") == null)

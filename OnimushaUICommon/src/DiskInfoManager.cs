@@ -22,12 +22,30 @@ namespace OnimushaUICommon
 		private const double MB = 1024 * 1024;
 		private const double GB = 1024 * 1024 * 1024;
 		private const string REGION_CONFIG_FILE = "settings.xml";
+		private const string XP_ENVIROMENT_VARIALBLE_PUBLIC = "ALLUSERSPROFILE";
+		private const string VISTA_ENVIROMENT_VARIALBLE_PUBLIC = "PUBLIC";
+		private const string SONY_COROPRATION_INFOMATION = @"\Sony Corporation\PELVOVAN VP Common\ConvertedFiles";
 
 		/// <summary>
-		/// The first fixed drive's root, where intermediate files go when no folder is set.
+		/// Where intermediate files go when no folder is set: the intermediate-file folder under the
+		/// public folder (PUBLIC, on XP ALLUSERSPROFILE), created; the first fixed drive's root only
+		/// when that folder cannot be made.
 		/// </summary>
 		public static void GetMiddleFilesFirstPath(ref string path)
 		{
+			string publicFolder = Environment.GetEnvironmentVariable(VISTA_ENVIROMENT_VARIALBLE_PUBLIC) ?? Environment.GetEnvironmentVariable(XP_ENVIROMENT_VARIALBLE_PUBLIC);
+			try
+			{
+				if (publicFolder != null)
+				{
+					Directory.CreateDirectory(publicFolder + SONY_COROPRATION_INFOMATION);
+					path = publicFolder + SONY_COROPRATION_INFOMATION;
+					return;
+				}
+			}
+			catch (Exception)
+			{
+			}
 			foreach (DriveInfo drive in DriveInfo.GetDrives())
 			{
 				if (drive.DriveType == DriveType.Fixed && drive.IsReady)
