@@ -46,7 +46,7 @@ internal class EngineJob
 
     /// <summary>
     /// Copies a file (its first limit bytes) in chunks, calling progress(percent) as it goes; false
-    /// when cancelled.
+    /// when cancelled, and then the partly written target is removed.
     /// </summary>
     public bool Copy(string source, string target, Action<uint> progress, bool append = false, long limit = long.MaxValue)
     {
@@ -62,12 +62,17 @@ internal class EngineJob
             {
                 if (m_cancel)
                 {
-                    return false;
+                    break;
                 }
                 output.Write(buffer, 0, read);
                 done += read;
                 progress((uint)(done * 100 / length));
             }
+        }
+        if (m_cancel)
+        {
+            File.Delete(target);
+            return false;
         }
         progress(100);
         return true;
