@@ -367,9 +367,12 @@ internal class FileEditorEngine
     {
         uint width = Math.Max(1, Info("width"));
         uint height = Math.Max(1, Info("height"));
+        // Saved in the format the file name's extension names (PNG when no encoder names it).
+        string pattern = "*" + Path.GetExtension(path).ToUpperInvariant();
+        System.Drawing.Imaging.ImageCodecInfo codec = Array.Find(System.Drawing.Imaging.ImageCodecInfo.GetImageEncoders(), c => Array.IndexOf(c.FilenameExtension.Split(';'), pattern) >= 0);
         using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap((int)width, (int)height))
         {
-            bitmap.Save(path);
+            bitmap.Save(path, codec == null ? System.Drawing.Imaging.ImageFormat.Png : new System.Drawing.Imaging.ImageFormat(codec.FormatID));
         }
         return true;
     }
