@@ -16,7 +16,7 @@
 //   <root>\Work                    the engine's work folder (intermediate files when none is set)
 //   <root>\Programs\<name>          a separate program counted as installed; version.txt holds its version
 // A video file's properties come from "<file>.info" next to it (key=value lines: width, height,
-// frames, rate, scale, duration, aspectNum, aspectDen), since the stand-in decodes no video.
+// frames, rate, scale, duration, aspectNum, aspectDen, channels), since the stand-in decodes no video.
 using System;
 using System.Collections.Generic;
 using System.IO;

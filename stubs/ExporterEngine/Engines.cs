@@ -852,9 +852,27 @@ internal class FileExporterEngine
     /// </summary>
     public string ProjectFile;
 
+    /// <summary>
+    /// From the inputs' "<file>.info": an HD picture (720 lines or more) asks for the HD confirmation
+    /// (FileExporterInitInvalidAudio, as the pages read it), more than two audio channels for the
+    /// downmix notice.
+    /// </summary>
     public fileExporterInitErrorCode Initialize(ArrayList inputs)
     {
-        return fileExporterInitErrorCode.FileExporterInitOK;
+        fileExporterInitErrorCode code = fileExporterInitErrorCode.FileExporterInitOK;
+        foreach (ONI_INPUT_WRAPPER input in inputs)
+        {
+            Dictionary<string, string> info = EXPORTERSONYPC.ReadVideoInfo(input.fileName);
+            if (EXPORTERSONYPC.InfoValue(info, "height") >= 720)
+            {
+                return fileExporterInitErrorCode.FileExporterInitInvalidAudio;
+            }
+            if (EXPORTERSONYPC.InfoValue(info, "channels") > 2)
+            {
+                code = fileExporterInitErrorCode.FileExporterInitDolbyDownmix;
+            }
+        }
+        return code;
     }
 
     public void Execute(ArrayList inputs)
