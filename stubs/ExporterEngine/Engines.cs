@@ -1017,7 +1017,8 @@ internal class FileExporterEngine
 /// device the page chose (its module's Drive value in the registry; ExportSettings.DeviceRoot) in the
 /// layout the content page reads: videos MP_ROOT\100MNV01\M4V_nnnn.mp4, images DCIM\100MSDCF\DSC_nnnn
 /// (PICTURE\ on a Mylo); status 11 with progress, 7 per file, 8 when all are written; 3 once stopped. Percents in
-/// tenths; the whole percent runs over both steps. The module's VideoType, VideoAspect and
+/// tenths; the whole percent runs over both steps, the remaining time (milliseconds) is estimated
+/// from it. The source's own "<file>.info" lines, then the module's VideoType, VideoAspect and
 /// CombineSegments go into "<video>.info" beside each video, PhotoType beside each image.
 /// </summary>
 internal class MSExporterEngine
@@ -1029,9 +1030,11 @@ internal class MSExporterEngine
     public ArrayList ErrorFiles = new ArrayList();
     public uint DeviceType;
     EngineJob m_job = new EngineJob();
+    DateTime m_started;
 
     public void Start()
     {
+        m_started = DateTime.Now;
         string root = ExportSettings.DeviceRoot(DeviceType);
         string module = ExportSettings.DeviceModule(DeviceType);
         string work = EXPORTERSONYPC.Folder(Path.Combine("Work", "MemoryStick"));
@@ -1104,7 +1107,7 @@ internal class MSExporterEngine
                     Callback.OnNotifyStatus(arg);
                     continue;
                 }
-                File.WriteAllLines(target + ".info", video
+                List<string> info = new List<string>(video
                     ? new string[]
                     {
                         "videoType=" + ExportSettings.Read(module, "VideoType"),
@@ -1112,6 +1115,11 @@ internal class MSExporterEngine
                         "combineSegments=" + ExportSettings.Read(module, "CombineSegments"),
                     }
                     : new string[] { "photoType=" + ExportSettings.Read(module, "PhotoType") });
+                if (File.Exists(source + ".info"))
+                {
+                    info.InsertRange(0, File.ReadAllLines(source + ".info"));
+                }
+                File.WriteAllLines(target + ".info", info.ToArray());
                 arg.ulStatus = STATUS_TRANSFER_FINISHED;
                 arg.ulSinglePercent = 1000;
                 arg.ulWholePercent = (uint)(500 + (i + 1) * 500 / transfers.Count);
@@ -1137,6 +1145,7 @@ internal class MSExporterEngine
             {
                 arg.ulSinglePercent = p * 10;
                 arg.ulWholePercent = (uint)(start + (index * 100 + p) * 5 / count);
+                arg.ulRemainTime = arg.ulWholePercent == 0 ? 0 : (uint)((DateTime.Now - m_started).TotalMilliseconds * (1000 - arg.ulWholePercent) / arg.ulWholePercent);
                 Callback.OnNotifyStatus(arg);
             });
         }
