@@ -1176,11 +1176,13 @@ internal class MSExporterEngine
 /// intermediate-file folder and records the pair in midfiles.txt there (source|intermediate per line).
 /// The folder and its size limit are the ones the exporter's intermediate-file settings store
 /// (Exporter\Common ConvertedFileFolder, ConvertedFileFolderLimitEnabled, ConvertedFileFolderLimitGBytes).
-/// Percents in tenths.
+/// The source's "<file>.info" goes beside the intermediate file. Percents in tenths; remaining time
+/// in milliseconds. A file that cannot be read or written fails (status 2).
 /// </summary>
 internal class MidFileMgrEngine
 {
     public const uint STATUS_FINISHED = 0, STATUS_CONVERTING = 1, STATUS_FAILED = 2, STATUS_CANCEL = 3, STATUS_FINISHED_ALL = 4;
+    public const uint ERROR_NO_FILE = 0x10000010;
     public ArrayList Sources = new ArrayList();
     EngineJob m_job = new EngineJob();
 
@@ -1258,22 +1260,38 @@ internal class MidFileMgrEngine
 
     public void Start(Action<msNotifyArg> notify)
     {
+        DateTime started = DateTime.Now;
         m_job.Start(delegate
         {
             for (int i = 0; i < Sources.Count; i++)
             {
                 string source = (string)Sources[i];
-                string target = Path.Combine(Folder, Path.GetFileNameWithoutExtension(source) + ".mpg");
+                string target = null;
                 msNotifyArg arg = new msNotifyArg();
                 arg.fileConverting = source;
                 arg.ulStatus = STATUS_CONVERTING;
                 int index = i;
-                bool done = File.Exists(source) && m_job.Copy(source, target, p =>
+                bool done = false;
+                try
                 {
-                    arg.ulSinglePercent = p * 10;
-                    arg.ulWholePercent = (uint)((index * 100 + p) * 10 / Sources.Count);
-                    notify(arg);
-                });
+                    target = Path.Combine(Folder, Path.GetFileNameWithoutExtension(source) + ".mpg");
+                    done = File.Exists(source) && m_job.Copy(source, target, p =>
+                    {
+                        arg.ulSinglePercent = p * 10;
+                        arg.ulWholePercent = (uint)((index * 100 + p) * 10 / Sources.Count);
+                        arg.ulRemainTime = arg.ulWholePercent == 0 ? 0 : (uint)((DateTime.Now - started).TotalMilliseconds * (1000 - arg.ulWholePercent) / arg.ulWholePercent);
+                        notify(arg);
+                    });
+                    if (done && File.Exists(source + ".info"))
+                    {
+                        File.Copy(source + ".info", target + ".info", true);
+                    }
+                }
+                catch (Exception)
+                {
+                    // A folder that cannot be written or a source that cannot be read: this file fails.
+                    done = false;
+                }
                 if (m_job.Cancelled)
                 {
                     arg.ulStatus = STATUS_CANCEL;
@@ -1288,6 +1306,7 @@ internal class MidFileMgrEngine
                     arg.fileConverting = target;
                 }
                 arg.ulStatus = done ? STATUS_FINISHED : STATUS_FAILED;
+                arg.ulErrorCode = File.Exists(source) ? 0 : ERROR_NO_FILE;
                 notify(arg);
             }
             msNotifyArg all = new msNotifyArg();
