@@ -35,6 +35,15 @@ internal class EngineJob
         m_cancel = true;
     }
 
+    /// <summary>
+    /// The milliseconds left of a job started at started that is wholePercent tenths of a percent done,
+    /// at the pace so far.
+    /// </summary>
+    public static uint RemainTime(DateTime started, uint wholePercent)
+    {
+        return wholePercent == 0 ? 0 : (uint)((DateTime.Now - started).TotalMilliseconds * (1000 - wholePercent) / wholePercent);
+    }
+
     public void Wait()
     {
         Thread thread = m_thread;
@@ -93,7 +102,7 @@ internal class StandInDrive
 
     public sbyte Letter { get { return (sbyte)Char.ToUpper(Path.GetFileName(Folder)[0]); } }
     public string DiscFolder { get { return Path.Combine(Folder, "disc"); } }
-    string MediaFile { get { return Path.Combine(Folder, "media.txt"); } }
+    public string MediaFile { get { return Path.Combine(Folder, "media.txt"); } }
 
     public static List<StandInDrive> List(string root)
     {
@@ -706,7 +715,7 @@ internal class DiscExporterEngine
         CurrentDrive.Eject();
         if (m_watcher == null)
         {
-            NotifyDevices(Path.Combine(CurrentDrive.Folder, "media.txt"), false);
+            NotifyDevices(CurrentDrive.MediaFile, false);
         }
     }
 
@@ -1145,7 +1154,7 @@ internal class MSExporterEngine
             {
                 arg.ulSinglePercent = p * 10;
                 arg.ulWholePercent = (uint)(start + (index * 100 + p) * 5 / count);
-                arg.ulRemainTime = arg.ulWholePercent == 0 ? 0 : (uint)((DateTime.Now - m_started).TotalMilliseconds * (1000 - arg.ulWholePercent) / arg.ulWholePercent);
+                arg.ulRemainTime = EngineJob.RemainTime(m_started, arg.ulWholePercent);
                 Callback.OnNotifyStatus(arg);
             });
         }
@@ -1182,7 +1191,6 @@ internal class MSExporterEngine
 internal class MidFileMgrEngine
 {
     public const uint STATUS_FINISHED = 0, STATUS_CONVERTING = 1, STATUS_FAILED = 2, STATUS_CANCEL = 3, STATUS_FINISHED_ALL = 4;
-    public const uint ERROR_NO_FILE = 0x10000010;
     public ArrayList Sources = new ArrayList();
     EngineJob m_job = new EngineJob();
 
@@ -1279,7 +1287,7 @@ internal class MidFileMgrEngine
                     {
                         arg.ulSinglePercent = p * 10;
                         arg.ulWholePercent = (uint)((index * 100 + p) * 10 / Sources.Count);
-                        arg.ulRemainTime = arg.ulWholePercent == 0 ? 0 : (uint)((DateTime.Now - started).TotalMilliseconds * (1000 - arg.ulWholePercent) / arg.ulWholePercent);
+                        arg.ulRemainTime = EngineJob.RemainTime(started, arg.ulWholePercent);
                         notify(arg);
                     });
                     if (done && File.Exists(source + ".info"))
@@ -1306,7 +1314,7 @@ internal class MidFileMgrEngine
                     arg.fileConverting = target;
                 }
                 arg.ulStatus = done ? STATUS_FINISHED : STATUS_FAILED;
-                arg.ulErrorCode = File.Exists(source) ? 0 : ERROR_NO_FILE;
+                arg.ulErrorCode = File.Exists(source) ? 0 : MSExporterEngine.ERROR_NO_FILE;
                 notify(arg);
             }
             msNotifyArg all = new msNotifyArg();

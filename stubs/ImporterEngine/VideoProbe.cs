@@ -26,7 +26,7 @@ namespace ImporterEngine
 				return (head[3] & 0x80) != 0 ? VideoStandard.Pal : VideoStandard.Ntsc;
 			}
 			// MPEG-2: sequence header 00 00 01 B3, then 12 bits width and 12 bits height.
-			int height = Mpeg2Height(file);
+			int height = Mpeg2Height(head);
 			if (height == 576 || height == 480)
 			{
 				return height == 576 ? VideoStandard.Pal : VideoStandard.Ntsc;
@@ -66,7 +66,11 @@ namespace ImporterEngine
 		/// </summary>
 		public static int Mpeg2Height(string file)
 		{
-			byte[] head = Head(file);
+			return Mpeg2Height(Head(file));
+		}
+
+		private static int Mpeg2Height(byte[] head)
+		{
 			int i = SequenceStart(head);
 			return (i >= 0 && head[i + 3] == 0xB3) ? ((head[i + 5] & 0x0F) << 8) | head[i + 6] : 0;
 		}
