@@ -490,6 +490,7 @@ internal class DiscExporterEngine
     public VideoSystem VideoSystem = VideoSystem.Invalid;
     public discExportType ExportType = discExportType.DVD;
     public bool AdjustBitrate;
+    public bool Format;
     int m_drive = -1;
     EngineJob m_job = new EngineJob();
     FileSystemWatcher m_watcher;
@@ -629,7 +630,8 @@ internal class DiscExporterEngine
     /// Writes the converted files (or the sources) onto the current drive's disc folder. More than
     /// the disc's free space fails with nothing written, unless the disc info asked for the bitrate
     /// to be adjusted: then, as a lower bitrate keeps fewer bytes, each file is written cut to its
-    /// share of the free space (the stand-in does not transcode).
+    /// share of the free space (the stand-in does not transcode). A "Format" disc info counts the
+    /// whole disc as free and empties it before writing.
     /// </summary>
     public discExporterErrorCode Record()
     {
@@ -641,7 +643,7 @@ internal class DiscExporterEngine
         m_job.Start(delegate
         {
             List<string> files = new List<string>();
-            ulong size = 0, free = drive.Capacity - Math.Min(drive.Capacity, drive.UsedSpace);
+            ulong size = 0, free = drive.Capacity - Math.Min(drive.Capacity, Format ? 0 : drive.UsedSpace);
             AuthoringProgressInfo info = new AuthoringProgressInfo();
             info.curAuthoringPhase = AuthoringPhase.WritingDiscPhase;
             foreach (string file in SourceFiles)
@@ -660,6 +662,10 @@ internal class DiscExporterEngine
             {
                 Authored(c => c.AuthoringFailed(AuthoringServerResult.ResultErrorCapacityOverUpperLimit));
                 return;
+            }
+            if (Format && Directory.Exists(drive.DiscFolder))
+            {
+                Directory.Delete(drive.DiscFolder, true);
             }
             string folder = Path.Combine(drive.DiscFolder, ExportType == discExportType.DVD_RW ? "DVD_RTAV" :
                 ExportType == discExportType.BDAV ? Path.Combine("BDAV", "STREAM") : "");
@@ -1293,6 +1299,10 @@ internal class MidFileMgrEngine
                     if (done && File.Exists(source + ".info"))
                     {
                         File.Copy(source + ".info", target + ".info", true);
+                    }
+                    else if (done)
+                    {
+                        File.Delete(target + ".info");   // an older file's properties are not this one's
                     }
                 }
                 catch (Exception)

@@ -371,8 +371,12 @@ namespace ExporterWrapper
         public void SetDVDInformation(ValueType info) { m_dvdInformation = (dvdInformation)info; }
 
         // Whether the bitrate may be lowered to fit the disc ("CBR"; "No" keeps it): the recording
-        // then fits the files into the free space.
-        public void SetDiscInfo(discInfo info) { m_engine.AdjustBitrate = info.adjustBitrate == "CBR"; }
+        // then fits the files into the free space. "Format" erases the disc before it is written.
+        public void SetDiscInfo(discInfo info)
+        {
+            m_engine.AdjustBitrate = info.adjustBitrate == "CBR";
+            m_engine.Format = info.mediaForat == "Format";
+        }
 
         // Menus, titles, metadata, recording details, the hardware transcoder and power management
         // shape the real engine's disc; the stand-in engine only copies the files, so it takes these
