@@ -130,6 +130,17 @@ internal class StandInDrive
         File.Delete(MediaFile);
     }
 
+    /// <summary>
+    /// Empties the disc's content (an erase, or a format before writing).
+    /// </summary>
+    public void Clear()
+    {
+        if (Directory.Exists(DiscFolder))
+        {
+            Directory.Delete(DiscFolder, true);
+        }
+    }
+
     public MediaType MediaType
     {
         get
@@ -663,9 +674,9 @@ internal class DiscExporterEngine
                 Authored(c => c.AuthoringFailed(AuthoringServerResult.ResultErrorCapacityOverUpperLimit));
                 return;
             }
-            if (Format && Directory.Exists(drive.DiscFolder))
+            if (Format)
             {
-                Directory.Delete(drive.DiscFolder, true);
+                drive.Clear();
             }
             string folder = Path.Combine(drive.DiscFolder, ExportType == discExportType.DVD_RW ? "DVD_RTAV" :
                 ExportType == discExportType.BDAV ? Path.Combine("BDAV", "STREAM") : "");
@@ -783,10 +794,7 @@ internal class DiscExporterEngine
         AuthoringServerResult result = MediaCheck();
         if (result == AuthoringServerResult.ResultSucess)
         {
-            if (Directory.Exists(CurrentDrive.DiscFolder))
-            {
-                Directory.Delete(CurrentDrive.DiscFolder, true);
-            }
+            CurrentDrive.Clear();
             CurrentDrive.Status = MediaStatus.MS_BLANK;
         }
         return result;
