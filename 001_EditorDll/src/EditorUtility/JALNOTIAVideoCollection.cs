@@ -74,7 +74,7 @@ namespace EditorDll.EditorUtility
                         m_AllCount += tmpCount;
 
                         // These subscriptions keep the total in step with later division edits.
-                        // They are never removed when a video is taken out of the collection.
+                        // They are removed when a video is taken out by RemoveItem.
                         item.DivisionCellection.InsertItemed 
                             += new InsertItemEventHandler(DivisionCellection_InsertItemed);
 
@@ -115,6 +115,12 @@ namespace EditorDll.EditorUtility
             JALNOTIAVideoInfo jalnotiaVideoInfo = this[index];
 
             int tmpCount = jalnotiaVideoInfo.DivisionCellection.Count + 1;
+            jalnotiaVideoInfo.DivisionCellection.InsertItemed
+                -= new InsertItemEventHandler(DivisionCellection_InsertItemed);
+            jalnotiaVideoInfo.DivisionCellection.RemoveItemed
+                -= new RemoveItemEventHandler(DivisionCellection_RemoveItemed);
+            jalnotiaVideoInfo.DivisionCellection.ClearItemed
+                -= new ClearItemEventHandler(DivisionCellection_ClearItemed);
             base.RemoveItem(index);
 
             m_AllCount -= tmpCount;

@@ -133,6 +133,9 @@ namespace Exporter.MainUICollection
             Int32 cutCount = 1;
             if (item.DivisionCellection.Count > 0)
                 cutCount = item.DivisionCellection.Count;
+            item.DivisionCellection.InsertItemed -= new InsertItemEventHandler(DivisionCellection_InsertItemed);
+            item.DivisionCellection.RemoveItemed -= new RemoveItemEventHandler(DivisionCellection_RemoveItemed);
+            item.DivisionCellection.ClearItemed -= new ClearItemEventHandler(DivisionCellection_ClearItemed);
             base.RemoveItem(index);
             m_AllCount -= cutCount;
         }
