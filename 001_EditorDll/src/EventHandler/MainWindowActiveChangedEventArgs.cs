@@ -26,7 +26,11 @@ namespace EditorDll.EventHandler
         /// </summary>
         public bool IsActive
         {
-            // The property is write-only; the stored state cannot be read back through it.
+            // The property exposes the stored activation state for reading and writing.
+            get
+            {
+                return isActive;
+            }
             set
             {
                 if (isActive != value)
