@@ -77,8 +77,8 @@ namespace EditorDll
         }
 
         /// <summary>
-        /// The base close handler runs first. The exit code is set before saving, so a failed save
-        /// still leaves the code at 0.
+        /// The base close handler runs first. The exit code is set to 0 before saving; a failed save
+        /// changes it to 2.
         /// </summary>
         protected override void OnClosed(EventArgs e)
         {
@@ -126,8 +126,8 @@ namespace EditorDll
         }
 
         /// <summary>
-        /// FileMode.Create truncates any existing file before the document is built. If building or
-        /// saving fails, the file is left empty, with no error reported.
+        /// FileMode.Create truncates any existing file before the document is built. If opening or
+        /// saving fails, the file is left empty and the exit code is set to 2.
         /// </summary>
         private void SaveProjectFile(string output)
         {
@@ -141,6 +141,7 @@ namespace EditorDll
             }
             catch
             {
+                System.Environment.ExitCode = 2; //保存失败时不返回0
             }
             finally
             {
