@@ -106,9 +106,13 @@ namespace EditorDll
                 // Index 6 is the centre. Selecting it never shifts the strip because
                 // OnSelectChanged returns early for 6.
                 this.lstPhotos.SelectedIndex = 6;
+                this.lstPhotos.UpdateLayout();
                 ListBoxItem item = this.lstPhotos.ItemContainerGenerator.ContainerFromIndex(6) as ListBoxItem;
-                item.Width = m_WidthOfSelectedItem;
-                item.Height = HEIGHT_SELECTED_ITEM;
+                if (item != null)
+                {
+                    item.Width = m_WidthOfSelectedItem;
+                    item.Height = HEIGHT_SELECTED_ITEM;
+                }
 
                 //set the initial of the pars part
                 TextBoxFrameTime.Text = m_MainWindow.GetTimeStrOfFrameForModify(m_NewDivisionFrameNo);
