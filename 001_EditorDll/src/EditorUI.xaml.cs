@@ -2940,6 +2940,7 @@ namespace EditorDll
                 byte[] temp = s1.GetBuffer();
                 MemoryStream s2 = new MemoryStream();
                 s2.Write(temp, 0, temp.Length);
+                s2.Position = 0;
                 bmpImage.BeginInit();
                 bmpImage.StreamSource = s2;
                 bmpImage.EndInit();

@@ -41,6 +41,7 @@ namespace AutoMode
                     bmp.Save(stream1, System.Drawing.Imaging.ImageFormat.Png);
                     // Copy it into memorystream 2
                     stream1.WriteTo(stream2);
+                    stream2.Position = 0;
                     // Initialize the bitmap.
                     BitmapImage bitmapImage = new BitmapImage();
                     // Without CacheOption.OnLoad, decoding may read StreamSource later, so stream2

@@ -2214,6 +2214,7 @@ namespace Exporter
 
                 MemoryStream ms2 = new MemoryStream();
                 ms2.Write(matrix, 0, (int)matrix.Length);
+                ms2.Position = 0;
 
                 bi.BeginInit();
                 bi.StreamSource = ms2;

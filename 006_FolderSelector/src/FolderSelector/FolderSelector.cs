@@ -179,7 +179,9 @@ namespace FolderSelector
 					else
 						ExtractIconEx("" + Environment.SystemDirectory + "\\shell32.dll", 15, tx, ty, 1);
 					// Only the small-icon array is used, and only one icon is extracted.
-					icon = Icon.FromHandle(ty[0]);
+					icon = Icon.FromHandle(ty[0]).Clone() as Icon;
+					DestroyIcon(tx[0]);
+					DestroyIcon(ty[0]);
 				}
 				else
 				{
@@ -196,14 +198,19 @@ namespace FolderSelector
 					// flags. cbFileInfo must be the marshaled struct size.
 					SHGetFileInfo(strPath, 256, ref shfi, (uint)size, type);
 					if (shfi.hIcon != IntPtr.Zero)
-						icon = Icon.FromHandle(shfi.hIcon);
+					{
+						icon = Icon.FromHandle(shfi.hIcon).Clone() as Icon;
+						DestroyIcon(shfi.hIcon);
+					}
 					else
 					{
 						// Falls back to shell32 icon 3 when the shell returns no icon handle.
 						IntPtr[] tx = new IntPtr[1];
 						IntPtr[] ty = new IntPtr[1];
 						ExtractIconEx("" + Environment.SystemDirectory + "\\shell32.dll", 3, tx, ty, 1);
-						icon = Icon.FromHandle(ty[0]);
+						icon = Icon.FromHandle(ty[0]).Clone() as Icon;
+						DestroyIcon(tx[0]);
+						DestroyIcon(ty[0]);
 					}
 				}
 			}
@@ -227,6 +234,8 @@ namespace FolderSelector
 
 				// The icon is cloned before converting it to a bitmap.
 				Icon icon = Icon.FromHandle(ty[0]).Clone() as Icon;
+				DestroyIcon(tx[0]);
+				DestroyIcon(ty[0]);
 				return GetBitmap(icon.ToBitmap());
 			}
 			catch (Exception)
@@ -251,6 +260,7 @@ namespace FolderSelector
 				System.IO.MemoryStream ms2 = new System.IO.MemoryStream();
 				bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
 				ms.WriteTo(ms2);
+				ms2.Position = 0;
 
 				System.Windows.Media.Imaging.BitmapImage bitmapImage = new System.Windows.Media.Imaging.BitmapImage();
 				bitmapImage.BeginInit();
@@ -269,7 +279,10 @@ namespace FolderSelector
 				IntPtr[] tx = new IntPtr[1];
 				IntPtr[] ty = new IntPtr[1];
 				ExtractIconEx("" + Environment.SystemDirectory + "\\shell32.dll", 34, tx, ty, 1);
-				return Icon.FromHandle(ty[0]);
+				Icon icon = Icon.FromHandle(ty[0]).Clone() as Icon;
+				DestroyIcon(tx[0]);
+				DestroyIcon(ty[0]);
+				return icon;
 			}
 			catch (Exception)
 			{
