@@ -14,8 +14,8 @@ namespace AutoMode
         /// <returns>刻录时间</returns>
         private uint CalculateBrunTime(uint duration, uint bitrate, uint bps)
         {
-            // Returns dura × rate / (bps × 8). The math is unchecked uint, so a large product
-            // wraps around instead of throwing.
+            // Returns dura × rate / (bps × 8). The product is computed in ulong, so a large
+            // product does not wrap around.
             uint size = 0;
             uint dura = 0;
             uint rate = 0;
@@ -24,7 +24,7 @@ namespace AutoMode
             {
                 rate = bitrate;
                 dura = duration;
-                size = (dura * rate) / (bps * 8);
+                size = (uint)(((ulong)dura * rate) / (bps * 8));
             }
             catch
             {
