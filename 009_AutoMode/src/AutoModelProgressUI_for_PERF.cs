@@ -602,7 +602,10 @@ namespace AutoMode
 						return result;
 					}
 				}
-				this.GetNeedHDDSize(ref importSize, ref convertSize, ref estSize);
+				if (!this.GetNeedHDDSize(ref importSize, ref convertSize, ref estSize))
+				{
+					return false;
+				}
 				MessageBoxResult answer;
 				// The authoring-server estimate is never allowed below the server's minimum
 				// working size.
