@@ -137,7 +137,7 @@ namespace AutoMode
                                 // position is restored and the method stops early.
                                 for (int i = 0; i < destinationDrives.Count; i++)
                                 {
-                                    if (currentIncreasingDestinationDriveName.Equals(curDestinationDriveName))
+                                    if (currentIncreasingDestinationDriveName.Equals(curDestinationDriveName) && curDestinationDriveName.Equals(destinationDrives[i].Drive))
                                     {
                                         cboDestinationDrive.SelectedIndex = i;
                                         bDeviceAdded = false;
