@@ -131,7 +131,7 @@ namespace AutoMode
                 }
 
                 // The preview is stopped before the checks below run. So even when a check returns
-                // early, playback stays stopped and the timers stopped above are not restarted.
+                // early, playback stays stopped, and the timers stopped above are restarted.
                 if (imageItems.Count > 0)
                 {
                     PreviewStop();
@@ -143,10 +143,12 @@ namespace AutoMode
                 {
                     Activate();
                     OnimushaUICommon.MessageBox.Show(MessageBoxManager.EXP_MES_DVD_VIDEO_CONTENT_LIMIT, MessageBoxManager.MES_OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    RestartPreviewTimers();
                     return;
                 }
                 if (!ImportCheck())
                 {
+                    RestartPreviewTimers();
                     return;
                 }
 
@@ -197,7 +199,10 @@ namespace AutoMode
                     }
 
                     if (bConvertAVCHD == false)
+                    {
+                        RestartPreviewTimers();
                         return;
+                    }
                 }
 
                 bool bIsUseTSUBAKI = false;
@@ -217,6 +222,7 @@ namespace AutoMode
                             long estimateTime = EstimateTSUBAKIDecodeTime(videoInfoList);
                             if (estimateTime != 0 && IsContinueUseTSUBAKITranscode(estimateTime) == false)
                             {
+                                RestartPreviewTimers();
                                 return;
                             }
                         }
@@ -494,6 +500,14 @@ namespace AutoMode
             {
             }
         }
+        private void RestartPreviewTimers()
+        {
+            if (lstImageView.Items.Count > 0)
+                aTimer.Start();
+            if (DiscHDDType == OnimushaModule.HDD)
+                deviceDetectTimer.Start();
+        }
+
         private bool IsOutputVideoModeNTSC()
         {
             bool bIsOutputModeNTSC = false;
