@@ -146,11 +146,8 @@ namespace AutoMode
                 string strPath = string.Empty;
                 if (type == OnimushaType.TEMUJIN)
                 {
-                    // The parent keys are opened writable one level at a time. Any missing level
-                    // gives null, which throws and ends in false.
+                    // The format's menu data key is created when missing, then opened writable.
                     RegistryKey hklm = Registry.CurrentUser;
-                    RegistryKey rootkey = hklm.OpenSubKey(strSoftware, true);
-                    RegistryKey sonykey = rootkey.OpenSubKey(strSonyCorporation, true);
                     switch (FormateType)
                     {
                         case DVD_Video:
@@ -160,11 +157,9 @@ namespace AutoMode
                             {
                                 Create(strPath);
                             }
-                            // The value itself is written under the common tree's General key, so
-                            // that key must already exist.
-                            RegistryKey pelvovanVPKey = sonykey.OpenSubKey(strVAIOVPCommon, true);
-                            RegistryKey generalKey = pelvovanVPKey.OpenSubKey(strGeneral, true);
-                            RegistryKey writekey = generalKey.OpenSubKey(strDVDVideo, true);
+                            // The value itself is written under that menu data key, where Read
+                            // looks for it.
+                            RegistryKey writekey = hklm.OpenSubKey(strPath, true);
                             writekey.SetValue(name, tovalue);
                             break;
                         case BD_J:
@@ -173,9 +168,7 @@ namespace AutoMode
                             {
                                 Create(strPath);
                             }
-                            RegistryKey pelvovanVPKey2 = sonykey.OpenSubKey(strVAIOVPCommon, true);
-                            RegistryKey generalKey2 = pelvovanVPKey2.OpenSubKey(strGeneral, true);
-                            RegistryKey writekey2 = generalKey2.OpenSubKey(strBDJ, true);
+                            RegistryKey writekey2 = hklm.OpenSubKey(strPath, true);
                             writekey2.SetValue(name, tovalue);
                             break;
                         case HDMV:
@@ -184,9 +177,7 @@ namespace AutoMode
                             {
                                 Create(strPath);
                             }
-                            RegistryKey pelvovanVPKey3 = sonykey.OpenSubKey(strVAIOVPCommon, true);
-                            RegistryKey generalKey3 = pelvovanVPKey3.OpenSubKey(strGeneral, true);
-                            RegistryKey writekey3 = generalKey3.OpenSubKey(strBDMV, true);
+                            RegistryKey writekey3 = hklm.OpenSubKey(strPath, true);
                             writekey3.SetValue(name, tovalue);
                             break;
                     }
