@@ -422,9 +422,7 @@ namespace AutoModeEntrance
             {
                 videoInput videoInputInfo = (videoInput)inputsResults[i];
 
-                // An unknown terminal name leaves strInputInfo at its previous value, or null for
-                // the first entry. With a previous value, the duplicate check below drops it. With
-                // null, Name.Equals on a null name would throw for the next terminal.
+                // An unknown terminal name is skipped and never added to the list.
                 switch (videoInputInfo.Name)
                 {
                     case VIDEO_INPUT:
@@ -448,7 +446,7 @@ namespace AutoModeEntrance
                         strInputInfo = String.Format(this.stringLoader.GetString(IMP_AC_01_RES_9_2), 2);
                         break;
                     default:
-                        break;
+                        continue;
                 }
                 bool hasInput = false;
                 // Terminals are de-duplicated by display name, so the first one reported under a
