@@ -456,9 +456,8 @@ namespace AutoModeEntrance
             System.Windows.Data.BindingOperations.SetBinding(this.cbInputType, ItemsControl.ItemsSourceProperty, binding);
             analogDeviceImporter.QueryInputResult(inputArray);
 
-            // The same terminal name is added only once. A device name that matches no case reuses
-            // strInput from the previous item, or null on the first item, and then
-            // terminal.Name.Equals throws if an earlier entry was added with a null name.
+            // The same terminal name is added only once. A device name that matches no case is
+            // skipped.
             for (int i = 0; i < inputArray.Count; i++)
             {
                 videoInput videoInput = (videoInput)inputArray[i];
@@ -483,6 +482,8 @@ namespace AutoModeEntrance
                     case S_VIDEO_1:
                         strInput = String.Format(this.stringLoader.GetString(IMP_AC_01_RES_9_2), 2);
                         break;
+                    default:
+                        continue;
                 }
                 bool isExist = false;
                 foreach (InputTerminal terminal in inputTerminals)
