@@ -1164,7 +1164,8 @@ namespace AutoModeEntrance
                 if (ImportDvdVideoRadio.IsChecked == true)
                 {
                     //判断单位进行时间保障
-                    if (int.Parse(pgAnalogVideoBdmvBdj.txtSetCapturingTime.Text) > DVDMAX)
+                    int nCapturingTime;
+                    if (int.TryParse(pgAnalogVideoBdmvBdj.txtSetCapturingTime.Text, out nCapturingTime) && nCapturingTime > DVDMAX)
                     {
                         pgAnalogVideoBdmvBdj.txtSetCapturingTime.Text = DVDCaptureTime;
                     }
@@ -1207,7 +1208,8 @@ namespace AutoModeEntrance
                 if (ImportDvdVrRadio.IsChecked == true)
                 {
                     //判断单位进行时间保障
-                    if (int.Parse(pgAnalogDvVRBdav.txtSetCapturingTime.Text) > DVDMAX)
+                    int nCapturingTime;
+                    if (int.TryParse(pgAnalogDvVRBdav.txtSetCapturingTime.Text, out nCapturingTime) && nCapturingTime > DVDMAX)
                     {
                         pgAnalogDvVRBdav.txtSetCapturingTime.Text = DVDCaptureTime;
                     }
