@@ -17,7 +17,7 @@ namespace Exporter.Converter
 
             // values[0] is an icon file path and values[1] a fallback BitmapSource; an unset or
             // nonexistent path uses the fallback.
-            if (values[0] != DependencyProperty.UnsetValue)
+            if (values[0] != null && values[0] != DependencyProperty.UnsetValue)
             {
                 if (File.Exists(values[0].ToString()))
                 {
