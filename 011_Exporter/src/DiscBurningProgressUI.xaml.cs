@@ -1926,11 +1926,22 @@ namespace Exporter
             {
                 return;
             }
+            // The auto-reset event starts signalled, so only one insert or eject handler runs
+            // at a time. The finally block always signals it again. When an insert handler holds
+            // it (for example while a message box pumps messages), the eject is posted again once
+            // the event is free.
+            if (!DiskEventHandle.WaitOne(0))
+            {
+                ThreadPool.QueueUserWorkItem(delegate
+                {
+                    DiskEventHandle.WaitOne();
+                    DiskEventHandle.Set();
+                    DiskEject(driver);
+                });
+                return;
+            }
             try
             {
-                // The auto-reset event starts signalled, so only one insert or eject handler runs
-                // at a time. The finally block always signals it again.
-                DiskEventHandle.WaitOne();
                 if (!m_MainUI.IsSelectedDrive(driver))
                 {
                     // An event from another drive jumps straight to the finally block, which
@@ -2000,6 +2011,16 @@ namespace Exporter
             {
                 return;
             }
+            if (!DiskEventHandle.WaitOne(0))
+            {
+                ThreadPool.QueueUserWorkItem(delegate
+                {
+                    DiskEventHandle.WaitOne();
+                    DiskEventHandle.Set();
+                    DiskInsert(driver);
+                });
+                return;
+            }
             try
             {
                 // Inserts are ignored while the window is hidden. The main window handles them
@@ -2008,7 +2029,6 @@ namespace Exporter
                 {
                     return;
                 }
-                DiskEventHandle.WaitOne();
                 if (!m_MainUI.IsSelectedDrive(driver))
                 {
                     throw new Exception();
