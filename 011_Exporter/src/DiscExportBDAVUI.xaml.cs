@@ -663,6 +663,8 @@ namespace Exporter
         /// </summary>
         private void AddDataForExport()
         {
+            lock (m_VideoList)
+            {
             MainUI.rwlock.AcquireReaderLock(-1);
             try
             {
@@ -775,6 +777,7 @@ namespace Exporter
             finally
             {
                 MainUI.rwlock.ReleaseReaderLock();
+            }
             }
         }
 
@@ -1418,6 +1421,7 @@ namespace Exporter
                                         else
                                         {
                                             m_BurningWindow.IsNeedConfirmBDR = false;
+                                            SetDiskInfoForWrapper();
                                         }
                                     }
                                 }

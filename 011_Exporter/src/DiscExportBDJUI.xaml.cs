@@ -71,6 +71,7 @@ namespace Exporter
         /// </summary>
         private EventWaitHandle InsertDataHandle = new EventWaitHandle(true, EventResetMode.ManualReset, INSERTDATAHANDLE);
         private Thread m_ThreadAddData = null;
+        private readonly object m_AddDataLock = new object();
         private double m_Scale = 1;
         private ArrayList m_VideoList; 	//视频列表
         private ArrayList m_MapList;    //照片列表
@@ -391,8 +392,7 @@ namespace Exporter
                     m_DiscExporterWrapper.SetVideoSystem(true);
                 }
                 // Disc info is pushed before the append check below. If the check changes
-                // m_WriteMode to 1, the new mode is only sent by the next SetDiscInfoForWrapper
-                // call.
+                // m_WriteMode to 1, the new mode is sent again once the user confirms.
                 SetDiscInfoForWrapper();
                 Boolean isR = rdoFormat.IsChecked == true;
                 if (isR && rdoFormat.Visibility == Visibility.Visible)
@@ -435,6 +435,7 @@ namespace Exporter
                             // The user has already confirmed appending here, so the burning dialog
                             // is told not to ask again.
                             m_BurningWindow.IsNeedConfirmBDR = false;
+                            SetDiscInfoForWrapper();
                         }
                     }
                 }
@@ -1585,6 +1586,7 @@ namespace Exporter
         /// </summary>
         private void AddDataForExport()
         {
+            lock (m_AddDataLock)
             try
             {
                 // The lists are left alone while a burn is running, so the wrapper's data is not

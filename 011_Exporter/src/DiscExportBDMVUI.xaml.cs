@@ -74,6 +74,7 @@ namespace Exporter
 
         private string m_Title = "";
         private Thread m_ThreadAddData = null;
+        private readonly object m_AddDataLock = new object();
         private bool m_IsJustOneDisc = false;
         private bool m_OnOneDiscIsSelected = false;
         private ArrayList m_VideoList = null;
@@ -597,6 +598,7 @@ namespace Exporter
         /// </summary>
         private void AddDataForExport()
         {
+            lock (m_AddDataLock)
             try
             {
             #region Get Video Data
