@@ -929,10 +929,10 @@ namespace Exporter
                 grdUsedSpace.Visibility = Visibility.Visible;
                 double doubleMediaMaxCapacity = CaculateDiskUseInfo(m_MediaMaxCapacity);
                 double doubleMediaUsedSpaceDivisionToGB = CaculateDiskUseInfo(m_MediaUsedSpace);
-                // The values are compared after CaculateDiskUseInfo, so used and maximum are
-                // rounded and unit-converted before the test. A zero capacity turns the bar full
+                // Used and maximum are compared in bytes, so both share the same unit in the
+                // test. A zero capacity turns the bar full
                 // and red, which also avoids dividing by zero below.
-                if (doubleMediaUsedSpaceDivisionToGB >= doubleMediaMaxCapacity || m_MediaMaxCapacity == 0)
+                if (m_MediaUsedSpace >= m_MediaMaxCapacity || m_MediaMaxCapacity == 0)
                 {
                     usedSpacePercent = 1;
                     Bar_Fill_Orange.Fill = Bar_Fill_Red;
