@@ -84,6 +84,8 @@ namespace Exporter
 
         private ArrayList m_MapList = null;
 
+        private readonly object m_DataListLock = new object();
+
         private MainUI m_MainWindow = null;
 
         private ArrayList driverList = null;
@@ -532,7 +534,10 @@ namespace Exporter
                     // selected combo index.
                     if (this.m_UIInitialCompleted && this.cboDrive.Items.Count != 0)
                     {
-                        this.AddDataForExport();
+                        lock (this.m_DataListLock)
+                        {
+                            this.AddDataForExport();
+                        }
                         if (this.leavehandle.WaitOne(0, exitContext: true))
                         {
                             break;
@@ -1400,9 +1405,12 @@ namespace Exporter
                 if (!this.m_DiscSpaceCheckingWindow.IsCancelled)
                 {
                     this.m_DiscExporterWrapper.SetNeedDeleteDvrmsMidFile(this.m_DiscSpaceCheckingWindow.IsNeedDeleteDvrMsTempFile);
-                    // This runs on the UI thread while the worker thread may also be rebuilding
-                    // the same lists.
-                    this.AddDataForExport();
+                    // This runs on the UI thread; the lock keeps the worker thread from rebuilding
+                    // the same lists at the same time.
+                    lock (this.m_DataListLock)
+                    {
+                        this.AddDataForExport();
+                    }
                     this.m_BurningWindow.Owner = this.m_MainWindow;
                     this.m_BurningWindow.ShowDialog();
                     this.m_BurningWindow.Owner = null;
