@@ -62,6 +62,9 @@ namespace Exporter
 		private bool m_UIInitialCompleted = false;
 		private Thread m_ThreadAddData = null;
 
+		// Lets only one thread at a time rebuild the video and still lists.
+		private readonly object m_AddDataLock = new object();
+
 		private bool m_IsJustOneDisc = false;
 		private bool m_OnOneDiscIsSelected = false;
 
@@ -649,6 +652,8 @@ namespace Exporter
 
         private void AddDataForExport()
         {
+			lock (m_AddDataLock)
+			{
 			MainUI.rwlock.AcquireReaderLock(-1);
 
 			try
@@ -807,6 +812,7 @@ namespace Exporter
             {
 				MainUI.rwlock.ReleaseReaderLock();
             }
+			}
         }
 
 		private void OnClickOnOneDisk(object sender, RoutedEventArgs e)
@@ -851,7 +857,9 @@ namespace Exporter
 				diScInfo.mediaForat = "Format";
 				string strValue = "";
 
-				if (ckbOnOneDisk.IsChecked == true)
+				// Off the UI thread the check box cannot be read, so the flag kept by the click
+				// handler and OnLoaded is used instead.
+				if (this.Dispatcher.CheckAccess() ? ckbOnOneDisk.IsChecked == true : m_OnOneDiscIsSelected)
 				{
 					m_OnOneDiscIsSelected = true;
 				}
