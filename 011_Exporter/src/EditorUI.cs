@@ -2659,6 +2659,7 @@ namespace Exporter
                     }
                 }
                 m_SelectedFrameCount = 0;
+                int FrameNoClicked = FrameNoPre;
 
                 // Only marked scenes are added to the timeline, in collection order, so the player
                 // plays them back to back.
@@ -2671,17 +2672,17 @@ namespace Exporter
                         FrameNoCurNum = JALNOTIADivisionFrameCollection[i].EndFrameNo - JALNOTIADivisionFrameCollection[i].FrameNo + 1;
                         m_SelectedFrameCount += FrameNoCurNum;
 
-                        if (JALNOTIADivisionFrameCollection[i].FrameNo <= FrameNoPre)
+                        if (JALNOTIADivisionFrameCollection[i].FrameNo <= FrameNoClicked)
                         {
                             FrameNoCurr = i;
                         }
                     }
-                    else if (JALNOTIADivisionFrameCollection[i].EndFrameNo < FrameNoPre)
+                    else if (JALNOTIADivisionFrameCollection[i].EndFrameNo < FrameNoClicked)
                     {
                         FrameNoActual +=
                             JALNOTIADivisionFrameCollection[i].EndFrameNo - JALNOTIADivisionFrameCollection[i].FrameNo + 1;
                     }
-                    else if (JALNOTIADivisionFrameCollection[i].FrameNo <= FrameNoPre)
+                    else if (JALNOTIADivisionFrameCollection[i].FrameNo <= FrameNoClicked)
                     {
                         bool bMark = false;
                         for (int j = i; j < JALNOTIADivisionFrameCollection.Count; j++)
@@ -3532,7 +3533,8 @@ namespace Exporter
                         sliderPlay.Value -= 1;
                         // Stepping maps the slider frame to a player position through the scale
                         // from the last playback start.
-                        MediaObject.SetPosition((uint)(sliderPlay.Value / m_ScaleOfFrameCount));
+                        if (!m_IsPrevPlaying)
+                            MediaObject.SetPosition((uint)(sliderPlay.Value / m_ScaleOfFrameCount));
                         if (sliderPlay.Value == 0)
                         {
                             ControlAllPlayButtonEnable(BTN_STEP_BACKWARD, false);
@@ -3553,7 +3555,8 @@ namespace Exporter
                     if (sliderPlay.Value != sliderPlay.Maximum)
                     {
                         sliderPlay.Value += 1;
-                        MediaObject.SetPosition((uint)(sliderPlay.Value / m_ScaleOfFrameCount));
+                        if (!m_IsPrevPlaying)
+                            MediaObject.SetPosition((uint)(sliderPlay.Value / m_ScaleOfFrameCount));
                         if (sliderPlay.Value == sliderPlay.Maximum)
                         {
                             ControlAllPlayButtonEnable(BTN_STEP_FORWARD, false);
