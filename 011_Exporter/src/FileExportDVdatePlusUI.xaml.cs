@@ -169,8 +169,8 @@ namespace Exporter
                 this.txtFileName.Text = m_FileName;
                 // If the stored folder no longer exists, Documents is used instead and written
                 // back as the new stored folder.
-                DirectoryInfo dictory = new DirectoryInfo(m_selectedPath);
-                if (dictory.Exists)
+                DirectoryInfo dictory = string.IsNullOrEmpty(m_selectedPath) ? null : new DirectoryInfo(m_selectedPath);
+                if (dictory != null && dictory.Exists)
                 {
                     this.txtOutputFolder.Text = m_selectedPath;
                 }
@@ -231,7 +231,7 @@ namespace Exporter
             FolderSelector.FolderSelectorProxy folder = new FolderSelector.FolderSelectorProxy();
             string selectedMyDocument = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             //当以UNC方式打开编辑中的文件夹的时候不再显示以前书写的路径显示系统文档路径
-            if (!m_selectedPath.StartsWith(NETPATH_MARK))
+            if (!string.IsNullOrEmpty(m_selectedPath) && !m_selectedPath.StartsWith(NETPATH_MARK))
             {
                 // DriveInfo is built from the full path. The "\\" check above keeps UNC paths away
                 // from it.
@@ -485,8 +485,8 @@ namespace Exporter
             switch (strUint)
             {
                 case "TB":
-                    m_usedSize = JALNOTIADirectoryInfo.ConvertToGBReduce(m_usedSize);
-                    m_totalSize = JALNOTIADirectoryInfo.ConvertToGBReduce(m_totalSize);
+                    m_usedSize = JALNOTIADirectoryInfo.ConvertToTB(m_usedSize);
+                    m_totalSize = JALNOTIADirectoryInfo.ConvertToTB(m_totalSize);
                     strSrc = stringLoader.GetString("EXP_GENERAL_FILE_SIZE_TB");
                     strDst = stringLoader.GetString("EXP_DI-EXP00_FILE_RES_13");
                     strDst = string.Format(strDst, new object[] { m_usedSize, m_prepareUsedSize, m_totalSize });
