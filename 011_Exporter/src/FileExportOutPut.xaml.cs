@@ -31,10 +31,8 @@ namespace Exporter
             PropertyChangedEventHandler handler = PropertyChanged;
             if (!String.IsNullOrEmpty(propertyName) && handler != null)
             {
-                // BeginInvoke runs handlers asynchronously on a thread-pool thread, so updates may
-                // arrive after later setter calls. Delegate.BeginInvoke throws when more than one
-                // handler is attached.
-                handler.BeginInvoke(this, new PropertyChangedEventArgs(propertyName), null, null);
+                // Handlers run synchronously on the calling thread, in the order of setter calls.
+                handler(this, new PropertyChangedEventArgs(propertyName));
             }
         }
 
