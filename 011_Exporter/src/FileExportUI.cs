@@ -1483,11 +1483,10 @@ namespace Exporter
             {
                 case "TB":
 
-                    // TB and GB both use ConvertToGBReduce for used and total, so in the TB case
-                    // the estimate and the disk figures may be in different units. Keep the three
-                    // conversions paired if this changes.
-                    m_usedSize = (double)(MainUIUitility.JALNOTIADirectoryInfo.ConvertToGBReduce(m_usedSize));
-                    m_totalSize = (double)(MainUIUitility.JALNOTIADirectoryInfo.ConvertToGBReduce(m_totalSize));
+                    // In the TB case used and total are converted to TB, the same unit as the
+                    // estimate. Keep the three conversions paired if this changes.
+                    m_usedSize = (double)(MainUIUitility.JALNOTIADirectoryInfo.ConvertToTB(m_usedSize));
+                    m_totalSize = (double)(MainUIUitility.JALNOTIADirectoryInfo.ConvertToTB(m_totalSize));
 
                     str_size = stringLoader.GetString("EXP_GENERAL_FILE_SIZE_TB");
                     st = stringLoader.GetString("EXP_DI-EXP00_FILE_RES_13");
