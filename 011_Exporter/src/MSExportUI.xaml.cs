@@ -918,9 +918,8 @@ namespace Exporter
         /// <summary>
         /// Picks the display unit from the raw byte total of the drive and converts only
         /// m_prepareUsedSize here. CaculateUint then converts used and total with the matching
-        /// helper. For TB the used and total figures go through ConvertToGBReduce while the planned
-        /// figure goes through ConvertToTB, so these pairings have to stay in step with whatever
-        /// those helpers return.
+        /// helper. For TB the used, total and planned figures all go through ConvertToTB, so these
+        /// pairings have to stay in step with whatever those helpers return.
         /// </summary>
         private void CaulateDiskUseInfo()
         {
@@ -975,8 +974,8 @@ namespace Exporter
             switch (strUint)
             {
                 case "TB":
-                    m_usedSize = JALNOTIADirectoryInfo.ConvertToGBReduce(m_usedSize);
-                    m_totalSize = JALNOTIADirectoryInfo.ConvertToGBReduce(m_totalSize);
+                    m_usedSize = JALNOTIADirectoryInfo.ConvertToTB(m_usedSize);
+                    m_totalSize = JALNOTIADirectoryInfo.ConvertToTB(m_totalSize);
                     lableTextBlock1 = this.stringLoader.GetString("EXP_GENERAL_FILE_SIZE_TB");
                     lableTextBlock2 = this.stringLoader.GetString("EXP_DI-EXP00_FILE_RES_13");
                     lableTextBlock2 = string.Format(lableTextBlock2, m_usedSize, m_prepareUsedSize, m_totalSize);
