@@ -868,15 +868,35 @@ namespace Exporter
                         // restarted afterwards, presumably to end the omission.
                         OmitDiscEventTimer.Stop();
                         OmitDiscEvent = true;
-                        m_DiscExporterWrapper.UpdateMediaInformation(MAX_TIME_UPDATE_MEDIA_INFORMATION);
-                        // The user's current drive is saved, because SelectDrive changes it to
-                        // query this drive. It is restored below, before the list is published.
-                        m_DiscExporterWrapper.GetCurrentDrive(ref CurrentPackage);
-                        m_DiscExporterWrapper.SelectDrive((uint)i);
+                        bool driveSaved = false;
                         DriverInfoWrapper diw = new DriverInfoWrapper();
-                        m_DiscExporterWrapper.GetDirveDisplayName(driver, ref diw.dispName);
-                        diw.driver = ((DriverInfoWrapper)m_DiscDriverList[i]).driver;
-                        m_DiscExporterWrapper.GetMediaType(ref diw.mediaType);
+                        try
+                        {
+                            m_DiscExporterWrapper.UpdateMediaInformation(MAX_TIME_UPDATE_MEDIA_INFORMATION);
+                            // The user's current drive is saved, because SelectDrive changes it to
+                            // query this drive. It is restored below, before the list is published.
+                            m_DiscExporterWrapper.GetCurrentDrive(ref CurrentPackage);
+                            driveSaved = true;
+                            m_DiscExporterWrapper.SelectDrive((uint)i);
+                            m_DiscExporterWrapper.GetDirveDisplayName(driver, ref diw.dispName);
+                            diw.driver = ((DriverInfoWrapper)m_DiscDriverList[i]).driver;
+                            m_DiscExporterWrapper.GetMediaType(ref diw.mediaType);
+                        }
+                        catch
+                        {
+                            try
+                            {
+                                if (driveSaved)
+                                {
+                                    m_DiscExporterWrapper.SelectDrive(CurrentPackage);
+                                }
+                            }
+                            finally
+                            {
+                                OmitDiscEventTimer.Start();
+                            }
+                            throw;
+                        }
                         OmitDiscEventTimer.Start();
                         // The entry is replaced at the same index, so index i still lines up with
                         // both the wrapper's drive order and m_MediaStatusArryList.
@@ -885,14 +905,20 @@ namespace Exporter
                         DiscDriverInfo discDriverInfo = null;
                         // Up to 5 retries, with a PLAY_ADJUST_QUOTIETY sleep between them. If
                         // every attempt fails, null is what gets stored for this drive.
-                        for (int j = 0; !GetDiscDriverInfo(i, ref discDriverInfo) && j < 5; j++)
+                        try
                         {
-                            Thread.Sleep(PLAY_ADJUST_QUOTIETY);
+                            for (int j = 0; !GetDiscDriverInfo(i, ref discDriverInfo) && j < 5; j++)
+                            {
+                                Thread.Sleep(PLAY_ADJUST_QUOTIETY);
+                            }
+                        }
+                        finally
+                        {
+                            //Restore the CurrentPackage to be current one.
+                            m_DiscExporterWrapper.SelectDrive(CurrentPackage);
                         }
                         m_MediaStatusArryList.RemoveAt(i);
                         m_MediaStatusArryList.Insert(i, discDriverInfo);
-                        //Restore the CurrentPackage to be current one.
-                        m_DiscExporterWrapper.SelectDrive(CurrentPackage);
 
                         //Update the driver list
                         SetDriverList(new System.EventArgs());

@@ -573,8 +573,14 @@ namespace Exporter
             // Suppresses the disc-change event that this status query itself may trigger.
             OmitDiscEventTimer.Stop();
             OmitDiscEvent = true;
-			ret = m_DiscExporterWrapper.GetMediaStatus(ref newMediaStatus, ref mediacontent);
-            OmitDiscEventTimer.Start();
+			try
+			{
+				ret = m_DiscExporterWrapper.GetMediaStatus(ref newMediaStatus, ref mediacontent);
+			}
+			finally
+			{
+				OmitDiscEventTimer.Start();
+			}
 			if ((UInt32)AuthoringServerResult.ResultErrorNotInitialized == ((UInt32)ret))
 			{
 				return false;
