@@ -128,31 +128,16 @@ namespace Exporter
 						isGetDriveListFinish = true;
 						throw new System.Exception();
 					}
-					// The shared lists are replaced only after enumeration succeeded. An empty
-					// result clears them so no stale drives remain. m_MediaStatusArryList is
-					// refilled below in the same order, so both lists share indexes.
-					if (newDriverlistaAddForDelete.Count > 0)
-					{
-						m_DiscDriverList.Clear();
-						m_MediaStatusArryList.Clear();
-						for (Int32 i = 0; i < newDriverlistaAddForDelete.Count; i++)
-						{
-							m_DiscDriverList.Add(newDriverlistaAddForDelete[i]);
-						}
-
-					}
-					else
-					{
-						m_DiscDriverList.Clear();
-						m_MediaStatusArryList.Clear();
-					}
+					// Drive statuses are gathered in a local list too, in the same order as the
+					// drives, so a pass that is cancelled halfway leaves the shared lists untouched.
+					System.Collections.ArrayList newMediaStatusList = new System.Collections.ArrayList();
 					if ((UInt32)AuthoringServerResult.ResultErrorNotInitialized == ((UInt32)ret))
 					{
 						isGetDriveListFinish = true;
 						InitialDiscExporterWrapperAgain();
 						throw new System.Exception();
 					}
-					for (Int32 i = 0; i < m_DiscDriverList.Count; i++)
+					for (Int32 i = 0; i < newDriverlistaAddForDelete.Count; i++)
 					{
 						DiscDriverInfo diskdriverinfo = null;
 						newMediaStatus = MediaStatus.MS_ERROR;
@@ -185,8 +170,27 @@ namespace Exporter
 							isGetDriveListFinish = true;
 							throw new System.Exception();
 						}
-						m_MediaStatusArryList.Add(diskdriverinfo);
+						newMediaStatusList.Add(diskdriverinfo);
 						CanSetStart = true;
+					}
+					// The shared lists are replaced only after enumeration succeeded. An empty
+					// result clears them so no stale drives remain. Both lists are filled in the
+					// same order, so they share indexes.
+					if (newDriverlistaAddForDelete.Count > 0)
+					{
+						m_DiscDriverList.Clear();
+						m_MediaStatusArryList.Clear();
+						for (Int32 i = 0; i < newDriverlistaAddForDelete.Count; i++)
+						{
+							m_DiscDriverList.Add(newDriverlistaAddForDelete[i]);
+							m_MediaStatusArryList.Add(newMediaStatusList[i]);
+						}
+
+					}
+					else
+					{
+						m_DiscDriverList.Clear();
+						m_MediaStatusArryList.Clear();
 					}
 				}
 				else
