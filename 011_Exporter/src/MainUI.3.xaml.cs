@@ -381,11 +381,11 @@ namespace Exporter
         /// </summary>
         public void ConvertMediaFile(fileConvertType workType)
         {
+            if (MediaFileConverted)
+                return;
             try
             {
                 m_MainUI.m_IWndWaitHook.ChangeWaitCursor(true);
-                if (MediaFileConverted)
-                    return;
                 operateAsWorkingHandle.WaitOne();
                 MediaFileConverted = true;
                 m_workType = workType;
