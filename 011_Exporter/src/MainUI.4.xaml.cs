@@ -54,13 +54,14 @@ namespace Exporter
                 }
                 else
                 {
-                    VideoPropertyUI videoPropertyUI = new VideoPropertyUI();
+                    VideoPropertyUI videoPropertyUI = null;
                     // Opens one property dialog for each selected video, one after another,
-                    // reusing the same window object.
+                    // creating a new window object for each.
                     for (int i = 0; i < VideoCollection.Count; i++)
                     {
                         if (VideoCollection[i].IsSelected)
                         {
+                            videoPropertyUI = new VideoPropertyUI();
                             videoPropertyUI.GetVideoProperty(VideoCollection[i]);
 
                             videoPropertyUI.Owner = this;
@@ -538,9 +539,8 @@ namespace Exporter
                         if (jalnotiaVideoInfo.DivisionCellection.Count != 0)
                         {
                             // The loop above sets each scene's IsMarked when it adds it. This line
-                            // writes the first entry's Marked flag back onto the first scene. If
-                            // the list had only one entry, temMarked is still false, so the single
-                            // scene ends up unmarked.
+                            // writes the first entry's Marked flag back onto the first scene. A
+                            // single scene stays marked anyway: IsMarked never unmarks the last one.
                             jalnotiaVideoInfo.DivisionCellection[0].IsMarked = temMarked;
                         }
                         else
