@@ -1037,7 +1037,7 @@ namespace Exporter
                 for (int i = 0; i < VideoListView.Items.Count; ++i)
                 {
                     ListViewItem item = this.GetListViewItem(i);
-                    if (IsMouseOverEx(item))
+                    if (item != null && IsMouseOverEx(item))
                     {
                         result = i;
                         break;
