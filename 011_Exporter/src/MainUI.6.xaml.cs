@@ -979,18 +979,18 @@ namespace Exporter
                 }
                 else             // ビデオ複数選択
                 {
-                    // プレビュー再生メニュー不許可
-                    ((MenuItem)panel.ContextMenu.Items[0]).IsEnabled = false;
+                    // カット編集メニュー不許可
+                    ((MenuItem)panel.ContextMenu.Items[1]).IsEnabled = false;
                     // 再生メニュー
                     if (this.btnVideoPlay.IsEnabled == false)
                     {
-                        // カット編集メニュー不許可
-                        ((MenuItem)panel.ContextMenu.Items[1]).IsEnabled = false;
+                        // プレビュー再生メニュー不許可
+                        ((MenuItem)panel.ContextMenu.Items[0]).IsEnabled = false;
                     }
                     else
                     {
-                        // カット編集メニュー許可
-                        ((MenuItem)panel.ContextMenu.Items[1]).IsEnabled = true;
+                        // プレビュー再生メニュー許可
+                        ((MenuItem)panel.ContextMenu.Items[0]).IsEnabled = true;
                     }
                     // ビデオプロパティメニュー不許可
                     ((MenuItem)panel.ContextMenu.Items[3]).IsEnabled = false;
