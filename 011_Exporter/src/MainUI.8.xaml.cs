@@ -37,6 +37,7 @@ namespace Exporter
         /// </summary>
         private void FillMaterial(object fileData)
         {
+            bool isEntryRemoved = false;
             try
             {
                 bool isNormalAdd = true;
@@ -408,6 +409,7 @@ namespace Exporter
                 // Each worker removes one entry. The buttons come back only once the list is
                 // empty, so they stay disabled while any queued worker remains.
                 m_ThreadArrayList.RemoveAt(0);
+                isEntryRemoved = true;
                 if (m_ThreadArrayList.Count == 0)
                 {
                     TryToSetButtonEnable(true);
@@ -418,6 +420,14 @@ namespace Exporter
             {
                 // Any unexpected exception ends the thread. The finally block still releases the
                 // accessor and sets the signal.
+                if (!isEntryRemoved && !EventWaitHandleHelper.GetCloseEventWaitHandle.WaitOne(0, true))
+                {
+                    m_ThreadArrayList.RemoveAt(0);
+                    if (m_ThreadArrayList.Count == 0)
+                    {
+                        TryToSetButtonEnable(true);
+                    }
+                }
                 Thread.CurrentThread.Abort();
             }
             finally
