@@ -47,10 +47,15 @@ namespace Exporter.MainUICollection
             {
                 this.m_inTime = value;
                 // Duration is recomputed in uint arithmetic: InTime 200 and OutTime 500 give 300.
-                // While OutTime is below InTime the result wraps to a large value. Only InTime is
-                // announced here, not Duration.
+                // While OutTime is below InTime the result wraps to a large value. InTime and
+                // Duration are announced, and a marked segment recomputes the parent's sum.
                 this.m_duration = this.m_outTime - this.m_inTime;
                 this.NotifyPropertyChanged("InTime");
+                this.NotifyPropertyChanged("Duration");
+                if (this.m_isMarked)
+                {
+                    this.setFatherCutSumDuration();
+                }
             }
         }
 
@@ -63,6 +68,11 @@ namespace Exporter.MainUICollection
                 // Same rule as InTime. Set InTime first or accept a wrapped Duration in between.
                 this.m_duration = this.m_outTime - this.m_inTime;
                 this.NotifyPropertyChanged("OutTime");
+                this.NotifyPropertyChanged("Duration");
+                if (this.m_isMarked)
+                {
+                    this.setFatherCutSumDuration();
+                }
             }
         }
 
