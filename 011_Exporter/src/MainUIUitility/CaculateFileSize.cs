@@ -294,8 +294,10 @@ namespace Exporter.MainUIUitility
             // Starts at stereo. It switches to 6 once any non-stream clip has more than 2 channels
             // and never switches back. It is used only for AUTO audio.
             int channel = CHANNEL_2;
+            ulong calculatedResult = secondeResult;
             for (int i = 0; i < videoCollection.Count; i++)
             {
+                secondeResult = calculatedResult;
                 if (videoCollection[i].OrientationType != ExDrpMediaTypeRef.EDMTSTREAM)
                 {
                     // resultSize here accumulates milliseconds, not bytes. It becomes a size only
@@ -330,9 +332,8 @@ namespace Exporter.MainUIUitility
                 }
                 else
                 {
-                    // secondeResult is not reset per clip. The value banded for one clip is the
-                    // input for the next, so a clip's own Bitrate is used only while the value is
-                    // still 0.
+                    // Each clip starts from the calculated bitrate. A clip's own Bitrate is used
+                    // only while that is 0.
                     if (secondeResult == 0)
                     {
                         secondeResult = videoCollection[i].Bitrate;
@@ -453,7 +454,7 @@ namespace Exporter.MainUIUitility
 
         /// <summary>
         /// Separate files. Each clip is sized with its own rate and audio, and the sizes are
-        /// summed. As in the joined path, the rate state carries from one clip to the next.
+        /// summed. As in the joined path, each clip starts again from the calculated rate.
         /// </summary>
         static private double ConvertToMpeg2AssembledNot(JALNOTIAVideoCollection videoCollection, bool isNTSC, MPEG2AudioFormat audioFormat)
         {
@@ -503,9 +504,11 @@ namespace Exporter.MainUIUitility
                 secondeResult = CFileExporterWrapper.CalculateBitrateForMpeg2Ex(arrayList, isNTSC);
             }
             bool flage = false;
+            ulong calculatedResult = secondeResult;
             for (int i = 0; i < videoCollection.Count; i++)
             {
                 flage = false;
+                secondeResult = calculatedResult;
                 
                 // This clip's duration in milliseconds. It is overwritten on every pass, unlike
                 // the running sum in the joined path.
@@ -567,8 +570,8 @@ namespace Exporter.MainUIUitility
                 else
                 {
 
-                    // Same banding and small-frame adjustment as in the joined path. The banded
-                    // value also becomes the input for the next clip.
+                    // Same banding and small-frame adjustment as in the joined path. Each clip
+                    // starts from the calculated bitrate.
                     if (secondeResult == 0)
                     {
                         secondeResult = videoCollection[i].Bitrate;
@@ -1082,8 +1085,10 @@ namespace Exporter.MainUIUitility
             // Becomes 6 once any non-1080i5994 clip has more than 2 channels, and is used only for
             // AUTO audio.
             int channel = CHANNEL_2;
+            ulong calculatedResult = secondResult;
             for (int i = 0; i < videoCollection.Count; i++)
             {
+                secondResult = calculatedResult;
                 // 1080i5994 clips are counted by file share, not duration. Every other media type,
                 // including streams, goes into the duration sum.
                 if (videoCollection[i].OrientationType != ExDrpMediaTypeRef.EDMTHD1080i5994)
@@ -1126,8 +1131,8 @@ namespace Exporter.MainUIUitility
                 }
                 else
                 {
-                    // As in MPEG2, the value carries between clips. A clip's own Bitrate is used
-                    // only while it is still 0.
+                    // As in MPEG2, each clip starts from the calculated bitrate. A clip's own
+                    // Bitrate is used only while that is 0.
                     if (secondResult == 0)
                     {
                         secondResult = videoCollection[i].Bitrate;
@@ -1274,9 +1279,11 @@ namespace Exporter.MainUIUitility
             }
 
             arrayList.Clear();
+            ulong calculatedResult = secondResult;
             for (int i = 0; i < videoCollection.Count; i++)
             {
                 flage = false;
+                secondResult = calculatedResult;
 
                 // This clip's duration in milliseconds, overwritten on each pass.
                 result = (double)videoCollection[i].CutSumDuration;
@@ -1381,8 +1388,8 @@ namespace Exporter.MainUIUitility
                 }
                 else
                 {
-                    // Same width-dependent banding as in the joined path. The banded value becomes
-                    // the next clip's input.
+                    // Same width-dependent banding as in the joined path. Each clip starts from
+                    // the calculated bitrate.
                     if (secondResult == 0)
                     {
                         secondResult = videoCollection[i].Bitrate;
