@@ -547,9 +547,8 @@ namespace Exporter.MainUIUitility
                             // Each timeline scene gets a fresh Guid, so items that were read share
                             // no identifier.
                             System.Guid guidObj = System.Guid.NewGuid();
-                            // The string returned by Replace is discarded, so sourcePath keeps the
-                            // old guid.
-                            sourcePath.Replace(mySceneCollection[0].Guid, guidObj.ToString());
+                            // sourcePath takes the new guid so it keeps matching the scene.
+                            sourcePath = sourcePath.Replace(mySceneCollection[0].Guid, guidObj.ToString());
                             mySceneCollection[0].Guid = guidObj.ToString();
                         }
                         myFileItem.SourcePath = sourcePath;
