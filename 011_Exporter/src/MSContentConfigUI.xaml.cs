@@ -611,8 +611,8 @@ namespace Exporter
 					{
 						// The stored sizes are converted in place, so calling this twice without
 						// re-reading the disk would convert them twice.
-						m_usedSize = MainUIUitility.JALNOTIADirectoryInfo.ConvertToGBReduce(m_usedSize);
-						m_totalSize = MainUIUitility.JALNOTIADirectoryInfo.ConvertToGBReduce(m_totalSize);
+						m_usedSize = MainUIUitility.JALNOTIADirectoryInfo.ConvertToTB(m_usedSize);
+						m_totalSize = MainUIUitility.JALNOTIADirectoryInfo.ConvertToTB(m_totalSize);
                         diskInfo = stringLoader.GetString("EXP_GENERAL_FILE_SIZE_TB");
                         diskSizeInfo = stringLoader.GetString("EXP_DI-EXP06_RES_4");
 						diskSizeInfo = string.Format(diskSizeInfo, m_usedSize, m_totalSize);

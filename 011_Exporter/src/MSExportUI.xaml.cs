@@ -326,7 +326,7 @@ namespace Exporter
                             // When no drive has been stored yet, the first listed drive is written
                             // on the first pass. Later passes then compare against that stored
                             // value, so the selection falls back to index 0.
-                            if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, "Drive").Trim() == "")
+                            if ((RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, "Drive") ?? "").Trim() == "")
                             {
                                 RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MemoryStick, "Drive", driveRoot.Substring(0, 1));
                             }

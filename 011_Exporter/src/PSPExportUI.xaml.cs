@@ -477,8 +477,8 @@ namespace Exporter
             switch (strUint)
             {
                 case "TB":
-                    m_usedSize = JALNOTIADirectoryInfo.ConvertToGBReduce(m_usedSize);
-                    m_totalSize = JALNOTIADirectoryInfo.ConvertToGBReduce(m_totalSize);
+                    m_usedSize = JALNOTIADirectoryInfo.ConvertToTB(m_usedSize);
+                    m_totalSize = JALNOTIADirectoryInfo.ConvertToTB(m_totalSize);
                     tmp_display_string = this.stringLoader.GetString("EXP_GENERAL_FILE_SIZE_TB");
                     tmp_display_string2 = this.stringLoader.GetString("EXP_DI-EXP00_FILE_RES_13"); //[ {0}/{1}{2} ]
                     tmp_display_string2 = string.Format(tmp_display_string2, m_usedSize, m_prepareUsedSize, m_totalSize);
@@ -816,7 +816,7 @@ namespace Exporter
                             // letter. Once the first write lands, later passes take the else
                             // branch, so the first listed drive becomes the stored default.
                             // newIndex then stays 0 for this pass.
-                            if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.PSP, "Drive").Trim() == "")
+                            if ((RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.PSP, "Drive") ?? "").Trim() == "")
                             {
                                 RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.PSP, "Drive",driveName.Substring(0,1));
                                 
@@ -1119,7 +1119,7 @@ namespace Exporter
 
                             // When no drive is stored yet, the first listed drive's letter is
                             // written and becomes the default on later passes.
-                            if (RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MYLO, "Drive").Trim() == "")
+                            if ((RegisterEditor.Read(OnimushaType.EXPORTER, OnimushaModule.MYLO, "Drive") ?? "").Trim() == "")
                             {
                                 RegisterEditor.Write(OnimushaType.EXPORTER, OnimushaModule.MYLO, "Drive", driveName.Substring(0, 1));
 
