@@ -41,7 +41,9 @@ namespace Exporter {
         #region Methods
 
         private void MSErrorPage_Unloaded(object sender, RoutedEventArgs e) {
-            this.m_FileExporterCollection.Clear();
+            if (this.m_FileExporterCollection != null) {
+                this.m_FileExporterCollection.Clear();
+            }
             this.m_FileExporterCollection = null;
         }
 
