@@ -39,11 +39,20 @@ namespace Exporter
 		[DllImport("USER32", EntryPoint = "MoveWindow",     ExactSpelling = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode, SetLastError = true)]
 		private static extern bool apiMoveWindow( IntPtr WindowHandle, int X, int Y, int cx, int cy, bool bRepaint );
 		[DllImport("USER32", EntryPoint = "SetWindowLongW", ExactSpelling = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode, SetLastError = true)]
-		private static extern long apiSetWindowLong( IntPtr windowHandle, int nIndex, long dwNewLong );
+		private static extern int apiSetWindowLong32( IntPtr windowHandle, int nIndex, int dwNewLong );
+		private static long apiSetWindowLong( IntPtr windowHandle, int nIndex, long dwNewLong ) {
+			return apiSetWindowLong32(windowHandle, nIndex, unchecked((int)dwNewLong));
+		}
 		[DllImport("USER32", EntryPoint = "SetWindowPos",   ExactSpelling = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode, SetLastError = true)]
-		private static extern bool apiSetWindowPos( IntPtr windowHandle, IntPtr wndInsertAfter, int X, int Y, int cx, int cy, long uFlags);
+		private static extern bool apiSetWindowPos32( IntPtr windowHandle, IntPtr wndInsertAfter, int X, int Y, int cx, int cy, uint uFlags);
+		private static bool apiSetWindowPos( IntPtr windowHandle, IntPtr wndInsertAfter, int X, int Y, int cx, int cy, long uFlags) {
+			return apiSetWindowPos32(windowHandle, wndInsertAfter, X, Y, cx, cy, unchecked((uint)uFlags));
+		}
 		[DllImport("USER32", EntryPoint = "GetWindowLongW", ExactSpelling = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode, SetLastError = true)]
-		private static extern long apiGetWindowLong( IntPtr windowHandle, int nIndex);
+		private static extern int apiGetWindowLong32( IntPtr windowHandle, int nIndex);
+		private static long apiGetWindowLong( IntPtr windowHandle, int nIndex) {
+			return apiGetWindowLong32(windowHandle, nIndex);
+		}
 		[DllImport("USER32", EntryPoint = "GetWindowRect",  ExactSpelling = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode, SetLastError = true)]
 		private static extern bool apiGetWindowRect( IntPtr windowHandle, ref apiRECT rect );
 		[DllImport("USER32", EntryPoint = "EnumWindows",  ExactSpelling = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode, SetLastError = true)]
@@ -917,7 +926,7 @@ namespace Exporter
                         else {
                             // Near the end the display is pinned to total / total. This matches
                             // the 3-position snap in OnPlayPositionChanged.
-                            if (((int)(param1 * m_ScaleOfLength) + 3) >= ((int)sliderPlay.Maximum)) {
+                            if (((int)param1 + 3) >= ((int)sliderPlay.Maximum)) {
                                 txtTimeCode.Text = m_VideoFrameCount + " / " + m_VideoFrameCount;
                             }
                         }
