@@ -237,8 +237,8 @@ namespace AutoModeEntrance
                 }
 
                 // Without the exit flag, a resident AutoMode window is brought to the front and
-                // this launch ends. The current process also matches VCAUTOMODE, so process[0] may
-                // be this same process.
+                // this launch ends. This program's own process is VCAutoModeEntrance, so process
+                // holds only resident AutoMode processes.
                 if (!this.isAutoModeExitSemaphore)// 課ループのチェック
                 {
                     // 常駐アプリのAUTOMODEを正面にする
