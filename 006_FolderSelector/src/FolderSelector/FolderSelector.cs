@@ -374,8 +374,8 @@ namespace FolderSelector
 
 		public bool FetchSpecialFolderInfo()
 		{
-			bool fgpath = false;
-			bool pppath = false;
+			bool foundVideos = false;
+			bool foundPictures = false;
 			// Scans the items of the Documents folder's parent. A later match overwrites an
 			// earlier one.
 			foreach (Shell32.FolderItem item in document.ParentFolder.Items())
@@ -386,20 +386,20 @@ namespace FolderSelector
 				{
 					videopath = item.Path;
 					videoname = item.Name;
-					fgpath = true;
+					foundVideos = true;
 					videoIcon = ExtractIcons.GetBitmap(ExtractIcons.GetIcon(item.Path, false).ToBitmap());
 				}
 				if (item.Name == picdocument.Title)
 				{
 					picturepath = item.Path;
 					picturename = item.Name;
-					pppath = true;
+					foundPictures = true;
 					pictureIcon = ExtractIcons.GetBitmap(ExtractIcons.GetIcon(item.Path, false).ToBitmap());
 				}
 			}
 			// True only if both folders were found. The icon getters return null until then, but
 			// the path and name getters return whatever was found.
-			bInit = fgpath && pppath;
+			bInit = foundVideos && foundPictures;
 			return bInit;
 		}
 	}//end class
