@@ -203,11 +203,11 @@ namespace AutoModeEntrance
                                 //コンパネのImporterが起動している
                                 MessageBox.Show(MessageBoxManager.OMK_CANNOT_LAUNCH_ALREADY_IMP_LAUNCHING, MessageBoxManager.OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Error);
 
-                                string VCSTA = System.AppDomain.CurrentDomain.BaseDirectory + VCIMPORTER;//importerのパスを取得
+                                string importerPath = System.AppDomain.CurrentDomain.BaseDirectory + VCIMPORTER;//importerのパスを取得
                                 // The importer path is the base directory plus the bare process
                                 // name, with no extension, so Process.Start relies on the shell to
                                 // resolve it.
-                                Process.Start(VCSTA);
+                                Process.Start(importerPath);
                                 return false;
                             }
                             else
@@ -215,8 +215,8 @@ namespace AutoModeEntrance
                                 //WBコンのImporterがMenuEditorを起動している
                                 MessageBox.Show(MessageBoxManager.OMK_MES_CANNOT_LAUNCH_ANOTHER_PROGRAM_USING, MessageBoxManager.OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Exclamation);
 
-                                string VCSTA = System.AppDomain.CurrentDomain.BaseDirectory + VCIMPORTER;//importerのパスを取得
-                                Process.Start(VCSTA);
+                                string importerPath = System.AppDomain.CurrentDomain.BaseDirectory + VCIMPORTER;//importerのパスを取得
+                                Process.Start(importerPath);
                                 return false;
                             }
                         }
@@ -224,8 +224,8 @@ namespace AutoModeEntrance
                         {
                             // 入らないはず
                             MessageBox.Show(MessageBoxManager.OMK_MES_CANNOT_LAUNCH_ANOTHER_PROGRAM_USING, MessageBoxManager.OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Exclamation);
-                            string VCSTA = System.AppDomain.CurrentDomain.BaseDirectory + VCIMPORTER;//importerのパスを取得
-                            Process.Start(VCSTA);
+                            string importerPath = System.AppDomain.CurrentDomain.BaseDirectory + VCIMPORTER;//importerのパスを取得
+                            Process.Start(importerPath);
                             return false;
                         }
                     }
@@ -256,9 +256,9 @@ namespace AutoModeEntrance
                 // MenuEditorエラー判定
                 if (!CtdeSetOptions.HasInstallCtde())
                 {
-                    string VCSTA = System.AppDomain.CurrentDomain.BaseDirectory + VCIMPORTER;//importerのパスを取得
+                    string importerPath = System.AppDomain.CurrentDomain.BaseDirectory + VCIMPORTER;//importerのパスを取得
                     MessageBox.Show(MessageBoxManager.OMK_AUTHORING_SERVER_NOT_FOUND, MessageBoxManager.OMK_TITLE, MessageBoxButton.OK, MessageBoxImage.Exclamation);
-                    Process.Start(VCSTA);
+                    Process.Start(importerPath);
                     return false;
                 }
                 // A version mismatch only warns; start-up carries on.
