@@ -61,7 +61,7 @@ namespace EditorDll
         private const uint M_POWER_MANAGER_STOP_CURRENT = 0x046C;
         private const uint M_POWER_MANAGER_STOP_APPLICATION = 0x046D;
         private const int MAX_DIVISION_COUNT = 499;
-        private int m_MimiTimeBetweenMark = 6;
+        private int m_SecondsBetweenMarks = 6;
         private string m_FrameCountWhenPreview = "0:00:00:00";
         private const int DBCLICK = 0x0203;
         private const int CLICK = 0x0201;
@@ -144,7 +144,7 @@ namespace EditorDll
         private bool m_bSliderDragging;
         private int m_PosOfPlayingDivision;
         private int m_LengthOfUnCheckPrev;
-        private bool m_bintforStart;
+        private bool m_PreviewStarted;
         private int m_Max_Division_Count;
         private double m_DivisionViewWidth;
         private int m_SelectedAreaCount;
@@ -175,7 +175,7 @@ namespace EditorDll
         private uint m_MediaWidth;
         private uint m_MediaHeight;
         protected MediaMessage m_MediaMessageFromMainUI;
-        private double lsdou;
+        private double m_PlayResumeSeconds;
         private bool m_TalKeyIsPressed;
         private bool m_ShiftKeyIsPressed;
         private bool m_CtrlKeyIsPressed;
@@ -367,11 +367,11 @@ namespace EditorDll
                 // every 6, so the ruler stays readable.
                 if (JALNOTIADivisionFrameCollection.FrameNum > m_PlayRate * 3600)
                 {
-                    m_MimiTimeBetweenMark = 12;
+                    m_SecondsBetweenMarks = 12;
                 }
                 else
                 {
-                    m_MimiTimeBetweenMark = 6;
+                    m_SecondsBetweenMarks = 6;
                 }
 
                 InitPlayInterface();
@@ -2584,8 +2584,8 @@ namespace EditorDll
             try
             {
                 //Init the Mark
-                m_MinFrameCountOnView = (int)((m_PlayRate) * m_MimiTimeBetweenMark * 2);
-                m_MinFrameCountBetweenMark = (int)((m_PlayRate) * m_MimiTimeBetweenMark);
+                m_MinFrameCountOnView = (int)((m_PlayRate) * m_SecondsBetweenMarks * 2);
+                m_MinFrameCountBetweenMark = (int)((m_PlayRate) * m_SecondsBetweenMarks);
 
                 if (JALNOTIADivisionFrameCollection.FrameNum > 0)
                 {
@@ -2629,8 +2629,8 @@ namespace EditorDll
                     TextBlock temp = new TextBlock();
                     temp.Foreground = Brushes.White;
                     // Label text is h:mm:ss of the mark's time.
-                    int ss = (i * m_MimiTimeBetweenMark) % 60;
-                    int mm = (i * m_MimiTimeBetweenMark) / 60;
+                    int ss = (i * m_SecondsBetweenMarks) % 60;
+                    int mm = (i * m_SecondsBetweenMarks) / 60;
                     int hh = mm / 60;
                     mm = mm % 60;
 
@@ -2675,7 +2675,7 @@ namespace EditorDll
                         // gives 900 / 450 = 2.0.
                         this.m_ScaleOfFrameCount = this.m_SelectedFrameCount / (float)(param1 - 1);
                         this.m_FrameCountWhenPreview = GetTimeStrOfFrame(this.m_SelectedFrameCount - 1);
-                        m_bintforStart = true;
+                        m_PreviewStarted = true;
                         break;
 
                     case M_DRP_PREVIEW_NOTIFY_PROGRESS:
@@ -2690,7 +2690,7 @@ namespace EditorDll
                                 // OnPlayPosChanged then does not seek back into the player, and it
                                 // resets the flag.
                                 m_PosChangeFromDrag = false;
-                                if (m_IsPrevPlaying && m_bintforStart)
+                                if (m_IsPrevPlaying && m_PreviewStarted)
                                 {
                                     if (GetUnSelectDivCountNuM() == 1)
                                     {
@@ -3939,7 +3939,7 @@ namespace EditorDll
 
                 if (m_PlayIsPaused || m_IsFastReversePlaying || m_IsFastForwardPlaying)
                 {
-                    lsdou = (DateTime.Now.Ticks) / (10000 * 1000.0);
+                    m_PlayResumeSeconds = (DateTime.Now.Ticks) / (10000 * 1000.0);
 
                     if (m_PlayIsPaused)
                     {
@@ -4105,7 +4105,7 @@ namespace EditorDll
                 {
                     return;
                 }
-                m_bintforStart = false;
+                m_PreviewStarted = false;
                 this.m_PlayState = EditorPlayState.Stoped;
                 m_MovieIsPlaying = false;
                 m_IsPrevPlaying = false;
