@@ -741,20 +741,20 @@ namespace EditorDll
                 this.JALNOTIADivisionFrameCollection.Insert(index, frame);
                 if (index == 0)
                 {
-                    // rushstr sets a scene's end to one frame before the next start, or to the
+                    // SetSceneEnd sets a scene's end to one frame before the next start, or to the
                     // last frame for the final scene.
-                    rushstr(frame, JALNOTIADivisionFrameCollection.FrameNum);
+                    SetSceneEnd(frame, JALNOTIADivisionFrameCollection.FrameNum);
                 }
                 else
                 {
-                    rushstr(JALNOTIADivisionFrameCollection[index - 1], frame.FrameNo);
+                    SetSceneEnd(JALNOTIADivisionFrameCollection[index - 1], frame.FrameNo);
                     if (index == JALNOTIADivisionFrameCollection.Count - 1)
                     {
-                        rushstr(frame, JALNOTIADivisionFrameCollection.FrameNum);
+                        SetSceneEnd(frame, JALNOTIADivisionFrameCollection.FrameNum);
                     }
                     else
                     {
-                        rushstr(frame, JALNOTIADivisionFrameCollection[index + 1].FrameNo);
+                        SetSceneEnd(frame, JALNOTIADivisionFrameCollection[index + 1].FrameNo);
                     }
                 }
                 Canvas.SetLeft(frame, dLeft);
@@ -967,11 +967,11 @@ namespace EditorDll
                     (canvasDivisionLine.Children[index - 1] as Line).X2 = dStartPos;
                     if (bIsLast)
                     {
-                        rushstr(JALNOTIADivisionFrameCollection[index - 1], JALNOTIADivisionFrameCollection.FrameNum);
+                        SetSceneEnd(JALNOTIADivisionFrameCollection[index - 1], JALNOTIADivisionFrameCollection.FrameNum);
                     }
                     else
                     {
-                        rushstr(JALNOTIADivisionFrameCollection[index - 1], JALNOTIADivisionFrameCollection[index + 1].FrameNo);
+                        SetSceneEnd(JALNOTIADivisionFrameCollection[index - 1], JALNOTIADivisionFrameCollection[index + 1].FrameNo);
                     }
                     // All three index-aligned lists are trimmed at the same index. Removing from
                     // the collection last keeps the index valid for the steps before it.
@@ -2044,13 +2044,13 @@ namespace EditorDll
 
                 if (Index == JALNOTIADivisionFrameCollection.Count - 1)
                 {
-                    rushstr(frame, JALNOTIADivisionFrameCollection.FrameNum);
+                    SetSceneEnd(frame, JALNOTIADivisionFrameCollection.FrameNum);
                 }
                 else
                 {
-                    rushstr(frame, JALNOTIADivisionFrameCollection[Index + 1].FrameNo);
+                    SetSceneEnd(frame, JALNOTIADivisionFrameCollection[Index + 1].FrameNo);
                 }
-                rushstr(JALNOTIADivisionFrameCollection[Index - 1], (int)i64FrameNo);
+                SetSceneEnd(JALNOTIADivisionFrameCollection[Index - 1], (int)i64FrameNo);
             }
             catch
             {
@@ -2313,11 +2313,11 @@ namespace EditorDll
                     RemoveDivision(frame.FrameNo);
                     if ((Index - 1) == this.JALNOTIADivisionFrameCollection.Count - 1)
                     {
-                        rushstr(JALNOTIADivisionFrameCollection[Index - 1], JALNOTIADivisionFrameCollection.FrameNum);
+                        SetSceneEnd(JALNOTIADivisionFrameCollection[Index - 1], JALNOTIADivisionFrameCollection.FrameNum);
                     }
                     else
                     {
-                        rushstr(JALNOTIADivisionFrameCollection[Index - 1], JALNOTIADivisionFrameCollection[Index].FrameNo);
+                        SetSceneEnd(JALNOTIADivisionFrameCollection[Index - 1], JALNOTIADivisionFrameCollection[Index].FrameNo);
                     }
                 }
                 else
@@ -3269,14 +3269,14 @@ namespace EditorDll
         /// Sets a scene's end to one frame before the next start, and updates its range and length
         /// texts. The length is NextNo minus the start in frames.
         /// </summary>
-        public void rushstr(JALNOTIADivisionFrame tartgetframe, int NextNo)
+        public void SetSceneEnd(JALNOTIADivisionFrame targetFrame, int NextNo)
         {
             try
             {
-                tartgetframe.startandend = GetTimeStrOfFrame(tartgetframe.FrameNo) + " - " +
+                targetFrame.startandend = GetTimeStrOfFrame(targetFrame.FrameNo) + " - " +
                     GetTimeStrOfFrame(NextNo - 1);
-                tartgetframe.EndFrameNo = NextNo - 1;
-                tartgetframe.length = GetTimeStrOfFrame(NextNo - tartgetframe.FrameNo);
+                targetFrame.EndFrameNo = NextNo - 1;
+                targetFrame.length = GetTimeStrOfFrame(NextNo - targetFrame.FrameNo);
             }
             catch
             {
@@ -4262,8 +4262,8 @@ namespace EditorDll
                 if (m_IsPrevPlaying)
                 {
                     int preFrameNo = 0;
-                    int TateCurDivProgress = GetCurDivID((int)this.sliderPlay.Value);
-                    if (TateCurDivProgress == 0)
+                    int curDivIndex = GetCurDivID((int)this.sliderPlay.Value);
+                    if (curDivIndex == 0)
                     {
                         sliderPlay.Value -= 1;
                     }
@@ -4286,7 +4286,7 @@ namespace EditorDll
                         }
                         else if (IsInCurDivRange)
                         {
-                            if (!this.JALNOTIADivisionFrameCollection[TateCurDivProgress - 1].Marked)
+                            if (!this.JALNOTIADivisionFrameCollection[curDivIndex - 1].Marked)
                             {
                                 sliderPlay.Value = preFrameNo;
                             }
@@ -4331,8 +4331,8 @@ namespace EditorDll
                 if (m_IsPrevPlaying)
                 {
                     int preFrameNo = 0;
-                    int TateCurDivProgress = GetCurDivID((int)this.sliderPlay.Value);
-                    if (TateCurDivProgress == JALNOTIADivisionFrameCollection.Count - 1)
+                    int curDivIndex = GetCurDivID((int)this.sliderPlay.Value);
+                    if (curDivIndex == JALNOTIADivisionFrameCollection.Count - 1)
                     {
                         sliderPlay.Value += 1;
                     }
@@ -4355,7 +4355,7 @@ namespace EditorDll
                         }
                         else if (IsInCurDivRange)
                         {
-                            if (!this.JALNOTIADivisionFrameCollection[TateCurDivProgress + 1].Marked)
+                            if (!this.JALNOTIADivisionFrameCollection[curDivIndex + 1].Marked)
                             {
                                 sliderPlay.Value = preFrameNo;
                             }
