@@ -149,7 +149,7 @@ namespace EditorDll
         /// The six overlays sit over list indices 5, 4, 3 and 7, 8, 9. For example, LeftOne covers
         /// 230..344.5 = -342.5 + 5 * 114.5. Clicking one jumps one to three frames.
         /// </summary>
-        private void MoveToLeftOne(object seder, MouseButtonEventArgs e)
+        private void MoveToLeftOne(object sender, MouseButtonEventArgs e)
         {
             if (m_AnimationDoing == true)
             {
@@ -160,7 +160,7 @@ namespace EditorDll
             e.Handled = true;
         }
 
-        private void MoveToLeftTwo(object seder, MouseButtonEventArgs e)
+        private void MoveToLeftTwo(object sender, MouseButtonEventArgs e)
         {
             if (m_AnimationDoing == true)
             {
@@ -171,7 +171,7 @@ namespace EditorDll
             e.Handled = true;
         }
 
-        private void MoveToLeftThree(object seder, MouseButtonEventArgs e)
+        private void MoveToLeftThree(object sender, MouseButtonEventArgs e)
         {
             if(m_AnimationDoing == true)
             {
@@ -183,7 +183,7 @@ namespace EditorDll
 
         }
 
-        private void MoveToRightOne(object seder, MouseButtonEventArgs e)
+        private void MoveToRightOne(object sender, MouseButtonEventArgs e)
         {
             if (m_AnimationDoing == true)
             {
@@ -194,7 +194,7 @@ namespace EditorDll
             e.Handled = true;
         }
 
-        private void MoveToRightTwo(object seder, MouseButtonEventArgs e)
+        private void MoveToRightTwo(object sender, MouseButtonEventArgs e)
         {
             if (m_AnimationDoing == true)
             {
@@ -205,7 +205,7 @@ namespace EditorDll
             e.Handled = true;
         }
 
-        private void MoveToRightThree(object seder, MouseButtonEventArgs e)
+        private void MoveToRightThree(object sender, MouseButtonEventArgs e)
         {
             if (m_AnimationDoing == true)
             {
