@@ -120,23 +120,23 @@ namespace EditorDll
         {
             try
             {
-                string exim_subkey = "";
+                string subKeyPath = "";
                 RegistryKey CU_HKEY = Registry.CurrentUser;
                 RegistryKey LM_HKEY = Registry.LocalMachine;
                 if (type == OnimushaType.EXPORTER)
                 {
-                    exim_subkey = SOFTWARE + "\\" + COMPANYNNAME + "\\" + PROJECTNAME + "\\" + VERSION + "\\"
+                    subKeyPath = SOFTWARE + "\\" + COMPANYNNAME + "\\" + PROJECTNAME + "\\" + VERSION + "\\"
                         + EXPORTERAPPLICATIONNAME + "\\" + onimushaModule;
                 }
                 // The key is created if missing and then opened again for writing.
-                RegistryKey myskey = CU_HKEY.OpenSubKey(exim_subkey, true);
-                if (myskey == null && Create(exim_subkey))
+                RegistryKey moduleKey = CU_HKEY.OpenSubKey(subKeyPath, true);
+                if (moduleKey == null && Create(subKeyPath))
                 {
-                    myskey = CU_HKEY.OpenSubKey(exim_subkey, true);
+                    moduleKey = CU_HKEY.OpenSubKey(subKeyPath, true);
                 }
                 // Throws if the key still could not be opened; the catch turns that into false.
                 // Any other failure also returns false rather than throwing.
-                myskey.SetValue(name, tovalue);
+                moduleKey.SetValue(name, tovalue);
                 return true;
             }
             catch
@@ -148,21 +148,21 @@ namespace EditorDll
         {
             try
             {
-                string exim_subkey = "";
+                string subKeyPath = "";
                 RegistryKey CU_HKEY = Registry.CurrentUser;
                 RegistryKey LM_HKEY = Registry.LocalMachine;
                 if (type == OnimushaType.EXPORTER)
                 {
-                    exim_subkey = SOFTWARE + "\\" + COMPANYNNAME + "\\" + PROJECTNAME + "\\" + VERSION + "\\"
+                    subKeyPath = SOFTWARE + "\\" + COMPANYNNAME + "\\" + PROJECTNAME + "\\" + VERSION + "\\"
                         + EXPORTERAPPLICATIONNAME + "\\" + onimushaModule;
                 }
-                RegistryKey myskey = CU_HKEY.OpenSubKey(exim_subkey, true);
-                if (myskey == null && Create(exim_subkey))
+                RegistryKey moduleKey = CU_HKEY.OpenSubKey(subKeyPath, true);
+                if (moduleKey == null && Create(subKeyPath))
                 {
-                    myskey = CU_HKEY.OpenSubKey(exim_subkey, true);
+                    moduleKey = CU_HKEY.OpenSubKey(subKeyPath, true);
                 }
                 // An int is stored as a REG_DWORD, while the string overload stores REG_SZ.
-                myskey.SetValue(name, tovalue);
+                moduleKey.SetValue(name, tovalue);
                 return true;
             }
             catch
