@@ -122,7 +122,6 @@ namespace EditorDll
             {
                 string subKeyPath = "";
                 RegistryKey CU_HKEY = Registry.CurrentUser;
-                RegistryKey LM_HKEY = Registry.LocalMachine;
                 if (type == OnimushaType.EXPORTER)
                 {
                     subKeyPath = SOFTWARE + "\\" + COMPANYNNAME + "\\" + PROJECTNAME + "\\" + VERSION + "\\"
@@ -150,7 +149,6 @@ namespace EditorDll
             {
                 string subKeyPath = "";
                 RegistryKey CU_HKEY = Registry.CurrentUser;
-                RegistryKey LM_HKEY = Registry.LocalMachine;
                 if (type == OnimushaType.EXPORTER)
                 {
                     subKeyPath = SOFTWARE + "\\" + COMPANYNNAME + "\\" + PROJECTNAME + "\\" + VERSION + "\\"
