@@ -348,8 +348,8 @@ namespace AutoMode
             bool isContinue = true;
 
             // The value is divided by 1000 with integer division, so any fraction is dropped
-            // before TenCutMethod sees it; for example 125999 becomes 125.
-            long nNeedTimeSeconds = DiskInfoManager.TenCutMethod(milliSeconds / 1000);
+            // before SecondsToMinutesRoundedUp sees it; for example 125999 becomes 125.
+            long nNeedTimeSeconds = DiskInfoManager.SecondsToMinutesRoundedUp(milliSeconds / 1000);
             
             long nHour = 1;
             string strmessage=string.Empty;

@@ -1254,9 +1254,9 @@ namespace Exporter
         private bool IsContinueUseTSUBAKITranscode(long milliSeconds)
         {
             bool flag = true;
-            // TenCutMethod takes whole seconds. The result is used as minutes for the prompt text
+            // SecondsToMinutesRoundedUp takes whole seconds. The result is used as minutes for the prompt text
             // and compared against BREAK_UP_MINS (51).
-            long minutes = OnimushaUICommon.DiskInfoManager.TenCutMethod(milliSeconds / 1000);
+            long minutes = OnimushaUICommon.DiskInfoManager.SecondsToMinutesRoundedUp(milliSeconds / 1000);
             long hours = 1L;
             string message = string.Empty;
             string messageBoxText;

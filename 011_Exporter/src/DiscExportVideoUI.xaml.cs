@@ -1377,7 +1377,7 @@ namespace Exporter
 			// Values under 51 use the single-number message. Larger values are split by 60 into a
 			// quotient and a remainder; for example, 125 gives 2 and 5, and a remainder of 0 uses
 			// the message with one number.
-			long hour = OnimushaUICommon.DiskInfoManager.TenCutMethod(milliSeconds / 1000);
+			long hour = OnimushaUICommon.DiskInfoManager.SecondsToMinutesRoundedUp(milliSeconds / 1000);
 			long min = 1;
 
 			string str = string.Empty;

@@ -3309,7 +3309,7 @@ namespace Exporter
             // The transcode time arrives in milliseconds and is turned into whole seconds before
             // it is passed on to be rounded into minutes. Everything below works on that minute
             // count.
-            long totalMinutes = OnimushaUICommon.DiskInfoManager.TenCutMethod(milliSeconds / 1000L);
+            long totalMinutes = OnimushaUICommon.DiskInfoManager.SecondsToMinutesRoundedUp(milliSeconds / 1000L);
             long totalHours = 1; //initial value = 1
             string retMessage = string.Empty;
             //total minutes 50 minutes and below

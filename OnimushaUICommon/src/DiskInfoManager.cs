@@ -110,7 +110,7 @@ namespace OnimushaUICommon
 		/// <summary>
 		/// Seconds as whole minutes, a started minute counting as one.
 		/// </summary>
-		public static long TenCutMethod(long seconds)
+		public static long SecondsToMinutesRoundedUp(long seconds)
 		{
 			return (seconds + 59) / 60;
 		}
