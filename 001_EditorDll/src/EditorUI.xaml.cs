@@ -963,7 +963,7 @@ namespace EditorDll
                     prevDvisionArea.Width += dOffset;
 
 
-                    double dStartPos = (double)(canvasDivisionLine.Children[index] as Line).X2;
+                    double dStartPos = (canvasDivisionLine.Children[index] as Line).X2;
                     (canvasDivisionLine.Children[index - 1] as Line).X2 = dStartPos;
                     if (bIsLast)
                     {
@@ -986,7 +986,7 @@ namespace EditorDll
                     // to the first kept frame.
                     if (m_IsPrevPlaying && m_divCurrent != null)
                     {
-                        if (((double)this.sliderPlay.Value >= ((double)m_divCurrent.FrameNo - 0.5)) && (this.sliderPlay.Value <= ((double)m_divCurrent.EndFrameNo) + 0.5))
+                        if ((this.sliderPlay.Value >= ((double)m_divCurrent.FrameNo - 0.5)) && (this.sliderPlay.Value <= ((double)m_divCurrent.EndFrameNo) + 0.5))
                         {
                             sliderPlay.Value = (double)GetFirstMarkedDivFrameNo();
                             sliderDivision.Value = sliderPlay.Value;
@@ -1147,7 +1147,7 @@ namespace EditorDll
                     if (IsInUnSelectFrame(vd))
                     {
                         int currentFrame = GetCurDivID((int)sliderPlay.Value);
-                        if (vd >= (double)sliderPlay.Value)
+                        if (vd >= sliderPlay.Value)
                         {
                             sliderPlay.Value = JALNOTIADivisionFrameCollection[currentFrame].EndFrameNo;
                         }
@@ -4526,7 +4526,7 @@ namespace EditorDll
                     {
                         if (((CheckBox)ob).IsChecked == false)
                         {
-                            if ((double)this.sliderPlay.Value >= ((double)m_divCurrent.FrameNo - 0.5) && (this.sliderPlay.Value <= ((double)m_divCurrent.EndFrameNo) + 0.5))
+                            if (this.sliderPlay.Value >= ((double)m_divCurrent.FrameNo - 0.5) && (this.sliderPlay.Value <= ((double)m_divCurrent.EndFrameNo) + 0.5))
                             {
                                 sliderPlay.Value = (double)GetFirstMarkedDivFrameNo();
                                 sliderDivision.Value = sliderPlay.Value;

@@ -78,7 +78,7 @@ namespace EditorDll.EditorUtility
                             if (MySceneCollection[0].InPoint > (uint)(Math.Ceiling(frame)))
                             {
                                 JALNOTIADivision DFirst = new JALNOTIADivision(jalnoTiaVideoInfo);
-                                DFirst.IntPoint = (uint)0;
+                                DFirst.IntPoint = 0;
                                 DFirst.OutPoint = MySceneCollection[0].InPoint;
                                 jalnoTiaVideoInfo.DivisionCellection.Add(DFirst);
                                 states.Add(FALSE);
