@@ -223,7 +223,7 @@ namespace ImporterWrapper
 		/// <summary>
 		/// Suppresses finalization after disposal, so native resources are released only once.
 		/// </summary>
-		public new void Dispose()
+		public void Dispose()
 		{
 			this.Dispose(true);
 			GC.SuppressFinalize(this);

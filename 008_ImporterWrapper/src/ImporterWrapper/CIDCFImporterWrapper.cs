@@ -256,7 +256,7 @@ namespace ImporterWrapper
 			}
 		}
 
-		public new void Dispose()
+		public void Dispose()
 		{
 			this.Dispose(true);
 			GC.SuppressFinalize(this);

@@ -447,7 +447,7 @@ namespace ImporterWrapper
 			this.FinalizeImpl();
 		}
 
-		public new void Dispose()
+		public void Dispose()
 		{
 			this.Dispose(true);
 			GC.SuppressFinalize(this);
