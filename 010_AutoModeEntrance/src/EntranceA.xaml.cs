@@ -3035,8 +3035,6 @@ namespace AutoModeEntrance
         {
             bool captureChk = false;
             uint Temp_currtime;
-            // This value is never read in this method.
-            uint Temp_leftTime = 720;//表示720分钟
             string strGetCapturingTime = string.Empty;
             // A new wrapper is created on every call and kept in the field.
             analogDeviceImporter = new CAnalogDeviceImporterWrapper();
