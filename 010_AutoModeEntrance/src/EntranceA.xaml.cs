@@ -2572,7 +2572,6 @@ namespace AutoModeEntrance
             // Guest accounts always start on HDD, whatever was remembered.
             if (EntryPoint.CheckIsGuestUser())
             {
-                // #22646 check!
                 ImportHddRadio.IsChecked = true;
             }
 

@@ -6,7 +6,7 @@ namespace EditorDll.EventHandler
     public delegate void SliderPosChangeEventHandler(object sender, SliderPosChangeEventArgs e);
 
     /// <summary>
-    /// 长滑块(#660)位置改变触发事件参数定义
+    /// 长滑块位置改变触发事件参数定义
     /// </summary>
     public class SliderPosChangeEventArgs : EventArgs
     {
