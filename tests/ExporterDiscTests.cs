@@ -37,7 +37,7 @@ namespace Suite.Tests
             return "<dict><key>contentslist</key><array>" + entries + "</array></dict>";
         }
 
-        // J14: the files come from the first group that has entries; later groups are not read.
+        // The files come from the first group that has entries; later groups are not read.
         [Fact]
         public void PlayListTakesTheFirstGroupWithFiles()
         {
@@ -45,7 +45,7 @@ namespace Suite.Tests
             Assert.Equal(new object[] { "C:\\b.mts", "C:\\c.mts" }, list.ReadFiles().ToArray());
         }
 
-        // J14: a play list whose groups are all empty gives no file list (the start-up then keeps its own).
+        // A play list whose groups are all empty gives no file list (the start-up then keeps its own).
         [Fact]
         public void PlayListWithoutFilesGivesNoList()
         {
@@ -67,7 +67,7 @@ namespace Suite.Tests
             return video;
         }
 
-        // J3-J8: a disc takes less than 24 hours; a file with scenes counts only its scenes.
+        // A disc takes less than 24 hours; a file with scenes counts only its scenes.
         [Fact]
         public void TotalTimeCountsScenesAndStopsAtTwentyFourHours()
         {
@@ -81,7 +81,7 @@ namespace Suite.Tests
             Assert.False(DiscExporterHelper.CheckTotalVideoTime(videos, ref limit));
         }
 
-        // J2: only a 16:9 source is sent to the engine as wide; every other aspect as 4:3.
+        // Only a 16:9 source is sent to the engine as wide; every other aspect as 4:3.
         [Fact]
         public void AspectCodeIsWideOnlyForSixteenByNine()
         {

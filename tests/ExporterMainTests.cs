@@ -27,7 +27,7 @@ namespace Suite.Tests
             return path;
         }
 
-        // J5: the host program hands over a play list; the first file of each entry is added.
+        // The host program hands over a play list; the first file of each entry is added.
         [Fact]
         public void PlayListGivesTheMainFileOfEachEntry()
         {
@@ -65,7 +65,7 @@ namespace Suite.Tests
             }
         }
 
-        // J11/J12: an added or dropped file goes by its extension (any case) to the photo list, the
+        // An added or dropped file goes by its extension (any case) to the photo list, the
         // video list, the project reader or the play-list reader; anything else is refused.
         [Fact]
         public void AddedFilesAreSortedByTheirExtension()
@@ -85,7 +85,7 @@ namespace Suite.Tests
             return doc;
         }
 
-        // J13: a project file as the main window writes it (J15) is read back into its scene lists.
+        // A project file as the main window writes it is read back into its scene lists.
         [Fact]
         public void ProjectReadsVideoScenesAndPhotoSortOrder()
         {
@@ -157,7 +157,7 @@ namespace Suite.Tests
             Assert.Equal(0d, CaculateFileSize.ConvertToMpeg2(MPEG2Videoquality.EIGHTMBPS, MPEG2AudioFormat.AUTO, 10000));
         }
 
-        // J21 and the space bars: sizes in GB round up to a tenth (needed space) or down (free
+        // The space bars: sizes in GB round up to a tenth (needed space) or down (free
         // space), and to whole numbers above 100.
         [Fact]
         public void GigabytesRoundUpForNeedAndDownForFreeSpace()
@@ -167,7 +167,7 @@ namespace Suite.Tests
             Assert.Equal(4.3, JALNOTIADirectoryInfo.ConvertToGBReduce(4.37 * JALNOTIADirectoryInfo.GB), 6);
         }
 
-        // J10/J24: a setting not stored yet reads as null (so its default gets written); a number
+        // A setting not stored yet reads as null (so its default gets written); a number
         // written for the video standard reads back as text.
         [Fact]
         public void SettingsReadBackAsTextAndMissingOnesAsNull()
