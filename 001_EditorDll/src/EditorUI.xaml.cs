@@ -158,7 +158,7 @@ namespace EditorDll
         private CEditorWrapper m_EditorOp;
         private Point m_ptOrg;
         private bool m_bDraging;
-        public double m_WidthPalySlider;
+        public double m_WidthPlaySlider;
         public double m_WidthPerFrameOnPlay;
         private double m_orgFrameLeft;
         private double m_RangeBegin;
@@ -395,7 +395,7 @@ namespace EditorDll
                 OnActiveFrameChange += new ActiveFrameChangeEventHandler(this.OnActiveFrameChangeHandler);
                 OnSliderPosChange += new SliderPosChangeEventHandler(this.OnSliderPosChangeHandler);
 
-                m_WidthPalySlider = sliderPlay.Width - SliderThumbWidth;
+                m_WidthPlaySlider = sliderPlay.Width - SliderThumbWidth;
 
                 m_DivisionViewWidth = DivisionViewer.Width;
 
@@ -408,7 +408,7 @@ namespace EditorDll
 
                 if (JALNOTIADivisionFrameCollection.FrameNum <= 1)
                 {
-                    m_WidthPerFrameOnPlay = m_WidthPalySlider;
+                    m_WidthPerFrameOnPlay = m_WidthPlaySlider;
                     sliderDivision.Maximum = 0;
                     sliderPlay.Maximum = 0;
                 }
@@ -418,7 +418,7 @@ namespace EditorDll
                     {
                         // Pixels per frame on the overview line. Example: a 742-pixel track over
                         // 1000 frames gives 742 / 999 per frame.
-                        m_WidthPerFrameOnPlay = (double)m_WidthPalySlider / (double)(JALNOTIADivisionFrameCollection.FrameNum - 1);
+                        m_WidthPerFrameOnPlay = (double)m_WidthPlaySlider / (double)(JALNOTIADivisionFrameCollection.FrameNum - 1);
                     }
                     sliderDivision.Maximum = JALNOTIADivisionFrameCollection.FrameNum - 1;
                     sliderPlay.Maximum = JALNOTIADivisionFrameCollection.FrameNum - 1;
@@ -856,7 +856,7 @@ namespace EditorDll
                     Line temp = new Line();
                     temp.X1 = 0;
                     temp.Y1 = H;
-                    temp.X2 = m_WidthPalySlider;
+                    temp.X2 = m_WidthPlaySlider;
                     temp.Y2 = H;
                     if (marked)
                     {
@@ -1877,7 +1877,7 @@ namespace EditorDll
                 {
                     // The overview rectangle shows the visible share of the video, i.e. 1 / zoom
                     // of the bar.
-                    rectCopyOfScrollThumb.Width = (m_WidthPalySlider / zoomValue);
+                    rectCopyOfScrollThumb.Width = (m_WidthPlaySlider / zoomValue);
                 }
                 sliderDivision.Width = (m_DivisionViewWidth - SliderThumbWidth) * zoomValue + SliderThumbWidth;
                 canvasDivisionArea.Width = sliderDivision.Width;
@@ -3460,8 +3460,8 @@ namespace EditorDll
         {
             try
             {
-                double IntialValue = e.GetPosition(sliderSoundModify).X;
-                sliderSoundModify.Value = ((IntialValue * (sliderSoundModify.Maximum - sliderSoundModify.Minimum)) / sliderSoundModify.Width) + sliderSoundModify.Minimum;
+                double InitialValue = e.GetPosition(sliderSoundModify).X;
+                sliderSoundModify.Value = ((InitialValue * (sliderSoundModify.Maximum - sliderSoundModify.Minimum)) / sliderSoundModify.Width) + sliderSoundModify.Minimum;
             }
             catch
             {
@@ -3476,10 +3476,10 @@ namespace EditorDll
         {
             try
             {
-                double IntialValue = sliderSoundModify.Value + sliderSoundModify.Maximum * 0.2;
-                if (IntialValue < sliderSoundModify.Maximum)
+                double InitialValue = sliderSoundModify.Value + sliderSoundModify.Maximum * 0.2;
+                if (InitialValue < sliderSoundModify.Maximum)
                 {
-                    sliderSoundModify.Value = IntialValue;
+                    sliderSoundModify.Value = InitialValue;
                 }
                 else
                 {
@@ -3635,7 +3635,7 @@ namespace EditorDll
                 double scrollPercent = 0;
                 if (sliderDivision.Width != 0)
                 {
-                    scrollPercent = DivisionViewer.HorizontalOffset / sliderDivision.Width * m_WidthPalySlider;
+                    scrollPercent = DivisionViewer.HorizontalOffset / sliderDivision.Width * m_WidthPlaySlider;
                 }
 
                 Canvas.SetLeft(rectCopyOfScrollThumb, scrollPercent);
@@ -4955,17 +4955,17 @@ namespace EditorDll
                 {
                     rectCopyOfScrollThumb.Width = sliderPlay.Width - SliderThumbWidth + 2;
                 }
-                m_WidthPalySlider = sliderPlay.Width - SliderThumbWidth;
+                m_WidthPlaySlider = sliderPlay.Width - SliderThumbWidth;
 
                 if (MediaObject != null)
                 {
                     if (JALNOTIADivisionFrameCollection.FrameNum <= 1)
                     {
-                        m_WidthPerFrameOnPlay = m_WidthPalySlider;
+                        m_WidthPerFrameOnPlay = m_WidthPlaySlider;
                     }
                     else
                     {
-                        m_WidthPerFrameOnPlay = (double)m_WidthPalySlider / (double)(JALNOTIADivisionFrameCollection.FrameNum - 1);
+                        m_WidthPerFrameOnPlay = (double)m_WidthPlaySlider / (double)(JALNOTIADivisionFrameCollection.FrameNum - 1);
                     }
                     for (int i = 0; i < canvasDivisionLine.Children.Count; i++)
                     {
@@ -5020,7 +5020,7 @@ namespace EditorDll
                     double scrollPercent = 0;
                     if (sliderDivision.Width != 0)
                     {
-                        scrollPercent = DivisionViewer.HorizontalOffset / sliderDivision.Width * m_WidthPalySlider;
+                        scrollPercent = DivisionViewer.HorizontalOffset / sliderDivision.Width * m_WidthPlaySlider;
                     }
 
                     Canvas.SetLeft(rectCopyOfScrollThumb, scrollPercent);
