@@ -113,12 +113,12 @@ namespace AutoMode
         {
             try
             {
-                System.Threading.ThreadStart MyscanTapeCompleteThreadStart = new System.Threading.ThreadStart(ScanTapeCompleteThreadFun);
-                System.Threading.Thread oDomeThread = new System.Threading.Thread(MyscanTapeCompleteThreadStart);
-                oDomeThread.Start();
+                System.Threading.ThreadStart scanTapeThreadStart = new System.Threading.ThreadStart(ScanTapeCompleteThreadFun);
+                System.Threading.Thread scanTapeThread = new System.Threading.Thread(scanTapeThreadStart);
+                scanTapeThread.Start();
                 // Join blocks the calling thread for the full sleep in ScanTapeCompleteThreadFun.
                 // If the caller is the UI thread, the window stops responding for 10 seconds.
-                oDomeThread.Join();
+                scanTapeThread.Join();
             }
             catch 
             {
