@@ -349,16 +349,16 @@ namespace AutoMode
 
             // The value is divided by 1000 with integer division, so any fraction is dropped
             // before SecondsToMinutesRoundedUp sees it; for example 125999 becomes 125.
-            long nNeedTimeSeconds = DiskInfoManager.SecondsToMinutesRoundedUp(milliSeconds / 1000);
+            long nNeedTimeMinutes = DiskInfoManager.SecondsToMinutesRoundedUp(milliSeconds / 1000);
             
             long nHour = 1;
             string strmessage=string.Empty;
 
             // Values up to 50 are shown as one number with the short-form message. 51 and above go
             // through the split below.
-            if (nNeedTimeSeconds < 51)
+            if (nNeedTimeMinutes < 51)
             {
-                strmessage =string.Format(MessageBoxManager.OMK_MES_CONFIRM_USE_HARDWARE_ENCODE_MIN,nNeedTimeSeconds);
+                strmessage =string.Format(MessageBoxManager.OMK_MES_CONFIRM_USE_HARDWARE_ENCODE_MIN,nNeedTimeMinutes);
 
                 MessageBoxResult result = OnimushaUICommon.MessageBox.Show(strmessage,
                             MessageBoxManager.MES_OMK_TITLE, MessageBoxButton.YesNo, MessageBoxImage.Warning);
@@ -372,14 +372,14 @@ namespace AutoMode
             else
             {
                 // Above the threshold the count is split by 60 into a larger unit and a remainder;
-                // for example 125 gives nHour = 2 and nNeedTimeSeconds = 5.
-                nHour = nNeedTimeSeconds / 60;
-                nNeedTimeSeconds = nNeedTimeSeconds % 60;
+                // for example 125 gives nHour = 2 and nNeedTimeMinutes = 5.
+                nHour = nNeedTimeMinutes / 60;
+                nNeedTimeMinutes = nNeedTimeMinutes % 60;
 
 
                 // A zero remainder uses the message that shows only the larger unit, so it never
                 // reads "2 and 0".
-                if (nNeedTimeSeconds == 0)
+                if (nNeedTimeMinutes == 0)
                 {
                    
                     strmessage =string.Format(MessageBoxManager.OMK_MES_CONFIRM_USE_HARDWARE_ENCODE_HOUR, nHour);
@@ -395,7 +395,7 @@ namespace AutoMode
                 else 
                 {
 
-                    strmessage = string.Format(MessageBoxManager.OMK_MES_CONFIRM_USE_HARDWARE_ENCODE_HOUR_MIN, nHour, nNeedTimeSeconds);
+                    strmessage = string.Format(MessageBoxManager.OMK_MES_CONFIRM_USE_HARDWARE_ENCODE_HOUR_MIN, nHour, nNeedTimeMinutes);
 
                     MessageBoxResult result = OnimushaUICommon.MessageBox.Show(strmessage,
                        MessageBoxManager.MES_OMK_TITLE, MessageBoxButton.YesNo, MessageBoxImage.Warning);
