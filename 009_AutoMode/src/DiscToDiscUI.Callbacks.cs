@@ -490,7 +490,7 @@ namespace AutoMode
         private delegate void dlgtNotifyDeviceRemoved(sbyte sDrive);
         private delegate void dlgtNotifyDeviceAdded(sbyte sDrive);
 
-        private delegate void dldlgtLoadedDrives(System.Collections.ArrayList tlDriverLetter, System.Collections.ArrayList tlDriverLable);
+        private delegate void DlgtLoadedDrives(System.Collections.ArrayList tlDriverLetter, System.Collections.ArrayList tlDriverLable);
 
         /// <summary>
         /// 委托 更新分割光标。

@@ -482,7 +482,7 @@ namespace AutoMode
                 // Results go back to the UI thread because the combo box and its bound collection
                 // are owned by it. Send is the highest dispatcher priority, so this update runs
                 // ahead of other queued work.
-                this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Send, new dldlgtLoadedDrives(dlgtLoadedDrives), foundLetters, foundLabels);
+                this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Send, new DlgtLoadedDrives(dlgtLoadedDrives), foundLetters, foundLabels);
             }
             catch
             {
