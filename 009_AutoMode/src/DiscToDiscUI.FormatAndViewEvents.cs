@@ -424,9 +424,7 @@ namespace AutoMode
 
         private void NotifyDisplayMenuTemplate(string menuTemplateName, string menuTemplateThumnaiPath)
         {
-            // SLIDER_LARGE_CHANGE is cast to a DispatcherPriority, so its numeric value sets the
-            // priority of this update.
-            this.Dispatcher.BeginInvoke((DispatcherPriority)SLIDER_LARGE_CHANGE, new dlgtNotifyDisplayMenuTemplate(this.callNotifyDisplayMenuTemplate), menuTemplateName, menuTemplateThumnaiPath);
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new dlgtNotifyDisplayMenuTemplate(this.callNotifyDisplayMenuTemplate), menuTemplateName, menuTemplateThumnaiPath);
         }
 
         private void callNotifyDisplayMenuTemplate(string menuTemplateName, string menuTemplateThumnaiPath)
