@@ -123,8 +123,7 @@ namespace AutoMode
 
         public void DeviceStateChanged(Int32 devicestate)
         {
-            Int32 result = Int32.Parse(String.Format("{0:D}", devicestate));
-            switch (result)
+            switch (devicestate)
             {
                 // Codes outside these cases are ignored without notice.
                 case 257:
