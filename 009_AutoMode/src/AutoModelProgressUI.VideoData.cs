@@ -507,7 +507,7 @@ namespace AutoMode
 
                             // Audio stream type 5 with 6 channels marks the run as containing a
                             // 5.1 Dolby file. The flag is only ever set here, never cleared.
-                            if (videoInfo.audioStreamType == Convert.ToUInt32(5) && videoInfo.channels == Convert.ToUInt32(6))
+                            if (videoInfo.audioStreamType == DRP_MPEG_AUDIO_STREAM_TYPE_AC3 && videoInfo.channels == CHANNEL6)
                             {
                                 hasDolby51File = true;
                             }
