@@ -126,66 +126,66 @@ namespace AutoMode
             switch (devicestate)
             {
                 // Codes outside these cases are ignored without notice.
-                case 257:
+                case DEVICE_STATE_ON:
                     NotifyDeviceStateChanged(DEVICE_STATE_ON); break;
-                case 258:
+                case DEVICE_STATE_OFF:
                     NotifyDeviceStateChanged(DEVICE_STATE_OFF); break;
-                case 259:
+                case CAPTURE_FAILED:
                     NotifyDeviceStateChanged(CAPTURE_FAILED); break;
-                case 260:
+                case CAPTURE_SUCCESSED:
                     NotifyDeviceStateChanged(CAPTURE_SUCCESSED); break;
-                case 261:
+                case ERROR_COPY_PROTECTED:
                     NotifyDeviceStateChanged(ERROR_COPY_PROTECTED); break;
-                case 262:
+                case ERROR_DEVICE_CHANGED:
                     NotifyDeviceStateChanged(ERROR_DEVICE_CHANGED); break;
-                case 263:
+                case ERROR_DEVICE_REMOVED:
                     // Set before the notification so that its handler already sees the removal.
                     isRemoved = true;
                     NotifyDeviceStateChanged(ERROR_DEVICE_REMOVED);
                     break;
-                case 264:
+                case ERROR_DISK_FULL:
                     NotifyDeviceStateChanged(ERROR_DISK_FULL); break;
-                case 265:
+                case ERROR_OLDDATE:
                     NotifyDeviceStateChanged(ERROR_OLDDATE); break;
-                case 272:
+                case ERROR_UNKNOWN:
                     NotifyDeviceStateChanged(ERROR_UNKNOWN); break;
-                case 273:
+                case ERROR_STREAM_STOPPED:
                     NotifyDeviceStateChanged(ERROR_STREAM_STOPPED); break;
-                case 274:
+                case ERROR_USER_ABORTED:
                     NotifyDeviceStateChanged(ERROR_USER_ABORTED); break;
-                case 275:
+                case ERROR_VIDEO_STREAM_STOPPED:
                     NotifyDeviceStateChanged(ERROR_VIDEO_STREAM_STOPPED); break;
-                case 277:
+                case ERROR_FRAME_TOO_MANY_DROPPED:
                     NotifyDeviceStateChanged(ERROR_FRAME_TOO_MANY_DROPPED); break;
-                case 288:
+                case CAMMODE_VTR:
                     NotifyDeviceStateChanged(CAMMODE_VTR); break;
-                case 289:
+                case CAMMODE_CAMERA:
                     NotifyDeviceStateChanged(CAMMODE_CAMERA); break;
-                case 291:
+                case TAPE_EXSIT:
                     NotifyDeviceStateChanged(TAPE_EXSIT); break;
-                case 292:
+                case TAPE_NOT_EXSIT:
                     NotifyDeviceStateChanged(TAPE_NOT_EXSIT); break;
-                case 294:
+                case TAPE_CLEANING:
                     NotifyDeviceStateChanged(TAPE_CLEANING); break;
-                case 295:
+                case CAPTURE_FILE_CREATE:
                     NotifyDeviceStateChanged(CAPTURE_FILE_CREATE); break;
-                case 296:
+                case AUTOSTATESTART:
                     NotifyDeviceStateChanged(AUTOSTATESTART); break;
-                case 513:
+                case POWER_PLAY:
                     NotifyDeviceStateChanged(POWER_PLAY); break;
-                case 514:
+                case POWER_CAPTURE:
                     NotifyDeviceStateChanged(POWER_CAPTURE); break;
-                case 515:
+                case POWER_CURRENT:
                     NotifyDeviceStateChanged(POWER_CURRENT); break;
-                case 516:
+                case POWER_PROGRAM:
                     NotifyDeviceStateChanged(POWER_PROGRAM); break;
-                case 520:
+                case STREAM_STOP:
                     NotifyDeviceStateChanged(STREAM_STOP); break;
-                case 521:
+                case COPUTER_RESUME:
                     NotifyDeviceStateChanged(COPUTER_RESUME); break;
-                case 769:
+                case VIDEO_SYSTEM_NTSC:
                     NotifyDeviceStateChanged(VIDEO_SYSTEM_NTSC); break;
-                case 770:
+                case VIDEO_SYSTEM_PAL:
                     NotifyDeviceStateChanged(VIDEO_SYSTEM_PAL); break;
 
             }

@@ -26,7 +26,7 @@ namespace AutoMode
 				uint videoDeviceCapabilities = 0u;
 				switch (stateCode)
 				{
-					case 257:
+					case DEVICE_STATE_ON:
 						// Notifications are detached while the device is reinitialised and
 						// attached again only after it passes, so no events arrive from a
 						// half-set-up device.
@@ -72,7 +72,7 @@ namespace AutoMode
 							DeviceCheckWarningStatus();
 						}
 						break;
-					case 258:
+					case DEVICE_STATE_OFF:
 						// Once the device is flagged removed, later warning events are ignored, so
 						// the removal abort is not followed by other messages. The same check is
 						// used in the other tape and mode cases.
@@ -83,7 +83,7 @@ namespace AutoMode
 						deviceCheckWarningInfo = stringLoader.GetString("IMP-DP-02_STR_3-1");
 						DeviceCheckWarningStatus();
 						break;
-					case 263:
+					case ERROR_DEVICE_REMOVED:
 						isRemoved = true;
 						capturingProgressTimer.Stop();
 						if (currentPage == OnimushaUICommon.AutoModeCurrentPage.TapeScanWindow)
@@ -96,7 +96,7 @@ namespace AutoMode
 						isExceptionClose = true;
 						OnBtnAbortClick(null, null);
 						break;
-					case 260:
+					case CAPTURE_SUCCESSED:
 						{
 							ImporterWrapper.camcorderMode camcorderMode = iLinkImporterWrapper.GetCamcorderMode();
 							switch (camcorderMode)
@@ -173,7 +173,7 @@ namespace AutoMode
 							}
 							break;
 						}
-					case 273:
+					case ERROR_STREAM_STOPPED:
 						capturingProgressTimer.Stop();
 						iLinkImporterWrapper.DetachNotify();
 						Activate();
@@ -181,7 +181,7 @@ namespace AutoMode
 						isExceptionClose = true;
 						OnBtnAbortClick(null, null);
 						break;
-					case 274:
+					case ERROR_USER_ABORTED:
 						{
 							capturingProgressTimer.Stop();
 							// The short pause lets the device settle before its state is read, so
@@ -208,7 +208,7 @@ namespace AutoMode
 							OnBtnAbortClick(null, null);
 							break;
 						}
-					case 264:
+					case ERROR_DISK_FULL:
 						capturingProgressTimer.Stop();
 						iLinkImporterWrapper.DetachNotify();
 						Activate();
@@ -216,7 +216,7 @@ namespace AutoMode
 						isExceptionClose = true;
 						OnBtnAbortClick(null, null);
 						break;
-					case 272:
+					case ERROR_UNKNOWN:
 						capturingProgressTimer.Stop();
 						iLinkImporterWrapper.DetachNotify();
 						Activate();
@@ -231,7 +231,7 @@ namespace AutoMode
 						isExceptionClose = true;
 						OnBtnAbortClick(null, null);
 						break;
-					case 292:
+					case TAPE_NOT_EXSIT:
 						if (isRemoved)
 						{
 							break;
@@ -244,7 +244,7 @@ namespace AutoMode
 						deviceCheckWarningInfo = stringLoader.GetString("IMP-DP-02_STR_3-4");
 						DeviceCheckWarningStatus();
 						break;
-					case 294:
+					case TAPE_CLEANING:
 						if (isRemoved)
 						{
 							break;
@@ -252,7 +252,7 @@ namespace AutoMode
 						deviceCheckWarningInfo = stringLoader.GetString("IMP-DP-02_STR_3-5");
 						DeviceCheckWarningStatus();
 						break;
-					case 291:
+					case TAPE_EXSIT:
 						// Tape-inserted and VCR-mode events are ignored during a scan so the scan
 						// is not started a second time.
 						if (isiLinkTapeScaning)
@@ -306,7 +306,7 @@ namespace AutoMode
 							}
 						}
 						break;
-					case 288:
+					case CAMMODE_VTR:
 						if (isiLinkTapeScaning)
 						{
 							break;
@@ -346,7 +346,7 @@ namespace AutoMode
 							}
 						}
 						break;
-					case 289:
+					case CAMMODE_CAMERA:
 						if (isRemoved)
 						{
 							break;
@@ -355,7 +355,7 @@ namespace AutoMode
 						deviceCheckWarningInfo = stringLoader.GetString("IMP-DP-02_STR_3-2");
 						DeviceCheckWarningStatus();
 						break;
-					case 277:
+					case ERROR_FRAME_TOO_MANY_DROPPED:
 						{
 							capturingProgressTimer.Stop();
 							if (iLinkAllFileList.Count < 1)
@@ -403,7 +403,7 @@ namespace AutoMode
 							}
 							break;
 						}
-					case 280:
+					case ERROR_NTSC_AND_PAL_MIXED:
 						capturingProgressTimer.Stop();
 						iLinkImporterWrapper.DetachNotify();
 						Activate();
@@ -411,35 +411,35 @@ namespace AutoMode
 						isExceptionClose = true;
 						OnBtnAbortClick(null, null);
 						break;
-					case 296:
+					case AUTOSTATESTART:
 						MediaImportingStatus();
 						break;
-					case 769:
+					case VIDEO_SYSTEM_NTSC:
 						videoSystemModeFile = ImporterWrapper.videoSystem.VideoSystem_NTSC;
 						break;
-					case 770:
+					case VIDEO_SYSTEM_PAL:
 						videoSystemModeFile = ImporterWrapper.videoSystem.VideoSystem_PAL;
 						break;
-					case 513:
-					case 515:
-					case 517:
-					case 518:
-					case 519:
-					case 520:
+					case POWER_PLAY:
+					case POWER_CURRENT:
+					case NORMAL_SIZE:
+					case WIDE_SIZE:
+					case STREAM_START:
+					case STREAM_STOP:
 						break;
-					case 514:
+					case POWER_CAPTURE:
 						iLinkImporterWrapper.StopCapturing();
 						capturingProgressTimer.Stop();
 						Activate();
 						OnimushaUICommon.MessageBox.Show(MessageBoxManager.OMK_STOP_IMP_WITHOUT_DEVICE, MessageBoxManager.MES_OMK_TITLE, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation);
 						AutoModeCancelStatus();
 						break;
-					case 516:
+					case POWER_PROGRAM:
 						currentPage = OnimushaUICommon.AutoModeCurrentPage.MAIN_MENU;
 						isExceptionClose = true;
 						OnBtnAbortClick(null, null);
 						break;
-					case 521:
+					case COPUTER_RESUME:
 						iLinkImporterWrapper.Stop();
 						break;
 				}
