@@ -532,7 +532,7 @@ namespace AutoMode
 				// Sources longer than 24 whole hours are refused. For example, 90,000,000 ms is 25
 				// hours, which shows the too-long message and aborts.
 				uint hours = durationMs / 1000u / 3600u;
-				if (hours > 24u)
+				if (hours > BURN_MAX_TIME)
 				{
 					this.Activate();
 					OnimushaUICommon.MessageBox.Show(string.Format(MessageBoxManager.OMK_CANNOT_BURN_TOO_LONG, hours.ToString()), MessageBoxManager.MES_TITLE, MessageBoxButton.OK, MessageBoxImage.Exclamation);

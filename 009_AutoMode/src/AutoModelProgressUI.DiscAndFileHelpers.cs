@@ -731,9 +731,9 @@ namespace AutoMode
                 if (selectedMediaType == OnimushaUICommon.ExportType.BDAV)
                 {
                     // A fresh disc holds at most 200 titles for BDAV and 99 for DVD-VR.
-                    return GetImportVideoCount() <= 200;
+                    return GetImportVideoCount() <= MAX_VIDEO_CONTENTS_BDAV;
                 }
-                return GetImportVideoCount() <= 99;
+                return GetImportVideoCount() <= MAX_VIDEO_CONTENTS_DVDVR;
             }
             catch
             {

@@ -250,7 +250,7 @@ namespace AutoMode
 
                         return result;
                     }
-                    else if (videoFileInfoList.Length > 300 && selectedMediaType == ExportType.DVD_VIDEO)
+                    else if (videoFileInfoList.Length > VIDEO_OVER_UPPER_LIMIT && selectedMediaType == ExportType.DVD_VIDEO)
                     {
                         Activate();
 

@@ -659,7 +659,7 @@ namespace AutoMode
 				}
 				// Below 95 the capture bar follows the tick count. Once the file is reported
 				// complete it jumps straight to 100 and the total bar is left as it was.
-				if (num2 >= 0u && num2 < 95u)
+				if (num2 >= 0u && num2 < anaOrIlinkProCeiling)
 				{
 					if (isFileCaptureCompleted)
 					{
@@ -675,7 +675,7 @@ namespace AutoMode
 					num = capturingProgressSecond * 100u / (uint)totalTime;
 					totalProgress = (ulong)num;
 				}
-				else if (num2 >= 95u)
+				else if (num2 >= anaOrIlinkProCeiling)
 				{
 					if (isFileCaptureCompleted)
 					{
@@ -684,8 +684,8 @@ namespace AutoMode
 					}
 					else
 					{
-						mediaImportingPage.txtCurrentProg.Text = string.Format(StringLoaderManager.CAPTURING_PROGRESS, 95.ToString());
-						mediaImportingPage.proMediaImport.Value = 95.0;
+						mediaImportingPage.txtCurrentProg.Text = string.Format(StringLoaderManager.CAPTURING_PROGRESS, anaOrIlinkProCeiling.ToString());
+						mediaImportingPage.proMediaImport.Value = anaOrIlinkProCeiling;
 					}
 					return;
 				}
