@@ -356,7 +356,7 @@ namespace AutoMode
 
             // Values up to 50 are shown as one number with the short-form message. 51 and above go
             // through the split below.
-            if (nNeedTimeMinutes < 51)
+            if (nNeedTimeMinutes < BREAK_UP_MINS)
             {
                 strmessage =string.Format(MessageBoxManager.OMK_MES_CONFIRM_USE_HARDWARE_ENCODE_MIN,nNeedTimeMinutes);
 
@@ -373,8 +373,8 @@ namespace AutoMode
             {
                 // Above the threshold the count is split by 60 into a larger unit and a remainder;
                 // for example 125 gives nHour = 2 and nNeedTimeMinutes = 5.
-                nHour = nNeedTimeMinutes / 60;
-                nNeedTimeMinutes = nNeedTimeMinutes % 60;
+                nHour = nNeedTimeMinutes / SIXTY_MINS;
+                nNeedTimeMinutes = nNeedTimeMinutes % SIXTY_MINS;
 
 
                 // A zero remainder uses the message that shows only the larger unit, so it never

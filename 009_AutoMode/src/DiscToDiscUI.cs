@@ -83,7 +83,7 @@ namespace AutoMode
                             // kept for DVD_VR. Shorter items are dropped from both the content list
                             // and importList, and the flag is raised so the progress dialog can
                             // show its message about dropped items.
-                            if (ContentItem.Duration > 1504)
+                            if (ContentItem.Duration > ToDVDVRDurationLimited)
                             {
                                 templist.Add(ContentItem);
                                 importList.Add(ContentItem.EssentialListIndex);
