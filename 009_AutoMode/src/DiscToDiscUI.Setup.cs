@@ -1116,9 +1116,9 @@ namespace AutoMode
                     txtImageView.Visibility = Visibility.Visible;
                     lstImageView.Visibility = Visibility.Collapsed;
                     lblWaitingMode.Visibility = Visibility.Hidden;
-                    // #150 リファレンスの非表示するとき、チェックボックスをクリアする
+                    // リファレンスの非表示するとき、チェックボックスをクリアする
                     chkImportAllPictures.IsChecked = false;
-                    //#150 リファレンスの取込み可能状態変化するとき、チェックボックスのEnable状態そのままです。
+                    //リファレンスの取込み可能状態変化するとき、チェックボックスのEnable状態そのままです。
                     chkImportAllPictures.IsEnabled = false;
 
                     string strReservedSpaceSize = DiskInfoGetter.DiskSpaceFormatConvert_Truncate(0);
@@ -1155,16 +1155,16 @@ namespace AutoMode
                     tmp.Clear();
                     isGetListComplete = false;
 
-                    //#150 視聴中の動画の合計時間、リストビューの合計ファイルサイズ情報がクリアしなければいけないです。
+                    //視聴中の動画の合計時間、リストビューの合計ファイルサイズ情報がクリアしなければいけないです。
                     nAllSelectedItemDuration = 0;
                     m_FileNameList.Clear();
-                    //#150 サムネール超える時、動画のファイルサイズを含むの情報を表示しました。
+                    //サムネール超える時、動画のファイルサイズを含むの情報を表示しました。
                     UpdateSelectItemsInfo();
                 }
                 // The list-complete flag, the duration total and the copy-protection flag are
                 // reset on every real drive change, whether or not a list was shown.
                 isGetListComplete = false;
-                //#150 ドライブを変更すると、前のファイルサイズ情報がクリアしなければいけないです。
+                //ドライブを変更すると、前のファイルサイズ情報がクリアしなければいけないです。
                 nAllSelectedItemDuration = 0;
                 m_IsCopyProtection = false;
                 if (!isGetListComplete)
@@ -1180,7 +1180,7 @@ namespace AutoMode
                 // starts.
                 discImporter.PrepareChanageDriver();
                 lblWaitingMode.Visibility = Visibility.Visible;
-                //#150 すべての差込みされるディスクとドライブをロードして利用可能なDVDのみを表示する。
+                //すべての差込みされるディスクとドライブをロードして利用可能なDVDのみを表示する。
                 //資源のロードが終わって、チェックボックスをEnableにするのはで、SwitchStatus関数に移動しました。
                 SelectDiscDrive();
             }
