@@ -23,7 +23,6 @@ namespace AutoMode
         private delegate void DlgtNotifySourceDriveArrival(string drive, string driveWithLabel);
 
         /// <summary>
-        /// step 2
         /// MakeAuthoringData invocation delegate
         /// </summary>
         /// <param name="driverInfoList"></param>
@@ -31,7 +30,6 @@ namespace AutoMode
         private delegate void DlgtStartAutoMode(ArrayList driverInfoList, AuthoringServerResult result);
 
         /// <summary>
-        /// step 3
         /// Delegate for scan tape complete
         /// </summary>
         /// <param name="isComplete"></param>
@@ -60,7 +58,6 @@ namespace AutoMode
         private delegate void DlgtNotifyFileCount(uint fileCount);
 
         /// <summary>
-        /// step 3.1
         /// Stops Tape Scan
         /// </summary>
         private delegate void DlgtStopScanTape();
@@ -91,7 +88,6 @@ namespace AutoMode
         private delegate void NotifyCapturingOtherProExisted();
 
         /// <summary>
-        /// step 3.1
         /// Tuner is released
         /// </summary>
         private delegate void DlgtNotifyTunerRelease();

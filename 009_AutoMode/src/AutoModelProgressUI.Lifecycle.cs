@@ -453,7 +453,7 @@ namespace AutoMode
         {
             try
             {
-                //For KB item 7275,VC-Flv sets VC-Embend menu with work flow of bug 5334
+                //VC-Flv sets VC-Embend menu with this work flow
                 if (isCancellingBurn)
                 {
                     if (AuthoringServerExist())
@@ -741,7 +741,7 @@ namespace AutoMode
                                 }
                                 else
                                 {
-                                    authoringServerManager.CancelAuthoring();//Step 2
+                                    authoringServerManager.CancelAuthoring();
                                     // With isCancellingBurn set, later close attempts are refused
                                     // in OnClosing until the server is gone.
                                     isCancellingBurn = true;
@@ -771,7 +771,7 @@ namespace AutoMode
                                 authoringServerManager.DetachNotify(this);
                                 break;
                             }
-                            authoringServerManager.CancelAuthoring();//Step 2
+                            authoringServerManager.CancelAuthoring();
                             isCancellingBurn = true;
                             // A BS burn with zero progress is broken off and the server is rebuilt
                             // at once, instead of waiting for the cancel to finish.
@@ -779,7 +779,7 @@ namespace AutoMode
                             {
                                 isCancellingBurn = true;
                                 authoringServerManager.DetachNotify(this);
-                                //DVD-BS will crash after authoringServerManager.BreakAuthoring,But must call BreakAuthoring,fixed bug 7355
+                                //DVD-BS will crash after authoringServerManager.BreakAuthoring,But must call BreakAuthoring
                                 //Crash happens in the process of Destroy,cause authServer.burnMediaThreadID_ != GetCurrentThreadId
                                 authoringServerManager.BreakAuthoring(); //Terminate all 本地常设burning工作.
                                 authoringServerManager.Destroy();//Release all 本地常设burning对象 ; Delete all 本地常设burning状态变量.

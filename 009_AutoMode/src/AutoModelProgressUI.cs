@@ -725,7 +725,6 @@ namespace AutoMode {
                 this.FrameConvert.Navigate(diskBurningErrorPage);
             }catch{}
         }
-        //BDJ WT CR#10396
         private void BDJFailed()
         {
             try
