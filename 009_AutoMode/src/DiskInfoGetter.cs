@@ -110,7 +110,7 @@ namespace AutoMode
                     }
                     else
                     {
-                        // Add for fixing bug of BD exprot because the Size > 100  no decimal problem in zh.exe 
+                        // A size over 100 is shown with no decimal (BD export in zh.exe)
                         if (Math.Round((sizeVal / (1024 * 1024 * 1024)), 1) > 100)
                         {
                             sizeStr = string.Format(MessageBoxManager.EXP_GENERAL_FILE_SIZE_GB, Math.Truncate(sizeVal / (1024 * 1024 * 1024)));
@@ -124,7 +124,7 @@ namespace AutoMode
                 }
                 else
                 {
-                    // Add for fixing bug of BD exprot because the Size > 100  no decimal problem in zh.exe 
+                    // A size over 100 is shown with no decimal (BD export in zh.exe)
                     if (Math.Round((sizeVal / (1024 * 1024)), 1) > 100)
                     {
                         sizeStr = string.Format(MessageBoxManager.EXP_GENERAL_FILE_SIZE_MB, Math.Truncate(sizeVal / (1024 * 1024)));
@@ -138,7 +138,7 @@ namespace AutoMode
             }
             else
             {
-                // Add for fixing bug of BD exprot because the Size > 100  no decimal problem in zh.exe 
+                // A size over 100 is shown with no decimal (BD export in zh.exe)
                 if (Math.Round((sizeVal / (1024)), 1) > 100)
                 {
                     sizeStr = string.Format(MessageBoxManager.EXP_GENERAL_FILE_SIZE_KB, Math.Truncate(sizeVal / (1024)));
@@ -241,7 +241,7 @@ namespace AutoMode
                     }
                     else
                     {
-                        // Add for fixing bug of BD exprot because the Size > 100  no decimal problem in zh.exe 
+                        // A size over 100 is shown with no decimal (BD export in zh.exe)
                         if (Math.Round((sizeVal / (1024 * 1024 * 1024)), 1) > 100)
                         {
                             sizeStr = string.Format(MessageBoxManager.EXP_GENERAL_FILE_SIZE_GB, Math.Round((sizeVal / (1024 * 1024 * 1024)),0));
@@ -254,7 +254,7 @@ namespace AutoMode
                 }
                 else
                 {
-                    // Add for fixing bug of BD exprot because the Size > 100  no decimal problem in zh.exe 
+                    // A size over 100 is shown with no decimal (BD export in zh.exe)
                     if (Math.Round((sizeVal / (1024 * 1024)), 1) > 100)
                     {
                         sizeStr = string.Format(MessageBoxManager.EXP_GENERAL_FILE_SIZE_MB, Math.Round((sizeVal / (1024 * 1024)),0));
@@ -267,7 +267,7 @@ namespace AutoMode
             }
             else
             {
-                // Add for fixing bug of BD exprot because the Size > 100  no decimal problem in zh.exe 
+                // A size over 100 is shown with no decimal (BD export in zh.exe)
                 if (Math.Round((sizeVal / (1024)), 1) > 100)
                 {
                     sizeStr = string.Format(MessageBoxManager.EXP_GENERAL_FILE_SIZE_KB, Math.Round((sizeVal / (1024)),0));
@@ -385,7 +385,7 @@ namespace AutoMode
                     }
                     else
                     {
-                        // Add for fixing bug of BD exprot because the Size > 100  no decimal problem in zh.exe 
+                        // A size over 100 is shown with no decimal (BD export in zh.exe)
                         if (Math.Round((sizeVal / (1024 * 1024 * 1024)), 1) > 100)
                         {
                             lastString = Math.Truncate(sizeVal / (1024 * 1024 * 1024));
@@ -398,7 +398,7 @@ namespace AutoMode
                 }
                 else
                 {
-                    // Add for fixing bug of BD exprot because the Size > 100  no decimal problem in zh.exe 
+                    // A size over 100 is shown with no decimal (BD export in zh.exe)
                     if (Math.Round((sizeVal / (1024 * 1024)), 1) > 100)
                     {
                         lastString = Math.Truncate(sizeVal / (1024 * 1024));
@@ -411,7 +411,7 @@ namespace AutoMode
             }
             else
             {
-                // Add for fixing bug of BD exprot because the Size > 100  no decimal problem in zh.exe 
+                // A size over 100 is shown with no decimal (BD export in zh.exe)
                 if (Math.Round((sizeVal / (1024)), 1) > 100)
                 {
                     lastString = Math.Truncate(sizeVal / (1024));
