@@ -461,9 +461,9 @@ namespace Exporter
             {
                 bool isNormalAdd = true;
                 SceneListCollection sclList = new SceneListCollection();
-                XMLProvider takjer = new XMLProvider();
+                XMLProvider xmlProvider = new XMLProvider();
 
-                sclList = takjer.GetSceneListCollection(doc);
+                sclList = xmlProvider.GetSceneListCollection(doc);
 
                 // An empty scene list is only an error when XMLProvider flagged one. A valid
                 // project with no scenes counts as Normal.
@@ -555,7 +555,7 @@ namespace Exporter
                 }
                 else
                 {
-                    if (takjer.IsError)
+                    if (xmlProvider.IsError)
                     {
                         return ParseXMLResult.ProjectError;
                     }
@@ -586,9 +586,9 @@ namespace Exporter
             {
                 bool isNormalAdd = true;
                 SceneListCollection sclList = new SceneListCollection();
-                XMLProvider takjer = new XMLProvider();
+                XMLProvider xmlProvider = new XMLProvider();
 
-                sclList = takjer.GetSceneListCollection(doc);
+                sclList = xmlProvider.GetSceneListCollection(doc);
 
                 if (sclList.Count != 0)
                 {
@@ -698,7 +698,7 @@ namespace Exporter
                 }
                 else
                 {
-                    if (takjer.IsError)
+                    if (xmlProvider.IsError)
                     {
                         return ParseXMLResult.ProjectError;
                     }
