@@ -2039,11 +2039,11 @@ namespace Exporter
                     m_WorkState == WorkState.UserEjectDisk ||
                     m_WorkState == WorkState.DiskSpaceNotEnough || m_WorkState == WorkState.BDJPlayListOverLimit)
                 {
-                    uint driverType = 0;
+                    uint capability = 0;
                     bool bDiskIsOk = true;
                     this.m_MainUI.UpdateMediaInformation();
                     m_newMediaStatus = MediaStatus.MS_UNKNOWN;
-                    this.m_MainUI.GetMediaStatus(ref m_newMediaStatus, ref driverType);
+                    this.m_MainUI.GetMediaStatus(ref m_newMediaStatus, ref capability);
                     this.m_MainUI.GetMediaType(ref m_newMediaType);
 
                     // An unreadable or still-spinning disc is ignored. The next insert or eject
@@ -2583,10 +2583,10 @@ namespace Exporter
                 // This refreshes media information before reading the status. A cached value could
                 // still describe the disc that was removed.
                 this.m_MainUI.m_IWndWaitHook.ChangeWaitCursor(true);
-                uint driverType = 0;
+                uint capability = 0;
                 this.m_MainUI.UpdateMediaInformation();
                 m_newMediaStatus = MediaStatus.MS_UNKNOWN;
-                this.m_MainUI.GetMediaStatus(ref m_newMediaStatus, ref driverType);
+                this.m_MainUI.GetMediaStatus(ref m_newMediaStatus, ref capability);
                 
                 // Unknown status is treated as no disc, and the job waits on the "disc not found"
                 // page.
@@ -3030,8 +3030,8 @@ namespace Exporter
                     else
                     {
                         MediaStatus mediaStatus = MediaStatus.MS_COMPLETE;
-                        uint uiDriverType = 0;
-                        this.m_MainUI.GetMediaStatus(ref mediaStatus, ref uiDriverType);
+                        uint capability = 0;
+                        this.m_MainUI.GetMediaStatus(ref mediaStatus, ref capability);
                         bContinueAdd = (mediaStatus == MediaStatus.MS_INCOMPLETE);
                     }
                     if (bContinueAdd)
@@ -3156,12 +3156,12 @@ namespace Exporter
                             break;
                     }
                 }
-                uint driverType = 0;
+                uint capability = 0;
                 bool bDiskIsOk = true;
                 int nRetryTimes = 0;
                 m_newMediaStatus = MediaStatus.MS_UNKNOWN;
                 this.m_MainUI.UpdateMediaInformation();
-                if (this.m_MainUI.GetMediaStatus(ref m_newMediaStatus, ref driverType) ==
+                if (this.m_MainUI.GetMediaStatus(ref m_newMediaStatus, ref capability) ==
                     AuthoringServerResult.ResultSucess)
                 {
                 }
@@ -3176,7 +3176,7 @@ namespace Exporter
                 {
                     this.m_MainUI.UpdateMediaInformation();
                     nRetryTimes++;
-                    if (this.m_MainUI.GetMediaStatus(ref m_newMediaStatus, ref driverType) != 
+                    if (this.m_MainUI.GetMediaStatus(ref m_newMediaStatus, ref capability) != 
                         AuthoringServerResult.ResultSucess)
                     {
                         m_newMediaStatus = MediaStatus.MS_UNKNOWN;

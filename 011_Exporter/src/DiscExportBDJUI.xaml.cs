@@ -417,8 +417,8 @@ namespace Exporter
                 if (MediaType.MT_BDR == mtemp)
                 {
                     MediaStatus media = MediaStatus.MS_NOMEDIA;
-                    uint naite = 0;
-                    m_MainWindow.GetMediaStatus(ref media, ref naite);
+                    uint capability = 0;
+                    m_MainWindow.GetMediaStatus(ref media, ref capability);
                     if (MediaStatus.MS_APPENDABLE == media)
                     {
                         // An appendable BD-R is forced to add mode before asking the user.
@@ -552,7 +552,7 @@ namespace Exporter
 
                     //获得光驱的属性
                     DriverInfoWrapper driverInfo = new DriverInfoWrapper();
-                    uint scale_By = 0;
+                    uint capability = 0;
                     driverInfo.dispName = ((DriverInfoWrapper)driverList[m_SelectedIndexOfCombox]).dispName;
                     driverInfo.driver = ((DriverInfoWrapper)driverList[m_SelectedIndexOfCombox]).driver;
                     //获得光驱目前的介质信息
@@ -567,18 +567,18 @@ namespace Exporter
                     driverInfoForMe.Scale = 1;
 
                     #region 光驱介质的各种属性
-                    MediaStatus photo = MediaStatus.MS_NOMEDIA;
+                    MediaStatus mediaStatus = MediaStatus.MS_NOMEDIA;
                     //光驱的总容量
                     ulong SourceMaxScale = 0;
                     //光驱的已使用空间
                     ulong SourceUsedScale = 0;
-                    m_MainWindow.GetMediaStatus(ref photo, ref scale_By);
+                    m_MainWindow.GetMediaStatus(ref mediaStatus, ref capability);
                     m_MainWindow.GetMediaMaxCapacity(ref SourceMaxScale);
                     m_MainWindow.GetMediaUsedSpace(ref SourceUsedScale);
 
                     // No media or unidentified media gets the no-media capacity, so the bar never
                     // divides by a reported zero.
-                    if (photo == MediaStatus.MS_NOMEDIA || photo == MediaStatus.MS_UNKNOWN)
+                    if (mediaStatus == MediaStatus.MS_NOMEDIA || mediaStatus == MediaStatus.MS_UNKNOWN)
                     {
                         driverInfoForMe.MediaMaxCapacity = SIZE_OF_NOMEDIA;
                     }
@@ -587,7 +587,7 @@ namespace Exporter
                         driverInfoForMe.MediaMaxCapacity = SourceMaxScale;
                     }
                     driverInfoForMe.MediaUsedSpace = SourceUsedScale;
-                    driverInfoForMe.NewMediaStatus = photo;
+                    driverInfoForMe.NewMediaStatus = mediaStatus;
                     
                     #endregion
 

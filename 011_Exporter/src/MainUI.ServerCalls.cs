@@ -141,7 +141,7 @@ namespace Exporter
 					{
 						DiscDriverInfo diskdriverinfo = null;
 						newMediaStatus = MediaStatus.MS_ERROR;
-						mediacontent = 0;
+						m_driverInfoCapability = 0;
 
 						if (IsShouldExitGetDriveList())
 						{
@@ -572,14 +572,14 @@ namespace Exporter
 		{
 			DiscDriverInfo driverstatus = new DiscDriverInfo();
 			newMediaStatus = MediaStatus.MS_ERROR;
-			mediacontent = 0;
+			m_driverInfoCapability = 0;
 			AuthoringServerResult ret = AuthoringServerResult.ResultSucess;
             // Suppresses the disc-change event that this status query itself may trigger.
             OmitDiscEventTimer.Stop();
             OmitDiscEvent = true;
 			try
 			{
-				ret = m_DiscExporterWrapper.GetMediaStatus(ref newMediaStatus, ref mediacontent);
+				ret = m_DiscExporterWrapper.GetMediaStatus(ref newMediaStatus, ref m_driverInfoCapability);
 			}
 			finally
 			{
@@ -681,7 +681,7 @@ namespace Exporter
                 AddAsOpType(AsOpType.GetMediaStatus);
                 operateAsCompleteHandle.WaitOne();
                 newMediaStatus = m_newMediaStatus;
-                capability = m_capacity;
+                capability = m_capability;
             }
             catch
             {
@@ -704,7 +704,7 @@ namespace Exporter
 				// engine calls from overlapping a drive enumeration.
 				EventWaitHandleHelper.GetDriverEventWaitHandle.WaitOne();
 				EventWaitHandleHelper.GetDriverEventWaitHandle.Reset();
-				m_getMediaStatusResult = m_DiscExporterWrapper.GetMediaStatus(ref m_newMediaStatus, ref m_capacity);
+				m_getMediaStatusResult = m_DiscExporterWrapper.GetMediaStatus(ref m_newMediaStatus, ref m_capability);
 			}
 			catch
 			{

@@ -664,9 +664,9 @@ namespace Exporter
         private System.Windows.Window child;
         private System.Windows.WindowState m_MainWindowState;
         private uint m_iShouldExitGetDriveList;
-        private uint mediacontent;
+        private uint m_driverInfoCapability;
         private MainUI.delegateGetDriverList m_getDriverListDelegate;
-        private uint m_capacity;
+        private uint m_capability;
         private uint m_index;
         private AuthoringServerResult m_updateMediaInforResult;
         private uint m_curDriveIndex;
