@@ -872,41 +872,41 @@ namespace Exporter
 
         private double CaculateDiskUseInfo(long diskSpace)
         {
-            double usrdDiskSpace = 0;
+            double usedDiskSpace = 0;
 
             try
             {
                 //TBとして表示できる場合はTBで表示する
                 if (diskSpace >= 1099511627776)
                 {
-                    usrdDiskSpace = JALNOTIADirectoryInfo.ConvertToTB(diskSpace);
+                    usedDiskSpace = JALNOTIADirectoryInfo.ConvertToTB(diskSpace);
                 }
                 //1GB以上はGBで表示する
                 else if (diskSpace < 1099511627776 && diskSpace >= 1.0 * 1024 * 1024 * 1024)
                 {
-                    usrdDiskSpace = JALNOTIADirectoryInfo.ConvertToGBReduce(diskSpace);
+                    usedDiskSpace = JALNOTIADirectoryInfo.ConvertToGBReduce(diskSpace);
                 }
                 //1MB以上はMBで表示する
                 else if (diskSpace < 1.0 * 1024 * 1024 * 1024 && diskSpace >= 1.0 * 1024 * 1024)
                 {
-                    usrdDiskSpace = JALNOTIADirectoryInfo.ConvertToMB(diskSpace);
+                    usedDiskSpace = JALNOTIADirectoryInfo.ConvertToMB(diskSpace);
                 }
                 //1KB以上はKBで表示する
                 else if (diskSpace < 1.0 * 1024 * 1024 && diskSpace >= 1.0 * 1024)
                 {
-                    usrdDiskSpace = JALNOTIADirectoryInfo.ConvertToKB(diskSpace);
+                    usedDiskSpace = JALNOTIADirectoryInfo.ConvertToKB(diskSpace);
                 }
                 else
                 {
                     // Values below 1 KB also use the GB conversion.
-                    usrdDiskSpace = JALNOTIADirectoryInfo.ConvertToGBReduce(diskSpace);
+                    usedDiskSpace = JALNOTIADirectoryInfo.ConvertToGBReduce(diskSpace);
                 }
 
-                return usrdDiskSpace;
+                return usedDiskSpace;
             }
             catch
             {
-                return usrdDiskSpace;
+                return usedDiskSpace;
             }
         }
 

@@ -238,7 +238,7 @@ namespace Exporter.MainUIUitility
         static private double ConvertToMpeg2Assembled(JALNOTIAVideoCollection videoCollection, bool isNTSC,MPEG2AudioFormat audioFormat)
         {
             double resultSize = 0;
-            ulong secondeResult = 0;
+            ulong videoBitrate = 0;
            
             ulong max = 0;
             double tempTsSize=0;
@@ -256,7 +256,7 @@ namespace Exporter.MainUIUitility
                 if (videoCollection[i].IsTimeLineEX)
                 {
                     isTimeLine = true;
-                    secondeResult = VIDEOBITRATE_MPEG2;
+                    videoBitrate = VIDEOBITRATE_MPEG2;
                     break;
                 }
                 else
@@ -287,17 +287,17 @@ namespace Exporter.MainUIUitility
             // passed when every clip is DVR-MS.
             if (!isTimeLine)
             {
-                secondeResult = CFileExporterWrapper.CalculateBitrateForMpeg2Ex(arrayList, isNTSC);
+                videoBitrate = CFileExporterWrapper.CalculateBitrateForMpeg2Ex(arrayList, isNTSC);
             }
             // The list is only needed for the wrapper call above, so it is cleared here.
             arrayList.Clear();
             // Starts at stereo. It switches to 6 once any non-stream clip has more than 2 channels
             // and never switches back. It is used only for AUTO audio.
             int channel = CHANNEL_2;
-            ulong calculatedResult = secondeResult;
+            ulong calculatedResult = videoBitrate;
             for (int i = 0; i < videoCollection.Count; i++)
             {
-                secondeResult = calculatedResult;
+                videoBitrate = calculatedResult;
                 if (videoCollection[i].OrientationType != ExDrpMediaTypeRef.EDMTSTREAM)
                 {
                     // resultSize here accumulates milliseconds, not bytes. It becomes a size only
@@ -321,39 +321,39 @@ namespace Exporter.MainUIUitility
                 // changes the rate used for the max and does not decide how the clip's duration is
                 // counted.
                 if (videoCollection[i].OrientationVideoFormat == ExDrpVideoFormatRef.EDVFNTSC
-                    && isNTSC == true && videoCollection[i].WidthSize == NWIDTH && videoCollection[i].HeightSize == NHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTSTREAM && secondeResult < LOWBIT)
+                    && isNTSC == true && videoCollection[i].WidthSize == NWIDTH && videoCollection[i].HeightSize == NHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTSTREAM && videoBitrate < LOWBIT)
                 {
-                    secondeResult = MPEG2_VIDEO_THREEEMBPS;
+                    videoBitrate = MPEG2_VIDEO_THREEEMBPS;
                 }
                 else if (videoCollection[i].OrientationVideoFormat == ExDrpVideoFormatRef.EDVFPAL
-                    && isNTSC == false && videoCollection[i].WidthSize == PWIDTH && videoCollection[i].HeightSize == PHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTSTREAM && secondeResult < LOWBIT)
+                    && isNTSC == false && videoCollection[i].WidthSize == PWIDTH && videoCollection[i].HeightSize == PHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTSTREAM && videoBitrate < LOWBIT)
                 {
-                    secondeResult = MPEG2_VIDEO_THREEEMBPS;
+                    videoBitrate = MPEG2_VIDEO_THREEEMBPS;
                 }
                 else
                 {
                     // Each clip starts from the calculated bitrate. A clip's own Bitrate is used
                     // only while that is 0.
-                    if (secondeResult == 0)
+                    if (videoBitrate == 0)
                     {
-                        secondeResult = videoCollection[i].Bitrate;
+                        videoBitrate = videoCollection[i].Bitrate;
                     }
                     // Keeps the pre-band value so a small frame with a low bitrate can use it
                     // directly instead of a band rate.
-                    tempMax = secondeResult;
+                    tempMax = videoBitrate;
                     // Example: an input of 4,000,000 is above MPEG25 and not above MPEG5, so it
                     // maps to MPEG2_VIDEO_SIXMBPS.
-                    if (secondeResult <= MPEG25)
+                    if (videoBitrate <= MPEG25)
                     {
-                        secondeResult = MPEG2_VIDEO_THREEEMBPS;
+                        videoBitrate = MPEG2_VIDEO_THREEEMBPS;
                     }
-                    else if (MPEG25 < secondeResult && secondeResult <= MPEG5)
+                    else if (MPEG25 < videoBitrate && videoBitrate <= MPEG5)
                     {
-                        secondeResult = MPEG2_VIDEO_SIXMBPS;
+                        videoBitrate = MPEG2_VIDEO_SIXMBPS;
                     }
                     else
                     {
-                        secondeResult = MPEG2_VIDEO_NINEMBPS;
+                        videoBitrate = MPEG2_VIDEO_NINEMBPS;
                     }
                     if (isNTSC)
                     {
@@ -365,21 +365,21 @@ namespace Exporter.MainUIUitility
                         {
                             if (tempMax < MPEG25)
                             {
-                                secondeResult = tempMax;
+                                videoBitrate = tempMax;
                             }
                             else
                             {
                                 // NINEMBPS is the top band, so it stays where it is.
-                                switch (secondeResult)
+                                switch (videoBitrate)
                                 {
                                     case MPEG2_VIDEO_THREEEMBPS:
-                                        secondeResult = MPEG2_VIDEO_SIXMBPS;
+                                        videoBitrate = MPEG2_VIDEO_SIXMBPS;
                                         break;
                                     case MPEG2_VIDEO_SIXMBPS:
-                                        secondeResult = MPEG2_VIDEO_NINEMBPS;
+                                        videoBitrate = MPEG2_VIDEO_NINEMBPS;
                                         break;
                                     case MPEG2_VIDEO_NINEMBPS:
-                                        secondeResult = MPEG2_VIDEO_NINEMBPS;
+                                        videoBitrate = MPEG2_VIDEO_NINEMBPS;
                                         break;
                                 }
                             }
@@ -393,20 +393,20 @@ namespace Exporter.MainUIUitility
                         {
                             if (tempMax < MPEG25)
                             {
-                                secondeResult = tempMax;
+                                videoBitrate = tempMax;
                             }
                             else
                             {
-                                switch (secondeResult)
+                                switch (videoBitrate)
                                 {
                                     case MPEG2_VIDEO_THREEEMBPS:
-                                        secondeResult = MPEG2_VIDEO_SIXMBPS;
+                                        videoBitrate = MPEG2_VIDEO_SIXMBPS;
                                         break;
                                     case MPEG2_VIDEO_SIXMBPS:
-                                        secondeResult = MPEG2_VIDEO_NINEMBPS;
+                                        videoBitrate = MPEG2_VIDEO_NINEMBPS;
                                         break;
                                     case MPEG2_VIDEO_NINEMBPS:
-                                        secondeResult = MPEG2_VIDEO_NINEMBPS;
+                                        videoBitrate = MPEG2_VIDEO_NINEMBPS;
                                         break;
                                 }
                             }
@@ -414,9 +414,9 @@ namespace Exporter.MainUIUitility
                     }
                }
                 // The highest rate across all clips sizes the whole joined output.
-                if (secondeResult >= max)
+                if (videoBitrate >= max)
                 {
-                    max = secondeResult;
+                    max = videoBitrate;
                 }
             }
 
@@ -459,7 +459,7 @@ namespace Exporter.MainUIUitility
         static private double ConvertToMpeg2AssembledNot(JALNOTIAVideoCollection videoCollection, bool isNTSC, MPEG2AudioFormat audioFormat)
         {
             double resultSize = 0;
-            ulong secondeResult = 0;
+            ulong videoBitrate = 0;
             double millSize = 0;
             double result = 0;
             ulong tempMax = 0;
@@ -472,7 +472,7 @@ namespace Exporter.MainUIUitility
             {
                 if (videoCollection[i].IsTimeLineEX)
                 {
-                    secondeResult = VIDEOBITRATE_MPEG2;
+                    videoBitrate = VIDEOBITRATE_MPEG2;
                     isTimeLine = true;
                     break;
                 }
@@ -501,14 +501,14 @@ namespace Exporter.MainUIUitility
 
             if (!isTimeLine)
             {
-                secondeResult = CFileExporterWrapper.CalculateBitrateForMpeg2Ex(arrayList, isNTSC);
+                videoBitrate = CFileExporterWrapper.CalculateBitrateForMpeg2Ex(arrayList, isNTSC);
             }
             bool flage = false;
-            ulong calculatedResult = secondeResult;
+            ulong calculatedResult = videoBitrate;
             for (int i = 0; i < videoCollection.Count; i++)
             {
                 flage = false;
-                secondeResult = calculatedResult;
+                videoBitrate = calculatedResult;
                 
                 // This clip's duration in milliseconds. It is overwritten on every pass, unlike
                 // the running sum in the joined path.
@@ -517,7 +517,7 @@ namespace Exporter.MainUIUitility
                 // NTSC 720x480 stream clips below LOWBIT are sized at the fixed low MPEG2 rate,
                 // and the margin is skipped.
                 if (videoCollection[i].OrientationVideoFormat == ExDrpVideoFormatRef.EDVFNTSC
-                    && isNTSC == true && videoCollection[i].WidthSize == NWIDTH && videoCollection[i].HeightSize == NHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTSTREAM && secondeResult < LOWBIT)
+                    && isNTSC == true && videoCollection[i].WidthSize == NWIDTH && videoCollection[i].HeightSize == NHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTSTREAM && videoBitrate < LOWBIT)
                 {
                     if (audioFormat == MPEG2AudioFormat.FIVEDOTONE)
                     {
@@ -544,7 +544,7 @@ namespace Exporter.MainUIUitility
                     flage = true;
                 }
                 else if (videoCollection[i].OrientationVideoFormat == ExDrpVideoFormatRef.EDVFPAL
-                    && isNTSC == false && videoCollection[i].WidthSize == PWIDTH && videoCollection[i].HeightSize == PHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTSTREAM && secondeResult < LOWBIT)
+                    && isNTSC == false && videoCollection[i].WidthSize == PWIDTH && videoCollection[i].HeightSize == PHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTSTREAM && videoBitrate < LOWBIT)
                 {
                     if (audioFormat == MPEG2AudioFormat.FIVEDOTONE)
                     {
@@ -572,22 +572,22 @@ namespace Exporter.MainUIUitility
 
                     // Same banding and small-frame adjustment as in the joined path. Each clip
                     // starts from the calculated bitrate.
-                    if (secondeResult == 0)
+                    if (videoBitrate == 0)
                     {
-                        secondeResult = videoCollection[i].Bitrate;
+                        videoBitrate = videoCollection[i].Bitrate;
                     }
-                    tempMax = secondeResult;
-                    if (secondeResult <= MPEG25)
+                    tempMax = videoBitrate;
+                    if (videoBitrate <= MPEG25)
                     {
-                        secondeResult = MPEG2_VIDEO_THREEEMBPS;
+                        videoBitrate = MPEG2_VIDEO_THREEEMBPS;
                     }
-                    else if (MPEG25 < secondeResult && secondeResult <= MPEG5)
+                    else if (MPEG25 < videoBitrate && videoBitrate <= MPEG5)
                     {
-                        secondeResult = MPEG2_VIDEO_SIXMBPS;
+                        videoBitrate = MPEG2_VIDEO_SIXMBPS;
                     }
                     else
                     {
-                        secondeResult = MPEG2_VIDEO_NINEMBPS;
+                        videoBitrate = MPEG2_VIDEO_NINEMBPS;
                     }
                     if (isNTSC)
                     {
@@ -596,20 +596,20 @@ namespace Exporter.MainUIUitility
                         {
                             if (tempMax < MPEG25)
                             {
-                                secondeResult = tempMax;
+                                videoBitrate = tempMax;
                             }
                             else
                             {
-                                switch (secondeResult)
+                                switch (videoBitrate)
                                 {
                                     case MPEG2_VIDEO_THREEEMBPS:
-                                        secondeResult = MPEG2_VIDEO_SIXMBPS;
+                                        videoBitrate = MPEG2_VIDEO_SIXMBPS;
                                         break;
                                     case MPEG2_VIDEO_SIXMBPS:
-                                        secondeResult = MPEG2_VIDEO_NINEMBPS;
+                                        videoBitrate = MPEG2_VIDEO_NINEMBPS;
                                         break;
                                     case MPEG2_VIDEO_NINEMBPS:
-                                        secondeResult = MPEG2_VIDEO_NINEMBPS;
+                                        videoBitrate = MPEG2_VIDEO_NINEMBPS;
                                         break;
                                 }
                             }
@@ -622,20 +622,20 @@ namespace Exporter.MainUIUitility
                         {
                             if (tempMax < MPEG25)
                             {
-                                secondeResult = tempMax;
+                                videoBitrate = tempMax;
                             }
                             else
                             {
-                                switch (secondeResult)
+                                switch (videoBitrate)
                                 {
                                     case MPEG2_VIDEO_THREEEMBPS:
-                                        secondeResult = MPEG2_VIDEO_SIXMBPS;
+                                        videoBitrate = MPEG2_VIDEO_SIXMBPS;
                                         break;
                                     case MPEG2_VIDEO_SIXMBPS:
-                                        secondeResult = MPEG2_VIDEO_NINEMBPS;
+                                        videoBitrate = MPEG2_VIDEO_NINEMBPS;
                                         break;
                                     case MPEG2_VIDEO_NINEMBPS:
-                                        secondeResult = MPEG2_VIDEO_NINEMBPS;
+                                        videoBitrate = MPEG2_VIDEO_NINEMBPS;
                                         break;
                                 }
                             }
@@ -648,21 +648,21 @@ namespace Exporter.MainUIUitility
                     {
                         if (audioFormat == MPEG2AudioFormat.FIVEDOTONE)
                         {
-                            millSize = (double)(resultSize) * ((double)secondeResult + (double)MPEG2_AUDIO_FIVEDOTONE) / MESC;
+                            millSize = (double)(resultSize) * ((double)videoBitrate + (double)MPEG2_AUDIO_FIVEDOTONE) / MESC;
                         }
                         else if (audioFormat == MPEG2AudioFormat.STANDER)
                         {
-                            millSize = (double)(resultSize) * ((double)secondeResult + (double)MPEG2_AUDIO_STANDER) / MESC;
+                            millSize = (double)(resultSize) * ((double)videoBitrate + (double)MPEG2_AUDIO_STANDER) / MESC;
                         }
                         else if (audioFormat == MPEG2AudioFormat.AUTO)
                         {
                             if (videoCollection[i].Channels > CHANNEL_2)
                             {
-                                millSize = (double)(resultSize) * ((double)secondeResult + (double)MPEG2_AUDIO_FIVEDOTONE) / MESC;
+                                millSize = (double)(resultSize) * ((double)videoBitrate + (double)MPEG2_AUDIO_FIVEDOTONE) / MESC;
                             }
                             else
                             { 
-                                 millSize = (double)(resultSize) * ((double)secondeResult + (double)MPEG2_AUDIO_STANDER) / MESC;
+                                 millSize = (double)(resultSize) * ((double)videoBitrate + (double)MPEG2_AUDIO_STANDER) / MESC;
                             }
                         }  
                     }
@@ -1014,7 +1014,7 @@ namespace Exporter.MainUIUitility
         static private double ConvertToAVCHD1080iAssembled(JALNOTIAVideoCollection videoCollection,bool isNTSC, AVCHD1080iAudioFormat audioFormat)
         {
             double result = 0;
-            ulong secondResult = 0;
+            ulong videoBitrate = 0;
 
             ulong max = 0;
 
@@ -1033,7 +1033,7 @@ namespace Exporter.MainUIUitility
                 if (videoCollection[i].IsTimeLineEX)
                 {
                     isTimeLine = true;
-                    secondResult = VIDEOBITRATE_AVCHD;
+                    videoBitrate = VIDEOBITRATE_AVCHD;
                 }
                 else if (!(videoCollection[i].IsDvrms))
                     {
@@ -1078,17 +1078,17 @@ namespace Exporter.MainUIUitility
             }
             if (!isTimeLine)
             {
-                secondResult = CFileExporterWrapper.CalculateBitrateForAvchdEx(arrayList, isNTSC);
+                videoBitrate = CFileExporterWrapper.CalculateBitrateForAvchdEx(arrayList, isNTSC);
             }
             arrayList.Clear();
 
             // Becomes 6 once any non-1080i5994 clip has more than 2 channels, and is used only for
             // AUTO audio.
             int channel = CHANNEL_2;
-            ulong calculatedResult = secondResult;
+            ulong calculatedResult = videoBitrate;
             for (int i = 0; i < videoCollection.Count; i++)
             {
-                secondResult = calculatedResult;
+                videoBitrate = calculatedResult;
                 // 1080i5994 clips are counted by file share, not duration. Every other media type,
                 // including streams, goes into the duration sum.
                 if (videoCollection[i].OrientationType != ExDrpMediaTypeRef.EDMTHD1080i5994)
@@ -1110,77 +1110,77 @@ namespace Exporter.MainUIUitility
                 // SD-sized 1080i5994 clips below HIGHTBIT use the 5M AVCHD rate. 1920-wide ones
                 // use the 14M rate, whatever their height.
                 if (videoCollection[i].OrientationVideoFormat == ExDrpVideoFormatRef.EDVFNTSC
-                    && isNTSC == true && videoCollection[i].WidthSize == NWIDTH && videoCollection[i].HeightSize == NHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && secondResult < HIGHTBIT)
+                    && isNTSC == true && videoCollection[i].WidthSize == NWIDTH && videoCollection[i].HeightSize == NHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && videoBitrate < HIGHTBIT)
                 {
-                    secondResult = AVCHD1080_VIDEO_5M;
+                    videoBitrate = AVCHD1080_VIDEO_5M;
                 }
                 else if (videoCollection[i].OrientationVideoFormat == ExDrpVideoFormatRef.EDVFPAL
-                    && isNTSC == false && videoCollection[i].WidthSize == PWIDTH && videoCollection[i].HeightSize == PHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && secondResult < HIGHTBIT)
+                    && isNTSC == false && videoCollection[i].WidthSize == PWIDTH && videoCollection[i].HeightSize == PHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && videoBitrate < HIGHTBIT)
                 {
-                    secondResult = AVCHD1080_VIDEO_5M;
+                    videoBitrate = AVCHD1080_VIDEO_5M;
                 }
                 else if (videoCollection[i].OrientationVideoFormat == ExDrpVideoFormatRef.EDVFNTSC
-                    && isNTSC == true && videoCollection[i].WidthSize == HP_WIDTH && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && secondResult < HIGHTBIT)
+                    && isNTSC == true && videoCollection[i].WidthSize == HP_WIDTH && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && videoBitrate < HIGHTBIT)
                 {
-                    secondResult = AVCHD1080_VIDEO_14M;
+                    videoBitrate = AVCHD1080_VIDEO_14M;
                 }
                 else if (videoCollection[i].OrientationVideoFormat == ExDrpVideoFormatRef.EDVFPAL
-                    && isNTSC == false && videoCollection[i].WidthSize == HP_WIDTH && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && secondResult < HIGHTBIT)
+                    && isNTSC == false && videoCollection[i].WidthSize == HP_WIDTH && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && videoBitrate < HIGHTBIT)
                 {
-                    secondResult = AVCHD1080_VIDEO_14M;
+                    videoBitrate = AVCHD1080_VIDEO_14M;
                 }
                 else
                 {
                     // As in MPEG2, each clip starts from the calculated bitrate. A clip's own
                     // Bitrate is used only while that is 0.
-                    if (secondResult == 0)
+                    if (videoBitrate == 0)
                     {
-                        secondResult = videoCollection[i].Bitrate;
+                        videoBitrate = videoCollection[i].Bitrate;
                     }
                     // Frames up to 1440 wide use five bands from 5M to 15M. Wider frames use only
                     // 14M or 16M. Example: 8,000,000 at 1440 wide maps to AVCHD1080_VIDEO_9M.
                     if (videoCollection[i].WidthSize <= MP_WIDTH)
                     {
-                        if (secondResult <= MPEG5)
+                        if (videoBitrate <= MPEG5)
                         {
-                            secondResult = AVCHD1080_VIDEO_5M;
+                            videoBitrate = AVCHD1080_VIDEO_5M;
 
                         }
-                        else if (MPEG5 < secondResult && secondResult <= AVCHD7)
+                        else if (MPEG5 < videoBitrate && videoBitrate <= AVCHD7)
                         {
-                            secondResult = AVCHD1080_VIDEO_7M;
+                            videoBitrate = AVCHD1080_VIDEO_7M;
 
                         }
-                        else if (AVCHD7 < secondResult && secondResult <= AVCHD9)
+                        else if (AVCHD7 < videoBitrate && videoBitrate <= AVCHD9)
                         {
-                            secondResult = AVCHD1080_VIDEO_9M;
+                            videoBitrate = AVCHD1080_VIDEO_9M;
                         }
-                        else if (AVCHD9 < secondResult && secondResult <= AVCHD12)
+                        else if (AVCHD9 < videoBitrate && videoBitrate <= AVCHD12)
                         {
-                            secondResult = AVCHD1080_VIDEO_12M;
+                            videoBitrate = AVCHD1080_VIDEO_12M;
                         }
-                        else if (AVCHD12 < secondResult)
+                        else if (AVCHD12 < videoBitrate)
                         {
-                            secondResult = AVCHD1080_VIDEO_15M;
+                            videoBitrate = AVCHD1080_VIDEO_15M;
                         }
                     }
                     else
                     {
-                        if (secondResult <= AVCHD14)
+                        if (videoBitrate <= AVCHD14)
                         {
-                            secondResult = AVCHD1080_VIDEO_14M;
+                            videoBitrate = AVCHD1080_VIDEO_14M;
                         }
-                        else if (secondResult > AVCHD14)
+                        else if (videoBitrate > AVCHD14)
                         {
-                            secondResult = AVCHD1080_VIDEO_16M;
+                            videoBitrate = AVCHD1080_VIDEO_16M;
                         }
                     }
                 }
                
                 // The highest banded rate sizes the whole joined output.
-                if (secondResult >= max)
+                if (videoBitrate >= max)
                 {
-                    max = secondResult;
+                    max = videoBitrate;
                 }
             }
 
@@ -1217,7 +1217,7 @@ namespace Exporter.MainUIUitility
         static private double ConvertToAVCHD1080iAssembledNot(JALNOTIAVideoCollection videoCollection, bool isNTSC, AVCHD1080iAudioFormat audioFormat)
         {
             double result = 0;
-            ulong secondResult = 0;
+            ulong videoBitrate = 0;
             double millSize = 0;
             double finalResult = 0;
            
@@ -1229,7 +1229,7 @@ namespace Exporter.MainUIUitility
                 // The first timeline clip ends the scan and fixes the rate at VIDEOBITRATE_AVCHD.
                 if (videoCollection[i].IsTimeLineEX)
                 {
-                    secondResult = VIDEOBITRATE_AVCHD;
+                    videoBitrate = VIDEOBITRATE_AVCHD;
                     isTimeLine = true;
                     break;
                 }
@@ -1275,15 +1275,15 @@ namespace Exporter.MainUIUitility
             }
             if (!isTimeLine)
             {
-                secondResult = CFileExporterWrapper.CalculateBitrateForAvchdEx(arrayList, isNTSC);
+                videoBitrate = CFileExporterWrapper.CalculateBitrateForAvchdEx(arrayList, isNTSC);
             }
 
             arrayList.Clear();
-            ulong calculatedResult = secondResult;
+            ulong calculatedResult = videoBitrate;
             for (int i = 0; i < videoCollection.Count; i++)
             {
                 flage = false;
-                secondResult = calculatedResult;
+                videoBitrate = calculatedResult;
 
                 // This clip's duration in milliseconds, overwritten on each pass.
                 result = (double)videoCollection[i].CutSumDuration;
@@ -1291,7 +1291,7 @@ namespace Exporter.MainUIUitility
                 // SD-sized 1080i5994 clips below HIGHTBIT are sized with MPEG2_VIDEO_SIXMBPS and
                 // the MPEG2 audio rates, and the margin is skipped.
                 if (videoCollection[i].OrientationVideoFormat == ExDrpVideoFormatRef.EDVFNTSC
-                    && isNTSC == true && videoCollection[i].WidthSize == NWIDTH && videoCollection[i].HeightSize == NHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && secondResult < HIGHTBIT)
+                    && isNTSC == true && videoCollection[i].WidthSize == NWIDTH && videoCollection[i].HeightSize == NHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && videoBitrate < HIGHTBIT)
                 {
                     if (audioFormat == AVCHD1080iAudioFormat.FIVEDOTONE)
                     {
@@ -1315,7 +1315,7 @@ namespace Exporter.MainUIUitility
                     flage = true;
                 }
                 else if (videoCollection[i].OrientationVideoFormat == ExDrpVideoFormatRef.EDVFPAL
-                    && isNTSC == false && videoCollection[i].WidthSize == PWIDTH && videoCollection[i].HeightSize == PHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && secondResult < HIGHTBIT)
+                    && isNTSC == false && videoCollection[i].WidthSize == PWIDTH && videoCollection[i].HeightSize == PHIGHT && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && videoBitrate < HIGHTBIT)
                 {
                     if (audioFormat == AVCHD1080iAudioFormat.FIVEDOTONE)
                     {
@@ -1339,7 +1339,7 @@ namespace Exporter.MainUIUitility
                     flage = true;
                 }
                 else if (videoCollection[i].OrientationVideoFormat == ExDrpVideoFormatRef.EDVFNTSC
-                    && isNTSC == true && videoCollection[i].WidthSize == HP_WIDTH && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && secondResult < HIGHTBIT)
+                    && isNTSC == true && videoCollection[i].WidthSize == HP_WIDTH && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && videoBitrate < HIGHTBIT)
                 {
                     if (audioFormat == AVCHD1080iAudioFormat.FIVEDOTONE)
                     {
@@ -1363,7 +1363,7 @@ namespace Exporter.MainUIUitility
                     flage = true;
                 }
                 else if (videoCollection[i].OrientationVideoFormat == ExDrpVideoFormatRef.EDVFPAL
-                    && isNTSC == false && videoCollection[i].WidthSize == HP_WIDTH && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && secondResult < HIGHTBIT)
+                    && isNTSC == false && videoCollection[i].WidthSize == HP_WIDTH && videoCollection[i].OrientationType == ExDrpMediaTypeRef.EDMTHD1080i5994 && videoBitrate < HIGHTBIT)
                 {
                     if (audioFormat == AVCHD1080iAudioFormat.FIVEDOTONE)
                     {
@@ -1390,43 +1390,43 @@ namespace Exporter.MainUIUitility
                 {
                     // Same width-dependent banding as in the joined path. Each clip starts from
                     // the calculated bitrate.
-                    if (secondResult == 0)
+                    if (videoBitrate == 0)
                     {
-                        secondResult = videoCollection[i].Bitrate;
+                        videoBitrate = videoCollection[i].Bitrate;
                     }
 
                     if (videoCollection[i].WidthSize <= MP_WIDTH)
                     {
-                        if (secondResult <= MPEG5)
+                        if (videoBitrate <= MPEG5)
                         {
-                            secondResult = AVCHD1080_VIDEO_5M;
+                            videoBitrate = AVCHD1080_VIDEO_5M;
                         }
-                        else if (MPEG5 < secondResult && secondResult <= AVCHD7)
+                        else if (MPEG5 < videoBitrate && videoBitrate <= AVCHD7)
                         {
-                            secondResult = AVCHD1080_VIDEO_7M;
+                            videoBitrate = AVCHD1080_VIDEO_7M;
                         }
-                        else if (AVCHD7 < secondResult && secondResult <= AVCHD9)
+                        else if (AVCHD7 < videoBitrate && videoBitrate <= AVCHD9)
                         {
-                            secondResult = AVCHD1080_VIDEO_9M;
+                            videoBitrate = AVCHD1080_VIDEO_9M;
                         }
-                        else if (AVCHD9 < secondResult && secondResult <= AVCHD12)
+                        else if (AVCHD9 < videoBitrate && videoBitrate <= AVCHD12)
                         {
-                            secondResult = AVCHD1080_VIDEO_12M;
+                            videoBitrate = AVCHD1080_VIDEO_12M;
                         }
-                        else if (AVCHD12 < secondResult)
+                        else if (AVCHD12 < videoBitrate)
                         {
-                            secondResult = AVCHD1080_VIDEO_15M;
+                            videoBitrate = AVCHD1080_VIDEO_15M;
                         }
                     }
                     else
                     {
-                        if (secondResult <= AVCHD14)
+                        if (videoBitrate <= AVCHD14)
                         {
-                            secondResult = AVCHD1080_VIDEO_14M;
+                            videoBitrate = AVCHD1080_VIDEO_14M;
                         }
-                        else if (secondResult > AVCHD14)
+                        else if (videoBitrate > AVCHD14)
                         {
-                            secondResult = AVCHD1080_VIDEO_16M;
+                            videoBitrate = AVCHD1080_VIDEO_16M;
                         }
                     }
                     // 1080i5994 clips that reach this point take their proportional file share,
@@ -1435,21 +1435,21 @@ namespace Exporter.MainUIUitility
                     {
                         if (audioFormat == AVCHD1080iAudioFormat.FIVEDOTONE)
                         {
-                            millSize = (double)(result) * ((double)secondResult + (double)AVCHD1080_AUDIO_FIVEDOTONE) / MESC;
+                            millSize = (double)(result) * ((double)videoBitrate + (double)AVCHD1080_AUDIO_FIVEDOTONE) / MESC;
                         }
                         else if (audioFormat == AVCHD1080iAudioFormat.STANDER)
                         {
-                            millSize = (double)(result) * ((double)secondResult + (double)AVCHD1080_AUDIO_STANDER) / MESC;
+                            millSize = (double)(result) * ((double)videoBitrate + (double)AVCHD1080_AUDIO_STANDER) / MESC;
                         }
                         else if (audioFormat == AVCHD1080iAudioFormat.AUTO)
                         {
                             if (videoCollection[i].Channels > CHANNEL_2)
                             {
-                                millSize = (double)(result) * ((double)secondResult + (double)AVCHD1080_AUDIO_FIVEDOTONE) / MESC;
+                                millSize = (double)(result) * ((double)videoBitrate + (double)AVCHD1080_AUDIO_FIVEDOTONE) / MESC;
                             }
                             else
                             {
-                                millSize = (double)(result) * ((double)secondResult + (double)AVCHD1080_AUDIO_STANDER) / MESC;
+                                millSize = (double)(result) * ((double)videoBitrate + (double)AVCHD1080_AUDIO_STANDER) / MESC;
                             }
                         }
                     }
