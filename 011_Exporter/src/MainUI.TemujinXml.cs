@@ -62,21 +62,21 @@ namespace Exporter
                     movies.SetAttribute(XML_ATTR_NAME, string.Empty);
                     movies.SetAttribute(XML_ATTR_UNIT, XML_ATTR_UNIT_MSEC);
 
-                    XmlElement photo = xmlTemujin.CreateElement(XML_ELEMENT_SOURCELIST, USE_NAMESPACE);
-                    photo.SetAttribute("type", XML_ATTR_TYPE_MOVIDE);
-                    photo.SetAttribute(XML_ATTR_UNIT, XML_ATTR_UNIT_MSEC);
+                    XmlElement movieList = xmlTemujin.CreateElement(XML_ELEMENT_SOURCELIST, USE_NAMESPACE);
+                    movieList.SetAttribute("type", XML_ATTR_TYPE_MOVIDE);
+                    movieList.SetAttribute(XML_ATTR_UNIT, XML_ATTR_UNIT_MSEC);
 
                     XmlElement images = xmlTemujin.CreateElement(XML_ELEMENT_SOURCELIST, USE_NAMESPACE);
                     images.SetAttribute("type", XML_ATTR_IMAGE);
                     images.SetAttribute(XML_ATTR_UNIT, XML_ATTR_UNIT_MSEC);
 
-                    // In BDJ mode one combined list is used. Photo and images are made to point at
+                    // In BDJ mode one combined list is used. movieList and images are made to point at
                     // movies, so every video item and picture item below lands in that single
                     // list.
                     if (bIsBDJ)
                     {
                         root.AppendChild(movies);
-                        photo = movies;
+                        movieList = movies;
                         images = movies;
                     }
                     else
@@ -86,9 +86,9 @@ namespace Exporter
                         // gets its name attribute only on these paths.
                         if (totalNumVideos > 0)
                         {
-                            photo.SetAttribute(XML_ATTR_NAME, string.Empty);
+                            movieList.SetAttribute(XML_ATTR_NAME, string.Empty);
                             images.SetAttribute(XML_ATTR_NAME, string.Empty);
-                            root.AppendChild(photo);
+                            root.AppendChild(movieList);
                         }
                         else
                         {
@@ -158,7 +158,7 @@ namespace Exporter
                                 }
                                 else
                                 {
-                                    photo.AppendChild(itemMovie);
+                                    movieList.AppendChild(itemMovie);
                                 }
                                 itemMovie.SetAttribute(XML_ATTR_SOURCEPATH, videoPath);
                                 // A video with no scenes is still exported as an item, just with
