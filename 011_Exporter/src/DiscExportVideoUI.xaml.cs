@@ -1308,9 +1308,9 @@ namespace Exporter
 			{
 				TemujinGenerator temGenerator = TemujinGenerator.GetAnGeneratorInstance();
 
-				string maltiDataPath = string.Empty;
+				string exePath = string.Empty;
 
-				if (temGenerator.IsCanInvokeApplication(ref maltiDataPath))
+				if (temGenerator.IsCanInvokeApplication(ref exePath))
 				{
 					// Timeline items stop the hand-off before anything is saved.
 					if (m_MainWindow.TimeLineExCount != 0)
@@ -1358,7 +1358,7 @@ namespace Exporter
 					// Shutdown is requested first, and the external application is started
 					// afterwards in the same call.
 					Application.Current.Shutdown();
-					temGenerator.InvokeTemujinExcuteForExporter(maltiDataPath, saveXmlFileName, temSaveVceFileName);
+					temGenerator.InvokeTemujinExcuteForExporter(exePath, saveXmlFileName, temSaveVceFileName);
 				}
 				else
 				{
@@ -1377,14 +1377,14 @@ namespace Exporter
 			// Values under 51 use the single-number message. Larger values are split by 60 into a
 			// quotient and a remainder; for example, 125 gives 2 and 5, and a remainder of 0 uses
 			// the message with one number.
-			long hour = OnimushaUICommon.DiskInfoManager.SecondsToMinutesRoundedUp(milliSeconds / 1000);
-			long min = 1;
+			long minutes = OnimushaUICommon.DiskInfoManager.SecondsToMinutesRoundedUp(milliSeconds / 1000);
+			long hours = 1;
 
 			string str = string.Empty;
 
-			if (hour < 51)
+			if (minutes < 51)
 			{
-				str = string.Format(stringLoader.GetString("EXP_MES_CONFIRM_USE__WITH_HARDWARE_ENCODE_MIN"), hour);
+				str = string.Format(stringLoader.GetString("EXP_MES_CONFIRM_USE__WITH_HARDWARE_ENCODE_MIN"), minutes);
 				MessageBoxResult messageBoxRes = MessageBox.Show(str, m_ApplicationTitle, MessageBoxButton.YesNo, MessageBoxImage.Exclamation);
 				if (MessageBoxResult.Yes == messageBoxRes)
 				{
@@ -1393,12 +1393,12 @@ namespace Exporter
 			}
 			else
 			{
-				min = hour / 60;
-				hour %= 60;
+				hours = minutes / 60;
+				minutes %= 60;
 
-				if (0 == hour)
+				if (0 == minutes)
 				{
-					str = string.Format(stringLoader.GetString("EXP_MES_CONFIRM_USE__WITH_HARDWARE_ENCODE_HOUR"), min);
+					str = string.Format(stringLoader.GetString("EXP_MES_CONFIRM_USE__WITH_HARDWARE_ENCODE_HOUR"), hours);
 					MessageBoxResult messageBoxRes = MessageBox.Show(str, m_ApplicationTitle, MessageBoxButton.YesNo, MessageBoxImage.Exclamation);
 					if (MessageBoxResult.Yes == messageBoxRes)
 					{
@@ -1407,7 +1407,7 @@ namespace Exporter
 				}
 				else
 				{
-					str = string.Format(stringLoader.GetString("EXP_MES_CONFIRM_USE__WITH_HARDWARE_ENCODE_HOUR_MIN"), min, hour);
+					str = string.Format(stringLoader.GetString("EXP_MES_CONFIRM_USE__WITH_HARDWARE_ENCODE_HOUR_MIN"), hours, minutes);
 					MessageBoxResult messageBoxRes = MessageBox.Show(str, m_ApplicationTitle, MessageBoxButton.YesNo, MessageBoxImage.Exclamation);
 					if (MessageBoxResult.Yes == messageBoxRes)
 					{
