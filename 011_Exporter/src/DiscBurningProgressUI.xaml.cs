@@ -137,7 +137,7 @@ namespace Exporter
 
 
         //UIVisibleChanged
-        private void OnUIVisibleChanged(object sender, DependencyPropertyChangedEventArgs dpce)
+        private void OnUIVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             try
             {

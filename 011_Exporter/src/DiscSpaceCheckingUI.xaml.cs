@@ -291,7 +291,7 @@ namespace Exporter
 
         }
 
-        private void OnUIVisibleChanged(object sender, DependencyPropertyChangedEventArgs dpce)
+        private void OnUIVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             try
             {

@@ -51,10 +51,10 @@ namespace Exporter
         private CFileExporterWrapper m_fileExporter = null;
         private ArrayList m_list = new ArrayList();
 
-        private MainUI m_MainMindow = null;
+        private MainUI m_MainWindow = null;
         public FileExportDVdatePlusUI(MainUI mainUI)
         {
-            m_MainMindow = mainUI;
+            m_MainWindow = mainUI;
             stringLoader = (StringLoader)((App.Current.Resources["StringLoaderKey"] as System.Windows.Data.ObjectDataProvider).Data);
             videoCollection = mainUI.VideoCollection;
 
@@ -82,28 +82,28 @@ namespace Exporter
         {
             // Active is called from the constructor. The handlers added here are removed in
             // Unloaded, which also unhooks itself.
-            m_MainMindow.exporterMaterial += new MainUI.ExproterMaterialHandler(DiskSpaceChanged);
-            m_MainMindow.ExportButtonEnable += new MainUI.ExportButtonEnableHandlder(mainUI_ExportButtonEnable);
+            m_MainWindow.exporterMaterial += new MainUI.ExproterMaterialHandler(DiskSpaceChanged);
+            m_MainWindow.ExportButtonEnable += new MainUI.ExportButtonEnableHandlder(mainUI_ExportButtonEnable);
             // Start is enabled only when the main window allows output, at least one clip is
             // selected and the trimmed file name is not empty. The same rule is repeated in the
             // ExportButtonEnable and TextChanged handlers.
-            if (m_MainMindow.MenuOutOutEnable)
+            if (m_MainWindow.MenuOutOutEnable)
             {
                 if (videoCollection.Count != 0 && !string.IsNullOrEmpty(this.txtFileName.Text.Trim()))
                 {
                     btnOutPutStart.IsEnabled = true;
-                    m_MainMindow.SetMenuEnable(true);
+                    m_MainWindow.SetMenuEnable(true);
                 }
                 else
                 {
                     btnOutPutStart.IsEnabled = false;
-                    m_MainMindow.SetMenuEnable(false);
+                    m_MainWindow.SetMenuEnable(false);
                 }
             }
             else
             {
                 btnOutPutStart.IsEnabled = false;
-                m_MainMindow.SetMenuEnable(false);
+                m_MainWindow.SetMenuEnable(false);
             }
             this.Unloaded += new RoutedEventHandler(FileExportDVdatePlusUI_Unloaded);
         }
@@ -117,18 +117,18 @@ namespace Exporter
                     if (videoCollection.Count != 0 && !string.IsNullOrEmpty(this.txtFileName.Text.Trim()))
                     {
                         btnOutPutStart.IsEnabled = true;
-                        m_MainMindow.SetMenuEnable(true);
+                        m_MainWindow.SetMenuEnable(true);
                     }
                     else
                     {
                         btnOutPutStart.IsEnabled = false;
-                        m_MainMindow.SetMenuEnable(false);
+                        m_MainWindow.SetMenuEnable(false);
                     }
                 }
                 else
                 {
                     btnOutPutStart.IsEnabled = false;
-                    m_MainMindow.SetMenuEnable(false);
+                    m_MainWindow.SetMenuEnable(false);
                 }
             }
             catch
@@ -142,8 +142,8 @@ namespace Exporter
         /// <param name="e"></param>
         private void FileExportDVdatePlusUI_Unloaded(object sender, RoutedEventArgs e)
         {
-            m_MainMindow.exporterMaterial -= new MainUI.ExproterMaterialHandler(DiskSpaceChanged);
-            m_MainMindow.ExportButtonEnable -= new MainUI.ExportButtonEnableHandlder(mainUI_ExportButtonEnable);
+            m_MainWindow.exporterMaterial -= new MainUI.ExproterMaterialHandler(DiskSpaceChanged);
+            m_MainWindow.ExportButtonEnable -= new MainUI.ExportButtonEnableHandlder(mainUI_ExportButtonEnable);
             this.Unloaded -= new RoutedEventHandler(FileExportDVdatePlusUI_Unloaded);
         }
 
@@ -154,7 +154,7 @@ namespace Exporter
             if (videoCollection.Count == 0)
             {
                 btnOutPutStart.IsEnabled = false;
-                m_MainMindow.SetMenuEnable(false);
+                m_MainWindow.SetMenuEnable(false);
             }
             GetPreUseSize();
         }
@@ -252,7 +252,7 @@ namespace Exporter
             // The sub-window handle is reset while the dialog is open and set again afterwards,
             // whether or not a folder was chosen.
             EventWaitHandleHelper.GetShowSubWindowWaitHandle.Reset();
-            folder.Owner = m_MainMindow;
+            folder.Owner = m_MainWindow;
             if (folder.ShowDialog())
             {   
                 m_selectedPath = folder.SelectedPath;
@@ -697,23 +697,23 @@ namespace Exporter
         {
             try
             {
-                if (m_MainMindow.MenuOutOutEnable)
+                if (m_MainWindow.MenuOutOutEnable)
                 {
                     if (videoCollection.Count != 0 && !string.IsNullOrEmpty(this.txtFileName.Text.Trim()))
                     {
                         btnOutPutStart.IsEnabled = true;
-                        m_MainMindow.SetMenuEnable(true);
+                        m_MainWindow.SetMenuEnable(true);
                     }
                     else
                     {
                         btnOutPutStart.IsEnabled = false;
-                        m_MainMindow.SetMenuEnable(false);
+                        m_MainWindow.SetMenuEnable(false);
                     }
                 }
                 else
                 {
                     btnOutPutStart.IsEnabled = false;
-                    m_MainMindow.SetMenuEnable(false);
+                    m_MainWindow.SetMenuEnable(false);
                 }
             }
             catch
@@ -746,7 +746,7 @@ namespace Exporter
                     return;
                 }
                 // Timeline clips can only be exported when the helper application can be started.
-                if (m_MainMindow.TimeLineExCount != 0 && !PoolBarDll.PoolBarGenerator.IsCanInvokeApplication())
+                if (m_MainWindow.TimeLineExCount != 0 && !PoolBarDll.PoolBarGenerator.IsCanInvokeApplication())
                 {
                     MessageBox.Show(stringLoader.GetString("EXP_MES_CANNOT_EXPORT_MOVIESTORY_UNINSTALLED"), stringLoader.GetString("EXP_MW-EXP00_RES_1"), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation);
                     return;

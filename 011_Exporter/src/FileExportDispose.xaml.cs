@@ -11,16 +11,16 @@ namespace Exporter
     public partial class FileExportDispose : Page
     {
         private StringLoader stringLoader;
-        private int m_witchPage = -1;
+        private int m_whichPage = -1;
 
         /// <summary>
         /// 构造函数
         /// </summary>
-        public FileExportDispose(int witchPage)    //0 = 无页面    N=有页面  
+        public FileExportDispose(int whichPage)    //0 = 无页面    N=有页面  
         {
             // 0 means no follow-up page: the checkbox is hidden and the saved choice is neither
             // read nor written. Any other value shows it.
-            m_witchPage = witchPage;
+            m_whichPage = whichPage;
             // StringLoaderKey must be an ObjectDataProvider in the application resources before
             // this page is built, or the cast or Data access throws.
             stringLoader = (StringLoader)(Application.Current.Resources["StringLoaderKey"] as ObjectDataProvider).Data;
@@ -29,7 +29,7 @@ namespace Exporter
 
         private void On_Loaded(object sender, RoutedEventArgs e)
         {
-            if (m_witchPage == 0)
+            if (m_whichPage == 0)
             {
                 this.chkStart.Visibility = Visibility.Collapsed;
             }

@@ -52,7 +52,7 @@ namespace Exporter
         private fileOutputProgressState outputProgressState;
         private JALNOTIAVideoCollection VideoCollection = new JALNOTIAVideoCollection();
         private bool m_isCanCancel = true;
-        private int m_witchPage = -1;
+        private int m_whichPage = -1;
         private StringLoader stringLoader = null;
         private string m_errorString = string.Empty;
         private FileExportFileConvert m_fileExportFileConvert = null;
@@ -82,14 +82,14 @@ namespace Exporter
         /// Constructor
         /// </summary>
         /// <param name="list"></param>
-        /// <param name="witchPage"></param>
+        /// <param name="whichPage"></param>
         /// <param name="fileExporter"></param>
         /// <param name="outputFolder"></param>
-        public FileExportProgressUI(ArrayList list, int witchPage, CFileExporterWrapper fileExporter, string outputFolder)
+        public FileExportProgressUI(ArrayList list, int whichPage, CFileExporterWrapper fileExporter, string outputFolder)
         {
             m_OutputFolder = outputFolder;
             m_fileExporter = fileExporter;
-            m_witchPage = witchPage;
+            m_whichPage = whichPage;
             m_arrayList = list;
 
             // The application resources must hold an ObjectDataProvider under "StringLoaderKey"
@@ -764,7 +764,7 @@ namespace Exporter
                     this.txtFileOutPut.Foreground = Brushes.Gray;
                     this.btnStop.Content = this.stringLoader.GetString("EXP_DI-EXP11-COM_STR_10-1");
                     //表示を切り替える
-                    if (m_witchPage == 0)
+                    if (m_whichPage == 0)
                     {
                         m_fileExportDispose = new FileExportDispose(0);
                     }

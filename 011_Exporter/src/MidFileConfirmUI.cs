@@ -19,7 +19,7 @@ namespace Exporter
             m_FileNameList = fileNameList;
         }
 
-        private void OnLoaded(object seder, RoutedEventArgs e)
+        private void OnLoaded(object sender, RoutedEventArgs e)
         {
             for (int i = 0; i < m_FileNameList.Count; i++)
                 this.lsbFileName.Items.Add(m_FileNameList[i]);
