@@ -468,7 +468,7 @@ namespace Exporter
                         m_DiscExporterWrapper.CancelConvert();
                         m_DiscExporterWrapper.SetFlags(powerStatus.PM_BATTERY | powerStatus.PM_DIRTY);
                         MainUI.m_WhichUI = string.Empty;
-                        this.m_MainUI.SetDiscRushMark();
+                        this.m_MainUI.SetDiscRefreshMark();
                         this.DeleteTempFile(); 
                         this.Hide();
                         break;
@@ -479,7 +479,7 @@ namespace Exporter
                         {
                             m_DiscExporterWrapper.SetFlags(powerStatus.PM_BATTERY | powerStatus.PM_DIRTY);
                             MainUI.m_WhichUI = string.Empty;
-                            this.m_MainUI.SetDiscRushMark();
+                            this.m_MainUI.SetDiscRefreshMark();
                             this.DeleteTempFile(); 
                             this.Hide();
                         }
@@ -534,7 +534,7 @@ namespace Exporter
                     case WorkState.SureFormat:
                     case WorkState.DiskError:
                         MainUI.m_WhichUI = string.Empty;
-                        this.m_MainUI.SetDiscRushMark();
+                        this.m_MainUI.SetDiscRefreshMark();
                         this.Hide();
                         break;
                     case WorkState.Completed:
@@ -570,7 +570,7 @@ namespace Exporter
                     m_IsCancelling = false;
                     m_cancelBeforeAuthoring = false;
                     this.m_DiscExporterWrapper.StartDiscWatcher();
-                    this.m_MainUI.SetDiscRushMark();
+                    this.m_MainUI.SetDiscRefreshMark();
                     this.DeleteTempFile(); 
                     this.IsEnabled = true;
                     this.Hide();
@@ -1560,7 +1560,7 @@ namespace Exporter
                     m_cancelBeforeAuthoring = false;
                     this.IsEnabled = true;
                     this.m_DiscExporterWrapper.StartDiscWatcher();
-                    this.m_MainUI.SetDiscRushMark();
+                    this.m_MainUI.SetDiscRefreshMark();
                     this.DeleteTempFile();  
                     this.Hide();
                 }
@@ -1743,7 +1743,7 @@ namespace Exporter
 						m_DiscExporterWrapper.StartDiscWatcher();
 						this.DeleteTempFile(); 
 					}
-                    this.m_MainUI.SetDiscRushMark();
+                    this.m_MainUI.SetDiscRefreshMark();
                     this.IsEnabled = true;
                     this.Hide();
                 }
@@ -1959,7 +1959,7 @@ namespace Exporter
 					
 					if(m_WorkType != fileConvertType.FCT_PS_EXPORT_BDAV)
 					{
-						m_MainUI.SetDiscRushMark();
+						m_MainUI.SetDiscRefreshMark();
 						m_MainUI.InitialDiscExporterWrapperAgain(); 
 					}
 					else
@@ -3429,7 +3429,7 @@ namespace Exporter
         {
             try
             {
-                this.m_MainUI.SetDiscRushMark();
+                this.m_MainUI.SetDiscRefreshMark();
                 // This gives the BDJ authoring server time to stop before it is re-initialised. It
                 // runs on the UI thread, so the window does not respond during the sleep.
                 Thread.Sleep(2000);

@@ -40,7 +40,7 @@ namespace Exporter
         private const ulong SIZE_OF_NOMEDIA = 24200000000UL;
 
         private delegate void UpdateComboxSelectChanged(MediaStatus MediaStatus);
-        private delegate void UpdateRushSpaceShow();
+        private delegate void UpdateRefreshSpaceShow();
         private delegate void UpdatecboDriveItemsInitailCompleted();
         private delegate void UpdateSetGridCover();
 
@@ -311,7 +311,7 @@ namespace Exporter
             }
         }
 
-        public void TryToRushSpace()
+        public void TryToRefreshSpace()
         {
             try
             {
@@ -321,7 +321,7 @@ namespace Exporter
                 }
                 else
                 {
-                    Dispatcher.Invoke(DispatcherPriority.ApplicationIdle, new UpdateRushSpaceShow(UpdateShowByState));
+                    Dispatcher.Invoke(DispatcherPriority.ApplicationIdle, new UpdateRefreshSpaceShow(UpdateShowByState));
                 }
             }
             catch
@@ -342,17 +342,17 @@ namespace Exporter
                 {
                     if (m_isMustAdd)
                     {
-                        RushSpaceShow();
+                        RefreshSpaceShow();
                     }
                     else
                     {
                         if (rdoAdd.IsChecked.Value && rdoAdd.Visibility == Visibility.Visible)
                         {
-                            RushSpaceShow();
+                            RefreshSpaceShow();
                         }
                         else
                         {
-                            RushSpaceShowNotAdd();
+                            RefreshSpaceShowNotAdd();
                         }
                     }
                 }
@@ -367,7 +367,7 @@ namespace Exporter
         /// Both segments turn red and start is disabled when the disc is full or the new data would
         /// not fit. Example: 5 GB used plus 10 GB required on 25 GB gives widths 0.2, 0.4 and 0.4.
         /// </summary>
-        private void RushSpaceShow()
+        private void RefreshSpaceShow()
         {
             try
             {
@@ -446,7 +446,7 @@ namespace Exporter
         /// shows only required / capacity. A requirement that reaches the capacity fills the bar in
         /// red.
         /// </summary>
-        private void RushSpaceShowNotAdd()
+        private void RefreshSpaceShowNotAdd()
         {
             try
             {
@@ -646,7 +646,7 @@ namespace Exporter
                         {
                             break;
                         }
-                        TryToRushSpace();
+                        TryToRefreshSpace();
                     }
                 }
             }

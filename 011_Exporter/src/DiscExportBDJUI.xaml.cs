@@ -116,7 +116,7 @@ namespace Exporter
         private bool m_isMustAdd = false;
 
         private delegate void UpdateComboxSelectChanged(MediaStatus MediaStatus);
-        private delegate void UpdateRushSpaceShow();
+        private delegate void UpdateRefreshSpaceShow();
         private delegate void UpdateSetGridCover();
         private delegate void UpdatecboDriveItemsInitailCompleted();
 
@@ -779,9 +779,9 @@ namespace Exporter
                             {
                                 break;
                             }
-                            // RushSpace marshals itself onto the UI thread. This worker only
+                            // RefreshSpace marshals itself onto the UI thread. This worker only
                             // touches UI state through it.
-                            RushSpace();
+                            RefreshSpace();
                         }
                     }
                 }
@@ -840,7 +840,7 @@ namespace Exporter
             }
         }
 
-        public void RushSpace()
+        public void RefreshSpace()
         {
             try
             {
@@ -849,7 +849,7 @@ namespace Exporter
                     // Invoke blocks the worker until the UI thread is idle and the redraw is done,
                     // so the next pass never overlaps this one.
                     this.Dispatcher.Invoke(DispatcherPriority.ApplicationIdle,
-                       new UpdateRushSpaceShow(RushSpace));
+                       new UpdateRefreshSpaceShow(RefreshSpace));
 
                     return;
                 }
@@ -1155,16 +1155,16 @@ namespace Exporter
                 {
                     if (m_isMustAdd)
                     {
-                        RushSpaceShowAdd();
+                        RefreshSpaceShowAdd();
                     }
                     else if (rdoAdd.IsChecked == true && rdoAdd.Visibility == Visibility.Visible)
                     {
                         //手动添加
-                        RushSpaceShowAdd();
+                        RefreshSpaceShowAdd();
                     }
                     else
                     {
-                        RushSpaceShow();
+                        RefreshSpaceShow();
                     }
                 }
             }
@@ -1228,7 +1228,7 @@ namespace Exporter
         /// <summary >
         /// 添加模式下的界面进度条显示
         /// </summary>
-        private void RushSpaceShowAdd()
+        private void RefreshSpaceShowAdd()
         {
             try
             {
@@ -1339,7 +1339,7 @@ namespace Exporter
         /// <summary >
         /// 非添加模式下的界面进度条显示
         /// </summary>
-        private void RushSpaceShow()
+        private void RefreshSpaceShow()
         {
             try
             {
@@ -1433,22 +1433,22 @@ namespace Exporter
             {
                 #region 计算显示值时采用四舍五入
                 string mediaSpaceString = "";
-                double RushSpace = 0.0;
+                double spaceValue = 0.0;
                 if (unit == "GB")
                 {
                     // Decimal units, rounded to one place. For example, 24,200,000,000 bytes gives
                     // "24.2" and 1,250,000 bytes in MB gives "1.3".
-                    RushSpace = mediaSpace / (1000 * 1000 * 1000.0);
+                    spaceValue = mediaSpace / (1000 * 1000 * 1000.0);
                     // Math.Round defaults to banker's rounding, so an exact .x5 rounds to the even
                     // digit.
-                    RushSpace = Math.Round(RushSpace, 1);
-                    mediaSpaceString = String.Format("{0:f1}", RushSpace);
+                    spaceValue = Math.Round(spaceValue, 1);
+                    mediaSpaceString = String.Format("{0:f1}", spaceValue);
                 }
                 else if (unit == "MB")
                 {
-                    RushSpace = mediaSpace / (1000 * 1000.0);
-                    RushSpace = Math.Round(RushSpace, 1);
-                    mediaSpaceString = String.Format("{0:f1}", RushSpace);
+                    spaceValue = mediaSpace / (1000 * 1000.0);
+                    spaceValue = Math.Round(spaceValue, 1);
+                    mediaSpaceString = String.Format("{0:f1}", spaceValue);
                 }
                 else if (unit == "KB")
                 {
@@ -1456,15 +1456,15 @@ namespace Exporter
                     // "2". Smaller values show one place, such as 500 giving "0.5".
                     if (mediaSpace >= ONE_KB)
                     {
-                        RushSpace = mediaSpace / 1000.0;
-                        RushSpace = Math.Round(RushSpace, 0);
-                        mediaSpaceString = String.Format("{0:f0}", RushSpace);
+                        spaceValue = mediaSpace / 1000.0;
+                        spaceValue = Math.Round(spaceValue, 0);
+                        mediaSpaceString = String.Format("{0:f0}", spaceValue);
                     }
                     else
                     {
-                        RushSpace = mediaSpace / 1000.0;
-                        RushSpace = Math.Round(RushSpace, 1);
-                        mediaSpaceString = String.Format("{0:f1}", RushSpace);
+                        spaceValue = mediaSpace / 1000.0;
+                        spaceValue = Math.Round(spaceValue, 1);
+                        mediaSpaceString = String.Format("{0:f1}", spaceValue);
 
                     }
                 }

@@ -92,7 +92,7 @@ namespace Exporter
         private bool m_RoomIsEnough = false;
         private StringLoader stringLoader = null;
 
-        private delegate void UpdateRushSpaceShow();
+        private delegate void UpdateRefreshSpaceShow();
         private delegate void UpdateSetGridCover();
         #endregion
 
@@ -136,7 +136,7 @@ namespace Exporter
             {
                 // Events are ignored until the page is visible and initialisation is complete.
                 // Enabling does not turn the button on directly; it triggers a recalculation, and
-                // RushSpaceShow decides the state.
+                // RefreshSpaceShow decides the state.
                 if (IsVisible && this.m_UIInitialCompleted )
                 {
                     if (e.isEnable)
@@ -258,7 +258,7 @@ namespace Exporter
                 }
                 else
                 {
-                    this.RushSpaceShow();
+                    this.RefreshSpaceShow();
                     this.btnStart.IsEnabled = false;
                     this.txtTemujinComment.Visibility = Visibility.Collapsed;
                     this.RavelPart.Visibility = Visibility.Collapsed;
@@ -337,17 +337,17 @@ namespace Exporter
         /// <summary>
         /// (3)  刷新容量显示（异步操作）
         /// </summary>
-        private void TryToRushSpace()
+        private void TryToRefreshSpace()
         {
             try
             {
                 if (this.Dispatcher.CheckAccess())
                 {
-                    this.RushSpace();
+                    this.RefreshSpace();
                 }
                 else
                 {
-                    this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, new UpdateRushSpaceShow(this.RushSpace));
+                    this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, new UpdateRefreshSpaceShow(this.RefreshSpace));
                 }
             }
             catch
@@ -358,11 +358,11 @@ namespace Exporter
         /// <summary>
         /// (4)刷新容量显示
         /// </summary>
-        private void RushSpace()
+        private void RefreshSpace()
         {
             try
             {
-                this.RushSpaceShow();
+                this.RefreshSpaceShow();
 
                 if (this.m_MainWindow.MenuOutOutEnable)
                 {
@@ -584,8 +584,8 @@ namespace Exporter
                         }
 
                         // This runs on the worker thread. Every UI change goes through
-                        // TryToRushSpace, which marshals the call to the dispatcher.
-                        TryToRushSpace();
+                        // TryToRefreshSpace, which marshals the call to the dispatcher.
+                        TryToRefreshSpace();
                     }
                 }
             }
@@ -881,7 +881,7 @@ namespace Exporter
                     this.m_MediaMaxCapacity = driverInfo.MediaMaxCapacity;
                     this.m_Scale = driverInfo.Scale;
                     this.m_MediaUsedSpace = driverInfo.MediaUsedSpace;
-                    // With nothing selected, the requirement is zeroed. RushSpaceShow treats a
+                    // With nothing selected, the requirement is zeroed. RefreshSpaceShow treats a
                     // zero requirement as not exportable.
                     if ((this.m_VideoList.Count < 1) && (m_MapList.Count < 1))
                 {
@@ -962,11 +962,11 @@ namespace Exporter
         /// (17) 显示容量使用状态
         /// </summary>
         /// <returns></returns>
-        private bool RushSpaceShow()
+        private bool RefreshSpaceShow()
         {
             try
             {
-                #region Rush Progress
+                #region Refresh Progress
                 double width = 0.0;
                 double widthOfRest = 0.0;
 
@@ -1050,7 +1050,7 @@ namespace Exporter
                 this.grdUsedSpace.ColumnDefinitions[0].Width = new GridLength(width, GridUnitType.Star);
                 this.grdUsedSpace.ColumnDefinitions[1].Width = new GridLength(widthOfRest, GridUnitType.Star);
 
-                //Rush
+                //Refresh
                 string unit = this.GetOtherUnit();
                 // Both numbers use one shared unit, chosen from the larger of the two values.
                 this.txtUsedSpace.Text = this.m_UsingRang + " " + this.ChangeSpaceToString(this.m_MediaRequireSpace, unit)

@@ -28,7 +28,7 @@ namespace Exporter
 
         private delegate void UpdateComboxSelectChanged(MediaStatus MediaStatus);
 
-        private delegate void UpdateRushSpaceShow();
+        private delegate void UpdateRefreshSpaceShow();
 
         private const string INSERTDATAHANDLE = "insertdatahandlevideovr";
 
@@ -342,7 +342,7 @@ namespace Exporter
             }
         }
 
-        public void TryToRushSpace()
+        public void TryToRefreshSpace()
         {
             try
             {
@@ -352,7 +352,7 @@ namespace Exporter
                 }
                 else
                 {
-                    base.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, new UpdateRushSpaceShow(this.UpdateShowByState));
+                    base.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, new UpdateRefreshSpaceShow(this.UpdateShowByState));
                 }
             }
             catch
@@ -548,8 +548,8 @@ namespace Exporter
                             break;
                         }
                         // This runs on the worker thread, so the bar is redrawn through
-                        // TryToRushSpace, which marshals to the dispatcher.
-                        this.TryToRushSpace();
+                        // TryToRefreshSpace, which marshals to the dispatcher.
+                        this.TryToRefreshSpace();
                     }
                 }
             }
@@ -756,11 +756,11 @@ namespace Exporter
                 {
                     if (this.rdoAdd.IsChecked.Value && this.rdoAdd.Visibility == Visibility.Visible)
                     {
-                        this.RushSpaceShow();
+                        this.RefreshSpaceShow();
                     }
                     else
                     {
-                        this.RushSpaceShowNotAdd();
+                        this.RefreshSpaceShowNotAdd();
                     }
                 }
             }
@@ -940,7 +940,7 @@ namespace Exporter
             }
         }
 
-        private void RushSpaceShow()
+        private void RefreshSpaceShow()
         {
             try
             {
@@ -1010,7 +1010,7 @@ namespace Exporter
             }
         }
 
-        private void RushSpaceShowNotAdd()
+        private void RefreshSpaceShowNotAdd()
         {
             try
             {

@@ -345,7 +345,7 @@ namespace Exporter
 				}
 				else
 				{
-					RushSpaceShow();
+					RefreshSpaceShow();
 					btnStart.IsEnabled = false;
 					m_MainWindow.SetMenuEnable(false);
 				}
@@ -367,7 +367,7 @@ namespace Exporter
 			}
 		}
 
-		private delegate void UpdateRushSpaceShow();
+		private delegate void UpdateRefreshSpaceShow();
 		public void UpdateUIWhenInitailEnd()
 		{
 			try
@@ -413,19 +413,19 @@ namespace Exporter
 			}
 		}
 
-		private void TryToRushSpace()
+		private void TryToRefreshSpace()
 		{
 			try
 			{
 				if (this.Dispatcher.CheckAccess())
 				{
-					RushSpace();
+					RefreshSpace();
 				}
 				else
 				{
 					// Invoke waits until the UI has shown the new space, so the worker does not
 					// start another pass on stale values.
-					this.Dispatcher.Invoke(DispatcherPriority.ApplicationIdle, new UpdateRushSpaceShow(RushSpace));
+					this.Dispatcher.Invoke(DispatcherPriority.ApplicationIdle, new UpdateRefreshSpaceShow(RefreshSpace));
 				}
 			}
 			catch
@@ -433,11 +433,11 @@ namespace Exporter
 			}
 		}
 
-		private void RushSpace()
+		private void RefreshSpace()
 		{
 			try
 			{
-				RushSpaceShow();
+				RefreshSpaceShow();
 				if (m_MainWindow.MenuOutOutEnable)
 				{ 
 					if (m_VideoList.Count < 1 && m_MapList.Count < 1)
@@ -640,7 +640,7 @@ namespace Exporter
                                 break;
                             }
 
-                            TryToRushSpace();
+                            TryToRefreshSpace();
                         }
                     }
                 }
@@ -1017,7 +1017,7 @@ namespace Exporter
 								// With the one-disc option, an estimate over capacity is accepted
 								// only if the wrapper also reported that the room is enough. It is
 								// then pinned to capacity and m_IsJustOneDisc is set, which is
-								// what lets RushSpaceShow enable Start while the bar is full.
+								// what lets RefreshSpaceShow enable Start while the bar is full.
 								if (m_MediaRequireSpace > m_MediaMaxCapacity && m_RoomIsEnough)
 								{
 									m_MediaRequireSpace = m_MediaMaxCapacity;
@@ -1056,7 +1056,7 @@ namespace Exporter
 			}
 		}
 
-		private bool RushSpaceShow()
+		private bool RefreshSpaceShow()
 		{
 			try
 			{

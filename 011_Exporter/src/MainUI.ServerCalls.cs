@@ -494,13 +494,13 @@ namespace Exporter
             }
         }
 
-        public delegate void UpdateSetDiscRushMark();
+        public delegate void UpdateSetDiscRefreshMark();
 
 		/// <summary>
 		/// The page properties belong to the UI thread. Off that thread the call re-posts itself at
 		/// Send priority, the highest dispatcher priority, and returns.
 		/// </summary>
-		public void SetDiscRushMark()
+		public void SetDiscRefreshMark()
 		{
             try
             {
@@ -554,7 +554,7 @@ namespace Exporter
                 else
                 {
                     
-                    this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new UpdateSetDiscRushMark(SetDiscRushMark));
+                    this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new UpdateSetDiscRefreshMark(SetDiscRefreshMark));
                 }
             }
             catch
