@@ -135,11 +135,11 @@ namespace Exporter
                                         float fps = 0.0f;
                                         bool isRational = false;
                                         ArrayList tmpStateCollection = new ArrayList();
-                                        // For NTSC media, fps is framerate/framerateBase, for
+                                        // For DrpMediaTypeDvrms media, fps is framerate/framerateBase, for
                                         // example 30000/1001 = 29.97. If either value is zero, a
                                         // fixed rate is used instead: PLAY_RATE_NTSC for DV and
                                         // DVRMS_FRAMERATE otherwise.
-                                        if (vi.mediaType == (ExDrpMediaTypeRef)PLAY_RATE_NTSC)
+                                        if (vi.mediaType == ExDrpMediaTypeRef.DrpMediaTypeDvrms)
                                         {
                                             if (vi.framerate != 0 && vi.framerateBase != 0)
                                             {
@@ -160,7 +160,7 @@ namespace Exporter
                                         }
                                         else
                                         {
-                                            // Non-NTSC media read frameRate, which is a different
+                                            // Other media read frameRate, which is a different
                                             // field from the framerate value stored in
                                             // video.Framerate above.
                                             fps = vi.frameRate;

@@ -180,8 +180,8 @@ namespace Exporter
                 jalnotiaVideoInfo.SamplingRate = videoInfo.samplingRate;
                 jalnotiaVideoInfo.OrientationVideoFormat = videoInfo.videoFormat;
                 jalnotiaVideoInfo.IsDecodeSuccess = videoInfo.bDecodeSuccess;
-                // Unit is 1 only for the NTSC play-rate media type, and 0 for everything else.
-                if (videoInfo.mediaType == (ExDrpMediaTypeRef)PLAY_RATE_NTSC)
+                // Unit is 1 only for the DrpMediaTypeDvrms media type, and 0 for everything else.
+                if (videoInfo.mediaType == ExDrpMediaTypeRef.DrpMediaTypeDvrms)
                 {
                     jalnotiaVideoInfo.Unit = 1;
                 }

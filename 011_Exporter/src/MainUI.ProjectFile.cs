@@ -476,18 +476,15 @@ namespace Exporter {
 
                     case (ExDrpMediaTypeRef)7://AVCHD
                         jalnoTiaVideoInfo.OrientationType = (ExDrpMediaTypeRef)7;
-                        // AVCHD and the PLAY_RATE_NTSC case take the file type from the clip
+                        // AVCHD and the DrpMediaTypeDvrms case take the file type from the clip
                         // itself instead of a fixed label.
                         jalnoTiaVideoInfo.FileType = VideoInfo.fileType;
                         jalnoTiaVideoInfo.MediaType = this.stringLoader.GetString("EXP_DI-EXP01_RES_18-6");
                         jalnoTiaVideoInfo.AudioFormat = this.stringLoader.GetString("EXP_DI-EXP01_RES_27-5");
                         break;
 
-                    // PLAY_RATE_NTSC is used here as a media type value after the cast, so its
-                    // number must stay different from every other case label, or the switch will
-                    // not compile.
-                    case (ExDrpMediaTypeRef)PLAY_RATE_NTSC:
-                        jalnoTiaVideoInfo.OrientationType = (ExDrpMediaTypeRef)PLAY_RATE_NTSC;
+                    case ExDrpMediaTypeRef.DrpMediaTypeDvrms:
+                        jalnoTiaVideoInfo.OrientationType = ExDrpMediaTypeRef.DrpMediaTypeDvrms;
                         jalnoTiaVideoInfo.MediaType = this.stringLoader.GetString("EXP_DI-EXP01_RES_18-2");
                         jalnoTiaVideoInfo.FileType = VideoInfo.fileType;
                         if (VideoInfo.audioStreamType == 1u) {

@@ -1139,7 +1139,7 @@ namespace Exporter
                         
 
                         #region 电视模式
-                        if (jalnotiaInfo.OrientationType == (ExDrpMediaTypeRef)PLAY_RATE_NTSC)
+                        if (jalnotiaInfo.OrientationType == ExDrpMediaTypeRef.DrpMediaTypeDvrms)
                         {
                             // Each lock is released before the next video is examined, and taken
                             // again further down if a conversion is needed. Another process may
@@ -1200,7 +1200,7 @@ namespace Exporter
                             {
 
                                 #region 监测 ntsc电视标准下的default投影模式
-                                if (jalnotiaInfo.OrientationType == (ExDrpMediaTypeRef)PLAY_RATE_NTSC)
+                                if (jalnotiaInfo.OrientationType == ExDrpMediaTypeRef.DrpMediaTypeDvrms)
                                 {
                                     if (!string.IsNullOrEmpty(videofilepath))
                                     {
@@ -1257,7 +1257,7 @@ namespace Exporter
                                         }
 
                                         #region 修改DVR-MS文件封装出来的素材的开始，结束点
-                                        if (jalnotiaInfo.OrientationType != (ExDrpMediaTypeRef)PLAY_RATE_NTSC)
+                                        if (jalnotiaInfo.OrientationType != ExDrpMediaTypeRef.DrpMediaTypeDvrms)
                                         {
                                             cutInfo.inPoint = divCol[j].IntPoint;
                                             cutInfo.outPoint = divCol[j].OutPoint;
