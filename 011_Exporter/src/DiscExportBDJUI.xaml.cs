@@ -46,7 +46,7 @@ namespace Exporter
         /// <summary >
         /// 常数定义无媒体时的容量
         /// </summary>
-        private const ulong SIZE_OF_NOMEDIA = (ulong)24200000000;
+        private const ulong SIZE_OF_NOMEDIA = 24200000000;
         private const uint MEDIA_INFORMATION_UPDATE_TIME = 80000;
 
         /// <summary>

@@ -622,8 +622,8 @@ namespace Exporter
 					driverstatus.MediaMaxCapacity = SIZE_OF_NOMEDIA_BD;
 				}
 				driverstatus.MediaUsedSpace = 0;
-				UInt64 mediamaxCapacity = (UInt64)0;
-				UInt64 mediausedSpacea = (UInt64)0;
+				UInt64 mediamaxCapacity = 0;
+				UInt64 mediausedSpacea = 0;
 				if (IsShouldExitGetDriveList())
 				{
 					return false;

@@ -788,7 +788,7 @@ namespace Exporter
                     if (arg.ulStatus == MS_EXPORTER_STATUS_FINISHED)
                     {
                         isMSExporterStatusFinished = true;
-                        m_MidFileCreating.proMini.Value = (double)100;
+                        m_MidFileCreating.proMini.Value = 100;
                         m_MidFileCreating.txtSinglePercent.Text = string.Format("{0}%", "100");
                         // The title is not changed directly. The one-second timer triggers
                         // CallShowMidFileFinishedUI, which updates it.
@@ -844,8 +844,8 @@ namespace Exporter
                     }
                     else if (arg.ulStatus == MS_EXPORTER_STATUSL_FINISHED_ALL)
                     {
-                        m_MidFileCreating.proMain.Value = (double)100;
-                        m_MidFileCreating.proMini.Value = (double)100;
+                        m_MidFileCreating.proMain.Value = 100;
+                        m_MidFileCreating.proMini.Value = 100;
                         m_MidFileCreating.txtFinishedPercent.Text = string.Format("{0}%", "100");
                         m_MidFileCreating.txtSinglePercent.Text = string.Format("{0}%", "100");
                         m_MidFileCreating.txtRemainTime.Text = GetRemainTime(0);                        
