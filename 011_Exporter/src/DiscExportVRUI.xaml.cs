@@ -1076,27 +1076,27 @@ namespace Exporter
                 double size = 0.0;
                 if (unit == "GB")
                 {
-                    size = (double)mediaSpace / 1000000000.0;
+                    size = (double)mediaSpace / ONE_GB;
                     size = Math.Round(size, 1);
                     result = $"{size:f1}";
                 }
                 else if (unit == "MB")
                 {
-                    size = (double)mediaSpace / 1000000.0;
+                    size = (double)mediaSpace / ONE_MB;
                     size = Math.Round(size, 1);
                     result = $"{size:f1}";
                 }
                 else if (unit == "KB")
                 {
-                    if (mediaSpace >= 1000)
+                    if (mediaSpace >= ONE_KB)
                     {
-                        size = (double)mediaSpace / 1000.0;
+                        size = (double)mediaSpace / ONE_KB;
                         size = Math.Round(size, 0);
                         result = $"{size:f0}";
                     }
                     else
                     {
-                        size = (double)mediaSpace / 1000.0;
+                        size = (double)mediaSpace / ONE_KB;
                         size = Math.Round(size, 1);
                         result = $"{size:f1}";
                     }
@@ -1122,9 +1122,9 @@ namespace Exporter
                     // Uses binary units with half-up rounding to tenths. Example: 1,610,612,736
                     // bytes gives 15 tenths, shown as "1.5". mediaSpace * 10 can overflow for
                     // values near the ulong maximum.
-                    quotient = mediaSpace * 10 / 1073741824;
-                    remainder = mediaSpace * 10 % 1073741824;
-                    if (remainder * 2 >= 1073741824)
+                    quotient = mediaSpace * 10 / ONE_GB_FILE;
+                    remainder = mediaSpace * 10 % ONE_GB_FILE;
+                    if (remainder * 2 >= ONE_GB_FILE)
                     {
                         quotient++;
                     }
@@ -1132,9 +1132,9 @@ namespace Exporter
                 }
                 else if (unit == "MB")
                 {
-                    quotient = mediaSpace * 10 / 1048576;
-                    remainder = mediaSpace * 10 % 1048576;
-                    if (remainder * 2 >= 1048576)
+                    quotient = mediaSpace * 10 / ONE_MB_FILE;
+                    remainder = mediaSpace * 10 % ONE_MB_FILE;
+                    if (remainder * 2 >= ONE_MB_FILE)
                     {
                         quotient++;
                     }
@@ -1142,11 +1142,11 @@ namespace Exporter
                 }
                 else if (unit == "KB")
                 {
-                    if (mediaSpace >= 1024)
+                    if (mediaSpace >= ONE_KB_FILE)
                     {
-                        quotient = mediaSpace / 1024;
-                        remainder = mediaSpace % 1024;
-                        if (remainder * 2 >= 1024)
+                        quotient = mediaSpace / ONE_KB_FILE;
+                        remainder = mediaSpace % ONE_KB_FILE;
+                        if (remainder * 2 >= ONE_KB_FILE)
                         {
                             quotient++;
                         }
@@ -1154,9 +1154,9 @@ namespace Exporter
                     }
                     else
                     {
-                        quotient = mediaSpace * 10 / 1024;
-                        remainder = mediaSpace * 10 % 1024;
-                        if (remainder * 2 >= 1024)
+                        quotient = mediaSpace * 10 / ONE_KB_FILE;
+                        remainder = mediaSpace * 10 % ONE_KB_FILE;
+                        if (remainder * 2 >= ONE_KB_FILE)
                         {
                             quotient++;
                         }
@@ -1179,11 +1179,11 @@ namespace Exporter
         {
             try
             {
-                if (this.m_MediaUsedSpace >= 1000000000 || this.m_MediaRequireSpace >= 1000000000 || this.m_MediaMaxCapacity >= 1000000000)
+                if (this.m_MediaUsedSpace >= ONE_GB || this.m_MediaRequireSpace >= ONE_GB || this.m_MediaMaxCapacity >= ONE_GB)
                 {
                     return "GB";
                 }
-                if (this.m_MediaUsedSpace >= 1000000 || this.m_MediaRequireSpace >= 1000000 || this.m_MediaMaxCapacity >= 1000000)
+                if (this.m_MediaUsedSpace >= ONE_MB || this.m_MediaRequireSpace >= ONE_MB || this.m_MediaMaxCapacity >= ONE_MB)
                 {
                     return "MB";
                 }
@@ -1202,11 +1202,11 @@ namespace Exporter
         {
             try
             {
-                if (this.m_MediaRequireSpace >= 1000000000 || this.m_MediaMaxCapacity >= 1000000000)
+                if (this.m_MediaRequireSpace >= ONE_GB || this.m_MediaMaxCapacity >= ONE_GB)
                 {
                     return "GB";
                 }
-                if (this.m_MediaRequireSpace >= 1000000 || this.m_MediaMaxCapacity >= 1000000)
+                if (this.m_MediaRequireSpace >= ONE_MB || this.m_MediaMaxCapacity >= ONE_MB)
                 {
                     return "MB";
                 }
@@ -1332,7 +1332,7 @@ namespace Exporter
                     return;
                 }
                 // MAPMAXCOUNT: more than 495 stills stops the export.
-                if (this.m_MapList.Count > 495)
+                if (this.m_MapList.Count > MAPMAXCOUNT)
                 {
                     OnimushaUICommon.MessageBox.Show(this.stringLoader.GetString("EXP_MES_CANT_BURN_SO_MANY_STILL_FILES"), this.m_ApplicationTitle, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     return;
@@ -1522,7 +1522,7 @@ namespace Exporter
                                 break;
                             }
                         }
-                        else if (this.m_MainWindow.VideoCollection[i].FileDuration < 2000)
+                        else if (this.m_MainWindow.VideoCollection[i].FileDuration < TWOSECOND)
                         {
                             result = true;
                             break;
@@ -1566,7 +1566,7 @@ namespace Exporter
                     }
                     for (int l = 0; l < this.m_MainWindow.VideoCollection[i].DivisionCellection.Count; l++)
                     {
-                        if (this.m_MainWindow.VideoCollection[i].DivisionCellection[l].IsMarked && this.m_MainWindow.VideoCollection[i].DivisionCellection[l].Duration < 2000)
+                        if (this.m_MainWindow.VideoCollection[i].DivisionCellection[l].IsMarked && this.m_MainWindow.VideoCollection[i].DivisionCellection[l].Duration < TWOSECOND)
                         {
                             result = true;
                             break;
