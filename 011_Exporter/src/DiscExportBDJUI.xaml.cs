@@ -1438,7 +1438,7 @@ namespace Exporter
                 {
                     // Decimal units, rounded to one place. For example, 24,200,000,000 bytes gives
                     // "24.2" and 1,250,000 bytes in MB gives "1.3".
-                    spaceValue = mediaSpace / (1000 * 1000 * 1000.0);
+                    spaceValue = mediaSpace / (double)ONE_GB;
                     // Math.Round defaults to banker's rounding, so an exact .x5 rounds to the even
                     // digit.
                     spaceValue = Math.Round(spaceValue, 1);
@@ -1446,7 +1446,7 @@ namespace Exporter
                 }
                 else if (unit == "MB")
                 {
-                    spaceValue = mediaSpace / (1000 * 1000.0);
+                    spaceValue = mediaSpace / (double)ONE_MB;
                     spaceValue = Math.Round(spaceValue, 1);
                     mediaSpaceString = String.Format("{0:f1}", spaceValue);
                 }
@@ -1456,13 +1456,13 @@ namespace Exporter
                     // "2". Smaller values show one place, such as 500 giving "0.5".
                     if (mediaSpace >= ONE_KB)
                     {
-                        spaceValue = mediaSpace / 1000.0;
+                        spaceValue = mediaSpace / (double)ONE_KB;
                         spaceValue = Math.Round(spaceValue, 0);
                         mediaSpaceString = String.Format("{0:f0}", spaceValue);
                     }
                     else
                     {
-                        spaceValue = mediaSpace / 1000.0;
+                        spaceValue = mediaSpace / (double)ONE_KB;
                         spaceValue = Math.Round(spaceValue, 1);
                         mediaSpaceString = String.Format("{0:f1}", spaceValue);
 

@@ -1081,13 +1081,13 @@ namespace Exporter
         {
                     // This uses decimal units, matching GetOtherUnit. For example, 24,200,000,000
                     // bytes shows as 24.2.
-                    result = mediaSpace / (1000 * 1000 * 1000.0);
+                    result = mediaSpace / (double)ONE_GB;
                     result = Math.Round(result, 1);
                     resultStr = string.Format("{0:f1}", result);
                 }
                 else if (unit == "MB")
                 {
-                    result = mediaSpace / (1000 * 1000.0);
+                    result = mediaSpace / (double)ONE_MB;
                     result = Math.Round(result, 1);
                     resultStr = string.Format("{0:f1}", result);
                     }
@@ -1097,13 +1097,13 @@ namespace Exporter
                     // is shown, so 500 bytes shows as 0.5.
                     if (mediaSpace >= ONE_KB)
                         {
-                        result = mediaSpace / 1000.0;
+                        result = mediaSpace / (double)ONE_KB;
                         result = Math.Round(result, 0);
                         resultStr = string.Format("{0:f0}", result);
         }
                     else
                 {
-                        result = mediaSpace / 1000.0;
+                        result = mediaSpace / (double)ONE_KB;
                         result = Math.Round(result, 1);
                         resultStr = string.Format("{0:f1}", result);
                     }

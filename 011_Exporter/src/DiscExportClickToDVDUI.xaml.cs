@@ -882,17 +882,17 @@ namespace Exporter
                     usedDiskSpace = JALNOTIADirectoryInfo.ConvertToTB(diskSpace);
                 }
                 //1GB以上はGBで表示する
-                else if (diskSpace < 1099511627776 && diskSpace >= 1.0 * 1024 * 1024 * 1024)
+                else if (diskSpace < 1099511627776 && diskSpace >= ONE_GB)
                 {
                     usedDiskSpace = JALNOTIADirectoryInfo.ConvertToGBReduce(diskSpace);
                 }
                 //1MB以上はMBで表示する
-                else if (diskSpace < 1.0 * 1024 * 1024 * 1024 && diskSpace >= 1.0 * 1024 * 1024)
+                else if (diskSpace < ONE_GB && diskSpace >= ONE_MB)
                 {
                     usedDiskSpace = JALNOTIADirectoryInfo.ConvertToMB(diskSpace);
                 }
                 //1KB以上はKBで表示する
-                else if (diskSpace < 1.0 * 1024 * 1024 && diskSpace >= 1.0 * 1024)
+                else if (diskSpace < ONE_MB && diskSpace >= ONE_KB)
                 {
                     usedDiskSpace = JALNOTIADirectoryInfo.ConvertToKB(diskSpace);
                 }

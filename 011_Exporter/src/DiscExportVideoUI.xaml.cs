@@ -1176,13 +1176,13 @@ namespace Exporter
 				{
 					// Decimal units to match the capacity constants. For example, 4700000000 / 1e9
 					// = 4.7, giving "4.7".
-					factValue = mediaSpace / 1000000000.0;
+					factValue = mediaSpace / (double)ONE_GB;
 					factValue = Math.Round(factValue, 1);
 					strResult = string.Format("{0:f1}", factValue);
 				}
 				else if (unit == "MB")
 				{
-					factValue = mediaSpace / 1000000.0;
+					factValue = mediaSpace / (double)ONE_MB;
 					factValue = Math.Round(factValue, 1);
 					strResult = string.Format("{0:f1}", factValue);
 				}
@@ -1192,13 +1192,13 @@ namespace Exporter
 					// decimal, so 500 bytes shows as "0.5" instead of "0".
 					if (mediaSpace >= ONE_KB)
 					{
-						factValue = mediaSpace / 1000.0;
+						factValue = mediaSpace / (double)ONE_KB;
 						factValue = Math.Round(factValue, 0);
 						strResult = string.Format("{0:f0}", factValue);
 					}
 					else
 					{
-						factValue = mediaSpace / 1000.0;
+						factValue = mediaSpace / (double)ONE_KB;
 						factValue = Math.Round(factValue, 1);
 						strResult = string.Format("{0:f1}", factValue);
 					}
