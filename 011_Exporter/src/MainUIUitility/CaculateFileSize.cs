@@ -360,7 +360,7 @@ namespace Exporter.MainUIUitility
                         // Frames with fewer pixels than 720x480 and nonzero sides either keep the
                         // raw value (below MPEG25) or move one band up. A zero width or height
                         // skips this adjustment.
-                        if (((videoCollection[i].WidthSize * videoCollection[i].HeightSize) < (720 * 480)) && 
+                        if (((videoCollection[i].WidthSize * videoCollection[i].HeightSize) < (NWIDTH * NHIGHT)) && 
                             (0 != videoCollection[i].WidthSize) && (0 != videoCollection[i].HeightSize))
                         {
                             if (tempMax < MPEG25)
@@ -388,7 +388,7 @@ namespace Exporter.MainUIUitility
                     else
                     {
                         // PAL counterpart, compared against 720x576 pixels.
-                        if (((videoCollection[i].WidthSize * videoCollection[i].HeightSize) < (720 * 576))
+                        if (((videoCollection[i].WidthSize * videoCollection[i].HeightSize) < (PWIDTH * PHIGHT))
                             && (0 != videoCollection[i].WidthSize) && (0 != videoCollection[i].HeightSize))
                         {
                             if (tempMax < MPEG25)
@@ -591,7 +591,7 @@ namespace Exporter.MainUIUitility
                     }
                     if (isNTSC)
                     {
-                        if ((videoCollection[i].WidthSize * videoCollection[i].HeightSize < (720 * 480))
+                        if ((videoCollection[i].WidthSize * videoCollection[i].HeightSize < (NWIDTH * NHIGHT))
                             && (0 != videoCollection[i].WidthSize) && (0 != videoCollection[i].HeightSize))
                         {
                             if (tempMax < MPEG25)
@@ -617,7 +617,7 @@ namespace Exporter.MainUIUitility
                     }
                     else
                     {
-                        if ((videoCollection[i].WidthSize * videoCollection[i].HeightSize < (720 * 576))
+                        if ((videoCollection[i].WidthSize * videoCollection[i].HeightSize < (PWIDTH * PHIGHT))
                             && (0 != videoCollection[i].WidthSize) && (0 != videoCollection[i].HeightSize))
                         {
                             if (tempMax < MPEG25)
@@ -1055,18 +1055,18 @@ namespace Exporter.MainUIUitility
                     // 640x480. The wrapper receives this flag with the clip data.
                     if (ExDrpMediaTypeRef.EDMTHD1080i5994 == videoCollection[i].OrientationType)
                     {
-                        if (1280 == videoCollection[i].WidthSize && 720 == videoCollection[i].HeightSize)
+                        if (WIDTH_1280 == videoCollection[i].WidthSize && HIGHT_720 == videoCollection[i].HeightSize)
                         {
                             videoInfo.isNeedConvert720 = true;
                         }    
                     }
                     else if (ExDrpMediaTypeRef.EDMTHD1080i50DOT == videoCollection[i].OrientationType)
                     {
-                        if (1280 == videoCollection[i].WidthSize && 720 == videoCollection[i].HeightSize)
+                        if (WIDTH_1280 == videoCollection[i].WidthSize && HIGHT_720 == videoCollection[i].HeightSize)
                         {
                             videoInfo.isNeedConvert720 = true;
                         }
-                        else if (640 == videoCollection[i].WidthSize && 480 == videoCollection[i].HeightSize)
+                        else if (WIDTH_640 == videoCollection[i].WidthSize && HIGHT_480 == videoCollection[i].HeightSize)
                         {
                             videoInfo.isNeedConvert720 = true;
                         }
@@ -1253,18 +1253,18 @@ namespace Exporter.MainUIUitility
                         }
                         if (ExDrpMediaTypeRef.EDMTHD1080i5994 == videoCollection[i].OrientationType)
                         {
-                            if (1280 == videoCollection[i].WidthSize && 720 == videoCollection[i].HeightSize)
+                            if (WIDTH_1280 == videoCollection[i].WidthSize && HIGHT_720 == videoCollection[i].HeightSize)
                             {
                                 videoInfo.isNeedConvert720 = true;
                             }
                         }
                         else if (ExDrpMediaTypeRef.EDMTHD1080i50DOT == videoCollection[i].OrientationType)
                         {
-                            if (1280 == videoCollection[i].WidthSize && 720 == videoCollection[i].HeightSize)
+                            if (WIDTH_1280 == videoCollection[i].WidthSize && HIGHT_720 == videoCollection[i].HeightSize)
                             {
                                 videoInfo.isNeedConvert720 = true;
                             }
-                            else if (640 == videoCollection[i].WidthSize && 480 == videoCollection[i].HeightSize)
+                            else if (WIDTH_640 == videoCollection[i].WidthSize && HIGHT_480 == videoCollection[i].HeightSize)
                             {
                                 videoInfo.isNeedConvert720 = true;
                             }
