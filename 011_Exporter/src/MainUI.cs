@@ -826,7 +826,6 @@ namespace Exporter
             set { m_bCanEstimateForBdj = value; }
         }
 
-        // bug No.30285
         public bool JavaModuleNotInstalled
         {
             get { return m_bJavaMoudleNotInstalled; }

@@ -678,7 +678,7 @@ namespace Exporter
 
         private void ShowMSErrorPage()
         {
-            // commit bug [#23562]  启用uncompelte模式后输出进度超过100%
+            // 启用uncompelte模式后输出进度超过100%
             this.m_isMSError = true;
             this.m_isCanCancel = false;
             // Page switches are skipped while the window is not visible, since navigating the
