@@ -156,6 +156,18 @@ namespace FolderSelector
 		[DllImport("Shell32.dll", CharSet = CharSet.Auto)]
 		public static extern bool DestroyIcon(IntPtr hIcon);
 
+		/// <summary>
+		/// Copies the small icon that ExtractIconEx gave into an icon that owns its handle, then
+		/// destroys both extracted handles.
+		/// </summary>
+		private static Icon TakeSmallIcon(IntPtr[] tx, IntPtr[] ty)
+		{
+			Icon icon = Icon.FromHandle(ty[0]).Clone() as Icon;
+			DestroyIcon(tx[0]);
+			DestroyIcon(ty[0]);
+			return icon;
+		}
+
 		public static System.Drawing.Icon GetIcon(string strPath, bool selected)
 		{
 			System.Drawing.Icon icon = null;
@@ -179,9 +191,7 @@ namespace FolderSelector
 					else
 						ExtractIconEx("" + Environment.SystemDirectory + "\\shell32.dll", 15, tx, ty, 1);
 					// Only the small-icon array is used, and only one icon is extracted.
-					icon = Icon.FromHandle(ty[0]).Clone() as Icon;
-					DestroyIcon(tx[0]);
-					DestroyIcon(ty[0]);
+					icon = TakeSmallIcon(tx, ty);
 				}
 				else
 				{
@@ -208,9 +218,7 @@ namespace FolderSelector
 						IntPtr[] tx = new IntPtr[1];
 						IntPtr[] ty = new IntPtr[1];
 						ExtractIconEx("" + Environment.SystemDirectory + "\\shell32.dll", 3, tx, ty, 1);
-						icon = Icon.FromHandle(ty[0]).Clone() as Icon;
-						DestroyIcon(tx[0]);
-						DestroyIcon(ty[0]);
+						icon = TakeSmallIcon(tx, ty);
 					}
 				}
 			}
@@ -233,9 +241,7 @@ namespace FolderSelector
 					ExtractIconEx("" + Environment.SystemDirectory + "\\shell32.dll", 4, tx, ty, 1);//open icon
 
 				// The icon is cloned before converting it to a bitmap.
-				Icon icon = Icon.FromHandle(ty[0]).Clone() as Icon;
-				DestroyIcon(tx[0]);
-				DestroyIcon(ty[0]);
+				Icon icon = TakeSmallIcon(tx, ty);
 				return GetBitmap(icon.ToBitmap());
 			}
 			catch (Exception)
@@ -279,10 +285,7 @@ namespace FolderSelector
 				IntPtr[] tx = new IntPtr[1];
 				IntPtr[] ty = new IntPtr[1];
 				ExtractIconEx("" + Environment.SystemDirectory + "\\shell32.dll", 34, tx, ty, 1);
-				Icon icon = Icon.FromHandle(ty[0]).Clone() as Icon;
-				DestroyIcon(tx[0]);
-				DestroyIcon(ty[0]);
-				return icon;
+				return TakeSmallIcon(tx, ty);
 			}
 			catch (Exception)
 			{
