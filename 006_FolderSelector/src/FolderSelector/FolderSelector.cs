@@ -153,7 +153,7 @@ namespace FolderSelector
 		public static extern uint ExtractIconEx(String lpszFile, int nIconIndex, IntPtr[] phiconLarge, IntPtr[] phiconSmall, uint nIcons);
 
 
-		[DllImport("Shell32.dll", CharSet = CharSet.Auto)]
+		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern bool DestroyIcon(IntPtr hIcon);
 
 		/// <summary>
