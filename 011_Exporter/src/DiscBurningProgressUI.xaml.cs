@@ -1926,18 +1926,8 @@ namespace Exporter
             {
                 return;
             }
-            // The auto-reset event starts signalled, so only one insert or eject handler runs
-            // at a time. The finally block always signals it again. When an insert handler holds
-            // it (for example while a message box pumps messages), the eject is posted again once
-            // the event is free.
-            if (!DiskEventHandle.WaitOne(0))
+            if (!TakeDiskEvent(DiskEject, driver))
             {
-                ThreadPool.QueueUserWorkItem(delegate
-                {
-                    DiskEventHandle.WaitOne();
-                    DiskEventHandle.Set();
-                    DiskEject(driver);
-                });
                 return;
             }
             try
@@ -2011,14 +2001,8 @@ namespace Exporter
             {
                 return;
             }
-            if (!DiskEventHandle.WaitOne(0))
+            if (!TakeDiskEvent(DiskInsert, driver))
             {
-                ThreadPool.QueueUserWorkItem(delegate
-                {
-                    DiskEventHandle.WaitOne();
-                    DiskEventHandle.Set();
-                    DiskInsert(driver);
-                });
                 return;
             }
             try
@@ -2330,6 +2314,27 @@ namespace Exporter
         public void DiskInsert(sbyte driver)
         {
             this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new DelDiskInsert(DiskInsertThread), driver);
+        }
+
+        /// <summary>
+        /// The auto-reset event starts signalled, so only one insert or eject handler runs at a
+        /// time, and each handler's finally block signals it again. When another handler holds it
+        /// (for example while a message box pumps messages), false is returned and the event is
+        /// posted again through post once the event is free.
+        /// </summary>
+        private bool TakeDiskEvent(Action<sbyte> post, sbyte driver)
+        {
+            if (DiskEventHandle.WaitOne(0))
+            {
+                return true;
+            }
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                DiskEventHandle.WaitOne();
+                DiskEventHandle.Set();
+                post(driver);
+            });
+            return false;
         }
 
         /// <summary>
