@@ -870,43 +870,32 @@ namespace Exporter
                         OmitDiscEvent = true;
                         bool driveSaved = false;
                         DriverInfoWrapper diw = new DriverInfoWrapper();
+                        DiscDriverInfo discDriverInfo = null;
                         try
-                        {
-                            m_DiscExporterWrapper.UpdateMediaInformation(MAX_TIME_UPDATE_MEDIA_INFORMATION);
-                            // The user's current drive is saved, because SelectDrive changes it to
-                            // query this drive. It is restored below, before the list is published.
-                            m_DiscExporterWrapper.GetCurrentDrive(ref CurrentPackage);
-                            driveSaved = true;
-                            m_DiscExporterWrapper.SelectDrive((uint)i);
-                            m_DiscExporterWrapper.GetDirveDisplayName(driver, ref diw.dispName);
-                            diw.driver = ((DriverInfoWrapper)m_DiscDriverList[i]).driver;
-                            m_DiscExporterWrapper.GetMediaType(ref diw.mediaType);
-                        }
-                        catch
                         {
                             try
                             {
-                                if (driveSaved)
-                                {
-                                    m_DiscExporterWrapper.SelectDrive(CurrentPackage);
-                                }
+                                m_DiscExporterWrapper.UpdateMediaInformation(MAX_TIME_UPDATE_MEDIA_INFORMATION);
+                                // The user's current drive is saved, because SelectDrive changes
+                                // it to query this drive. It is restored below, before the list is
+                                // published.
+                                m_DiscExporterWrapper.GetCurrentDrive(ref CurrentPackage);
+                                driveSaved = true;
+                                m_DiscExporterWrapper.SelectDrive((uint)i);
+                                m_DiscExporterWrapper.GetDirveDisplayName(driver, ref diw.dispName);
+                                diw.driver = ((DriverInfoWrapper)m_DiscDriverList[i]).driver;
+                                m_DiscExporterWrapper.GetMediaType(ref diw.mediaType);
                             }
                             finally
                             {
                                 OmitDiscEventTimer.Start();
                             }
-                            throw;
-                        }
-                        OmitDiscEventTimer.Start();
-                        // The entry is replaced at the same index, so index i still lines up with
-                        // both the wrapper's drive order and m_MediaStatusArryList.
-                        m_DiscDriverList.RemoveAt(i);
-                        m_DiscDriverList.Insert(i, diw);
-                        DiscDriverInfo discDriverInfo = null;
-                        // Up to 5 retries, with a PLAY_ADJUST_QUOTIETY sleep between them. If
-                        // every attempt fails, null is what gets stored for this drive.
-                        try
-                        {
+                            // The entry is replaced at the same index, so index i still lines up
+                            // with both the wrapper's drive order and m_MediaStatusArryList.
+                            m_DiscDriverList.RemoveAt(i);
+                            m_DiscDriverList.Insert(i, diw);
+                            // Up to 5 retries, with a PLAY_ADJUST_QUOTIETY sleep between them. If
+                            // every attempt fails, null is what gets stored for this drive.
                             for (int j = 0; !GetDiscDriverInfo(i, ref discDriverInfo) && j < 5; j++)
                             {
                                 Thread.Sleep(PLAY_ADJUST_QUOTIETY);
@@ -915,7 +904,10 @@ namespace Exporter
                         finally
                         {
                             //Restore the CurrentPackage to be current one.
-                            m_DiscExporterWrapper.SelectDrive(CurrentPackage);
+                            if (driveSaved)
+                            {
+                                m_DiscExporterWrapper.SelectDrive(CurrentPackage);
+                            }
                         }
                         m_MediaStatusArryList.RemoveAt(i);
                         m_MediaStatusArryList.Insert(i, discDriverInfo);
