@@ -534,10 +534,7 @@ namespace Exporter
                     // selected combo index.
                     if (this.m_UIInitialCompleted && this.cboDrive.Items.Count != 0)
                     {
-                        lock (this.m_DataListLock)
-                        {
-                            this.AddDataForExport();
-                        }
+                        this.AddDataForExport();
                         if (this.leavehandle.WaitOne(0, exitContext: true))
                         {
                             break;
@@ -560,6 +557,7 @@ namespace Exporter
 
         private void AddDataForExport()
         {
+            lock (this.m_DataListLock)
             try
             {
                 // Both lists are cleared and rebuilt from the main window's collections on every
@@ -1405,12 +1403,9 @@ namespace Exporter
                 if (!this.m_DiscSpaceCheckingWindow.IsCancelled)
                 {
                     this.m_DiscExporterWrapper.SetNeedDeleteDvrmsMidFile(this.m_DiscSpaceCheckingWindow.IsNeedDeleteDvrMsTempFile);
-                    // This runs on the UI thread; the lock keeps the worker thread from rebuilding
-                    // the same lists at the same time.
-                    lock (this.m_DataListLock)
-                    {
-                        this.AddDataForExport();
-                    }
+                    // This runs on the UI thread; AddDataForExport's lock keeps the worker thread
+                    // from rebuilding the same lists at the same time.
+                    this.AddDataForExport();
                     this.m_BurningWindow.Owner = this.m_MainWindow;
                     this.m_BurningWindow.ShowDialog();
                     this.m_BurningWindow.Owner = null;
