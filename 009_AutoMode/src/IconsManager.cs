@@ -1,4 +1,3 @@
-using System.IO;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Media;
@@ -26,33 +25,14 @@ namespace AutoMode
         }
 
         /// <summary>
-        /// Returns null for a null bitmap or on any failure. The PNG bytes are copied into a second
-        /// stream that the image keeps as its source, so that stream must stay open.
+        /// Returns null for a null bitmap or on any failure. The conversion is FolderSelector's
+        /// ExtractIcons.GetBitmap.
         /// </summary>
         public static BitmapImage GetBitmap(Bitmap bmp)
         {
             try
             {
-                if (bmp != null)
-                {
-                    MemoryStream stream1 = new MemoryStream();
-                    MemoryStream stream2 = new MemoryStream();
-                    // Save the bitmap into memorystream 1
-                    bmp.Save(stream1, System.Drawing.Imaging.ImageFormat.Png);
-                    // Copy it into memorystream 2
-                    stream1.WriteTo(stream2);
-                    stream2.Position = 0;
-                    // Initialize the bitmap.
-                    BitmapImage bitmapImage = new BitmapImage();
-                    // Without CacheOption.OnLoad, decoding may read StreamSource later, so stream2
-                    // is not disposed here.
-                    bitmapImage.BeginInit();
-                    bitmapImage.StreamSource = stream2;
-                    bitmapImage.EndInit();
-                    return bitmapImage;
-                }
-
-                return null;
+                return FolderSelector.ExtractIcons.GetBitmap(bmp);
             }
             catch
             {
