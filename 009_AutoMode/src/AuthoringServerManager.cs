@@ -372,34 +372,41 @@ namespace AutoMode
 
         private void ThreadProGetDriverList()
         {
+            bool ownsMutex = false;
             try
             {
-                driverList.Clear();
-                // The mutex is taken after Clear, so the list is emptied even while another holder
-                // is inside.
-                mutex.WaitOne();
-                deviceChanceNotify.NotifyGetDriveInfo();
+                ownsMutex = mutex.WaitOne();
+                // The wrapper lock is the one the Ex and Gen listings hold, so no two listings
+                // clear and fill driverList at once.
+                lock (discExporterWrapper)
+                {
+                    driverList.Clear();
+                    deviceChanceNotify.NotifyGetDriveInfo();
 
-                uint driveCount = 0;
-                discExporterWrapper.GetNumberOfDrives(ref driveCount);
+                    uint driveCount = 0;
+                    discExporterWrapper.GetNumberOfDrives(ref driveCount);
 
-                discExporterWrapper.UpdateMediaInformation(timeout);
-                DriverInfoWrapper driverInfo = new DriverInfoWrapper();
-                // The media type is read into a local wrapper that is then discarded; only
-                // GetDriverList fills driverList.
-                discExporterWrapper.GetMediaType(ref driverInfo.mediaType);
+                    discExporterWrapper.UpdateMediaInformation(timeout);
+                    DriverInfoWrapper driverInfo = new DriverInfoWrapper();
+                    // The media type is read into a local wrapper that is then discarded; only
+                    // GetDriverList fills driverList.
+                    discExporterWrapper.GetMediaType(ref driverInfo.mediaType);
 
-                authoringServerResult = discExporterWrapper.GetDriverList(driverList);
-                deviceChanceNotify.GetDriverListFinish(ref driverList, ref authoringServerResult);
+                    authoringServerResult = discExporterWrapper.GetDriverList(driverList);
+                    deviceChanceNotify.GetDriverListFinish(ref driverList, ref authoringServerResult);
+                }
             }
             catch
             {
             }
             finally
             {
-                // ReleaseMutex throws if WaitOne was never reached, for example when Clear failed;
-                // the exception escapes this thread.
-                mutex.ReleaseMutex();
+                // A worker aborted before WaitOne returned does not own the mutex, and releasing
+                // it would throw out of this thread.
+                if (ownsMutex)
+                {
+                    mutex.ReleaseMutex();
+                }
             }
 
 
@@ -437,11 +444,10 @@ namespace AutoMode
         {
             try
             {
-                driverList.Clear();
-
-                // Locking the wrapper serializes this enumeration with ThreadProGetDriverListGen.
+                // Locking the wrapper serializes this enumeration with the other two listings.
                 lock (discExporterWrapper)
                 {
+                    driverList.Clear();
                     deviceChanceNotify.NotifyGetDriveInfo();
 
                     uint driveCount = 0;
@@ -511,10 +517,9 @@ namespace AutoMode
         {
             try
             {
-                driverList.Clear();
-
                 lock (discExporterWrapper)
                 {
+                    driverList.Clear();
                     deviceChanceNotify.NotifyGetDriveInfo();
                     // Media is refreshed once for the current drive only, and its result becomes
                     // the reported result.
