@@ -324,6 +324,13 @@ namespace AutoMode
             }
             catch
             {
+                // The started flag is already set, so a failed server call closes the wizard as an
+                // error, as a drive mismatch does, instead of leaving the burn unstarted.
+                OnimushaUICommon.MessageBox.Show(MessageBoxManager.OMK_UKNOWN_ERROR_OCCUR, MessageBoxManager.MES_TITLE,
+                    System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation);
+                DeleteTempFile();
+                isExceptionClose = true;
+                AutoModeCancelStatus();
             }
         }
 
