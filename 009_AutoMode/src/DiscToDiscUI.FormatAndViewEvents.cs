@@ -378,28 +378,30 @@ namespace AutoMode
                     MenuTemplateDll.MenuTemplateError nRet;
                     nRet = objMenuTemplateGenerator.ParseXMLFile(ref szID1, ref szMenuName1, ref szThumnailPath1, this.strMenuType);
 
-                    // The ID, name and thumbnail fields are overwritten with whatever the parse
-                    // returned, even when nRet reports a failure. Only the display step below
-                    // depends on MENUTEMPLATEERROR_SUCCESS.
-                    switch (this.strMenuType)
+                    // Only a successful parse replaces the stored ID, name and thumbnail; a failed
+                    // one leaves the theme already chosen, which the registry still holds.
+                    if (nRet == MenuTemplateDll.MenuTemplateError.MENUTEMPLATEERROR_SUCCESS)
                     {
-                        case MenuTemplateDll.MenuType.MeunType_VIDEO:
-                            this.DVDVideoThemeID = szID1;
-                            this.DVDVideoThemeName = szMenuName1;
-                            this.DVDVideoThumbnailPath = szThumnailPath1;
-                            break;
-                        case MenuTemplateDll.MenuType.MeunType_HDMV:
-                            this.BDMVThemeID = szID1;
-                            this.BDMVThemeName = szMenuName1;
-                            this.BDMVThumbnailPath = szThumnailPath1;
-                            break;
-                        case MenuTemplateDll.MenuType.MeunType_BDJAVA:
-                            this.BDJThemeID = szID1;
-                            this.BDJThemeName = szMenuName1;
-                            this.BDJThumbnailPath = szThumnailPath1;
-                            break;
-                        default:
-                            break;
+                        switch (this.strMenuType)
+                        {
+                            case MenuTemplateDll.MenuType.MeunType_VIDEO:
+                                this.DVDVideoThemeID = szID1;
+                                this.DVDVideoThemeName = szMenuName1;
+                                this.DVDVideoThumbnailPath = szThumnailPath1;
+                                break;
+                            case MenuTemplateDll.MenuType.MeunType_HDMV:
+                                this.BDMVThemeID = szID1;
+                                this.BDMVThemeName = szMenuName1;
+                                this.BDMVThumbnailPath = szThumnailPath1;
+                                break;
+                            case MenuTemplateDll.MenuType.MeunType_BDJAVA:
+                                this.BDJThemeID = szID1;
+                                this.BDJThemeName = szMenuName1;
+                                this.BDJThumbnailPath = szThumnailPath1;
+                                break;
+                            default:
+                                break;
+                        }
                     }
 
                     switch (nRet)

@@ -294,28 +294,31 @@ namespace AutoModeEntrance
                                         ref menuTemplateThumnaiPath, strtype);
 
 
-                // The fields are overwritten whatever ParseXMLFile returned, so a failed parse can
-                // leave empty or partial values here; only the display below depends on err.
-                switch (strtype)
+                // Only a successful parse replaces the stored fields; a failed one leaves the
+                // theme already chosen, which the registry still holds.
+                if (err == MenuTemplateError.MENUTEMPLATEERROR_SUCCESS)
                 {
-                    case MenuType.MeunType_VIDEO:
-                        this.strVideoFileName = menuTemplateName;
-                        this.strVideoThemeId = menuTemplateId;
-                        this.strVideoThumbnailFilePath = menuTemplateThumnaiPath;
-                        EntranceA.GETMENUID = menuTemplateId;
-                        break;
-                    case MenuType.MeunType_HDMV:
-                        this.strBdmvFileName = menuTemplateName;
-                        this.strBdmvThemeId = menuTemplateId;
-                        this.strBdmvThumbnailFilePath = menuTemplateThumnaiPath;
-                        EntranceA.GETMENUID = menuTemplateId;
-                        break;
-                    case MenuType.MeunType_BDJAVA:
-                        this.strBdjFileName = menuTemplateName;
-                        this.strBdjThemeId = menuTemplateId;
-                        this.strBdjThumbnailFilePath = menuTemplateThumnaiPath;
-                        EntranceA.GETMENUID = menuTemplateId;
-                        break;
+                    switch (strtype)
+                    {
+                        case MenuType.MeunType_VIDEO:
+                            this.strVideoFileName = menuTemplateName;
+                            this.strVideoThemeId = menuTemplateId;
+                            this.strVideoThumbnailFilePath = menuTemplateThumnaiPath;
+                            EntranceA.GETMENUID = menuTemplateId;
+                            break;
+                        case MenuType.MeunType_HDMV:
+                            this.strBdmvFileName = menuTemplateName;
+                            this.strBdmvThemeId = menuTemplateId;
+                            this.strBdmvThumbnailFilePath = menuTemplateThumnaiPath;
+                            EntranceA.GETMENUID = menuTemplateId;
+                            break;
+                        case MenuType.MeunType_BDJAVA:
+                            this.strBdjFileName = menuTemplateName;
+                            this.strBdjThemeId = menuTemplateId;
+                            this.strBdjThumbnailFilePath = menuTemplateThumnaiPath;
+                            EntranceA.GETMENUID = menuTemplateId;
+                            break;
+                    }
                 }
 
                 // The name and thumbnail are shown only when the XML parse reported success.
