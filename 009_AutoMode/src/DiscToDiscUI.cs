@@ -473,8 +473,7 @@ namespace AutoMode
 
                             strPreviewDuration = (lstImageView.SelectedItem as BDJDataCollection.ImageItem).Duration;
                             // The selected item's Duration is a numeric string. long.Parse throws
-                            // if it is not, and the catch then ends this handler before ShowDialog
-                            // is reached.
+                            // if it is not, and the catch then brings this window back itself.
                             m_PreviewDuration = long.Parse(strPreviewDuration);
                             strPreviewDuration = FormatTime(m_PreviewDuration);
 
@@ -498,6 +497,13 @@ namespace AutoMode
             }
             catch
             {
+                // A failure after Hide() would leave this window hidden with power management
+                // off, so it is brought back the way the end of the else branch does.
+                if (!IsVisible && !isClosing)
+                {
+                    discImporter.SetFlags(ImporterWrapper.powerStatus.POWERSTATUS_AUTOPOWEROFF);
+                    ShowDialog();
+                }
             }
         }
         private void RestartPreviewTimers()
