@@ -1058,11 +1058,13 @@ namespace Exporter
             {
                 m_isMustAdd = false;
                 // Format or add choices appear only for complete rewritable media. The outer test
-                // can pass for pre-recorded media, but the inner test still requires REWRITABLE.
+                // can pass for pre-recorded media, but the inner test still requires a BD-RE, the
+                // rewritable disc this page writes; the status never says complete and rewritable
+                // at once.
                 if ( MediaStatus == MediaStatus.MS_COMPLETE
                       || ((DriverInfoWrapper)driverList[m_SelectedIndexOfCombox]).mediaType == MediaType.MT_DVDROM)
                 {
-                    if (MediaStatus == MediaStatus.MEDIASTATUS_REWRITABLE)
+                    if (((DriverInfoWrapper)driverList[m_SelectedIndexOfCombox]).mediaType == MediaType.MT_BDRE)
                     {
                         NoMeaning.Visibility = Visibility.Collapsed;
                         rdoAdd.Visibility = Visibility.Visible;
