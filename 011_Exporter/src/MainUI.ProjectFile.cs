@@ -148,13 +148,12 @@ namespace Exporter {
             string savePath = String.Empty;
             FileStream fileStream = null;
             try {
-                // Without a dialog, the target file is created and truncated before
-                // WriteInfoToXmlByCm runs. If that call throws, the existing project file is
-                // already emptied.
+                // As with the dialog, the project data is gathered before the target file is
+                // created and truncated, so a failure there leaves the existing project file whole.
                 if (isShowDialog == false) {
                     savePath = xmlPath;
-                    fileStream = new FileStream(savePath, FileMode.Create, FileAccess.ReadWrite);
                     WriteInfoToXmlByCm();
+                    fileStream = new FileStream(savePath, FileMode.Create, FileAccess.ReadWrite);
                     m_ExporterDoc.Save(fileStream);
                     // The project path and the clean state are only updated after Save returns, so
                     // a failed write leaves the old path and the dirty flag as they were.
