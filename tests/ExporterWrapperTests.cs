@@ -166,5 +166,15 @@ namespace Suite.Tests
                 }
             });
         }
+
+        [Fact]
+        public void DisposeFreesTheNativeMaterialAccessor()
+        {
+            CMaterialAccessorWrapper accessor = new CMaterialAccessorWrapper();
+            accessor.Dispose();
+
+            // Release reports whether a native accessor was still there to free.
+            Assert.False(accessor.Release());
+        }
     }
 }

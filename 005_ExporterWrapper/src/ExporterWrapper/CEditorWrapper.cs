@@ -87,18 +87,14 @@ namespace ExporterWrapper
 
         protected virtual void Dispose(bool disposing)
         {
-			// Only the finalizer path (disposing false) frees the native editor here; a direct
-			// Dispose() frees it only if Release was called beforehand.
-			if(disposing == false)
-			{
-				ReleaseEditor();
-			}
+			// Both a direct Dispose() and the finalizer free the native editor; after a Release
+			// there is nothing left to free.
+			ReleaseEditor();
         }
 
         public void Dispose()
         {
-            // Once finalization is suppressed, the finalizer's ReleaseEditor call will not run for
-            // this object.
+            // The editor is freed here, so the finalizer's ReleaseEditor call is not needed.
             Dispose(true);
 
             // Take yourself off the Finalization queue 

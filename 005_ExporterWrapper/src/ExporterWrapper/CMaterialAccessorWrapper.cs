@@ -35,12 +35,9 @@ namespace ExporterWrapper
 
         protected virtual void Dispose(Boolean disposing)
         {
-            // As with the editor wrapper, the native accessor is freed only on the finalizer path
-            // unless Release is called first.
-            if (!disposing)
-            {
-                Release();
-            }
+            // As with the editor wrapper, both a direct Dispose() and the finalizer free the
+            // native accessor.
+            Release();
         }
         public void Dispose()
         {
