@@ -326,6 +326,7 @@ namespace AutoMode
             {
                 // The started flag is already set, so a failed server call closes the wizard as an
                 // error, as a drive mismatch does, instead of leaving the burn unstarted.
+                Activate();
                 OnimushaUICommon.MessageBox.Show(MessageBoxManager.OMK_UKNOWN_ERROR_OCCUR, MessageBoxManager.MES_TITLE,
                     System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation);
                 DeleteTempFile();
