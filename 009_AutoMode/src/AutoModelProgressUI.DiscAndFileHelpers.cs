@@ -300,12 +300,7 @@ namespace AutoMode
                 // mismatch temp files are removed and the wizard closes as an error.
                 if (!DiskBurningStatusDriverCheck(selectedDriverIndex))
                 {
-                    Activate();
-                    OnimushaUICommon.MessageBox.Show(MessageBoxManager.OMK_UKNOWN_ERROR_OCCUR, MessageBoxManager.MES_TITLE,
-                        System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation);
-                    DeleteTempFile();
-                    isExceptionClose = true;
-                    AutoModeCancelStatus();
+                    CloseOnBurnStartError(System.Windows.MessageBoxImage.Exclamation);
                     return;
                 }
 
@@ -326,13 +321,22 @@ namespace AutoMode
             {
                 // The started flag is already set, so a failed server call closes the wizard as an
                 // error, as a drive mismatch does, instead of leaving the burn unstarted.
-                Activate();
-                OnimushaUICommon.MessageBox.Show(MessageBoxManager.OMK_UKNOWN_ERROR_OCCUR, MessageBoxManager.MES_TITLE,
-                    System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation);
-                DeleteTempFile();
-                isExceptionClose = true;
-                AutoModeCancelStatus();
+                CloseOnBurnStartError(System.Windows.MessageBoxImage.Exclamation);
             }
+        }
+
+        /// <summary>
+        /// Closes the wizard as an error when the burn cannot start: the unknown-error message,
+        /// the temp files removed and the cancelled state with the exception flag set.
+        /// </summary>
+        private void CloseOnBurnStartError(System.Windows.MessageBoxImage image)
+        {
+            Activate();
+            OnimushaUICommon.MessageBox.Show(MessageBoxManager.OMK_UKNOWN_ERROR_OCCUR, MessageBoxManager.MES_TITLE,
+                System.Windows.MessageBoxButton.OK, image);
+            DeleteTempFile();
+            isExceptionClose = true;
+            AutoModeCancelStatus();
         }
 
         private void DoIlinkCaptureSuccessed()

@@ -45,11 +45,7 @@ namespace AutoMode
                     // window closes in its cancelled state with the exception flag set.
                     if (checkResult == false)
                     {
-                        this.Activate();
-                        OnimushaUICommon.MessageBox.Show(MessageBoxManager.OMK_UKNOWN_ERROR_OCCUR, MessageBoxManager.MES_TITLE, MessageBoxButton.OK, MessageBoxImage.Warning);
-                        DeleteTempFile();
-                        isExceptionClose = true;
-                        AutoModeCancelStatus();
+                        CloseOnBurnStartError(MessageBoxImage.Warning);
                         return;
                     }
 
@@ -75,11 +71,7 @@ namespace AutoMode
             {
                 // The run-once flag is already set, so a failed server call closes the wizard as
                 // an error, as a failed drive check does, instead of leaving the burn unstarted.
-                this.Activate();
-                OnimushaUICommon.MessageBox.Show(MessageBoxManager.OMK_UKNOWN_ERROR_OCCUR, MessageBoxManager.MES_TITLE, MessageBoxButton.OK, MessageBoxImage.Warning);
-                DeleteTempFile();
-                isExceptionClose = true;
-                AutoModeCancelStatus();
+                CloseOnBurnStartError(MessageBoxImage.Warning);
             }
         }
 
